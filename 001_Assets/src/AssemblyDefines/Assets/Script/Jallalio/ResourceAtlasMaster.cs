@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ResourceTexture : MonoBehaviour {
+
+	void Start () {
+    }
+
+    void Update () {
+	}
+}

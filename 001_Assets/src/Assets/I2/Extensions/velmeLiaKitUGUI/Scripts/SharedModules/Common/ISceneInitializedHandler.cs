@@ -1,0 +1,9 @@
+using UnityEngine.EventSystems;
+
+namespace Jallalio
+{
+	public interface ISceneInitializedHandler : IEventSystemHandler
+	{
+		void OnSceneInitialized();
+	}
+}

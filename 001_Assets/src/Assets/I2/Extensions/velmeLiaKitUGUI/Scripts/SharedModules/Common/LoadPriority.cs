@@ -1,0 +1,8 @@
+namespace Jallalio
+{
+    public enum LoadPriority
+    {
+        Normal  = 1,
+        High    = 2,
+    }
+}

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+
+namespace Jallalio.Master {
+	public class EventMiniMission {
+		public EventMiniMission(int event_id, int quest_id, string title, int quest_num, int difficulty, int order) {
+			this.event_id = event_id;
+			this.quest_id = quest_id;
+			this.title = title;
+			this.quest_num = quest_num;
+			this.difficulty = difficulty;
+			this.order = order;
+		}
+
+		public EventMiniMission(BinaryReader reader) : this(
+			reader.ReadInt32(),
+			reader.ReadInt32(),
+			reader.ReadString(),
+			reader.ReadInt32(),
+			reader.ReadInt32(),
+			reader.ReadInt32()
+		){}
+
+		public static void LoadAllBinary(BinaryReader reader) {
+			cache.Clear();
+			int size = reader.ReadInt32();
+			for (int i = 0; i < size; ++i) {
+				EventMiniMission bizObj = new EventMiniMission(reader);
+				if (cache.ContainsKey(bizObj.event_id)) {
+					cache[bizObj.event_id].Add(bizObj);
+				} else {
+					cache.Add(bizObj.event_id, new List<EventMiniMission>(){bizObj});
+				}
+			}
+		}
+
+		public static IEnumerable<EventMiniMission> Gets(int event_id) { 
+			if (!cache.ContainsKey(event_id)) {
+				return Enumerable.Empty<EventMiniMission>();
+			}
+			return cache[event_id];
+		}
+
+		public static EventMiniMission GetByQuestId(int questId)
+		{
+			return cache.Values
+			            .SelectMany(c => c.Select(d => d))
+			            .FirstOrDefault(d => d.quest_id == questId);
+		}
+
+//----------- Begin of plumemo syntax block ---------------
+		public int event_id { get; private set; }
+		public int quest_id { get; private set; }
+		public string title { get; private set; }
+		public int quest_num { get; private set; }
+		public int difficulty { get; private set; }
+		public int order { get; private set; }
+		//----------- End of plumemo syntax block ---------------
+
+		static Dictionary<int, List<EventMiniMission>> cache = new Dictionary<int, List<EventMiniMission>>();
+
+		public EventMiniMission mEventMiniMission { get; set; }
+	}
+}

@@ -1,0 +1,172 @@
+#pragma warning disable 1591, 0612, 3021, 8981
+#region Designer generated code
+
+using pb = global::Google.Protobuf;
+using pbc = global::Google.Protobuf.Collections;
+using pbr = global::Google.Protobuf.Reflection;
+using scg = global::System.Collections.Generic;
+namespace Spy.Common {
+
+  /// <summary>Holder for reflection information generated from Common.proto</summary>
+  public static class CommonReflection {
+
+    #region Descriptor
+    /// <summary>File descriptor for Common.proto</summary>
+    public static pbr::FileDescriptor Descriptor {
+      get { return descriptor; }
+    }
+    private static pbr::FileDescriptor descriptor;
+
+    static CommonReflection() {
+      byte[] descriptorData = global::System.Convert.FromBase64String(
+          string.Concat(
+            "Cgxjb21tb24ucHJvdG8SClNweS5Db21tb24iugEKCVRVc2VyRGVjaxIPCgdk",
+            "ZWNrX25vGAEgASgFEhEKCXVuaXRfaWRfMRgCIAEoBRIVCg1zdWJfdW5pdF9p",
+            "ZF8xGAQgASgFEhEKCXVuaXRfaWRfMhgFIAEoBRIVCg1zdWJfdW5pdF9pZF8y",
+            "GAcgASgFEhEKCXVuaXRfaWRfMxgIIAEoBRIVCg1zdWJfdW5pdF9pZF8zGAog",
+            "ASgFEgwKBG5hbWUYCyABKAlKBAgDEARKBAgGEAdKBAgJEAoiPQoJVFVzZXJJ",
+            "dGVtEg8KB3VzZXJfaWQYASABKAUSDwoHaXRlbV9pZBgCIAEoBRIOCgZhbW91",
+            "bnQYAyABKAUiSAoLVFVzZXJSZWNpcGUSDwoHdXNlcl9pZBgBIAEoBRIRCgly",
+            "ZWNpcGVfaWQYAiABKAUSFQoNb2J0YWluZWRfdGltZRgDIAEoBSJzCgtUVXNl",
+            "cldlYXBvbhIWCg51c2VyX3dlYXBvbl9pZBgBIAEoBRIPCgd1c2VyX2lkGAIg",
+            "ASgFEhEKCXdlYXBvbl9pZBgDIAEoBRIRCglsb2NrX2ZsYWcYBCABKAUSFQoN",
+            "b2J0YWluZWRfdGltZRgFIAEoBSK7AQoQVFVzZXJXZWFwb25Ta2lsbBIWCg51",
+            "c2VyX3dlYXBvbl9pZBgBIAEoBRIQCghza2lsbF9pZBgCIAEoBRIPCgd1c2Vy",
+            "X2lkGAMgASgFEgoKAmlkGAUgASgFEhUKDXNraWxsX3ZhbHVlXzEYBiABKAUS",
+            "FQoNc2tpbGxfdmFsdWVfMhgHIAEoBRIVCg1za2lsbF92YWx1ZV8zGAggASgF",
+            "EhUKDWRpc3Bfc2tpbGxfaWQYCSABKAVKBAgEEAUi7AEKEVRVc2VyV2VhcG9u",
+            "U3RhdHVzEgoKAmlkGAEgASgFEhYKDnVzZXJfd2VhcG9uX2lkGAIgASgFEg8K",
+            "B3VzZXJfaWQYAyABKAUSFQoNZGlzcF9za2lsbF9pZBgEIAEoBRIVCg1zdGF0",
+            "dXNfdHlwZV8xGAUgASgFEhYKDnN0YXR1c192YWx1ZV8xGAYgASgFEhUKDXN0",
+            "YXR1c190eXBlXzIYByABKAUSFgoOc3RhdHVzX3ZhbHVlXzIYCCABKAUSFQoN",
+            "c3RhdHVzX3R5cGVfMxgJIAEoBRIWCg5zdGF0dXNfdmFsdWVfMxgKIAEoBSKU",
+            "AQoJVFVzZXJVbml0Eg8KB3VzZXJfaWQYASABKAUSDwoHdW5pdF9pZBgCIAEo",
+            "BRIOCgZyYXJpdHkYAyABKAUSCgoCbHYYBCABKAUSDgoGbWF4X2x2GAUgASgF",
+            "EgsKA2V4cBgGIAEoBRIVCg1vYnRhaW5lZF90aW1lGAcgASgFEhUKDWF2YXRh",
+            "cl9yYXJpdHkYCCABKAUiSwoPVFVzZXJVbml0V2VhcG9uEg8KB3VzZXJfaWQY",
+            "ASABKAUSDwoHdW5pdF9pZBgCIAEoBRIWCg51c2VyX3dlYXBvbl9pZBgDIAEo",
+            "BSKKAwoFVFVzZXISDwoHdXNlcl9pZBgBIAEoBRIMCgRnb2xkGAIgASgFEgsK",
+            "A2V4cBgDIAEoBRIUCgxmcmllbmRfcG9pbnQYBCABKAUSEgoKbGFzdF9sb2dp",
+            "bhgFIAEoCRIMCgRuYW1lGAYgASgJEhYKDmhvbWVfdW5pdF9pZF8xGAcgASgF",
+            "EhYKDmhvbWVfdW5pdF9pZF8yGAggASgFEhcKD3R1dG9yaWFsX3N0YXR1cxgJ",
+            "IAEoBRIRCglwdXNoX2ZsYWcYCiABKAUSEAoIYmFuX2ZsYWcYCyABKAUSGQoR",
+            "Y3JlYXRlX3N0b3JlX3R5cGUYDCABKAUSGgoSYWNvdW50X3JlbGF0aW9uX2lk",
+            "GA0gASgJEhYKDmZyaWVuZF91bml0X2lkGA8gASgFEhoKEmhvbWVfYmFja2dy",
+            "b3VuZF9pZBgQIAEoBRIPCgdjb21tZW50GBEgASgJEhcKD3R1dG9yaWFsX2Vu",
+            "ZF9hdBgSIAEoCRIUCgx2aWV3X3VzZXJfaWQYEyABKAVKBAgOEA8iZAoLVFVz",
+            "ZXJXb3JrZXISEwoLd29ya2VyX3R5cGUYASABKAUSEgoKbWF4X3dvcmtlchgC",
+            "IAEoBRISCgphZGRfd29ya2VyGAMgASgFEhgKEHJlY292ZXJfZW5kX3RpbWUY",
+            "BCABKAUiYQoQVFVzZXJRdWVzdFN0YXR1cxIQCghxdWVzdF9pZBgBIAEoBRIN",
+            "CgV0b2tlbhgEIAEoCRIQCghzdGFydF9hdBgFIAEoCRIOCgZlbmRfYXQYBiAB",
+            "KAlKBAgCEANKBAgDEAQiSwoMVFVzZXJDcnlzdGFsEg4KBmFtb3VudBgBIAEo",
+            "BRITCgthbW91bnRfZnJlZRgCIAEoBRIWCg5hbW91bnRfcGF5bWVudBgDIAEo",
+            "BSKVAQoKVFVzZXJRdWVzdBIQCghxdWVzdF9pZBgBIAEoBRITCgtjbGVhcl9j",
+            "b3VudBgCIAEoBRIaChJxdWVzdF9taXNzaW9uX2lkXzEYAyABKAUSGgoScXVl",
+            "c3RfbWlzc2lvbl9pZF8yGAQgASgFEhoKEnF1ZXN0X21pc3Npb25faWRfMxgF",
+            "IAEoBRIMCgRyYW5rGAYgASgFIlEKEFRVc2VyR2FjaGFOb3JtYWwSEAoIZ2Fj",
+            "aGFfaWQYASABKAUSEgoKdXBkYXRlZF9hdBgDIAEoCRIXCg9leGVjdXRpb25f",
+            "Y291bnQYBCABKAUicAoWVFVzZXJHYWNoYU5vcm1hbERldGFpbBIQCghnYWNo",
+            "YV9pZBgBIAEoBRIXCg9nYWNoYV9kZXRhaWxfaWQYAiABKAUSEgoKdXBkYXRl",
+            "ZF9hdBgEIAEoCRIXCg9leGVjdXRpb25fY291bnQYBSABKAUihwEKEFRVc2Vy",
+            "R2FjaGFTdGVwdXASEAoIZ2FjaGFfaWQYASABKAUSDAoEc3RlcBgDIAEoBRIS",
+            "CgpzdGVwX2NvdW50GAQgASgFEhIKCmxvb3BfY291bnQYBSABKAUSEgoKdXBk",
+            "YXRlZF9hdBgGIAEoCRIXCg9leGVjdXRpb25fY291bnQYByABKAUiQgoKVFVz",
+            "ZXJDb3VudBISCgpjb3VudF90eXBlGAEgASgFEhEKCXRhcmdldF9pZBgCIAEo",
+            "BRINCgVjb3VudBgDIAEoBSKWAQoQVFVzZXJBY2hpZXZlbWVudBIWCg5hY2hp",
+            "ZXZlbWVudF9pZBgBIAEoBRISCgpjbGVhcl9mbGFnGAIgASgFEhQKDHJlY2Vp",
+            "dmVfZmxhZxgDIAEoBRISCgp1cGRhdGVkX2F0GAQgASgJEhIKCmJhc2VfY291",
+            "bnQYBSABKAUSGAoQdHJhbnNpdGlvbl92YWx1ZRgGIAEoBSKbAQoVVFVzZXJB",
+            "Y2hpZXZlbWVudERhaWx5EhYKDmFjaGlldmVtZW50X2lkGAEgASgFEhIKCmNs",
+            "ZWFyX2ZsYWcYAiABKAUSFAoMcmVjZWl2ZV9mbGFnGAMgASgFEhIKCnVwZGF0",
+            "ZWRfYXQYBCABKAkSEgoKYmFzZV9jb3VudBgFIAEoBRIYChB0cmFuc2l0aW9u",
+            "X3ZhbHVlGAYgASgFIpwBChZUVXNlckFjaGlldmVtZW50V2Vla2x5EhYKDmFj",
+            "aGlldmVtZW50X2lkGAEgASgFEhIKCmNsZWFyX2ZsYWcYAiABKAUSFAoMcmVj",
+            "ZWl2ZV9mbGFnGAMgASgFEhIKCnVwZGF0ZWRfYXQYBCABKAkSEgoKYmFzZV9j",
+            "b3VudBgFIAEoBRIYChB0cmFuc2l0aW9uX3ZhbHVlGAYgASgFIlYKFlRVc2Vy",
+            "Q2hhcmFjdGVyRnJpZW5kbHkSEwoLZnJpZW5kbHlfaWQYASABKAUSCgoCbHYY",
+            "AiABKAUSDgoGbWF4X2x2GAMgASgFEgsKA2V4cBgEIAEoBSJFCgpUVXNlckJv",
+            "YXJkEg8KB3VuaXRfaWQYASABKAUSEgoKcHJvZ3Jlc3NfMRgCIAEoBRISCgpw",
+            "cm9ncmVzc18yGAMgASgFIqsBCghUVXNlclNweRITCgt1c2VyX3NweV9pZBgB",
+            "IAEoBRIOCgZzcHlfaWQYAiABKAUSDwoHdW5pdF9pZBgDIAEoBRITCgtzdWJf",
+            "dW5pdF9pZBgEIAEoBRINCgVzdGF0ZRgFIAEoBRISCgpzdGFydF90aW1lGAYg",
+            "ASgFEhYKDmlzX2ZvcmNlX2NsZWFyGAcgASgFEhkKEXN1YnNjcmlwdGlvbl9m",
+            "bGFnGAggASgFIkQKD1RVc2VyU3B5UGxheWluZxILCgNpZHgYASABKAUSEwoL",
+            "dXNlcl9zcHlfaWQYAiABKAUSDwoHaXNfbG9jaxgDIAEoBSJACgpUVXNlckV2",
+            "ZW50EhAKCGV2ZW50X2lkGAEgASgFEg0KBXBvaW50GAIgASgFEhEKCW1heF9w",
+            "b2ludBgDIAEoBSI/Cg9UVXNlckJhY2tncm91bmQSFQoNYmFja2dyb3VuZF9p",
+            "ZBgBIAEoBRIVCg1vYnRhaW5lZF90aW1lGAIgASgFIjMKDFRVc2VyQXJjaGl2",
+            "ZRIQCghxdWVzdF9pZBgBIAEoBRIRCglyZWFkX2ZsYWcYAiABKAUiHAoJVFVz",
+            "ZXJUaXBzEg8KB3RpcHNfaWQYASABKAUicgoRVFVzZXJTdWJzY3JpcHRpb24S",
+            "CgoCaWQYASABKAUSDwoHdXNlcl9pZBgCIAEoBRIXCg9zdWJzY3JpcHRpb25f",
+            "aWQYAyABKAUSEAoIbG9naW5fYXQYBCABKAkSFQoNZXhwaXJhdGlvbl9hdBgF",
+            "IAEoCSIvChZUVXNlclR1dG9yaWFsSG93VG9QbGF5EhUKDXR1dG9yaWFsX3R5",
+            "cGUYASABKAUiYQoIUmVzb3VyY2USFQoNcmVzb3VyY2VfdHlwZRgBIAEoBRIT",
+            "CgtyZXNvdXJjZV9pZBgCIAEoBRIZChFyZXNvdXJjZV92YWx1ZV9pZBgDIAEo",
+            "BRIOCgZhbW91bnQYBCABKAUi0gUKFFVwZGF0ZVJlc291cmNlUmVzdWx0Ei8K",
+            "EHRfdXNlcl9pdGVtX2xpc3QYASADKAsyFS5TcHkuQ29tbW9uLlRVc2VySXRl",
+            "bRIzChJ0X3VzZXJfd2VhcG9uX2xpc3QYAiADKAsyFy5TcHkuQ29tbW9uLlRV",
+            "c2VyV2VhcG9uEj4KGHRfdXNlcl93ZWFwb25fc2tpbGxfbGlzdBgDIAMoCzIc",
+            "LlNweS5Db21tb24uVFVzZXJXZWFwb25Ta2lsbBIvChB0X3VzZXJfdW5pdF9s",
+            "aXN0GAQgAygLMhUuU3B5LkNvbW1vbi5UVXNlclVuaXQSIQoGdF91c2VyGAYg",
+            "ASgLMhEuU3B5LkNvbW1vbi5UVXNlchIxChF0X3VzZXJfY291bnRfbGlzdBgH",
+            "IAMoCzIWLlNweS5Db21tb24uVFVzZXJDb3VudBIwCg50X3VzZXJfY3J5c3Rh",
+            "bBgIIAEoCzIYLlNweS5Db21tb24uVFVzZXJDcnlzdGFsEjEKEXRfdXNlcl9l",
+            "dmVudF9saXN0GAkgAygLMhYuU3B5LkNvbW1vbi5UVXNlckV2ZW50EjMKEnRf",
+            "dXNlcl9yZWNpcGVfbGlzdBgKIAMoCzIXLlNweS5Db21tb24uVFVzZXJSZWNp",
+            "cGUSLgoNdF91c2VyX3dvcmtlchgLIAEoCzIXLlNweS5Db21tb24uVFVzZXJX",
+            "b3JrZXISQAoZdF91c2VyX3dlYXBvbl9zdGF0dXNfbGlzdBgMIAMoCzIdLlNw",
+            "eS5Db21tb24uVFVzZXJXZWFwb25TdGF0dXMSHQoVcmVwbGFjZWRfdW5pdF9p",
+            "ZF9saXN0GA0gAygFEh8KF3JlcGxhY2VkX3JlY2lwZV9pZF9saXN0GA4gAygF",
+            "EjsKFnRfdXNlcl9iYWNrZ3JvdW5kX2xpc3QYDyADKAsyGy5TcHkuQ29tbW9u",
+            "LlRVc2VyQmFja2dyb3VuZEoECAUQBiKrAgoLVXNlclByb2ZpbGUSDwoHdXNl",
+            "cl9pZBgBIAEoBRIMCgRuYW1lGAIgASgJEg8KB2NvbW1lbnQYAyABKAkSCgoC",
+            "bHYYBCABKAUSEgoKbGFzdF9sb2dpbhgFIAEoCRIUCgxmcmllbmRfcG9pbnQY",
+            "BiABKAUSFgoOZnJpZW5kX3VuaXRfaWQYByABKAUSFgoOaG9tZV91bml0X2lk",
+            "XzEYCCABKAUSGgoSZnJpZW5kX3VuaXRfcmFyaXR5GAkgASgFEhoKEmhvbWVf",
+            "YmFja2dyb3VuZF9pZBgKIAEoBRIRCglpc19pbnZpdGUYCyABKAgSEgoKaXNf",
+            "aW52aXRlZBgMIAEoCBIRCglpc19mcmllbmQYDSABKAgSFAoMdmlld191c2Vy",
+            "X2lkGA4gASgFYgZwcm90bzM="));
+      descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
+          new pbr::FileDescriptor[] { },
+          new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserDeck), global::Spy.Common.TUserDeck.Parser, new[]{ "DeckNo", "UnitId1", "SubUnitId1", "UnitId2", "SubUnitId2", "UnitId3", "SubUnitId3", "Name" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserItem), global::Spy.Common.TUserItem.Parser, new[]{ "UserId", "ItemId", "Amount" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserRecipe), global::Spy.Common.TUserRecipe.Parser, new[]{ "UserId", "RecipeId", "ObtainedTime" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserWeapon), global::Spy.Common.TUserWeapon.Parser, new[]{ "UserWeaponId", "UserId", "WeaponId", "LockFlag", "ObtainedTime" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserWeaponSkill), global::Spy.Common.TUserWeaponSkill.Parser, new[]{ "UserWeaponId", "SkillId", "UserId", "Id", "SkillValue1", "SkillValue2", "SkillValue3", "DispSkillId" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserWeaponStatus), global::Spy.Common.TUserWeaponStatus.Parser, new[]{ "Id", "UserWeaponId", "UserId", "DispSkillId", "StatusType1", "StatusValue1", "StatusType2", "StatusValue2", "StatusType3", "StatusValue3" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserUnit), global::Spy.Common.TUserUnit.Parser, new[]{ "UserId", "UnitId", "Rarity", "Lv", "MaxLv", "Exp", "ObtainedTime", "AvatarRarity" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserUnitWeapon), global::Spy.Common.TUserUnitWeapon.Parser, new[]{ "UserId", "UnitId", "UserWeaponId" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUser), global::Spy.Common.TUser.Parser, new[]{ "UserId", "Gold", "Exp", "FriendPoint", "LastLogin", "Name", "HomeUnitId1", "HomeUnitId2", "TutorialStatus", "PushFlag", "BanFlag", "CreateStoreType", "AcountRelationId", "FriendUnitId", "HomeBackgroundId", "Comment", "TutorialEndAt", "ViewUserId" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserWorker), global::Spy.Common.TUserWorker.Parser, new[]{ "WorkerType", "MaxWorker", "AddWorker", "RecoverEndTime" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserQuestStatus), global::Spy.Common.TUserQuestStatus.Parser, new[]{ "QuestId", "Token", "StartAt", "EndAt" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserCrystal), global::Spy.Common.TUserCrystal.Parser, new[]{ "Amount", "AmountFree", "AmountPayment" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserQuest), global::Spy.Common.TUserQuest.Parser, new[]{ "QuestId", "ClearCount", "QuestMissionId1", "QuestMissionId2", "QuestMissionId3", "Rank" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserGachaNormal), global::Spy.Common.TUserGachaNormal.Parser, new[]{ "GachaId", "UpdatedAt", "ExecutionCount" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserGachaNormalDetail), global::Spy.Common.TUserGachaNormalDetail.Parser, new[]{ "GachaId", "GachaDetailId", "UpdatedAt", "ExecutionCount" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserGachaStepup), global::Spy.Common.TUserGachaStepup.Parser, new[]{ "GachaId", "Step", "StepCount", "LoopCount", "UpdatedAt", "ExecutionCount" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserCount), global::Spy.Common.TUserCount.Parser, new[]{ "CountType", "TargetId", "Count" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserAchievement), global::Spy.Common.TUserAchievement.Parser, new[]{ "AchievementId", "ClearFlag", "ReceiveFlag", "UpdatedAt", "BaseCount", "TransitionValue" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserAchievementDaily), global::Spy.Common.TUserAchievementDaily.Parser, new[]{ "AchievementId", "ClearFlag", "ReceiveFlag", "UpdatedAt", "BaseCount", "TransitionValue" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserAchievementWeekly), global::Spy.Common.TUserAchievementWeekly.Parser, new[]{ "AchievementId", "ClearFlag", "ReceiveFlag", "UpdatedAt", "BaseCount", "TransitionValue" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserCharacterFriendly), global::Spy.Common.TUserCharacterFriendly.Parser, new[]{ "FriendlyId", "Lv", "MaxLv", "Exp" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserBoard), global::Spy.Common.TUserBoard.Parser, new[]{ "UnitId", "Progress1", "Progress2" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserSpy), global::Spy.Common.TUserSpy.Parser, new[]{ "UserSpyId", "SpyId", "UnitId", "SubUnitId", "State", "StartTime", "IsForceClear", "SubscriptionFlag" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserSpyPlaying), global::Spy.Common.TUserSpyPlaying.Parser, new[]{ "Idx", "UserSpyId", "IsLock" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserEvent), global::Spy.Common.TUserEvent.Parser, new[]{ "EventId", "Point", "MaxPoint" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserBackground), global::Spy.Common.TUserBackground.Parser, new[]{ "BackgroundId", "ObtainedTime" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserArchive), global::Spy.Common.TUserArchive.Parser, new[]{ "QuestId", "ReadFlag" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserTips), global::Spy.Common.TUserTips.Parser, new[]{ "TipsId" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserSubscription), global::Spy.Common.TUserSubscription.Parser, new[]{ "Id", "UserId", "SubscriptionId", "LoginAt", "ExpirationAt" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.TUserTutorialHowToPlay), global::Spy.Common.TUserTutorialHowToPlay.Parser, new[]{ "TutorialType" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.Resource), global::Spy.Common.Resource.Parser, new[]{ "ResourceType", "ResourceId", "ResourceValueId", "Amount" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.UpdateResourceResult), global::Spy.Common.UpdateResourceResult.Parser, new[]{ "TUserItemList", "TUserWeaponList", "TUserWeaponSkillList", "TUserUnitList", "TUser", "TUserCountList", "TUserCrystal", "TUserEventList", "TUserRecipeList", "TUserWorker", "TUserWeaponStatusList", "ReplacedUnitIdList", "ReplacedRecipeIdList", "TUserBackgroundList" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Spy.Common.UserProfile), global::Spy.Common.UserProfile.Parser, new[]{ "UserId", "Name", "Comment", "Lv", "LastLogin", "FriendPoint", "FriendUnitId", "HomeUnitId1", "FriendUnitRarity", "HomeBackgroundId", "IsInvite", "IsInvited", "IsFriend", "ViewUserId" }, null, null, null)
+          }));
+    }
+    #endregion
+
+  }
+}
+
+#endregion Designer generated code

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Jallalio.Const;
+using Jallalio.Model;
+using Jallalio.Resource;
+using Jallalio.Semantic;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Jallalio.Home.ScenarioArchive.UI
+{
+    public class EventScenarioView : ArchiveListViewBase
+    {
+        public void SetView(IEnumerable<Tuple<int, bool>> displayEventIds)
+        {
+            contents.ForEach(content => content.gameObject.SetActive(false));
+            if (displayEventIds.IsNullOrNotAny())
+            {
+                goNoData.SetActive(true);
+                return;
+            }
+
+            goNoData.SetActive(false);
+            displayEventIds.ForEachWithIncr((i, pair) =>
+            {
+                var (id, readFlag) = pair;
+                var content = GetOrCreate(i) as EventContent;
+                content.gameObject.SetActive(true);
+                if (id == content.ContentId)
+                {
+                    return;
+                }
+
+                content.SetContentId(id);
+                content.SetUnread(!readFlag);
+
+                content.LoadLogo(id).Take(1).Subscribe(_ =>
+                {
+                }).AddTo(this);
+            });
+        }
+
+        protected override ArchiveContentBase Create()
+        {
+            var content = EventContent.Create(parent);
+            return content;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UniRx;
+using UnityEngine;
+using Jallalio.UI;
+
+namespace Jallalio.ItemPurchase
+{
+    public class ItemPurchasePopupBase : PopupBase
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Jallalio.Quest.UI
+{
+    public class TimeLineUI : MonoBehaviour
+    {
+    }
+}

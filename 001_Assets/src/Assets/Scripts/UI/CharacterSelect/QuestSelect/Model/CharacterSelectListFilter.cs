@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Jallalio.Home.QuestSelect.Model
+{
+    public class CharacterSelectListFilter : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Jallalio.Home
+{
+    public class FriendListFriendListView : FriendListViewBase
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using CriWare;
+using Cysharp.Threading.Tasks;
+using LazyLoad;
+using Jallalio.Const;
+using Jallalio.Resource;
+using Jallalio.UI.Lazyload;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Jallalio.UI
+{
+    public class SubStoryArchiveImage : SubStoryImage
+    {
+        protected override string GetPath(string id)
+        {
+            if (string.IsNullOrEmpty(id)) return string.Empty;
+            return AssetPath.ToSubStoryArchiveImage(id);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jallalio
+{
+    public enum Direction
+    {
+        Vertical,
+        Horizontal,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Jallalio
+{
+    public enum TUserWorkerType
+    {
+        Stamina = 1
+    }
+}

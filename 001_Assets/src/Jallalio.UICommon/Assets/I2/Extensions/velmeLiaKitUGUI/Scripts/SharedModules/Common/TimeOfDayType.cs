@@ -1,0 +1,9 @@
+namespace Jallalio
+{
+    public enum TimeOfDayType
+    {
+        Morning     =   0,
+        Day         =   1,
+        Night       =   2,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Spine {
+	public enum BlendMode {
+		Normal,
+		Additive,
+		Multiply,
+		Screen
+	}
+}

@@ -1,0 +1,5 @@
+namespace Spine {
+	public interface IUpdatable {
+		void Update();
+	}
+}

@@ -1,0 +1,6 @@
+namespace Spine {
+	public enum MixDirection {
+		In,
+		Out
+	}
+}

@@ -1,0 +1,7 @@
+namespace Spine {
+	public enum MixPose {
+		Setup,
+		Current,
+		CurrentLayered
+	}
+}

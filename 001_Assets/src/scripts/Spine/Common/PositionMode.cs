@@ -1,0 +1,6 @@
+namespace Spine {
+	public enum PositionMode {
+		Fixed,
+		Percent
+	}
+}

@@ -1,0 +1,7 @@
+namespace Spine {
+	public enum RotateMode {
+		Tangent,
+		Chain,
+		ChainScale
+	}
+}

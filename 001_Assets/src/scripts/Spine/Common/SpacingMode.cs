@@ -1,0 +1,7 @@
+namespace Spine {
+	public enum SpacingMode {
+		Length,
+		Fixed,
+		Percent
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Spine.Unity {
+	public interface IHasSkeletonComponent {
+		ISkeletonComponent SkeletonComponent { get; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace Spine.Unity {
+	public delegate void UpdateBonesDelegate (ISkeletonAnimation animated);
+
+	public interface ISkeletonAnimation {
+		event UpdateBonesDelegate UpdateLocal;
+		event UpdateBonesDelegate UpdateWorld;
+		event UpdateBonesDelegate UpdateComplete;
+
+		Skeleton Skeleton { get; }
+	}
+}

@@ -1,0 +1,34 @@
+using UniRx;
+using UnityEngine;
+
+namespace Jallalio.UI
+{
+    public class RarityIconImage : SpriteFromAtlas<int?>
+    {
+        public ReactiveProperty<int?> rarity = new ReactiveProperty<int?>();
+
+        protected override IReadOnlyReactiveProperty<int?> ID
+        {
+            get
+            {
+                return rarity;
+            }
+        }
+
+        protected override Sprite GetSprite(int? id)
+        {
+            if (id == null)
+            {
+                return null;
+            }
+
+            return SpriteReference.GetRarityIcon((int)id);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            rarity.Dispose();
+        }
+    }
+}
