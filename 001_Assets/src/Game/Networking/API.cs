@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using MiniJSON;
 using System.Text;
 using System.Security.Cryptography;
 using System.IO;

@@ -1,4 +1,3 @@
-using RomCls;
 using System.Collections.Generic;
 using System.Linq;
 using Jallalio.Model;

@@ -1,6 +1,5 @@
 using System;
 using UniRx;
-using RomCls;
 using UnityEngine;
 using Jallalio.UI;
 using Jallalio.Home.PossessionList;

@@ -1,5 +1,4 @@
 using System;
-using RomCls;
 using System.Collections.Generic;
 using Jallalio.Model;
 using System.Linq;

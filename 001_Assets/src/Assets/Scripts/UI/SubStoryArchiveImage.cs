@@ -1,6 +1,5 @@
 using CriWare;
 using Cysharp.Threading.Tasks;
-using LazyLoad;
 using Jallalio.Const;
 using Jallalio.Resource;
 using Jallalio.UI.Lazyload;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BaCommon;
 using Jallalio.Model;
 using Jallalio.Tutorial;
 using UniRx;

@@ -1,5 +1,4 @@
 using System;
-using BaCommon;
 using Spy.Common;
 using Jallalio.Master;
 using Jallalio.Networking;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Files;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Assertions;

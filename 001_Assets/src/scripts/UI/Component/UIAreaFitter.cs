@@ -1,4 +1,3 @@
-using NativeCaller;
 using Jallalio.Common;
 using Jallalio.Master;
 using UniRx;

@@ -2,7 +2,6 @@ using Jallalio.Quest;
 using System;
 using System.Collections.Generic;
 using UniRx;
-using GameStructLibrary;
 using Jallalio.Home.Route.UI;
 
 namespace Jallalio.Home.Route {

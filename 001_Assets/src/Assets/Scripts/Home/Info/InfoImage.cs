@@ -1,4 +1,3 @@
-using RomCls;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

@@ -13,7 +13,6 @@ using UnityEngine;
 using UniRx;
 using Jallalio.UI;
 using UniRx.Triggers;
-using X.UI;
 using Jallalio.Extension;
 
 namespace Jallalio.Quest

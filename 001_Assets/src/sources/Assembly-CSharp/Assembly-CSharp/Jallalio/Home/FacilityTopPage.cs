@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RSG;
 using Jallalio.Home;
 using Jallalio.Home.Expedition;
 using Jallalio.Master;

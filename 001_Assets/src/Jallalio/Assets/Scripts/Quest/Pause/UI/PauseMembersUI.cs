@@ -20,7 +20,6 @@ using Jallalio.Constants;
 using Jallalio.Home;
 using Jallalio.Atlas.Util;
 
-using JallalioSP.Command;
 using Jallalio.Unit;
 using Jallalio.Home.QuestSelect.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions;
 using Jallalio.Model;
 using Jallalio.UI;
 using UniRx;

@@ -3,12 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Extensions;
 using Jallalio.Home.Gacha.Model;
 using Jallalio.UI.Model;
 using Jallalio.UI;
 using UniRx;
-using BaseScene;
 using Jallalio.Core;
 
 namespace Jallalio.Home.Gacha.UI

@@ -1,5 +1,4 @@
 using System;
-using BaseScene;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

@@ -1,6 +1,4 @@
 using System;
-using BaseScene;
-using Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using Jallalio.Home.Gacha.Model;

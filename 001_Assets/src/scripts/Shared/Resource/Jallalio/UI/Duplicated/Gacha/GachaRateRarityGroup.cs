@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using BaseScene;
 using Jallalio.Home.Gacha.Model;
 using Jallalio.UI;
 using UniRx;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BaseScene;
 using Jallalio.Home.Gacha.Model;
 
 namespace Jallalio.Home.Gacha.UI

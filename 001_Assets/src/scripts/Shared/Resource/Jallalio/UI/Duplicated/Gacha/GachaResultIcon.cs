@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Framework.UI;
 using Jallalio.Home.Gacha.Model;
 using UniRx;
-using BaseScene;
 
 namespace Jallalio.Home.Gacha.UI
 {

@@ -1,4 +1,3 @@
-using BaseScene;
 using UnityEngine;
 using UnityEngine.UI;
 

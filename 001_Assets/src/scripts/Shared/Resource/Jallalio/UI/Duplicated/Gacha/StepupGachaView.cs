@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Jallalio.UI;
 using Jallalio.Home.Gacha.Model;
 using UniRx;
-using Extensions;
 
 namespace Jallalio.Home.Gacha.UI
 {

@@ -2,11 +2,7 @@ namespace GooglePlayGames
 {
     using System;
     using GooglePlayGames.BasicApi;
-    using GooglePlayGames.BasicApi.Events;
     using GooglePlayGames.BasicApi.Multiplayer;
-    using GooglePlayGames.BasicApi.Quests;
-    using GooglePlayGames.BasicApi.SavedGame;
-    using GooglePlayGames.OurUtils;
     using GooglePlayGames.Native;
     using GooglePlayGames.Native.PInvoke;
     using UnityEngine.SocialPlatforms;
