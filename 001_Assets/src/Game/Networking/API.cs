@@ -1107,7 +1107,7 @@ namespace Jallalio.Networking
                 IsClearMission2 = isClearMissions.Item2,
                 IsClearMission3 = isClearMissions.Item3,
                 ActiveSkillCount = activeSkillCount,
-                JallalioBurstCount = jallalioBurstCount,
+                SpyceBurstCount = jallalioBurstCount,
                 Score = score
             };
 

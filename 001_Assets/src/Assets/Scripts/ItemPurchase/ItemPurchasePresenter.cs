@@ -1,6 +1,7 @@
 using System;
 using UniRx;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using Spy.Billing;
 using Jallalio.UI;
 

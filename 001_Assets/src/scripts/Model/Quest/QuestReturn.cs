@@ -3,6 +3,7 @@ using BaCommon;
 using Spy.Common;
 using Jallalio.Master;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using Jallalio.UI;
 using UniRx;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Jallalio.Model;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using Jallalio.Quest.Model;
 using Jallalio.UI;
 

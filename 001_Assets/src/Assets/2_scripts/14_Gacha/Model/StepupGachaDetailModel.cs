@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Spy.Gacha.ResponseList.Types;
+using static Spy.Gacha.ResponseList.Types;
 
 namespace Jallalio.Home.Gacha.Model
 {

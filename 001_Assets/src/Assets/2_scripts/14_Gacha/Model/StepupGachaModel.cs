@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Spy.Common;
 using Spy.Gacha;
-using Spy.Gacha.ResponseList.Types;
+using static Spy.Gacha.ResponseList.Types;
 using UniRx;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Spy.Common;
-using Spy.Achievement.ResponseGetList.Types;
+using static Spy.Achievement.ResponseGetList.Types;
 
 namespace Jallalio
 {

@@ -4,6 +4,7 @@ using Jallalio.Home;
 using Jallalio.Home.Info;
 using Jallalio.ItemPurchase;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using Jallalio.Quest;
 using Jallalio.Title.Download.UI;
 using Jallalio.Title.UI;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Spy.Help;
-using Spy.Help.ResponseList.Types;
+using static Spy.Help.ResponseList.Types;
 
 namespace Jallalio.Home.Help.Model
 {

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using Jallalio.UI;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using UnityEngine;
 using Functional;
 using UniRx;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using SydaBex;
 using Spy.Billing;
 using Jallalio.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Spy.Common;
-using Spy.MasterData;
 using Spy.Quest;
 using Jallalio.Master;
 using Jallalio.Model;

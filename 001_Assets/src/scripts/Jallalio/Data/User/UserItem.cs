@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Spy.Common;
-using Spy.Enum;
 using Jallalio.Master;
 using Jallalio.Model;
 

@@ -4,6 +4,7 @@ using Jallalio.Home.Gacha.Model;
 using Jallalio.Model;
 using Spy.Common;
 using Spy.Gacha;
+using static Spy.Gacha.ResponseList.Types;
 using UniRx;
 
 namespace Jallalio.Home.Gacha.Model

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Spy.Common;
-using Spy.Gacha.ResponseList.Types;
+using static Spy.Gacha.ResponseList.Types;
 using Jallalio.Master;
 using UniRx;
 using UnityEngine;

@@ -117,7 +117,7 @@ public class QuestSelectPageBase : PageBase, System.IDisposable
             .AddTo(questStartDisposables);
     }
 
-    protected void UpdateLocalUser(Spy.Quest.ResponseClearAdv response) {
+    protected void UpdateLocalUser(global::Spy.Quest.ResponseClearAdv response) {
         LocalUser.Instance.Update(response.TUserArchiveList);
         LocalUser.Instance.Update(response.TUserWorker);
         LocalUser.Instance.Update(response.TUser);

@@ -21,7 +21,7 @@ namespace Jallalio.Home.Gacha.Model
             foreach (var u in units)
             {
                 var effect = effects[i];
-                if (u.ResourceType == Spy.Common.ResourceType.Unit)
+                if (u.ResourceType == (int)ResourceType.Unit)
                 {
                     var isReplace = possessionUnitIdsBeforeGacha.Any(id => u.ResourceId == id) ||
                         ls.Any(u2 => u.ResourceId == u2.UnitId);

@@ -1,4 +1,4 @@
-using Spy.Tutorial.ResponseGachaInfo.Types;
+using static Spy.Tutorial.ResponseGachaInfo.Types;
 
 namespace Jallalio.Home.Gacha.Model
 {

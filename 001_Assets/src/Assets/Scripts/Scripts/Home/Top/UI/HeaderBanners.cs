@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Spy.Mypage.ResponseIndex.Types;
+using static Spy.Mypage.ResponseIndex.Types;
 using UniRx;
 using UnityEngine;
 
