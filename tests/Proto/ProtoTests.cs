@@ -73,5 +73,17 @@ namespace Tests.Proto
 			Assert.Equal(2, clear.DropList[0].Amount);
 			Assert.Equal(clear, Spy.Quest.ResponseClear.Parser.ParseFrom(clear.ToByteArray()));
 		}
+
+		[Fact]
+		public void HelpModelGroupsTheHelpListResponseByCategory()
+		{
+			var res = JsonParser.Default.Parse<Spy.Help.ResponseList>(
+				"{\"mHelpCategoryList\":[{\"category\":1,\"order\":2,\"name\":\"Quest\"}]," +
+				"\"mHelpList\":[{\"id\":10,\"category\":1,\"title\":\"A\"},{\"id\":11,\"category\":1,\"title\":\"B\"},{\"id\":12,\"category\":2,\"contents\":\"C\"}]}");
+			var model = new Jallalio.Home.Help.Model.HelpModel(res);
+			Assert.Equal("Quest", model.HelpCategories.Single().Name);
+			Assert.Equal(new[] { "A", "B" }, model.HelpContents[1].Select(c => c.Title));
+			Assert.Equal(12, model.HelpContents[2].Single().ID);
+		}
 	}
 }
