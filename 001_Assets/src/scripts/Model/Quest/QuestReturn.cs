@@ -2,6 +2,7 @@ using System;
 using Spy.Common;
 using Jallalio.Master;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using Jallalio.UI;
 using UniRx;
 using UnityEngine;

@@ -5,6 +5,7 @@ using System;
 using UnityEngine;
 using UniRx;
 using Jallalio.Networking;
+using Proto.Api.Response;
 using SydaBex;
 using Spy.Billing;
 using Jallalio.UI;
