@@ -248,7 +248,7 @@ namespace Jallalio
                 Gamecenter.LoadAllBinary(reader);
                 MainquestChapter.LoadAllBinary(reader);
                 MainquestMission.LoadAllBinary(reader);
-                Quest.LoadAllBinary(reader);
+                Master.Quest.LoadAllBinary(reader);
                 QuestAction.LoadAllBinary(reader);
                 QuestAdv.LoadAllBinary(reader);
                 QuestBattle.LoadAllBinary(reader);
@@ -261,7 +261,7 @@ namespace Jallalio
                 QuestMission.LoadAllBinary(reader);
                 QuestMissionDescription.LoadAllBinary(reader);
                 QuestMissionReward.LoadAllBinary(reader);
-                QuestRank.LoadAllBinary(reader);
+                Master.QuestRank.LoadAllBinary(reader);
                 QuestReleaseCondition.LoadAllBinary(reader);
                 QuestScore.LoadAllBinary(reader);
                 QuestScoreDescription.LoadAllBinary(reader);
