@@ -12,7 +12,7 @@ using Jallalio.UI;
 using UniRx;
 using UnityEngine;
 using Zenject;
-using UserQuestProgressHelper = Jallalio.Master.UserQuestProgressHelper;
+using UserQuestProgressHelper = Jallalio.UserQuestProgressHelper;
 using Jallalio.Helper;
 using Jallalio.Home;
 using Spy.Eventmap;
