@@ -1,0 +1,130 @@
+// The stand-in's serialization (no Unity counterpart of its own): which fields Unity serializes, Instantiate's deep copy
+// of a hierarchy with its components' field values, and the blank placeholders for serialized fields nobody set.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	static class Serialization
+	{
+		static readonly Dictionary<Type, FieldInfo[]> fieldsByType = new Dictionary<Type, FieldInfo[]>();
+
+		static bool StandIn(Type t) { return t.Assembly == typeof(Object).Assembly; }
+
+		internal static FieldInfo[] Fields(Type type)
+		{
+			if (fieldsByType.TryGetValue(type, out var found)) return found;
+			var list = new List<FieldInfo>();
+			for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+				foreach (var f in t.GetFields(Engine.InstanceFlags | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+					if (StandIn(t) || (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && SerializableType(f.FieldType)) list.Add(f);
+				}
+			return fieldsByType[type] = list.ToArray();
+		}
+
+		static bool SerializableType(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t) || t.IsGenericType && !StandIn(t)) return false;
+			return StandIn(t) || (t.Attributes & TypeAttributes.Serializable) != 0;
+		}
+
+		internal static object Copy(object value, Func<Object, Object> remap, int depth)
+		{
+			switch (value)
+			{
+				case null: return null;
+				case Object o: return remap(o);
+				case string _: return value;
+				case Array a:
+					var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+					for (int i = 0; i < a.Length; i++) arr.SetValue(Copy(a.GetValue(i), remap, depth + 1), i);
+					return arr;
+				case IList l when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+					var list = (IList)Activator.CreateInstance(value.GetType());
+					foreach (var e in l) list.Add(Copy(e, remap, depth + 1));
+					return list;
+			}
+			var type = value.GetType();
+			if (type.IsPrimitive || type.IsEnum || depth > 10) return value;
+			if (value is Events.UnityEventBase) return Activator.CreateInstance(type);
+			var copy = type.IsValueType ? value : type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+			CopyFields(value, copy, remap, depth + 1);
+			return copy;
+		}
+
+		internal static void CopyFields(object from, object to, Func<Object, Object> remap, int depth)
+		{
+			foreach (var f in Fields(from.GetType())) f.SetValue(to, Copy(f.GetValue(from), remap, depth));
+		}
+	}
+
+	class Cloner
+	{
+		internal GameObject root;
+		internal readonly Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+		readonly List<GameObject> made = new List<GameObject>();
+
+		internal static Cloner Clone(GameObject original, Transform parent, bool worldPositionStays)
+		{
+			var c = new Cloner();
+			c.root = c.Make(original, null);
+			c.root.name = original.name + "(Clone)";
+			foreach (var pair in c.map.ToArray())
+				if (pair.Key is Component from) Serialization.CopyFields(from, pair.Value, c.Remap, 0);
+			foreach (var g in c.made) g.isAsset = false;
+			if (parent != null) c.root.transform.SetParent(parent, worldPositionStays);
+			Engine.Awaken(c.root);
+			return c;
+		}
+
+		Object Remap(Object o) { return map.TryGetValue(o, out var m) ? m : o; }
+
+		GameObject Make(GameObject from, Transform parent)
+		{
+			var go = new GameObject(from.name, true) { tag = from.tag, layer = from.layer, placeholder = from.placeholder };
+			go.activeSelfFlag = from.activeSelfFlag;
+			made.Add(go);
+			map[from] = go;
+			map[from.transform] = go.transform;
+			go.transform.parentT = parent;
+			parent?.children.Add(go.transform);
+			foreach (var comp in from.components.Where(x => !x.destroyed && !(x is Transform)))
+			{
+				var copy = Engine.Create(comp.GetType(), go);
+				go.components.Add(copy);
+				if (copy is MonoBehaviour mb) Engine.behaviours.Add(mb);
+				map[comp] = copy;
+			}
+			foreach (var child in from.transform.children) Make(child.gameObject, go.transform);
+			return go;
+		}
+	}
+
+	static class Placeholders
+	{
+		internal static void Fill(Component owner)
+		{
+			if (owner.GetType().Assembly == typeof(Object).Assembly) return;
+			int depth = 0;
+			for (var t = owner.transform; t != null && t.gameObject.placeholder; t = t.parentT) depth++;
+			if (depth > 4) return;
+			foreach (var f in Serialization.Fields(owner.GetType()))
+			{
+				var type = f.FieldType;
+				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(owner) != null || !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)) continue;
+				var go = new GameObject(f.Name, owner.gameObject.isAsset) { placeholder = true };
+				go.transform.SetParent(owner.transform, false);
+				f.SetValue(owner, type == typeof(GameObject) ? go : (object)go.GetComponent(type));
+			}
+		}
+	}
+}
