@@ -6,8 +6,9 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild { get { return true; } }
+		public static Logger unityLogger { get; } = new Logger();
 
-		static void Write(string kind, object message) { Console.Error.WriteLine(kind + message); }
+		static void Write(string kind, object message) { if (unityLogger.logEnabled) Console.Error.WriteLine(kind + message); }
 		public static void Log(object message) { Write("", message); }
 		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
@@ -21,5 +22,10 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
 		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
+	}
+
+	public class Logger
+	{
+		public bool logEnabled { get; set; } = true;
 	}
 }

@@ -17,7 +17,27 @@ namespace UnityEngine
 		static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
-		internal static void Register(GameObject go) { objects.Add(go); }
+		static List<GameObject> deferred;
+
+		internal static void Register(GameObject go)
+		{
+			objects.Add(go);
+			if (deferred != null && !go.isAsset) { go.isAsset = true; deferred.Add(go); }
+		}
+
+		// Runs make with the GameObjects it creates held asleep, then wakes them all, roots first, as a loaded scene wakes.
+		internal static T Deferred<T>(Func<T> make)
+		{
+			var outer = deferred;
+			deferred = new List<GameObject>();
+			var made = deferred;
+			T result;
+			try { result = make(); }
+			finally { deferred = outer; }
+			foreach (var g in made) g.isAsset = false;
+			foreach (var g in made.Where(g => g.transform.parent == null || !made.Contains(g.transform.parent.gameObject))) Awaken(g);
+			return result;
+		}
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToArray(); }
 
 		internal static MethodInfo Message(Type type, string name)

@@ -13,6 +13,7 @@ namespace UnityEngine
 		public static void RunFrame(float deltaTime)
 		{
 			Time.Advance(deltaTime);
+			SceneManagement.SceneManager.RunPendingLoads();
 			var all = Engine.behaviours.ToArray();
 			foreach (var b in all)
 				if (!b.started && b.isActiveAndEnabled) Engine.Start(b);

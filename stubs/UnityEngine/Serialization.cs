@@ -34,7 +34,7 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t) || t.IsGenericType && !StandIn(t)) return false;
-			return StandIn(t) || (t.Attributes & TypeAttributes.Serializable) != 0;
+			return StandIn(t) || t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		internal static object Copy(object value, Func<Object, Object> remap, int depth)

@@ -1,0 +1,58 @@
+// Stands in for UnityEngine.Resources: art and prefabs are absent, so a load gives a blank placeholder named after the path
+// (a GameObject, or the asked-for asset type); a TextAsset is read from a file under a `Resources` folder of the game
+// (GameFolders: a setting, by default the 001_Assets and 002_iOS folders above the running program).
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		public static string[] GameFolders { get; set; } = DefaultGameFolders();
+
+		static string[] DefaultGameFolders()
+		{
+			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+				if (Directory.Exists(Path.Combine(dir.FullName, "001_Assets")))
+					return new[] { Path.Combine(dir.FullName, "001_Assets"), Path.Combine(dir.FullName, "002_iOS") };
+			return new string[0];
+		}
+
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type type)
+		{
+			if (type.IsAssignableFrom(typeof(TextAsset)))
+			{
+				var file = FindFile(path);
+				if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+				if (type == typeof(TextAsset)) return null;
+			}
+			if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
+			{
+				var go = new GameObject(Path.GetFileName(path), true) { placeholder = true };
+				return type.IsAssignableFrom(typeof(GameObject)) ? go : (Object)go.GetComponent(type);
+			}
+			var asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = Path.GetFileName(path);
+			return asset;
+		}
+
+		static string FindFile(string path)
+		{
+			foreach (var root in GameFolders.Where(Directory.Exists))
+				foreach (var dir in Directory.EnumerateDirectories(root, "Resources", SearchOption.AllDirectories))
+				{
+					var folder = Path.Combine(dir, Path.GetDirectoryName(path));
+					if (!Directory.Exists(folder)) continue;
+					var hit = Directory.EnumerateFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault(f => !f.EndsWith(".cs") && !f.EndsWith(".meta"));
+					if (hit != null) return hit;
+				}
+			return null;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+		public static void UnloadAsset(Object assetToUnload) { assetToUnload.destroyed = true; }
+	}
+}

@@ -1,0 +1,117 @@
+// The stand-in's screen (no Unity counterpart): the active UI objects as text, indented by hierarchy, with their texts, buttons,
+// toggles, sliders and input fields; and clicking or typing into an object by its path, sent through the EventSystems handlers
+// as an input module sends a touch. A path is the objects' names from the root, joined by '/'; among active siblings of the
+// same name the second is written name[2], the third name[3], and so on.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public static class TextScreen
+	{
+		static IEnumerable<GameObject> Roots() { return Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy); }
+		static IEnumerable<GameObject> Children(GameObject go) { return go.transform.children.Select(t => t.gameObject).Where(g => g.activeSelf); }
+
+		static IEnumerable<(string label, GameObject go)> Labelled(IEnumerable<GameObject> siblings)
+		{
+			var seen = new Dictionary<string, int>();
+			foreach (var g in siblings)
+			{
+				seen[g.name] = seen.TryGetValue(g.name, out var n) ? n + 1 : 1;
+				yield return (seen[g.name] == 1 ? g.name : g.name + "[" + seen[g.name] + "]", g);
+			}
+		}
+
+		static string Describe(GameObject go)
+		{
+			var sb = new StringBuilder();
+			foreach (var c in go.components.OfType<Behaviour>().Where(b => b.enabled && !b.destroyed))
+				switch (c)
+				{
+					case InputField f: sb.Append(" [input \"" + f.text + "\"" + (f.IsInteractable() ? "" : " disabled") + "]"); break;
+					case Text t when t.text.Length > 0 && go.GetComponentInParent<InputField>() == null: sb.Append(" \"" + t.text.Replace("\n", "\\n") + "\""); break;
+					case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button disabled]"); break;
+					case Toggle t: sb.Append(" [toggle " + (t.isOn ? "on" : "off") + (t.IsInteractable() ? "" : " disabled") + "]"); break;
+					case Slider s: sb.Append(" [slider " + s.value + "]"); break;
+				}
+			return sb.ToString();
+		}
+
+		static bool Write(StringBuilder sb, string label, GameObject go, int depth)
+		{
+			var inner = new StringBuilder();
+			bool any = false;
+			foreach (var (l, g) in Labelled(Children(go))) any |= Write(inner, l, g, depth + 1);
+			var own = Describe(go);
+			if (!any && own.Length == 0) return false;
+			sb.Append(new string(' ', depth * 2)).Append(label).Append(own).Append('\n').Append(inner);
+			return true;
+		}
+
+		public static string Show()
+		{
+			var sb = new StringBuilder();
+			foreach (var (label, go) in Labelled(Roots())) Write(sb, label, go, 0);
+			return sb.ToString();
+		}
+
+		public static GameObject Find(string path)
+		{
+			IEnumerable<GameObject> level = Roots();
+			GameObject found = null;
+			foreach (var part in path.Trim('/').Split('/'))
+			{
+				found = Labelled(level).FirstOrDefault(p => p.label == part).go;
+				if (found == null) return null;
+				level = Children(found);
+			}
+			return found;
+		}
+
+		static bool Blocked(GameObject go)
+		{
+			for (var t = go.transform; t != null; t = t.parent)
+				foreach (var g in t.GetComponents<CanvasGroup>().Where(g => g.enabled))
+				{
+					if (!g.blocksRaycasts) return true;
+					if (g.ignoreParentGroups) return false;
+				}
+			return false;
+		}
+
+		public static bool Click(string path) { return Click(Find(path)); }
+		public static bool Click(GameObject target)
+		{
+			if (target == null || !target.activeInHierarchy || Blocked(target)) return false;
+			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, eligibleForClick = true, pointerId = -1 };
+			data.position = data.pressPosition = RectTransformUtility.WorldToScreenPoint(null, target.transform.position);
+			var chain = new List<GameObject>();
+			for (var t = target.transform; t != null; t = t.parent) chain.Add(t.gameObject);
+			data.pointerEnter = target;
+			foreach (var g in chain) { data.hovered.Add(g); ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler); }
+			var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+			var press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? click;
+			data.pointerPress = press;
+			data.rawPointerPress = target;
+			data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
+			if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+			ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
+			if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target)) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
+			data.pointerPress = null;
+			foreach (var g in chain) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerExitHandler);
+			return press != null;
+		}
+
+		public static bool Type(string path, string text)
+		{
+			var target = Find(path);
+			var field = target == null ? null : target.GetComponents<InputField>().FirstOrDefault(f => f.isActiveAndEnabled);
+			if (field == null || !Click(target) || !field.isFocused) return false;
+			field.text = text;
+			field.DeactivateInputField();
+			return true;
+		}
+	}
+}
