@@ -90,5 +90,21 @@ namespace Tests.Unity
 			Application.persistentDataPath = dir;
 			Assert.Equal(new[] { 4, 9 }, LocalTipsReadFlag.GetFlags());
 		}
+
+		[Fact]
+		public void WordComponentShowsTheWordOfItsKeyFromTheWordTableUnderAResourcesFolder()
+		{
+			var game = Directory.CreateTempSubdirectory().FullName;
+			Directory.CreateDirectory(Path.Combine(game, "Data", "Resources"));
+			File.WriteAllText(Path.Combine(game, "Data", "Resources", "word_data.txt"), "TITLE,\"Hello, world\"\nOK,OK!\n");
+			var folders = Resources.GameFolders;
+			Resources.GameFolders = new[] { game };
+			var go = new GameObject("Label");
+			go.AddComponent<WordComponent>().m_key = "TITLE";
+			PlayerLoop.RunFrame(0.016f);
+			Resources.GameFolders = folders;
+			Assert.Contains("Label\n  txt \"Hello, world\"\n", TextScreen.Show());
+			Object.DestroyImmediate(go);
+		}
 	}
 }
