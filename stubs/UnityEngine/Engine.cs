@@ -177,7 +177,9 @@ namespace UnityEngine
 				if (go.activeInHierarchy) ActiveChanged(go, false);
 				foreach (var g in all)
 					foreach (var c in g.components.ToArray()) Remove(c);
-				foreach (var g in all) { g.destroyed = true; objects.Remove(g); }
+				foreach (var g in all) g.destroyed = true;
+				objects.RemoveAll(g => g.destroyed);
+				behaviours.RemoveAll(b => b.destroyed);
 				go.transform.parentT?.children.Remove(go.transform);
 				go.transform.parentT = null;
 			}
@@ -186,6 +188,7 @@ namespace UnityEngine
 				if (c is Behaviour b) Deactivate(b);
 				Remove(c);
 				c.gameObject.components.Remove(c);
+				behaviours.RemoveAll(b => b.destroyed);
 			}
 			else obj.destroyed = true;
 		}
@@ -197,7 +200,6 @@ namespace UnityEngine
 				Coroutines.StopAll(mb);
 				CancelInvoke(mb, null);
 				if (mb.awoken) Send(mb, "OnDestroy");
-				behaviours.Remove(mb);
 			}
 			c.destroyed = true;
 		}
