@@ -34,9 +34,17 @@ namespace UnityEngine
 				var go = new GameObject(Path.GetFileName(path), true) { placeholder = true };
 				return type.IsAssignableFrom(typeof(GameObject)) ? go : (Object)go.GetComponent(type);
 			}
-			var asset = (Object)Activator.CreateInstance(type, true);
+			var asset = Blank(type);
 			asset.name = Path.GetFileName(path);
 			return asset;
+		}
+
+		internal static Object Blank(Type type)
+		{
+			if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(2, 2), new Rect(0f, 0f, 2f, 2f), new Vector2(0.5f, 0.5f));
+			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(2, 2);
+			if (type == typeof(Material)) return new Material((Shader)null);
+			return (Object)Activator.CreateInstance(type, true);
 		}
 
 		static string FindFile(string path)

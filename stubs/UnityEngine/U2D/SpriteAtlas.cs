@@ -9,7 +9,7 @@ namespace UnityEngine.U2D
 		public int spriteCount { get { return sprites.Count; } }
 		public Sprite GetSprite(string name)
 		{
-			if (!sprites.TryGetValue(name, out var s)) sprites[name] = s = new Sprite { name = name };
+			if (!sprites.TryGetValue(name, out var s)) { sprites[name] = s = (Sprite)Resources.Blank(typeof(Sprite)); s.name = name; }
 			return Instantiate(s);
 		}
 	}
