@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Animator and its state info, StateMachineBehaviour, AnimationCurve and Keyframe.
 // The controllers are absent: the Animator keeps its parameters and the state it was told to play, whose
-// normalized time runs one unit per second of (speed-scaled) play.
+// normalized time runs one unit per second of (speed-scaled) play, so a state lasts 1 / speed seconds.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,11 +10,7 @@ namespace UnityEngine
 	{
 		internal int nameHash, tagHash;
 		public float normalizedTime { get; internal set; }
-		public float length { get { return 1f; } }
-		public float speed { get; internal set; }
-		public int shortNameHash { get { return nameHash; } }
-		public int fullPathHash { get { return nameHash; } }
-		public bool loop { get { return false; } }
+		public float length { get; internal set; }
 		public bool IsName(string name) { return Animator.StringToHash(name) == nameHash || Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == nameHash; }
 		public bool IsTag(string tag) { return Animator.StringToHash(tag) == tagHash; }
 	}
@@ -60,7 +56,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1)), layer, normalizedTime); }
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
-			state = new AnimatorStateInfo { nameHash = stateNameHash, normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime, speed = 1f };
+			state = new AnimatorStateInfo { nameHash = stateNameHash, normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime };
 			if (!subscribed) { subscribed = true; PlayerLoop.Update += Advance; }
 		}
 
@@ -70,9 +66,14 @@ namespace UnityEngine
 			if (isActiveAndEnabled) Update(Time.deltaTime);
 		}
 
-		public void Update(float deltaTime) { state.normalizedTime += deltaTime * speed * state.speed; }
+		public void Update(float deltaTime) { state.normalizedTime += deltaTime * speed; }
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return state; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			var info = state;
+			info.length = speed == 0f ? float.PositiveInfinity : 1f / Mathf.Abs(speed);
+			return info;
+		}
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
 	}
 
@@ -94,7 +95,6 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys.OrderBy(k => k.time).ToArray(); }
-		public int length { get { return keys.Length; } }
 
 		public float Evaluate(float time)
 		{

@@ -16,16 +16,12 @@ namespace UnityEngine
 			get { Directory.CreateDirectory(dataPath); return dataPath; }
 			set { dataPath = value; PlayerPrefs.Reload(); }
 		}
-		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
 		public static string streamingAssetsPath { get { return Path.Combine(persistentDataPath, "StreamingAssets"); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.IPhonePlayer;
 		public static string version { get; set; } = "1.0.0";
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get; internal set; } = true;
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.IPhonePlayer || platform == RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit()
@@ -35,7 +31,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SystemLanguage { English = 10, Japanese = 22 }
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
@@ -49,27 +44,20 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1080;
 		public static int height { get; set; } = 1920;
-		public static float dpi { get { return 326f; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
-		public static bool fullScreen { get; set; } = true;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public class Display
 	{
 		public static Display[] displays { get { return new[] { new Display() }; } }
-		public static Display main { get { return displays[0]; } }
 		public int systemWidth { get { return Screen.width; } }
 		public int systemHeight { get { return Screen.height; } }
 	}
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get; set; } = Guid.NewGuid().ToString("N");
-		public static string deviceModel { get { return "Headless"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
 	}
 
@@ -77,13 +65,11 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Z = 122 }
+	public enum KeyCode { Escape = 27, Z = 122 }
 
 	public static class Input
 	{
@@ -101,11 +87,9 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random random = new System.Random();
-		public static void InitState(int seed) { random = new System.Random(seed); }
+		static readonly System.Random random = new System.Random();
 		public static float value { get { return (float)random.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-		public static Vector2 insideUnitCircle { get { var a = Range(0f, 2f * Mathf.PI); return new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * Mathf.Sqrt(value); } }
 	}
 }

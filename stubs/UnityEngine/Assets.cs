@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5 }
 
 	public class Texture : Object
@@ -15,19 +14,16 @@ namespace UnityEngine
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 	}
 
 	public class Texture2D : Texture
 	{
-		public TextureFormat format { get; private set; }
 		internal byte[] data;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
 			this.width = width;
 			this.height = height;
-			format = textureFormat;
 		}
 		public bool LoadImage(byte[] bytes)
 		{
@@ -67,8 +63,6 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool IsCreated() { return created; }
-		bool created;
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.ARGB32) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
@@ -77,25 +71,22 @@ namespace UnityEngine
 			this.depth = depth;
 			this.format = format;
 		}
-		public bool Create() { created = true; return true; }
-		public void Release() { created = false; }
+		public bool Create() { return true; }
+		public void Release() { }
 	}
 
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture != null ? texture.name : "" };
+			return new Sprite { texture = texture, name = texture != null ? texture.name : "" };
 		}
 	}
 
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static int PropertyToID(string name) { return Animator.StringToHash(name); }
 	}
 
 	public class Material : Object
@@ -148,19 +139,10 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		public Bounds bounds { get; set; }
+		public Color[] colors { get; set; } = new Color[0];
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(System.Type type)
-		{
-			var so = (ScriptableObject)System.Activator.CreateInstance(type, true);
-			if (Engine.Message(type, "Awake") != null) Engine.Message(type, "Awake").Invoke(so, null);
-			if (Engine.Message(type, "OnEnable") != null) Engine.Message(type, "OnEnable").Invoke(so, null);
-			return so;
-		}
-	}
+	public class ScriptableObject : Object { }
 
 	public class RuntimeAnimatorController : Object { }
 

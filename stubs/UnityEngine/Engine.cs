@@ -1,5 +1,5 @@
 // The stand-in's engine core (no Unity counterpart of its own): the live objects, component creation, the messages
-// Unity sends to MonoBehaviours (found by reflection, private ones too), activation, Invoke timers and destruction.
+// Unity sends to MonoBehaviours (found by reflection, private ones too), activation and destruction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -198,36 +198,9 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				Coroutines.StopAll(mb);
-				CancelInvoke(mb, null);
 				if (mb.awoken) Send(mb, "OnDestroy");
 			}
 			c.destroyed = true;
-		}
-
-		class Invocation { public MonoBehaviour target; public string method; public float time, repeat; }
-		static readonly List<Invocation> invocations = new List<Invocation>();
-
-		internal static void Invoke(MonoBehaviour target, string method, float time, float repeat)
-		{
-			invocations.Add(new Invocation { target = target, method = method, time = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invocations.Any(i => i.target == (object)target && i.method == method);
-		}
-		internal static void RunInvokes()
-		{
-			foreach (var i in invocations.Where(i => i.time <= Time.time).ToArray())
-			{
-				if (i.target == null) { invocations.Remove(i); continue; }
-				if (i.repeat < 0f) invocations.Remove(i);
-				else i.time += Mathf.Max(i.repeat, 0.0001f);
-				if (i.target.isActiveAndEnabled || i.repeat < 0f) Send(i.target, i.method);
-			}
 		}
 	}
 }

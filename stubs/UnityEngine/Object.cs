@@ -18,7 +18,6 @@ namespace UnityEngine
 			set { if (this is Component c) c.gameObject.objectName = value; else objectName = value; }
 		}
 
-		public int GetInstanceID() { return id; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }

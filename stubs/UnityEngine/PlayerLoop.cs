@@ -20,7 +20,6 @@ namespace UnityEngine
 			foreach (var b in all)
 				if (b.started && b.isActiveAndEnabled) Engine.Send(b, "Update");
 			Update?.Invoke();
-			Engine.RunInvokes();
 			Coroutines.Resume(false);
 			foreach (var b in Engine.behaviours.ToArray())
 				if (b.started && b.isActiveAndEnabled) Engine.Send(b, "LateUpdate");

@@ -22,11 +22,6 @@ namespace UnityEngine
 			get { return (Vector2)localPosition - AnchorReference; }
 			set { var p = value + AnchorReference; localPosition = new Vector3(p.x, p.y, localPosition.z); }
 		}
-		public Vector3 anchoredPosition3D
-		{
-			get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-			set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
-		}
 		public Rect rect
 		{
 			get
@@ -46,23 +41,5 @@ namespace UnityEngine
 			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
 			set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
 		}
-		public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-		{
-			var pr = ParentRect;
-			int i = (int)axis;
-			var s = sizeDelta;
-			s[i] = size - (i == 0 ? pr.width : pr.height) * (anchorMax[i] - anchorMin[i]);
-			sizeDelta = s;
-		}
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			var r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
-
-		public enum Axis { Horizontal, Vertical }
 	}
 }

@@ -7,20 +7,16 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-		internal static float levelLoadTime = 0f;
 
 		internal static void Advance(float unscaled)
 		{
 			frameCount++;
 			unscaledDeltaTime = unscaled;
 			deltaTime = unscaled * timeScale;
-			unscaledTime += unscaled;
 			realtimeSinceStartup += unscaled;
 			time += deltaTime;
 		}

@@ -22,7 +22,7 @@ namespace UnityEngine
 
 	public static class ColorUtility
 	{
-		static readonly (string name, Color color)[] named = { ("red", Color.red), ("cyan", Color.cyan), ("blue", Color.blue), ("darkblue", new Color(0f, 0f, 0.627f)),
+		static readonly (string name, Color color)[] named = { ("red", Color.red), ("cyan", Color.cyan), ("blue", new Color(0f, 0f, 1f)), ("darkblue", new Color(0f, 0f, 0.627f)),
 			("lightblue", new Color(0.678f, 0.847f, 0.902f)), ("purple", new Color(0.502f, 0f, 0.502f)), ("yellow", new Color(1f, 1f, 0f)), ("lime", Color.green),
 			("fuchsia", Color.magenta), ("white", Color.white), ("silver", new Color(0.753f, 0.753f, 0.753f)), ("grey", new Color(0.502f, 0.502f, 0.502f)),
 			("black", Color.black), ("orange", new Color(1f, 0.647f, 0f)), ("brown", new Color(0.647f, 0.165f, 0.165f)), ("maroon", new Color(0.502f, 0f, 0f)),
@@ -48,7 +48,6 @@ namespace UnityEngine
 			return true;
 		}
 		public static string ToHtmlStringRGB(Color color) { Color32 c = color; return string.Format("{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b); }
-		public static string ToHtmlStringRGBA(Color color) { Color32 c = color; return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a); }
 	}
 
 	public static class RectTransformUtility
@@ -59,11 +58,6 @@ namespace UnityEngine
 			var world = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, (rect.position - cam.transform.position).magnitude));
 			localPoint = rect.InverseTransformPoint(world);
 			return true;
-		}
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-		{
-			ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local);
-			return rect.rect.Contains(local);
 		}
 	}
 
@@ -124,17 +118,14 @@ namespace UnityEngine
 		Vector3 t, s;
 		bool set;
 		public static Matrix4x4 identity { get { return new Matrix4x4(); } }
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { var m = new Matrix4x4(); m.SetTRS(pos, q, s); return m; }
 		public void SetTRS(Vector3 pos, Quaternion q, Vector3 scale) { t = pos; r = q; s = scale; set = true; }
 		public Vector3 MultiplyPoint3x4(Vector3 p) { return set ? t + r * Vector3.Scale(s, p) : p; }
-		public Vector3 MultiplyPoint(Vector3 p) { return MultiplyPoint3x4(p); }
 	}
 
 	public static class Graphics
 	{
 		public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
 		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-		public static void Blit(Texture source, RenderTexture dest) { }
 	}
 
 	public static class GL

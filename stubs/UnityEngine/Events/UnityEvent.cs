@@ -7,11 +7,7 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	public abstract class UnityEventBase
-	{
-		public void RemoveAllListeners() { Clear(); }
-		internal abstract void Clear();
-	}
+	public abstract class UnityEventBase { }
 
 	public class UnityEvent : UnityEventBase
 	{
@@ -19,7 +15,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
-		internal override void Clear() { listeners.Clear(); }
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
@@ -28,6 +23,5 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
-		internal override void Clear() { listeners.Clear(); }
 	}
 }

@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.UI's graphics: Graphic, MaskableGraphic, Image, RawImage and Text, which keep their state (colour,
-// sprite, fill, texture, text); Text measures itself with TextGenerator.
-using System.Collections.Generic;
+// sprite, fill, texture, text); a graphic builds its mesh when enabled; Text measures itself with TextGenerator.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -12,41 +11,27 @@ namespace UnityEngine.UI
 		public virtual Texture mainTexture { get { return null; } }
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-		public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a); }
 		public Rect GetPixelAdjustedRect() { return rectTransform.rect; }
-		public virtual void SetAllDirty() { SetVerticesDirty(); }
-		public virtual void SetVerticesDirty() { UpdateGeometry(); }
+		protected override void OnEnable() { UpdateGeometry(); }
 		protected virtual void UpdateGeometry() { OnPopulateMesh(new VertexHelper()); }
 		protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-		public bool maskable { get; set; } = true;
-	}
+	public abstract class MaskableGraphic : Graphic { }
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public enum OriginHorizontal { Left, Right }
-		public enum OriginVertical { Bottom, Top }
 
+		float fill = 1f;
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return overrideSpriteValue ?? sprite; } set { overrideSpriteValue = value; } }
-		Sprite overrideSpriteValue;
 		public Type type { get; set; }
 		public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
 		public int fillOrigin { get; set; }
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
-		float fill = 1f;
-		public bool fillClockwise { get; set; } = true;
-		public bool fillCenter { get; set; } = true;
-		public bool preserveAspect { get; set; }
 		public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
-		public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
 	}
 
 	public class RawImage : MaskableGraphic
@@ -54,28 +39,20 @@ namespace UnityEngine.UI
 		public Texture texture { get; set; }
 		public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public override Texture mainTexture { get { return texture; } }
-		public void SetNativeSize() { if (texture != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
 	}
 
 	public class Text : MaskableGraphic
 	{
 		string value = "";
 		public virtual string text { get { return value; } set { this.value = value ?? ""; } }
-		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; }
 		public TextAnchor alignment { get; set; }
 		public float lineSpacing { get; set; } = 1f;
-		public bool supportRichText { get; set; } = true;
-		public bool resizeTextForBestFit { get; set; }
 		public HorizontalWrapMode horizontalOverflow { get; set; }
-		public VerticalWrapMode verticalOverflow { get; set; }
 
 		public TextGenerationSettings GetGenerationSettings(Vector2 extents)
 		{
-			return new TextGenerationSettings { font = font, color = color, fontSize = fontSize, lineSpacing = lineSpacing, richText = supportRichText, scaleFactor = 1f,
-				fontStyle = fontStyle, textAnchor = alignment, resizeTextForBestFit = resizeTextForBestFit, horizontalOverflow = horizontalOverflow,
-				verticalOverflow = verticalOverflow, generationExtents = extents, pivot = rectTransform.pivot };
+			return new TextGenerationSettings { fontSize = fontSize, lineSpacing = lineSpacing, horizontalOverflow = horizontalOverflow, generationExtents = extents };
 		}
 		public TextGenerator cachedTextGenerator
 		{

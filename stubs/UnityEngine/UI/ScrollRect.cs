@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.UI.ScrollRect: content, viewport and directions; the normalized positions are computed from the
-// content's and viewport's rects and move the content; drags move it by their delta.
+// content's and viewport's rects and move the content; drags and scroll wheels move it by their delta.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -15,13 +15,7 @@ namespace UnityEngine.UI
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
 		public MovementType movementType { get; set; } = MovementType.Elastic;
-		public float elasticity { get; set; } = 0.1f;
-		public bool inertia { get; set; } = true;
-		public float decelerationRate { get; set; } = 0.135f;
-		public float scrollSensitivity { get; set; } = 1f;
 		public Vector2 velocity { get; set; }
-		public Scrollbar horizontalScrollbar { get; set; }
-		public Scrollbar verticalScrollbar { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
 		RectTransform View { get { return viewport != null ? viewport : (RectTransform)transform; } }
@@ -70,24 +64,16 @@ namespace UnityEngine.UI
 			set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
 		}
 
-		public void StopMovement() { velocity = Vector2.zero; }
-
+		void Move(Vector2 delta)
+		{
+			if (content == null || !IsActive()) return;
+			content.anchoredPosition += new Vector2(horizontal ? delta.x : 0f, vertical ? delta.y : 0f);
+			onValueChanged.Invoke(normalizedPosition);
+		}
 		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
 		public virtual void OnBeginDrag(PointerEventData eventData) { }
-		public virtual void OnDrag(PointerEventData eventData)
-		{
-			if (content == null || !IsActive()) return;
-			var d = eventData.delta;
-			content.anchoredPosition += new Vector2(horizontal ? d.x : 0f, vertical ? d.y : 0f);
-			onValueChanged.Invoke(normalizedPosition);
-		}
+		public virtual void OnDrag(PointerEventData eventData) { Move(eventData.delta); }
 		public virtual void OnEndDrag(PointerEventData eventData) { }
-		public virtual void OnScroll(PointerEventData data)
-		{
-			if (content == null || !IsActive()) return;
-			var d = data.scrollDelta * scrollSensitivity;
-			content.anchoredPosition += new Vector2(horizontal ? d.x : 0f, vertical ? -d.y : 0f);
-			onValueChanged.Invoke(normalizedPosition);
-		}
+		public virtual void OnScroll(PointerEventData data) { Move(new Vector2(data.scrollDelta.x, -data.scrollDelta.y)); }
 	}
 }

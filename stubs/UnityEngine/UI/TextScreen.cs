@@ -73,11 +73,7 @@ namespace UnityEngine.UI
 		static bool Blocked(GameObject go)
 		{
 			for (var t = go.transform; t != null; t = t.parent)
-				foreach (var g in t.GetComponents<CanvasGroup>().Where(g => g.enabled))
-				{
-					if (!g.blocksRaycasts) return true;
-					if (g.ignoreParentGroups) return false;
-				}
+				if (t.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.blocksRaycasts)) return true;
 			return false;
 		}
 
@@ -85,20 +81,18 @@ namespace UnityEngine.UI
 		public static bool Click(GameObject target)
 		{
 			if (target == null || !target.activeInHierarchy || Blocked(target)) return false;
-			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, eligibleForClick = true, pointerId = -1 };
+			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
 			data.position = data.pressPosition = RectTransformUtility.WorldToScreenPoint(null, target.transform.position);
 			var chain = new List<GameObject>();
 			for (var t = target.transform; t != null; t = t.parent) chain.Add(t.gameObject);
-			data.pointerEnter = target;
-			foreach (var g in chain) { data.hovered.Add(g); ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler); }
+			foreach (var g in chain) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler);
 			var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
 			var press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? click;
 			data.pointerPress = press;
-			data.rawPointerPress = target;
 			data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
 			if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
 			ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
-			if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target)) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
+			if (press != null && press == click) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
 			data.pointerPress = null;
 			foreach (var g in chain) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerExitHandler);
 			return press != null;
