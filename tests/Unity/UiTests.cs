@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Jallalio;
 using Jallalio.Adv;
+using Jallalio.UI.Touch;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -9,7 +10,8 @@ using Xunit;
 
 namespace Tests.Unity
 {
-	// The game's UI classes on the stand-in: text revealed over frames, a scroll view snapping after a drag, flags kept in PlayerPrefs.
+	// The game's UI classes on the stand-in: text revealed over frames, a scroll view snapping after a drag, touch handlers
+	// reached by a click, flags kept in PlayerPrefs, words read from a Resources folder.
 	[Collection("Unity")]
 	public class UiTests
 	{
@@ -105,6 +107,25 @@ namespace Tests.Unity
 			Resources.GameFolders = folders;
 			Assert.Contains("Label\n  txt \"Hello, world\"\n", TextScreen.Show());
 			Object.DestroyImmediate(go);
+		}
+
+		[Fact]
+		public void AClickReachesTheTouchHandlersOfTheObjectUnlessACanvasGroupBlocksIt()
+		{
+			var root = new GameObject("Popup");
+			var pad = new GameObject("Pad");
+			pad.transform.SetParent(root.transform);
+			pad.AddComponent<TouchHandlerBase>();
+			var log = new StringWriter();
+			var stderr = System.Console.Error;
+			System.Console.SetError(log);
+			bool clicked = TextScreen.Click("Popup/Pad");
+			root.AddComponent<CanvasGroup>().blocksRaycasts = false;
+			bool blocked = !TextScreen.Click("Popup/Pad");
+			System.Console.SetError(stderr);
+			Assert.True(clicked && blocked);
+			Assert.Equal("PointerEnter\nPointerDown\nPointerUp\nPointerExit\n", log.ToString().Replace("\r", ""));
+			Object.DestroyImmediate(root);
 		}
 	}
 }
