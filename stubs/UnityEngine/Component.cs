@@ -45,6 +45,6 @@ namespace UnityEngine
 				if (awoken && gameObject.activeInHierarchy) Engine.EnabledChanged(this, value);
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledFlag && !destroyed && gameObject.activeInHierarchy; } }
+		public bool isActiveAndEnabled { get { return enabledFlag && !destroyed && !gameObject.isAsset && gameObject.activeInHierarchy; } }
 	}
 }
