@@ -82,6 +82,11 @@ namespace UnityEngine
 				if (pair.Key is Component from) Serialization.CopyFields(from, pair.Value, c.Remap, 0);
 			foreach (var g in c.made) g.isAsset = false;
 			if (parent != null) c.root.transform.SetParent(parent, worldPositionStays);
+			else if (original.transform.parent != null)
+			{
+				c.root.transform.position = original.transform.position;
+				c.root.transform.rotation = original.transform.rotation;
+			}
 			Engine.Awaken(c.root);
 			return c;
 		}
