@@ -10,7 +10,6 @@ using Jallalio.Master;
 using System.Collections;
 using Jallalio;
 using Jallalio.Quest.Timeline;
-using Live2D.Cubism.Core;
 using DG.Tweening;
 
 

@@ -1,4 +1,3 @@
-using CriWare;
 using Cysharp.Threading.Tasks;
 using Jallalio.Const;
 using Jallalio.Resource;

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine.Events;
 using UnityEngine;
 using UnityEngine.UI;
-using CriWare;
 using UniRx;
 using Jallalio;
 using Jallalio.Model;

@@ -1,0 +1,30 @@
+// Stands in for CRIWARE ADX2's CriAtomExAcb: the cues of an ACB file. The stand-in's ACB file is a text table,
+// one cue a line: its name, a tab, and its length in milliseconds.
+using System.Collections.Generic;
+using System.IO;
+
+public class CriAtomExAcb
+{
+	readonly Dictionary<string, long> lengths = new Dictionary<string, long>();
+
+	public static CriAtomExAcb LoadAcbFile(string acbPath)
+	{
+		var acb = new CriAtomExAcb();
+		foreach (var line in File.ReadAllLines(acbPath))
+		{
+			var cells = line.Split('\t');
+			if (cells.Length == 2) acb.lengths[cells[0]] = long.Parse(cells[1]);
+		}
+		return acb;
+	}
+
+	public bool Exists(string cueName)
+	{
+		return lengths.ContainsKey(cueName);
+	}
+
+	internal bool TryGetLength(string cueName, out long length)
+	{
+		return lengths.TryGetValue(cueName, out length);
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for spine-csharp's AtlasPage (named by the game's TextureLoader): a texture page of an atlas.
+namespace Spine
+{
+	public class AtlasPage
+	{
+		public string name;
+		public object rendererObject;
+	}
+}
