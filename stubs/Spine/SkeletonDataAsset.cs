@@ -1,0 +1,49 @@
+// Stands in for spine-unity's SkeletonDataAsset: the skeleton data read from its JSON export (skeletonJSON), kept once read.
+using System.IO;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+	public class SkeletonDataAsset : ScriptableObject
+	{
+		public AtlasAssetBase[] atlasAssets = new AtlasAssetBase[0];
+		public float scale = 0.01f;
+		public TextAsset skeletonJSON;
+		public float defaultMix;
+		SkeletonData skeletonData;
+		AnimationStateData stateData;
+
+		void Clear()
+		{
+			skeletonData = null;
+			stateData = null;
+		}
+
+		public SkeletonData GetSkeletonData(bool quiet)
+		{
+			if (skeletonJSON == null)
+			{
+				if (!quiet) Debug.LogError("Skeleton JSON file not set for SkeletonData asset: " + name, this);
+				Clear();
+				return null;
+			}
+			if (skeletonData == null)
+			{
+				skeletonData = new SkeletonJson { Scale = scale }.ReadSkeletonData(new StringReader(skeletonJSON.text));
+				stateData = new AnimationStateData(skeletonData) { DefaultMix = defaultMix };
+			}
+			return skeletonData;
+		}
+
+		public AnimationStateData GetAnimationStateData()
+		{
+			GetSkeletonData(false);
+			return stateData;
+		}
+	}
+
+	public class AtlasAssetBase : ScriptableObject
+	{
+		public Material[] materials = new Material[0];
+	}
+}
