@@ -1,4 +1,5 @@
-// Stands in for spine-unity's SkeletonDataAsset: the skeleton data read from its JSON export (skeletonJSON), kept once read.
+// Stands in for spine-unity's SkeletonDataAsset: the skeleton data read from its JSON export (skeletonJSON), kept once read;
+// a blank asset (absent art, no JSON) gives an empty skeleton.
 using System.IO;
 using UnityEngine;
 
@@ -13,23 +14,11 @@ namespace Spine.Unity
 		SkeletonData skeletonData;
 		AnimationStateData stateData;
 
-		void Clear()
-		{
-			skeletonData = null;
-			stateData = null;
-		}
-
 		public SkeletonData GetSkeletonData(bool quiet)
 		{
-			if (skeletonJSON == null)
-			{
-				if (!quiet) Debug.LogError("Skeleton JSON file not set for SkeletonData asset: " + name, this);
-				Clear();
-				return null;
-			}
 			if (skeletonData == null)
 			{
-				skeletonData = new SkeletonJson { Scale = scale }.ReadSkeletonData(new StringReader(skeletonJSON.text));
+				skeletonData = skeletonJSON == null ? new SkeletonData() : new SkeletonJson { Scale = scale }.ReadSkeletonData(new StringReader(skeletonJSON.text));
 				stateData = new AnimationStateData(skeletonData) { DefaultMix = defaultMix };
 			}
 			return skeletonData;

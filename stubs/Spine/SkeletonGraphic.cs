@@ -67,7 +67,6 @@ namespace Spine.Unity
 			Clear();
 			if (skeletonDataAsset == null) return;
 			var skeletonData = skeletonDataAsset.GetSkeletonData(false);
-			if (skeletonData == null) return;
 			state = new AnimationState(skeletonDataAsset.GetAnimationStateData());
 			skeleton = new Skeleton(skeletonData);
 			if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);

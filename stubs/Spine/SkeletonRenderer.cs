@@ -37,7 +37,6 @@ namespace Spine.Unity
 			ClearState();
 			if (skeletonDataAsset == null) return;
 			var skeletonData = skeletonDataAsset.GetSkeletonData(false);
-			if (skeletonData == null) return;
 			valid = true;
 			skeleton = new Skeleton(skeletonData);
 			if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
