@@ -8,7 +8,6 @@ namespace Spine
 	public class AnimationStateData
 	{
 		public SkeletonData SkeletonData { get; }
-		public float DefaultMix { get; set; }
 		public AnimationStateData(SkeletonData skeletonData) { SkeletonData = skeletonData; }
 	}
 
@@ -50,7 +49,7 @@ namespace Spine
 					current = current.mixingFrom;
 				}
 			}
-			var entry = new TrackEntry(trackIndex, animation, loop, current == null ? 0 : Data.DefaultMix);
+			var entry = new TrackEntry(trackIndex, animation, loop);
 			SetCurrent(trackIndex, entry);
 			Drain();
 			return entry;
@@ -65,7 +64,7 @@ namespace Spine
 		{
 			var last = Expand(trackIndex);
 			while (last != null && last.next != null) last = last.next;
-			var entry = new TrackEntry(trackIndex, animation, loop, last == null ? 0 : Data.DefaultMix);
+			var entry = new TrackEntry(trackIndex, animation, loop);
 			if (last == null)
 			{
 				SetCurrent(trackIndex, entry);
@@ -78,7 +77,7 @@ namespace Spine
 				{
 					float duration = last.AnimationEnd - last.AnimationStart;
 					if (duration != 0)
-						delay += (last.Loop ? duration * (1 + (int)(last.TrackTime / duration)) : Math.Max(duration, last.TrackTime)) - Data.DefaultMix;
+						delay += (last.Loop ? duration * (1 + (int)(last.TrackTime / duration)) : Math.Max(duration, last.TrackTime));
 					else
 						delay = last.TrackTime;
 				}
@@ -263,8 +262,6 @@ namespace Spine
 		public float TimeScale { get; set; } = 1;
 		public float MixDuration { get; set; }
 		public float MixTime { get; set; }
-		public TrackEntry Next { get { return next; } }
-		public bool IsComplete { get { return TrackTime >= AnimationEnd - AnimationStart; } }
 
 		public float AnimationTime
 		{
@@ -276,13 +273,12 @@ namespace Spine
 			}
 		}
 
-		internal TrackEntry(int trackIndex, Animation animation, bool loop, float mixDuration)
+		internal TrackEntry(int trackIndex, Animation animation, bool loop)
 		{
 			TrackIndex = trackIndex;
 			Animation = animation;
 			Loop = loop;
 			AnimationEnd = animation.Duration;
-			MixDuration = mixDuration;
 		}
 
 		internal void OnStart(TrackEntry entry) { Start?.Invoke(entry); }

@@ -4,6 +4,5 @@ namespace Spine
 	public class AtlasPage
 	{
 		public string name;
-		public object rendererObject;
 	}
 }

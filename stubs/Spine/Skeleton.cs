@@ -35,8 +35,6 @@ namespace Spine
 			foreach (var bone in Bones) bone.UpdateWorldTransform();
 		}
 
-		public Bone FindBone(string boneName) { return Bones.Find(b => b.Data.Name == boneName); }
-
 		public void SetSkin(string skinName)
 		{
 			var skin = Data.FindSkin(skinName);

@@ -8,11 +8,9 @@ namespace Spine
 
 	public class SkeletonData
 	{
-		public string Name { get; set; }
 		public ExposedList<BoneData> Bones { get; } = new ExposedList<BoneData>();
 		public ExposedList<SlotData> Slots { get; } = new ExposedList<SlotData>();
 		public ExposedList<Skin> Skins { get; } = new ExposedList<Skin>();
-		public Skin DefaultSkin { get; set; }
 		public ExposedList<EventData> Events { get; } = new ExposedList<EventData>();
 		public ExposedList<Animation> Animations { get; } = new ExposedList<Animation>();
 
@@ -38,12 +36,11 @@ namespace Spine
 
 	public class SlotData
 	{
-		public int Index { get; }
 		public string Name { get; }
 		public BoneData BoneData { get; }
 		public string AttachmentName { get; set; }
 
-		public SlotData(int index, string name, BoneData boneData) { Index = index; Name = name; BoneData = boneData; }
+		public SlotData(string name, BoneData boneData) { Name = name; BoneData = boneData; }
 	}
 
 	public class Skin

@@ -10,7 +10,6 @@ namespace Spine.Unity
 		public AtlasAssetBase[] atlasAssets = new AtlasAssetBase[0];
 		public float scale = 0.01f;
 		public TextAsset skeletonJSON;
-		public float defaultMix;
 		SkeletonData skeletonData;
 		AnimationStateData stateData;
 
@@ -19,7 +18,7 @@ namespace Spine.Unity
 			if (skeletonData == null)
 			{
 				skeletonData = skeletonJSON == null ? new SkeletonData() : new SkeletonJson { Scale = scale }.ReadSkeletonData(new StringReader(skeletonJSON.text));
-				stateData = new AnimationStateData(skeletonData) { DefaultMix = defaultMix };
+				stateData = new AnimationStateData(skeletonData);
 			}
 			return skeletonData;
 		}

@@ -8,12 +8,8 @@ namespace Spine.Unity
 	public class SkeletonGraphic : MaskableGraphic
 	{
 		public SkeletonDataAsset skeletonDataAsset;
-		public string initialSkinName = "default";
 		public string startingAnimation;
 		public bool startingLoop;
-		public float timeScale = 1f;
-		public bool freeze;
-		public bool unscaledTime;
 		protected Skeleton skeleton;
 		protected AnimationState state;
 		Mesh lastMesh;
@@ -40,14 +36,12 @@ namespace Spine.Unity
 
 		public virtual void Update()
 		{
-			if (freeze) return;
-			Update(unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+			Update(Time.deltaTime);
 		}
 
 		public virtual void Update(float deltaTime)
 		{
 			if (!IsValid) return;
-			deltaTime *= timeScale;
 			skeleton.Update(deltaTime);
 			state.Update(deltaTime);
 			state.Apply(skeleton);
@@ -69,7 +63,6 @@ namespace Spine.Unity
 			var skeletonData = skeletonDataAsset.GetSkeletonData(false);
 			state = new AnimationState(skeletonDataAsset.GetAnimationStateData());
 			skeleton = new Skeleton(skeletonData);
-			if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
 			if (!string.IsNullOrEmpty(startingAnimation))
 			{
 				state.SetAnimation(0, startingAnimation, startingLoop);

@@ -23,7 +23,7 @@ namespace Spine
 					});
 			if (root.TryGetProperty("slots", out var slots))
 				foreach (var s in slots.EnumerateArray())
-					data.Slots.Add(new SlotData(data.Slots.Count, s.GetProperty("name").GetString(), data.FindBone(s.GetProperty("bone").GetString()))
+					data.Slots.Add(new SlotData(s.GetProperty("name").GetString(), data.FindBone(s.GetProperty("bone").GetString()))
 					{
 						AttachmentName = s.TryGetProperty("attachment", out var a) ? a.GetString() : null
 					});
@@ -31,7 +31,6 @@ namespace Spine
 			{
 				var names = skins.ValueKind == JsonValueKind.Array ? skins.EnumerateArray().Select(s => s.GetProperty("name").GetString()) : skins.EnumerateObject().Select(s => s.Name);
 				foreach (var name in names) data.Skins.Add(new Skin(name));
-				data.DefaultSkin = data.FindSkin("default");
 			}
 			if (root.TryGetProperty("events", out var events))
 				foreach (var e in events.EnumerateObject())

@@ -7,7 +7,6 @@ namespace Spine.Unity
 	public class SkeletonRenderer : MonoBehaviour
 	{
 		public SkeletonDataAsset skeletonDataAsset;
-		public string initialSkinName;
 		[System.NonSerialized] public bool valid;
 		[System.NonSerialized] public Skeleton skeleton;
 
@@ -39,7 +38,6 @@ namespace Spine.Unity
 			var skeletonData = skeletonDataAsset.GetSkeletonData(false);
 			valid = true;
 			skeleton = new Skeleton(skeletonData);
-			if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
 			skeleton.UpdateWorldTransform();
 		}
 	}

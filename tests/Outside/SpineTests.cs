@@ -72,7 +72,7 @@ namespace Tests.Outside
 			Assert.Equal(new[] { "LoopTime 0.25", "complete win" }, seen);
 			PlayerLoop.RunFrame(0.1f);
 			Assert.Equal("idle", graphic.AnimationState.GetCurrent(0).Animation.Name);
-			Assert.True(win.IsComplete);
+			Assert.True(win.TrackTime >= win.AnimationEnd);
 			Object.DestroyImmediate(go);
 		}
 	}
