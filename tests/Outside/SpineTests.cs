@@ -28,7 +28,7 @@ namespace Tests.Outside
 
 		static SkeletonDataAsset Asset()
 		{
-			var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+			var asset = Resources.Load<SkeletonDataAsset>("AdvUnit/1001/1001_SkeletonData");
 			asset.skeletonJSON = new TextAsset(Json);
 			return asset;
 		}
