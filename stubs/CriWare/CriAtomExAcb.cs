@@ -13,7 +13,7 @@ public class CriAtomExAcb
 		foreach (var line in File.ReadAllLines(acbPath))
 		{
 			var cells = line.Split('\t');
-			if (cells.Length == 2) acb.lengths[cells[0]] = long.Parse(cells[1]);
+			if (cells.Length == 2 && long.TryParse(cells[1], out var length)) acb.lengths[cells[0]] = length;
 		}
 		return acb;
 	}
