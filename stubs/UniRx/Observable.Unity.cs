@@ -1,0 +1,136 @@
+// Stands in for UniRx's Unity side of Observable: frame streams on the stand-in's PlayerLoop (EveryUpdate, TimerFrame, NextFrame,
+// DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, ToYieldInstruction, StartAsCoroutine), ObserveEveryValueChanged.
+using System;
+using System.Collections;
+using System.Threading;
+using UnityEngine;
+using Rx = System.Reactive.Linq.Observable;
+
+namespace UniRx
+{
+	public static partial class Observable
+	{
+		static IObservable<long> EveryFrame(FrameCountType type)
+		{
+			return Rx.Create<long>(observer =>
+			{
+				var count = 0L;
+				Action tick = () => observer.OnNext(count++);
+				if (type == FrameCountType.EndOfFrame) PlayerLoop.LateUpdate += tick;
+				else PlayerLoop.Update += tick;
+				return () =>
+				{
+					if (type == FrameCountType.EndOfFrame) PlayerLoop.LateUpdate -= tick;
+					else PlayerLoop.Update -= tick;
+				};
+			});
+		}
+
+		public static IObservable<long> EveryUpdate() { return EveryFrame(FrameCountType.Update); }
+
+		public static IObservable<long> TimerFrame(int dueTimeFrameCount, FrameCountType frameCountType = FrameCountType.Update)
+		{
+			return Rx.Select(Rx.Take(Rx.Skip(EveryFrame(frameCountType), Math.Max(dueTimeFrameCount, 1) - 1), 1), _ => 0L);
+		}
+
+		public static IObservable<Unit> NextFrame(FrameCountType frameCountType = FrameCountType.Update)
+		{
+			return Rx.Select(TimerFrame(1, frameCountType), _ => Unit.Default);
+		}
+
+		public static IObservable<T> DelayFrame<T>(this IObservable<T> source, int frameCount, FrameCountType frameCountType = FrameCountType.Update)
+		{
+			return Rx.SelectMany(source, x => Rx.Select(TimerFrame(frameCount, frameCountType), _ => x));
+		}
+
+		public static IObservable<T> DelayFrameSubscription<T>(this IObservable<T> source, int frameCount, FrameCountType frameCountType = FrameCountType.Update)
+		{
+			return Rx.SelectMany(TimerFrame(frameCount, frameCountType), _ => source);
+		}
+
+		public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source) { return Rx.ObserveOn(source, Scheduler.MainThread.Rx()); }
+		public static IObservable<T> SubscribeOnMainThread<T>(this IObservable<T> source) { return Rx.SubscribeOn(source, Scheduler.MainThread.Rx()); }
+
+		public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> propertySelector, FrameCountType frameCountType = FrameCountType.Update)
+			where TSource : class
+		{
+			var unityObject = source as UnityEngine.Object;
+			return Rx.Create<TProperty>(observer =>
+			{
+				var previous = propertySelector(source);
+				observer.OnNext(previous);
+				return EveryFrame(frameCountType).Subscribe(_ =>
+				{
+					if (unityObject is object && unityObject == null) { observer.OnCompleted(); return; }
+					var current = propertySelector(source);
+					if (Equals(current, previous)) return;
+					previous = current;
+					observer.OnNext(current);
+				});
+			});
+		}
+
+		public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, IEnumerator> coroutine)
+		{
+			return FromCoroutine<T>((observer, token) => coroutine(observer));
+		}
+
+		public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, CancellationToken, IEnumerator> coroutine)
+		{
+			return Rx.Create<T>(observer =>
+			{
+				var cancel = new CancellationTokenSource();
+				MainThreadDispatcher.StartCoroutine(coroutine(observer, cancel.Token));
+				return cancel.Cancel;
+			});
+		}
+
+		public static ObservableYieldInstruction<T> ToYieldInstruction<T>(this IObservable<T> source, CancellationToken cancel = default(CancellationToken))
+		{
+			return new ObservableYieldInstruction<T>(source, true, cancel);
+		}
+
+		public static Coroutine StartAsCoroutine<T>(this IObservable<T> source, CancellationToken cancel = default(CancellationToken))
+		{
+			return MainThreadDispatcher.StartCoroutine(source.ToYieldInstruction(cancel));
+		}
+	}
+
+	public class ObservableYieldInstruction<T> : IEnumerator
+	{
+		readonly IDisposable subscription;
+		readonly bool reThrowOnError;
+		readonly CancellationToken cancel;
+		bool moveNext = true;
+
+		public ObservableYieldInstruction(IObservable<T> source, bool reThrowOnError, CancellationToken cancel)
+		{
+			this.reThrowOnError = reThrowOnError;
+			this.cancel = cancel;
+			subscription = source.Subscribe(x => Result = x, e => { Error = e; moveNext = false; }, () => moveNext = false);
+		}
+
+		public T Result { get; private set; }
+		public Exception Error { get; private set; }
+		public bool HasError { get { return Error != null; } }
+
+		public object Current { get { return null; } }
+
+		public bool MoveNext()
+		{
+			if (!moveNext)
+			{
+				if (reThrowOnError && HasError) throw Error;
+				return false;
+			}
+			if (cancel.IsCancellationRequested)
+			{
+				subscription.Dispose();
+				return false;
+			}
+			return true;
+		}
+
+		public void Reset() { throw new NotSupportedException(); }
+	}
+}
