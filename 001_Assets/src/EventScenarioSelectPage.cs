@@ -11,7 +11,7 @@ using Jallalio.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using Zenject;
 

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using Spy.Common;
 
 using Jallalio.Networking;

@@ -5,7 +5,7 @@ using System.Linq;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Rendering;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using DG.Tweening;
 using Jallalio.Battle;
 using Jallalio.Master;

@@ -3,7 +3,7 @@ using Jallalio.Quest.Model;
 using Jallalio.Quest.Services;
 using Jallalio.Quest.UI;
 using System;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UniRx.Triggers;
 using UnityEngine;
 

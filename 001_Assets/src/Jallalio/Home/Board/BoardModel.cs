@@ -42,7 +42,7 @@ namespace Jallalio.Home.Board {
                 $"ScriptableObjects/{fileName}");
 
             this.Board = Jallalio.Master.Board.Get(board_id);
-            var unit = Unit.Get(board_id);
+            var unit = Jallalio.Master.Unit.Get(board_id);
             this.CharacterId = unit.character_id;
             this.Name = unit.Name;
             this.Name2 = $"{unit.nickname} {unit.Name}";

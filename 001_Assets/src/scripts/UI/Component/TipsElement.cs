@@ -3,7 +3,7 @@ using Jallalio.Master;
 using Jallalio.Master.Entity;
 using Jallalio.Network.Manager;
 using Jallalio.Proto;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,7 @@ using Jallalio.Master;
 using Jallalio.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using System;
 
 namespace Jallalio.Home.Deck.UI

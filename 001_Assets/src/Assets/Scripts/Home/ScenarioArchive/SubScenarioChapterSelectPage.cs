@@ -2,7 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using Jallalio.Home.QuestSelect.SubQuest.Model;
 using Jallalio.Home.QuestSelect.SubQuest.UI;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using DG.Tweening;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using Jallalio.Home.QuestSelect.SubQuest.Model;
 using Jallalio.Home.QuestSelect.SubQuest.UI;

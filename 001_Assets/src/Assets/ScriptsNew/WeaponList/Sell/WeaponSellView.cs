@@ -1,6 +1,6 @@
 using System;
 using DG.Tweening;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

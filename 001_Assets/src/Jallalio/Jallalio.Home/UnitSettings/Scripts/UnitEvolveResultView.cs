@@ -2,7 +2,7 @@ using System;
 using Jallalio.Home;
 using Jallalio.Master;
 using Jallalio.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,7 +7,7 @@ using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.Networking;
 using Jallalio.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 
 namespace Jallalio.Home.UnitSettings

@@ -4,7 +4,7 @@ using Jallalio.Home;
 using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -9,7 +9,7 @@ using Jallalio.Master;
 using Jallalio.Networking;
 using Jallalio.Quest.Model;
 using Jallalio.Quest.Result;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UniRx.Triggers;
 using UnityEngine;
 using Presenter = Zenject.IInitializable;

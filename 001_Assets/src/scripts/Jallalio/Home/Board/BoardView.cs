@@ -4,7 +4,7 @@ using System.Linq;
 
 using UnityEngine;
 
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UniRx.Triggers;
 using Jallalio.Master;
 

@@ -1,7 +1,7 @@
 using Jallalio.Master;
 using Jallalio.Model;
 using System;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.UI;
 

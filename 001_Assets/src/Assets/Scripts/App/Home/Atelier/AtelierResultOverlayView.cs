@@ -4,7 +4,7 @@ using Jallalio.Home.UnitSettings;
 using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 
 namespace Jallalio.Home

@@ -4,7 +4,7 @@ using System.Linq;
 using Spy.Common;
 using Spy.Gacha.ResponseList.Types;
 using Jallalio.Master;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 
 namespace Jallalio.Home.Gacha.Model

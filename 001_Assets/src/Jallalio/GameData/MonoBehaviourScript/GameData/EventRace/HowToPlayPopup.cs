@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.UI;
 using Jallalio.Master;

@@ -12,7 +12,7 @@ using Jallalio.Home.QuestSelect.SubQuest;
 using Jallalio.Home.Top;
 using System;
 using System.Collections.Generic;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using Zenject;
 using Jallalio.Master;
 using Jallalio.Home.Team;

@@ -5,7 +5,7 @@ using Jallalio.Home.QuestSelect.EventQuest.Model;
 using Jallalio.Home.QuestSelect.EventQuest.UI;
 using Jallalio.Master;
 using Jallalio.Model;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 
 namespace Jallalio.Home.QuestSelect.EventQuest
 {

@@ -9,7 +9,7 @@ using Jallalio.Home.QuestSelect.EventQuest.UI;
 using Jallalio.Master;
 using Jallalio.Networking;
 using Jallalio.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using Zenject;
 using UserQuestProgressHelper = Jallalio.Master.UserQuestProgressHelper;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using Jallalio.Networking;
 using Jallalio.Master;
 using Jallalio.UI;

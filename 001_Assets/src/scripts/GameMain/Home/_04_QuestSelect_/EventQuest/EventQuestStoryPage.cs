@@ -7,7 +7,7 @@ using Jallalio.Home.QuestSelect.EventQuest.UI;
 using Jallalio.Home.QuestSelect.Model;
 using Jallalio.Master;
 using Jallalio.Networking;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using Zenject;
 

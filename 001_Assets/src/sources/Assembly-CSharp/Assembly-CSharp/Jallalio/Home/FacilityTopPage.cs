@@ -5,7 +5,7 @@ using Jallalio.Home;
 using Jallalio.Home.Expedition;
 using Jallalio.Master;
 using Jallalio.Model;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 
 namespace Jallalio.Home
 {

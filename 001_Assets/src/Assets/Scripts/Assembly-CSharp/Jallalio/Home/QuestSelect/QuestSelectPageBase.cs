@@ -2,7 +2,7 @@ namespace Jallalio.Home.QuestSelect {
 using Jallalio.Adv;
 using Jallalio.Master;
 using Jallalio.Networking;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 
 /// <summary>

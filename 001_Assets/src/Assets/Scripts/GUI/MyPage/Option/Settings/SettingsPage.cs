@@ -9,7 +9,7 @@ using Jallalio.Extensions;
 using Jallalio.Home.Common;
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 
 namespace Jallalio.Home.Option.Settings
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using Jallalio.Master;
 using Jallalio.UI;
 

@@ -1,5 +1,5 @@
 using System;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.U2D;
 using Object = UnityEngine.Object;

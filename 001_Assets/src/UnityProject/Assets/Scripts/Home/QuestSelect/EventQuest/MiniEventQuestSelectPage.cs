@@ -7,7 +7,7 @@ using Jallalio.Home.QuestSelect.EventQuest.UI;
 using Jallalio.Master;
 using Jallalio.UI;
 
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 
 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using Jallalio.Master;
 using Jallalio.UI;
 

@@ -3,7 +3,7 @@ using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.UI;
 using System;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.UI;
 

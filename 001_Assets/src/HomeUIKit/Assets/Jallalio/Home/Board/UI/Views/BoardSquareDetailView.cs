@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Jallalio.Master;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 
 namespace Jallalio.Home.Board.UI {
     public class BoardSquareDetailView : MonoBehaviour {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using UniRx;
+using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using Jallalio.Master;
 using Jallalio.Home.QuestSelect.SubQuest.UI;
