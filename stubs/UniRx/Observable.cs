@@ -43,7 +43,6 @@ namespace UniRx
 		public static IObservable<IList<T>> Zip<T>(this IEnumerable<IObservable<T>> sources) { return Rx.Zip(sources); }
 		public static IObservable<R> Zip<L, T, R>(this IObservable<L> left, IObservable<T> right, Func<L, T, R> selector) { return Rx.Zip(left, right, selector); }
 		public static IObservable<IList<T>> CombineLatest<T>(params IObservable<T>[] sources) { return Rx.CombineLatest(sources); }
-		public static IObservable<IList<T>> CombineLatest<T>(this IEnumerable<IObservable<T>> sources) { return Rx.CombineLatest(sources); }
 		public static IObservable<R> CombineLatest<L, T, R>(this IObservable<L> left, IObservable<T> right, Func<L, T, R> selector) { return Rx.CombineLatest(left, right, selector); }
 		public static IObservable<T> Switch<T>(this IObservable<IObservable<T>> sources) { return Rx.Switch(sources); }
 		public static IObservable<T> StartWith<T>(this IObservable<T> source, T value) { return Rx.StartWith(source, value); }
@@ -56,7 +55,6 @@ namespace UniRx
 			return Rx.Concat(Rx.Select(Rx.IgnoreElements(source), _ => Unit.Default), Rx.Return(Unit.Default));
 		}
 		public static IObservable<R> Select<T, R>(this IObservable<T> source, Func<T, R> selector) { return Rx.Select(source, selector); }
-		public static IObservable<R> Select<T, R>(this IObservable<T> source, Func<T, int, R> selector) { return Rx.Select(source, selector); }
 		public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) { return Rx.Where(source, predicate); }
 		public static IObservable<R> SelectMany<T, R>(this IObservable<T> source, Func<T, IObservable<R>> selector) { return Rx.SelectMany(source, selector); }
 		public static IObservable<R> SelectMany<T, R>(this IObservable<T> source, IObservable<R> other) { return Rx.SelectMany(source, other); }
@@ -111,7 +109,6 @@ namespace UniRx
 		public static IObservable<long> Timer(TimeSpan dueTime, IScheduler scheduler) { return Rx.Timer(dueTime, scheduler.Rx()); }
 		public static IObservable<long> Interval(TimeSpan period) { return Rx.Interval(period, Scheduler.MainThread.Rx()); }
 		public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime) { return Rx.Delay(source, dueTime, Scheduler.MainThread.Rx()); }
-		public static IObservable<T> Timeout<T>(this IObservable<T> source, TimeSpan dueTime) { return Rx.Timeout(source, dueTime, Scheduler.MainThread.Rx()); }
 		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
 		{
 			return Rx.Create<T>(observer =>

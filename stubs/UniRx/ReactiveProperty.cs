@@ -58,8 +58,6 @@ namespace UniRx
 			isDisposed = true;
 			publisher.OnCompleted();
 		}
-
-		public override string ToString() { return value == null ? "(null)" : value.ToString(); }
 	}
 
 	[Serializable]

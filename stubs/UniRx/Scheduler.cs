@@ -1,5 +1,6 @@
 // Stands in for UniRx's IScheduler and Scheduler: MainThread (Unity's scaled Time) and MainThreadIgnoreTimeScale (unscaled) are
-// Rx virtual-time schedulers advanced on the stand-in's frame loop, so timers and delays run on the frame thread in Time's order.
+// Rx virtual-time schedulers advanced on the stand-in's frame loop, so timers and delays run on the frame thread in Time's order;
+// work scheduled from another thread (ObserveOnMainThread) waits in their queue for the next frame.
 using System;
 using System.Reactive.Concurrency;
 using UnityEngine;
@@ -9,8 +10,6 @@ namespace UniRx
 	public interface IScheduler
 	{
 		DateTimeOffset Now { get; }
-		IDisposable Schedule(Action action);
-		IDisposable Schedule(TimeSpan dueTime, Action action);
 	}
 
 	public static class Scheduler
@@ -20,15 +19,25 @@ namespace UniRx
 
 		internal static System.Reactive.Concurrency.IScheduler Rx(this IScheduler scheduler) { return ((FrameScheduler)scheduler).rx; }
 
+		sealed class FrameClock : HistoricalScheduler
+		{
+			internal FrameClock(DateTimeOffset start) : base(start) { }
+
+			public override IDisposable ScheduleAbsolute<TState>(TState state, DateTimeOffset dueTime, Func<System.Reactive.Concurrency.IScheduler, TState, IDisposable> action)
+			{
+				lock (this) return base.ScheduleAbsolute(state, dueTime, action);
+			}
+		}
+
 		sealed class FrameScheduler : IScheduler
 		{
-			internal readonly HistoricalScheduler rx;
+			internal readonly FrameClock rx;
 			readonly Func<float> time;
 
 			internal FrameScheduler(Func<float> time)
 			{
 				this.time = time;
-				rx = new HistoricalScheduler(At(time()));
+				rx = new FrameClock(At(time()));
 				PlayerLoop.Update += Advance;
 			}
 
@@ -37,12 +46,10 @@ namespace UniRx
 			void Advance()
 			{
 				var to = At(time());
-				rx.AdvanceTo(to > rx.Clock ? to : rx.Clock.AddTicks(1));
+				lock (rx) rx.AdvanceTo(to > rx.Clock ? to : rx.Clock.AddTicks(1));
 			}
 
 			public DateTimeOffset Now { get { return rx.Now; } }
-			public IDisposable Schedule(Action action) { return rx.Schedule(action); }
-			public IDisposable Schedule(TimeSpan dueTime, Action action) { return rx.Schedule(dueTime, action); }
 		}
 	}
 }

@@ -11,7 +11,6 @@ namespace UniRx
 	{
 		readonly RxSubjects.Subject<T> inner = new RxSubjects.Subject<T>();
 
-		public bool HasObservers { get { return inner.HasObservers; } }
 		public void OnNext(T value) { inner.OnNext(value); }
 		public void OnError(Exception error) { inner.OnError(error); }
 		public void OnCompleted() { inner.OnCompleted(); }

@@ -1,5 +1,6 @@
-// Stands in for the game's own addition to UniRx's Observable (Lerp): a number counted from one value to another over some
-// seconds of the frame loop's Time, one value a frame, ending on the target; a property's Lerp counts to each new value.
+// Stands in for the game's own additions to UniRx's Observable, written from their callers: Lerp, a number counted from one value
+// to another over some seconds of the frame loop's Time (one value a frame, ending on the target; a property's Lerp counts to each
+// new value), and a component's EveryUpdate, the frames while it lives.
 using System;
 using UnityEngine;
 using Rx = System.Reactive.Linq.Observable;
@@ -26,6 +27,11 @@ namespace UniRx
 				var shown = property.Value;
 				return Rx.Switch(Rx.Select(property, to => Rx.Do(Lerp(shown, to, duration), x => shown = x)));
 			});
+		}
+
+		public static IObservable<long> EveryUpdate(this Component component)
+		{
+			return Rx.Create<long>(observer => EveryUpdate().Subscribe(observer).AddTo(component));
 		}
 	}
 }
