@@ -1,5 +1,5 @@
 using Proto.Api.Response;
-using UniRx;
+using System; using UniRx;
 using UnityEngine.SceneManagement;
 
 namespace Jallalio.Networking

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx;
+using System; using UniRx;
 using Jallalio.UI;
 using Jallalio.Model;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UniRx;
+using System; using UniRx;
 
 public class ObservableScrollRect : ScrollRect
 {

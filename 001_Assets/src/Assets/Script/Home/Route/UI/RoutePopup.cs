@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx; using Unit = UniRx.Unit;
+using System; using UniRx; using Unit = UniRx.Unit;
 using Jallalio.Master;
 
 namespace Jallalio.Home.Route.UI {

@@ -1,7 +1,7 @@
 using Jallalio.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UniRx;
+using System; using UniRx;
 
 namespace Jallalio.Home.Route.UI {
 	public class RoutePopupContent : MonoBehaviour {

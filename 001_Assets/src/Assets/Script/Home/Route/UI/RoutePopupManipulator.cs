@@ -3,7 +3,7 @@ using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.UI;
 using UnityEngine;
-using UniRx;
+using System; using UniRx;
 
 namespace Jallalio.Home.Route.UI {
 	public class RoutePopupManipulator {

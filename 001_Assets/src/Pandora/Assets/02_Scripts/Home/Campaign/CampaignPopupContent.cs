@@ -1,5 +1,5 @@
 using Jallalio.UI;
-using UniRx;
+using System; using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 

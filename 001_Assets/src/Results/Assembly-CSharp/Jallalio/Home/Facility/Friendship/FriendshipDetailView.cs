@@ -1,7 +1,7 @@
 using Jallalio.UI;
 using System.Collections.Generic;
 using System.Linq;
-using UniRx;
+using System; using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 

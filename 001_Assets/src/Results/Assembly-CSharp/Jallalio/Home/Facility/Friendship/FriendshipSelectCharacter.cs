@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jallalio.UI;
-using UniRx;
+using System; using UniRx;
 
 namespace Jallalio.Home.Facility.Friendship
 {

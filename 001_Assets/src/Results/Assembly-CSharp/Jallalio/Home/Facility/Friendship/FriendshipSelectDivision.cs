@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Jallalio.UI;
-using UniRx;
+using System; using UniRx;
 using Jallalio.Master;
 using System.Linq;
 

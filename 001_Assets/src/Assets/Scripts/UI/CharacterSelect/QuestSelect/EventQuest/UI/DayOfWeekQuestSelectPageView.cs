@@ -1,6 +1,6 @@
 #pragma warning disable 0108
 using UnityEngine;
-using UniRx;
+using System; using UniRx;
 using Jallalio.Home.QuestSelect.UI;
 using Jallalio.UI;
 
