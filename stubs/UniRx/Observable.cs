@@ -107,6 +107,7 @@ namespace UniRx
 		// time on the frame loop
 		public static IObservable<long> Timer(TimeSpan dueTime) { return Rx.Timer(dueTime, Scheduler.MainThread.Rx()); }
 		public static IObservable<long> Timer(TimeSpan dueTime, IScheduler scheduler) { return Rx.Timer(dueTime, scheduler.Rx()); }
+		public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period) { return Rx.Timer(dueTime, period, Scheduler.MainThread.Rx()); }
 		public static IObservable<long> Interval(TimeSpan period) { return Rx.Interval(period, Scheduler.MainThread.Rx()); }
 		public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime) { return Rx.Delay(source, dueTime, Scheduler.MainThread.Rx()); }
 		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
