@@ -23,5 +23,6 @@ namespace UniRx
 		}
 
 		public static new Coroutine StartCoroutine(IEnumerator routine) { return ((MonoBehaviour)Instance).StartCoroutine(routine); }
+		public static new void StopCoroutine(Coroutine routine) { ((MonoBehaviour)Instance).StopCoroutine(routine); }
 	}
 }

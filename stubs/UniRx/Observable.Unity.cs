@@ -1,5 +1,6 @@
 // Stands in for UniRx's Unity side of Observable: frame streams on the stand-in's PlayerLoop (EveryUpdate, TimerFrame, NextFrame,
-// DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, ToYieldInstruction, StartAsCoroutine), ObserveEveryValueChanged.
+// DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, a coroutine's ToObservable, ToYieldInstruction, StartAsCoroutine),
+// ObserveEveryValueChanged.
 using System;
 using System.Collections;
 using System.Threading;
@@ -83,6 +84,22 @@ namespace UniRx
 				MainThreadDispatcher.StartCoroutine(coroutine(observer, cancel.Token));
 				return cancel.Cancel;
 			});
+		}
+
+		public static IObservable<Unit> ToObservable(this IEnumerator coroutine)
+		{
+			return Rx.Create<Unit>(observer =>
+			{
+				var running = MainThreadDispatcher.StartCoroutine(RunToEnd(coroutine, observer));
+				return () => MainThreadDispatcher.StopCoroutine(running);
+			});
+		}
+
+		static IEnumerator RunToEnd(IEnumerator coroutine, IObserver<Unit> observer)
+		{
+			yield return coroutine;
+			observer.OnNext(Unit.Default);
+			observer.OnCompleted();
 		}
 
 		public static ObservableYieldInstruction<T> ToYieldInstruction<T>(this IObservable<T> source, CancellationToken cancel = default(CancellationToken))

@@ -30,7 +30,6 @@ namespace UniRx
 		public static IObservable<T> Never<T>() { return Rx.Never<T>(); }
 		public static IObservable<T> Throw<T>(Exception error) { return Rx.Throw<T>(error); }
 		public static IObservable<T> Defer<T>(Func<IObservable<T>> observableFactory) { return Rx.Defer(observableFactory); }
-		public static IObservable<T> ToObservable<T>(this IEnumerable<T> source) { return Rx.ToObservable(source); }
 
 		// combining
 		public static IObservable<T> Merge<T>(params IObservable<T>[] sources) { return Rx.Merge(sources); }
@@ -110,14 +109,15 @@ namespace UniRx
 		public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period) { return Rx.Timer(dueTime, period, Scheduler.MainThread.Rx()); }
 		public static IObservable<long> Interval(TimeSpan period) { return Rx.Interval(period, Scheduler.MainThread.Rx()); }
 		public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime) { return Rx.Delay(source, dueTime, Scheduler.MainThread.Rx()); }
-		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
+		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime) { return ThrottleFirst(source, dueTime, Scheduler.MainThread); }
+		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime, IScheduler scheduler)
 		{
 			return Rx.Create<T>(observer =>
 			{
 				var open = DateTimeOffset.MinValue;
 				return source.Subscribe(x =>
 				{
-					var now = Scheduler.MainThread.Now;
+					var now = scheduler.Now;
 					if (now < open) return;
 					open = now + dueTime;
 					observer.OnNext(x);

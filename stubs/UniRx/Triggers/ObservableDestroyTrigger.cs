@@ -1,6 +1,8 @@
-// Stands in for UniRx.Triggers.ObservableDestroyTrigger: disposes what AddTo gave it when its GameObject is destroyed.
+// Stands in for UniRx.Triggers.ObservableDestroyTrigger: disposes what AddTo gave it, and tells OnDestroyAsObservable's
+// subscribers, when its GameObject is destroyed (an object never activated gets no OnDestroy, so it is watched from the frame loop).
 using System;
 using UnityEngine;
+using RxSubjects = System.Reactive.Subjects;
 
 namespace UniRx.Triggers
 {
@@ -8,7 +10,8 @@ namespace UniRx.Triggers
 	public class ObservableDestroyTrigger : MonoBehaviour
 	{
 		readonly CompositeDisposable disposablesOnDestroy = new CompositeDisposable();
-		bool awakeCalled;
+		readonly RxSubjects.Subject<Unit> onDestroy = new RxSubjects.Subject<Unit>();
+		bool awakeCalled, calledDestroy;
 		IDisposable activateMonitor;
 
 		void Awake()
@@ -17,11 +20,17 @@ namespace UniRx.Triggers
 			activateMonitor?.Dispose();
 		}
 
-		void OnDestroy() { disposablesOnDestroy.Dispose(); }
-
-		public void AddDisposableOnDestroy(IDisposable disposable)
+		void OnDestroy()
 		{
-			disposablesOnDestroy.Add(disposable);
+			if (calledDestroy) return;
+			calledDestroy = true;
+			disposablesOnDestroy.Dispose();
+			onDestroy.OnNext(Unit.Default);
+			onDestroy.OnCompleted();
+		}
+
+		void WatchUntilActivated()
+		{
 			if (awakeCalled || activateMonitor != null) return;
 			activateMonitor = Observable.EveryUpdate().Subscribe(_ =>
 			{
@@ -29,6 +38,19 @@ namespace UniRx.Triggers
 				activateMonitor.Dispose();
 				OnDestroy();
 			});
+		}
+
+		public IObservable<Unit> OnDestroyAsObservable()
+		{
+			if (calledDestroy) return Observable.Return(Unit.Default);
+			WatchUntilActivated();
+			return onDestroy;
+		}
+
+		public void AddDisposableOnDestroy(IDisposable disposable)
+		{
+			disposablesOnDestroy.Add(disposable);
+			WatchUntilActivated();
 		}
 	}
 }

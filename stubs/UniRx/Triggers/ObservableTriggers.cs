@@ -1,5 +1,5 @@
-// Stands in for UniRx.Triggers' frame and lifetime triggers (Update, LateUpdate, OnEnable) and the Component extensions
-// that add them: each is a MonoBehaviour that the stand-in's frame loop sends its message to.
+// Stands in for UniRx.Triggers' frame and lifetime triggers (Update, LateUpdate, OnEnable) and the extensions that add them
+// (with a GameObject's OnDestroyAsObservable): each is a MonoBehaviour that the stand-in's frame loop sends its message to.
 using System;
 using UnityEngine;
 using RxSubjects = System.Reactive.Subjects;
@@ -46,5 +46,13 @@ namespace UniRx.Triggers
 		public static IObservable<Unit> UpdateAsObservable(this Component component) { return On<ObservableUpdateTrigger>(component); }
 		public static IObservable<Unit> LateUpdateAsObservable(this Component component) { return On<ObservableLateUpdateTrigger>(component); }
 		public static IObservable<Unit> OnEnableAsObservable(this Component component) { return On<ObservableEnableTrigger>(component); }
+
+		public static IObservable<Unit> OnDestroyAsObservable(this GameObject gameObject)
+		{
+			if (gameObject == null) return Observable.Return(Unit.Default);
+			var trigger = gameObject.GetComponent<ObservableDestroyTrigger>();
+			if (trigger == null) trigger = gameObject.AddComponent<ObservableDestroyTrigger>();
+			return trigger.OnDestroyAsObservable();
+		}
 	}
 }
