@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Jallalio.Quest.Model;
 using Jallalio.UI;
@@ -33,6 +34,37 @@ namespace Tests.UniRx
 			Assert.Equal(new[] { 0, 1, 4 }, seen);
 			Assert.True(completed);
 			Assert.Equal(5, model.ItemDropCount.Value);
+		}
+
+		[Fact]
+		public void UserLvDerivesLevelProgressFromTotalExpThroughItsCombinedProperties()
+		{
+			var rows = new MemoryStream();
+			var w = new BinaryWriter(rows);
+			w.Write(3);
+			foreach (var (lv, exp, stamina) in new[] { (1, 0, 10), (2, 100, 12), (3, 300, 15) }) { w.Write(lv); w.Write(exp); w.Write(stamina); w.Write(""); w.Write(""); }
+			rows.Position = 0;
+			Jallalio.Master.UserLv.LoadAllBinary(new BinaryReader(rows));
+
+			var user = new Jallalio.Model.UserLv();
+			var required = new List<int>();
+			var maxLv = new List<bool>();
+			var completed = false;
+			user.RequiredForNextLvExp.Subscribe(required.Add);
+			user.IsMaxLv.Subscribe(maxLv.Add, () => completed = true);
+
+			user.Update(150);
+			Assert.Equal(2, user.CurrentLv.Value);
+			Assert.Equal(12, user.MaxStamina.Value);
+			Assert.Equal(0.25f, user.CurrentLvExpPercent.Value);
+			Assert.Equal(150, user.RequiredForNextLvExp.Value);
+			user.Update(350);
+			Assert.Equal(1f, user.CurrentLvExpPercent.Value);
+			user.Dispose();
+
+			Assert.Equal(new[] { 0, -150, 150, -50, -350 }, required);
+			Assert.Equal(new[] { false, true }, maxLv);
+			Assert.True(completed);
 		}
 
 		[Fact]
