@@ -119,17 +119,14 @@ namespace UniRx
 		readonly bool reThrowOnError;
 		readonly CancellationToken cancel;
 		bool moveNext = true;
+		Exception error;
 
 		public ObservableYieldInstruction(IObservable<T> source, bool reThrowOnError, CancellationToken cancel)
 		{
 			this.reThrowOnError = reThrowOnError;
 			this.cancel = cancel;
-			subscription = source.Subscribe(x => Result = x, e => { Error = e; moveNext = false; }, () => moveNext = false);
+			subscription = source.Subscribe(_ => { }, e => { error = e; moveNext = false; }, () => moveNext = false);
 		}
-
-		public T Result { get; private set; }
-		public Exception Error { get; private set; }
-		public bool HasError { get { return Error != null; } }
 
 		public object Current { get { return null; } }
 
@@ -137,7 +134,7 @@ namespace UniRx
 		{
 			if (!moveNext)
 			{
-				if (reThrowOnError && HasError) throw Error;
+				if (reThrowOnError && error != null) throw error;
 				return false;
 			}
 			if (cancel.IsCancellationRequested)

@@ -9,7 +9,6 @@ namespace UniRx
 {
 	public interface IConnectableObservable<T> : IObservable<T>
 	{
-		IDisposable Connect();
 	}
 
 	public static partial class Observable
@@ -18,7 +17,6 @@ namespace UniRx
 		{
 			internal readonly System.Reactive.Subjects.IConnectableObservable<T> inner;
 			internal Connectable(System.Reactive.Subjects.IConnectableObservable<T> inner) { this.inner = inner; }
-			public IDisposable Connect() { return inner.Connect(); }
 			public IDisposable Subscribe(IObserver<T> observer) { return inner.Subscribe(observer); }
 		}
 
