@@ -15,7 +15,7 @@ namespace UniRx
 	public static class Scheduler
 	{
 		public static readonly IScheduler MainThread = new FrameScheduler(() => Time.time);
-		public static readonly IScheduler MainThreadIgnoreTimeScale = new FrameScheduler(() => Time.unscaledTime);
+		public static readonly IScheduler MainThreadIgnoreTimeScale = new FrameScheduler(() => Time.realtimeSinceStartup);
 
 		internal static System.Reactive.Concurrency.IScheduler Rx(this IScheduler scheduler) { return ((FrameScheduler)scheduler).rx; }
 

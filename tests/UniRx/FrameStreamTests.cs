@@ -27,14 +27,14 @@ namespace Tests.UniRx
 			var image = Field<Image>(flash, "image");
 			image.gameObject.SetActive(false);
 
-			flash.Play(new[] { 0.25f, 0.55f }, new[] { Color.red, Color.blue });
+			flash.Play(new[] { 0.25f, 0.55f }, new[] { Color.red, Color.cyan });
 			var seen = new List<string>();
 			for (var i = 0; i < 7; i++)
 			{
 				PlayerLoop.RunFrame(0.1f);
-				seen.Add(image.gameObject.activeSelf ? (image.color == Color.red ? "red" : "blue") : "-");
+				seen.Add(image.gameObject.activeSelf ? (image.color == Color.red ? "red" : "cyan") : "-");
 			}
-			Assert.Equal(new[] { "-", "-", "red", "-", "-", "blue", "-" }, seen);
+			Assert.Equal(new[] { "-", "-", "red", "-", "-", "cyan", "-" }, seen);
 
 			flash.Play(0.3f, 2, Color.green);
 			PlayerLoop.RunFrame(0.1f);
