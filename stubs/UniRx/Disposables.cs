@@ -1,7 +1,8 @@
-// Stands in for UniRx's disposables (CompositeDisposable, Disposable), handing on to System.Reactive's.
+// Stands in for UniRx's disposables (CompositeDisposable, CancellationDisposable, Disposable), handing on to System.Reactive's.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading;
 using RxDisposables = System.Reactive.Disposables;
 
 namespace UniRx
@@ -10,6 +11,14 @@ namespace UniRx
 	{
 		public static readonly IDisposable Empty = RxDisposables.Disposable.Empty;
 		public static IDisposable Create(Action disposeAction) { return RxDisposables.Disposable.Create(disposeAction); }
+	}
+
+	public sealed class CancellationDisposable : IDisposable
+	{
+		readonly RxDisposables.CancellationDisposable inner = new RxDisposables.CancellationDisposable();
+
+		public CancellationToken Token { get { return inner.Token; } }
+		public void Dispose() { inner.Dispose(); }
 	}
 
 	public sealed class CompositeDisposable : ICollection<IDisposable>, IDisposable

@@ -80,9 +80,9 @@ namespace UniRx
 		{
 			return Rx.Create<T>(observer =>
 			{
-				var cancel = new CancellationTokenSource();
+				var cancel = new CancellationDisposable();
 				MainThreadDispatcher.StartCoroutine(coroutine(observer, cancel.Token));
-				return cancel.Cancel;
+				return cancel;
 			});
 		}
 
