@@ -22,7 +22,7 @@ namespace UniRx
 			}
 		}
 
-		public static new Coroutine StartCoroutine(IEnumerator routine) { return ((MonoBehaviour)Instance).StartCoroutine(routine); }
-		public static new void StopCoroutine(Coroutine routine) { ((MonoBehaviour)Instance).StopCoroutine(routine); }
+		internal static new Coroutine StartCoroutine(IEnumerator routine) { return ((MonoBehaviour)Instance).StartCoroutine(routine); }
+		internal static new void StopCoroutine(Coroutine routine) { ((MonoBehaviour)Instance).StopCoroutine(routine); }
 	}
 }
