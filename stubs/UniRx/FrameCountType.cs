@@ -4,7 +4,5 @@ namespace UniRx
 	public enum FrameCountType
 	{
 		Update,
-		FixedUpdate,
-		EndOfFrame,
 	}
 }

@@ -1,6 +1,5 @@
 // Stands in for UniRx's Unity side of Observable: frame streams on the stand-in's PlayerLoop (EveryUpdate, TimerFrame, NextFrame,
-// DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, a coroutine's ToObservable, ToYieldInstruction, StartAsCoroutine),
-// ObserveEveryValueChanged.
+// DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, a coroutine's ToObservable, ToYieldInstruction, StartAsCoroutine).
 using System;
 using System.Collections;
 using System.Threading;
@@ -11,27 +10,20 @@ namespace UniRx
 {
 	public static partial class Observable
 	{
-		static IObservable<long> EveryFrame(FrameCountType type)
+		public static IObservable<long> EveryUpdate()
 		{
 			return Rx.Create<long>(observer =>
 			{
 				var count = 0L;
 				Action tick = () => observer.OnNext(count++);
-				if (type == FrameCountType.EndOfFrame) PlayerLoop.LateUpdate += tick;
-				else PlayerLoop.Update += tick;
-				return () =>
-				{
-					if (type == FrameCountType.EndOfFrame) PlayerLoop.LateUpdate -= tick;
-					else PlayerLoop.Update -= tick;
-				};
+				PlayerLoop.Update += tick;
+				return () => PlayerLoop.Update -= tick;
 			});
 		}
 
-		public static IObservable<long> EveryUpdate() { return EveryFrame(FrameCountType.Update); }
-
 		public static IObservable<long> TimerFrame(int dueTimeFrameCount, FrameCountType frameCountType = FrameCountType.Update)
 		{
-			return Rx.Select(Rx.Take(Rx.Skip(EveryFrame(frameCountType), Math.Max(dueTimeFrameCount, 1) - 1), 1), _ => 0L);
+			return Rx.Select(Rx.Take(Rx.Skip(EveryUpdate(), Math.Max(dueTimeFrameCount, 1) - 1), 1), _ => 0L);
 		}
 
 		public static IObservable<Unit> NextFrame(FrameCountType frameCountType = FrameCountType.Update)
@@ -51,25 +43,6 @@ namespace UniRx
 
 		public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source) { return Rx.ObserveOn(source, Scheduler.MainThread.Rx()); }
 		public static IObservable<T> SubscribeOnMainThread<T>(this IObservable<T> source) { return Rx.SubscribeOn(source, Scheduler.MainThread.Rx()); }
-
-		public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> propertySelector, FrameCountType frameCountType = FrameCountType.Update)
-			where TSource : class
-		{
-			var unityObject = source as UnityEngine.Object;
-			return Rx.Create<TProperty>(observer =>
-			{
-				var previous = propertySelector(source);
-				observer.OnNext(previous);
-				return EveryFrame(frameCountType).Subscribe(_ =>
-				{
-					if (unityObject is object && unityObject == null) { observer.OnCompleted(); return; }
-					var current = propertySelector(source);
-					if (Equals(current, previous)) return;
-					previous = current;
-					observer.OnNext(current);
-				});
-			});
-		}
 
 		public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, IEnumerator> coroutine)
 		{

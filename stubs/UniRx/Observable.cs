@@ -32,9 +32,7 @@ namespace UniRx
 		// combining
 		public static IObservable<T> Merge<T>(params IObservable<T>[] sources) { return Rx.Merge(sources); }
 		public static IObservable<T> Merge<T>(this IEnumerable<IObservable<T>> sources) { return Rx.Merge(sources); }
-		public static IObservable<T> Merge<T>(this IObservable<IObservable<T>> sources) { return Rx.Merge(sources); }
 		public static IObservable<T> Merge<T>(this IObservable<T> first, params IObservable<T>[] seconds) { return Rx.Merge(seconds.Prepend(first)); }
-		public static IObservable<T> Concat<T>(params IObservable<T>[] sources) { return Rx.Concat(sources); }
 		public static IObservable<T> Concat<T>(this IObservable<T> first, params IObservable<T>[] seconds) { return Rx.Concat(seconds.Prepend(first)); }
 		public static IObservable<IList<T>> Zip<T>(params IObservable<T>[] sources) { return Rx.Zip(sources); }
 		public static IObservable<IList<T>> Zip<T>(this IEnumerable<IObservable<T>> sources) { return Rx.Zip(sources); }
@@ -55,10 +53,6 @@ namespace UniRx
 		public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) { return Rx.Where(source, predicate); }
 		public static IObservable<R> SelectMany<T, R>(this IObservable<T> source, Func<T, IObservable<R>> selector) { return Rx.SelectMany(source, selector); }
 		public static IObservable<R> SelectMany<T, R>(this IObservable<T> source, IObservable<R> other) { return Rx.SelectMany(source, other); }
-		public static IObservable<R> SelectMany<T, C, R>(this IObservable<T> source, Func<T, IObservable<C>> collectionSelector, Func<T, C, R> resultSelector)
-		{
-			return Rx.SelectMany(source, collectionSelector, resultSelector);
-		}
 		public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source) { return Rx.DistinctUntilChanged(source); }
 		public static IObservable<A> Scan<T, A>(this IObservable<T> source, A seed, Func<A, T, A> accumulator) { return Rx.Scan(source, seed, accumulator); }
 		public static IObservable<Pair<T>> Pairwise<T>(this IObservable<T> source)
@@ -71,7 +65,6 @@ namespace UniRx
 		public static IObservable<T> TakeUntil<T, O>(this IObservable<T> source, IObservable<O> other) { return Rx.TakeUntil(source, other); }
 		public static IObservable<T> Skip<T>(this IObservable<T> source, int count) { return Rx.Skip(source, count); }
 		public static IObservable<T> First<T>(this IObservable<T> source) { return Rx.FirstAsync(source); }
-		public static IObservable<T> First<T>(this IObservable<T> source, Func<T, bool> predicate) { return Rx.FirstAsync(source, predicate); }
 
 		// side effects and errors
 		public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext) { return Rx.Do(source, onNext); }

@@ -18,7 +18,7 @@ namespace UniRx
 		public void Dispose() { inner.Dispose(); }
 	}
 
-	public sealed class ReplaySubject<T> : ISubject<T>, IDisposable
+	public sealed class ReplaySubject<T> : ISubject<T>
 	{
 		readonly RxSubjects.ReplaySubject<T> inner = new RxSubjects.ReplaySubject<T>();
 
@@ -26,6 +26,5 @@ namespace UniRx
 		public void OnError(Exception error) { inner.OnError(error); }
 		public void OnCompleted() { inner.OnCompleted(); }
 		public IDisposable Subscribe(IObserver<T> observer) { return inner.Subscribe(observer); }
-		public void Dispose() { inner.Dispose(); }
 	}
 }

@@ -9,23 +9,16 @@ namespace UniRx.Triggers
 	{
 		public class OnStateInfo
 		{
-			public Animator Animator { get; private set; }
 			public AnimatorStateInfo StateInfo { get; private set; }
-			public int LayerIndex { get; private set; }
 
-			public OnStateInfo(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-			{
-				Animator = animator;
-				StateInfo = stateInfo;
-				LayerIndex = layerIndex;
-			}
+			public OnStateInfo(AnimatorStateInfo stateInfo) { StateInfo = stateInfo; }
 		}
 
 		readonly RxSubjects.Subject<OnStateInfo> onStateEnter = new RxSubjects.Subject<OnStateInfo>();
 		readonly RxSubjects.Subject<OnStateInfo> onStateExit = new RxSubjects.Subject<OnStateInfo>();
 
-		public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { onStateEnter.OnNext(new OnStateInfo(animator, stateInfo, layerIndex)); }
-		public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { onStateExit.OnNext(new OnStateInfo(animator, stateInfo, layerIndex)); }
+		public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { onStateEnter.OnNext(new OnStateInfo(stateInfo)); }
+		public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { onStateExit.OnNext(new OnStateInfo(stateInfo)); }
 
 		public IObservable<OnStateInfo> OnStateEnterAsObservable() { return onStateEnter; }
 		public IObservable<OnStateInfo> OnStateExitAsObservable() { return onStateExit; }
