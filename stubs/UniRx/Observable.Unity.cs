@@ -1,5 +1,6 @@
 // Stands in for UniRx's Unity side of Observable: frame streams on the stand-in's PlayerLoop (EveryUpdate, TimerFrame, NextFrame,
 // DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, a coroutine's ToObservable, ToYieldInstruction, StartAsCoroutine).
+// As UniRx's micro coroutines do, a frame stream whose subscriber throws is logged and stopped.
 using System;
 using System.Collections;
 using System.Threading;
@@ -15,7 +16,12 @@ namespace UniRx
 			return Rx.Create<long>(observer =>
 			{
 				var count = 0L;
-				Action tick = () => observer.OnNext(count++);
+				Action tick = null;
+				tick = () =>
+				{
+					try { observer.OnNext(count++); }
+					catch (Exception e) { PlayerLoop.Update -= tick; Debug.LogException(e); }
+				};
 				PlayerLoop.Update += tick;
 				return () => PlayerLoop.Update -= tick;
 			});

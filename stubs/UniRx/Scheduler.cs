@@ -1,6 +1,7 @@
 // Stands in for UniRx's IScheduler and Scheduler: MainThread (Unity's scaled Time) and MainThreadIgnoreTimeScale (unscaled) are
 // Rx virtual-time schedulers advanced on the stand-in's frame loop, so timers and delays run on the frame thread in Time's order;
-// work scheduled from another thread (ObserveOnMainThread) waits in their queue for the next frame.
+// work scheduled from another thread (ObserveOnMainThread) waits in their queue for the next frame. As UniRx's dispatcher does,
+// an exception thrown by scheduled work is logged and the frame goes on.
 using System;
 using System.Reactive.Concurrency;
 using UnityEngine;
@@ -25,7 +26,12 @@ namespace UniRx
 
 			public override IDisposable ScheduleAbsolute<TState>(TState state, DateTimeOffset dueTime, Func<System.Reactive.Concurrency.IScheduler, TState, IDisposable> action)
 			{
-				lock (this) return base.ScheduleAbsolute(state, dueTime, action);
+				Func<System.Reactive.Concurrency.IScheduler, TState, IDisposable> logged = (self, s) =>
+				{
+					try { return action(self, s); }
+					catch (Exception e) { Debug.LogException(e); return Disposable.Empty; }
+				};
+				lock (this) return base.ScheduleAbsolute(state, dueTime, logged);
 			}
 		}
 
