@@ -75,7 +75,7 @@ namespace GameServer
 		{
 			while (Holding && !stop.IsCancellationRequested)
 				await Task.Delay(10);
-			var path = context.Request.Url.AbsolutePath.TrimStart('/');
+			var path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
 			byte[] reply;
 			int code = 200;
 			if (context.Request.HttpMethod == "POST")
