@@ -1,5 +1,6 @@
 // Stands in for UniRx's Unity side of Observable: frame streams on the stand-in's PlayerLoop (EveryUpdate, TimerFrame, NextFrame,
-// DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, ToYieldInstruction, StartAsCoroutine), ObserveEveryValueChanged.
+// DelayFrame), coroutines on the MainThreadDispatcher (FromCoroutine, a coroutine's ToObservable, ToYieldInstruction, StartAsCoroutine),
+// ObserveEveryValueChanged.
 using System;
 using System.Collections;
 using System.Threading;
@@ -85,6 +86,22 @@ namespace UniRx
 			});
 		}
 
+		public static IObservable<Unit> ToObservable(this IEnumerator coroutine)
+		{
+			return Rx.Create<Unit>(observer =>
+			{
+				var running = MainThreadDispatcher.StartCoroutine(RunToEnd(coroutine, observer));
+				return () => MainThreadDispatcher.StopCoroutine(running);
+			});
+		}
+
+		static IEnumerator RunToEnd(IEnumerator coroutine, IObserver<Unit> observer)
+		{
+			yield return coroutine;
+			observer.OnNext(Unit.Default);
+			observer.OnCompleted();
+		}
+
 		public static ObservableYieldInstruction<T> ToYieldInstruction<T>(this IObservable<T> source, CancellationToken cancel = default(CancellationToken))
 		{
 			return new ObservableYieldInstruction<T>(source, true, cancel);
@@ -102,17 +119,14 @@ namespace UniRx
 		readonly bool reThrowOnError;
 		readonly CancellationToken cancel;
 		bool moveNext = true;
+		Exception error;
 
 		public ObservableYieldInstruction(IObservable<T> source, bool reThrowOnError, CancellationToken cancel)
 		{
 			this.reThrowOnError = reThrowOnError;
 			this.cancel = cancel;
-			subscription = source.Subscribe(x => Result = x, e => { Error = e; moveNext = false; }, () => moveNext = false);
+			subscription = source.Subscribe(_ => { }, e => { error = e; moveNext = false; }, () => moveNext = false);
 		}
-
-		public T Result { get; private set; }
-		public Exception Error { get; private set; }
-		public bool HasError { get { return Error != null; } }
 
 		public object Current { get { return null; } }
 
@@ -120,7 +134,7 @@ namespace UniRx
 		{
 			if (!moveNext)
 			{
-				if (reThrowOnError && HasError) throw Error;
+				if (reThrowOnError && error != null) throw error;
 				return false;
 			}
 			if (cancel.IsCancellationRequested)

@@ -9,7 +9,6 @@ namespace UniRx
 {
 	public interface IConnectableObservable<T> : IObservable<T>
 	{
-		IDisposable Connect();
 	}
 
 	public static partial class Observable
@@ -18,7 +17,6 @@ namespace UniRx
 		{
 			internal readonly System.Reactive.Subjects.IConnectableObservable<T> inner;
 			internal Connectable(System.Reactive.Subjects.IConnectableObservable<T> inner) { this.inner = inner; }
-			public IDisposable Connect() { return inner.Connect(); }
 			public IDisposable Subscribe(IObserver<T> observer) { return inner.Subscribe(observer); }
 		}
 
@@ -30,7 +28,6 @@ namespace UniRx
 		public static IObservable<T> Never<T>() { return Rx.Never<T>(); }
 		public static IObservable<T> Throw<T>(Exception error) { return Rx.Throw<T>(error); }
 		public static IObservable<T> Defer<T>(Func<IObservable<T>> observableFactory) { return Rx.Defer(observableFactory); }
-		public static IObservable<T> ToObservable<T>(this IEnumerable<T> source) { return Rx.ToObservable(source); }
 
 		// combining
 		public static IObservable<T> Merge<T>(params IObservable<T>[] sources) { return Rx.Merge(sources); }
@@ -107,16 +104,18 @@ namespace UniRx
 		// time on the frame loop
 		public static IObservable<long> Timer(TimeSpan dueTime) { return Rx.Timer(dueTime, Scheduler.MainThread.Rx()); }
 		public static IObservable<long> Timer(TimeSpan dueTime, IScheduler scheduler) { return Rx.Timer(dueTime, scheduler.Rx()); }
+		public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period) { return Rx.Timer(dueTime, period, Scheduler.MainThread.Rx()); }
 		public static IObservable<long> Interval(TimeSpan period) { return Rx.Interval(period, Scheduler.MainThread.Rx()); }
 		public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime) { return Rx.Delay(source, dueTime, Scheduler.MainThread.Rx()); }
-		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime)
+		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime) { return ThrottleFirst(source, dueTime, Scheduler.MainThread); }
+		public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime, IScheduler scheduler)
 		{
 			return Rx.Create<T>(observer =>
 			{
 				var open = DateTimeOffset.MinValue;
 				return source.Subscribe(x =>
 				{
-					var now = Scheduler.MainThread.Now;
+					var now = scheduler.Now;
 					if (now < open) return;
 					open = now + dueTime;
 					observer.OnNext(x);
