@@ -73,15 +73,19 @@ namespace GameServer
 
 		async Task Answer(HttpListenerContext context)
 		{
+			var request = context.Request;
+			var path = Uri.UnescapeDataString(request.Url.AbsolutePath).TrimStart('/');
+			var body = new MemoryStream();
+			request.InputStream.CopyTo(body);
+			var uidToken = request.Headers["X-Uid-Token"];
+			lock (requests)
+				requests.Add(new ReceivedRequest(path, Decrypt(body.ToArray()), request.Headers["X-Token"],
+					string.IsNullOrEmpty(uidToken) ? null : DecryptUid(uidToken)));
 			while (Holding && !stop.IsCancellationRequested)
 				await Task.Delay(10);
-			var path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
-			byte[] reply;
-			int code = 200;
-			if (context.Request.HttpMethod == "POST")
-				reply = AnswerApi(path, context.Request);
-			else
-				reply = ReadDataFile(path);
+
+			var reply = request.HttpMethod == "POST" ? AnswerApi(path) : ReadDataFile(path);
+			var code = 200;
 			if (reply == null)
 			{
 				code = 404;
@@ -93,15 +97,8 @@ namespace GameServer
 			context.Response.Close();
 		}
 
-		byte[] AnswerApi(string path, HttpListenerRequest request)
+		byte[] AnswerApi(string path)
 		{
-			var body = new MemoryStream();
-			request.InputStream.CopyTo(body);
-			var uidToken = request.Headers["X-Uid-Token"];
-			lock (requests)
-				requests.Add(new ReceivedRequest(path, Decrypt(body.ToArray()), request.Headers["X-Token"],
-					string.IsNullOrEmpty(uidToken) ? null : DecryptUid(uidToken)));
-
 			var file = Path.Combine(DataFolder, "api", path + ".json");
 			var parts = path.Split('/');
 			var type = parts.Length == 2 && File.Exists(file) ? ResponseType(parts[0], parts[1]) : null;

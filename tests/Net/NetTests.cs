@@ -11,8 +11,8 @@ using Xunit;
 
 namespace Tests.Net
 {
-	// The game's network side as far as it builds: its identity (UID) carried to the server stand-in, and SceneManagerBase's notice
-	// sent to every active scene object through Misc.
+	// The game's network side as far as it builds: web images downloaded from the server stand-in, the game's identity (UID) carried
+	// to it, and SceneManagerBase's notice sent to every active scene object through Misc.
 	[Collection("Unity")]
 	public class NetTests
 	{
@@ -25,6 +25,72 @@ namespace Tests.Net
 		{
 			public int Count;
 			public void OnSceneInitialized() { Count++; }
+		}
+
+		static string DataFolder()
+		{
+			var folder = Path.Combine(Path.GetTempPath(), "jallalio-net-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(folder, "images"));
+			Application.persistentDataPath = Path.Combine(folder, "device");
+			return folder;
+		}
+
+		static void Frames(Func<bool> until, float deltaTime = 0.01f)
+		{
+			for (var i = 0; i < 500 && !until(); i++)
+			{
+				PlayerLoop.RunFrame(deltaTime);
+				System.Threading.Thread.Sleep(2);
+			}
+		}
+
+		// A PNG's signature and IHDR chunk: enough for its size.
+		static byte[] Png(int width, int height)
+		{
+			var bytes = new byte[33];
+			new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(bytes, 0);
+			bytes[18] = (byte)(width >> 8); bytes[19] = (byte)width;
+			bytes[22] = (byte)(height >> 8); bytes[23] = (byte)height;
+			return bytes;
+		}
+
+		[Fact]
+		public void WebImagesComeFromTheImageServerOnceAndMissingOrLateOnesFail()
+		{
+			var data = DataFolder();
+			File.WriteAllBytes(Path.Combine(data, "images", "banner_7.png"), Png(640, 200));
+			using (var server = new Server(data))
+			{
+				server.UseForGame();
+				var holder = new GameObject("Banner");
+				Texture texture = null;
+				WebImageManager.LoadImage("banner_7", holder).Subscribe(t => texture = t);
+				Frames(() => texture != null);
+				Assert.Equal((640, 200), (texture.width, texture.height));
+				Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "images", "banner_7.png")));
+
+				Texture again = null;
+				WebImageManager.LoadImage("banner_7", holder).Subscribe(t => again = t);
+				Frames(() => again != null);
+				Assert.Same(texture, again);
+				Assert.Equal(new[] { "images/banner_7.png" }, server.Requests.Select(r => r.Path));
+
+				Exception missing = null;
+				WebImageManager.LoadImage("banner_8", holder).Subscribe(_ => { }, e => missing = e);
+				Frames(() => missing != null);
+				Assert.IsType<NotFoundException>(missing);
+
+				server.Holding = true;
+				Exception late = null;
+				WebImageManager.LoadImage("banner_9", holder).Subscribe(_ => { }, e => late = e);
+				Frames(() => server.Requests.Count == 3);
+				PlayerLoop.RunFrame(29f);
+				PlayerLoop.RunFrame(0.01f);
+				Assert.Null(late);
+				Frames(() => late != null, 0.5f);
+				Assert.IsType<TimeoutException>(late);
+				UnityEngine.Object.DestroyImmediate(holder);
+			}
 		}
 
 		[Fact]
@@ -51,7 +117,7 @@ namespace Tests.Net
 		[Fact]
 		public void UidIsKeptInPlayerPrefsAndReachesTheServerAsItsHashAndToken()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jallalio-net-" + Guid.NewGuid().ToString("N"));
+			DataFolder();
 			var uid = UID.GetUID();
 			Assert.Equal(uid, UID.GetUID());
 			Assert.Equal(uid, PlayerPrefs.GetString("USER_UID"));
@@ -64,11 +130,7 @@ namespace Tests.Net
 					request.Headers.TryAddWithoutValidation(header.Key, header.Value);
 				var done = false;
 				HTTPRequestUtil.Send(request, 30f, null).Subscribe(_ => done = true);
-				for (var i = 0; i < 500 && !done; i++)
-				{
-					PlayerLoop.RunFrame(0.01f);
-					System.Threading.Thread.Sleep(2);
-				}
+				Frames(() => done);
 				Assert.True(done);
 				Assert.Equal(("regist/check", "t0", uid), (server.Requests[0].Path, server.Requests[0].Token, server.Requests[0].Uid));
 			}
