@@ -45,7 +45,7 @@ namespace DG.Tweening
 				if (mode == RotateMode.Fast) to = from + new Vector3(Turn(from.x, endValue.x), Turn(from.y, endValue.y), Turn(from.z, endValue.z));
 				return 0f;
 			};
-			return new TweenerCore<float>(startup, t => target.localEulerAngles = Vector3.LerpUnclamped(from, to, t), 1f, duration, Mathf.LerpUnclamped, (a, b) => a + b);
+			return new TweenerCore<float>(startup, t => target.localEulerAngles = from + (to - from) * t, 1f, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b);
 		}
 
 		static float Turn(float from, float to)
@@ -72,7 +72,7 @@ namespace DG.Tweening
 					offset = new Vector3(strength.x * Mathf.Cos(angle), strength.y * Mathf.Sin(angle), strength.z * Mathf.Sin(angle)) * fade;
 				}
 				target.position = home + offset;
-			}, 1f, duration, Mathf.LerpUnclamped, (a, b) => a + b).SetEase(Ease.Linear);
+			}, 1f, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b).SetEase(Ease.Linear);
 		}
 
 		public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)

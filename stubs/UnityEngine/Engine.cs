@@ -1,5 +1,5 @@
 // The stand-in's engine core (no Unity counterpart of its own): the live objects, component creation, the messages
-// Unity sends to MonoBehaviours (found by reflection, private ones too), activation, Invoke timers and destruction.
+// Unity sends to MonoBehaviours (found by reflection, private ones too), activation and destruction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +17,27 @@ namespace UnityEngine
 		static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
-		internal static void Register(GameObject go) { objects.Add(go); }
+		static List<GameObject> deferred;
+
+		internal static void Register(GameObject go)
+		{
+			objects.Add(go);
+			if (deferred != null && !go.isAsset) { go.isAsset = true; deferred.Add(go); }
+		}
+
+		// Runs make with the GameObjects it creates held asleep, then wakes them all, roots first, as a loaded scene wakes.
+		internal static T Deferred<T>(Func<T> make)
+		{
+			var outer = deferred;
+			deferred = new List<GameObject>();
+			var made = deferred;
+			T result;
+			try { result = make(); }
+			finally { deferred = outer; }
+			foreach (var g in made) g.isAsset = false;
+			foreach (var g in made.Where(g => g.transform.parent == null || !made.Contains(g.transform.parent.gameObject))) Awaken(g);
+			return result;
+		}
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToArray(); }
 
 		internal static MethodInfo Message(Type type, string name)
@@ -157,7 +177,9 @@ namespace UnityEngine
 				if (go.activeInHierarchy) ActiveChanged(go, false);
 				foreach (var g in all)
 					foreach (var c in g.components.ToArray()) Remove(c);
-				foreach (var g in all) { g.destroyed = true; objects.Remove(g); }
+				foreach (var g in all) g.destroyed = true;
+				objects.RemoveAll(g => g.destroyed);
+				behaviours.RemoveAll(b => b.destroyed);
 				go.transform.parentT?.children.Remove(go.transform);
 				go.transform.parentT = null;
 			}
@@ -166,6 +188,7 @@ namespace UnityEngine
 				if (c is Behaviour b) Deactivate(b);
 				Remove(c);
 				c.gameObject.components.Remove(c);
+				behaviours.RemoveAll(b => b.destroyed);
 			}
 			else obj.destroyed = true;
 		}
@@ -175,37 +198,9 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				Coroutines.StopAll(mb);
-				CancelInvoke(mb, null);
 				if (mb.awoken) Send(mb, "OnDestroy");
-				behaviours.Remove(mb);
 			}
 			c.destroyed = true;
-		}
-
-		class Invocation { public MonoBehaviour target; public string method; public float time, repeat; }
-		static readonly List<Invocation> invocations = new List<Invocation>();
-
-		internal static void Invoke(MonoBehaviour target, string method, float time, float repeat)
-		{
-			invocations.Add(new Invocation { target = target, method = method, time = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invocations.Any(i => i.target == (object)target && i.method == method);
-		}
-		internal static void RunInvokes()
-		{
-			foreach (var i in invocations.Where(i => i.time <= Time.time).ToArray())
-			{
-				if (i.target == null) { invocations.Remove(i); continue; }
-				if (i.repeat < 0f) invocations.Remove(i);
-				else i.time += Mathf.Max(i.repeat, 0.0001f);
-				if (i.target.isActiveAndEnabled || i.repeat < 0f) Send(i.target, i.method);
-			}
 		}
 	}
 }

@@ -13,13 +13,13 @@ namespace UnityEngine
 		public static void RunFrame(float deltaTime)
 		{
 			Time.Advance(deltaTime);
+			SceneManagement.SceneManager.RunPendingLoads();
 			var all = Engine.behaviours.ToArray();
 			foreach (var b in all)
 				if (!b.started && b.isActiveAndEnabled) Engine.Start(b);
 			foreach (var b in all)
 				if (b.started && b.isActiveAndEnabled) Engine.Send(b, "Update");
 			Update?.Invoke();
-			Engine.RunInvokes();
 			Coroutines.Resume(false);
 			foreach (var b in Engine.behaviours.ToArray())
 				if (b.started && b.isActiveAndEnabled) Engine.Send(b, "LateUpdate");
