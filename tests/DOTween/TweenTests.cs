@@ -2,6 +2,8 @@ using System.Reflection;
 using Jallalio.TweenComponents;
 using Jallalio.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.DOTween
@@ -83,6 +85,31 @@ namespace Tests.DOTween
 			Object.Destroy(go);
 			Frames(1, 0.25f);
 			Assert.True(go == null);
+		}
+
+		[Fact]
+		public void ResourceIconButtonDarkensEveryGraphicWhilePressedAndBrightensThemOnRelease()
+		{
+			var go = new GameObject("CoinButton");
+			var icon = new GameObject("Icon", typeof(Image)).GetComponent<Image>();
+			var count = new GameObject("Count", typeof(Text)).GetComponent<Text>();
+			icon.transform.SetParent(go.transform);
+			count.transform.SetParent(go.transform);
+			var button = go.AddComponent<TransitionResourceIconButton>();
+			var pointer = new PointerEventData(null);
+
+			button.OnPointerDown(pointer);
+			Frames(1);
+			Assert.Equal(1f - 0.22f * 0.75f, icon.color.r, 3);
+			Frames(1);
+			Assert.Equal(new Color(0.78f, 0.78f, 0.78f, 1f), icon.color);
+			Assert.Equal(new Color(0.78f, 0.78f, 0.78f, 1f), count.color);
+
+			button.OnPointerUp(pointer);
+			Frames(3);
+			Assert.Equal(Color.white, icon.color);
+			Assert.Equal(Color.white, count.color);
+			Object.DestroyImmediate(go);
 		}
 	}
 }
