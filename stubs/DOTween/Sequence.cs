@@ -1,5 +1,5 @@
-// Stands in for DOTween's Sequence: tweens placed on one timeline (Append after the last, Join beside it, Insert at a
-// time) and played together as one tween; a tween put in a sequence is played by it, no longer on its own.
+// Stands in for DOTween's Sequence: tweens placed on one timeline (Append after the last, Join beside it) and played
+// together as one tween; a tween put in a sequence is played by it, no longer on its own.
 using System.Collections.Generic;
 using UnityEngine;
 
