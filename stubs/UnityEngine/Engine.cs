@@ -111,7 +111,7 @@ namespace UnityEngine
 			var list = new List<GameObject>();
 			void Walk(GameObject g)
 			{
-				if (onlyActiveSelf && !g.activeSelf) return;
+				if (onlyActiveSelf && g != go && !g.activeSelf) return;
 				list.Add(g);
 				foreach (var c in g.transform.children.ToArray()) Walk(c.gameObject);
 			}

@@ -63,7 +63,7 @@ namespace Tests.DOTween
 			Assert.Equal(0f, go.transform.localPosition.y, 3);
 			Assert.Equal(5f, go.transform.localPosition.x, 3);
 			Frames(2);
-			tween.enabled = false;
+			go.SetActive(false);
 			var stopped = go.transform.localPosition;
 			Frames(5);
 			Assert.Equal(stopped, go.transform.localPosition);
