@@ -1,6 +1,7 @@
 // Stands in for the game's servers on 127.0.0.1: POST <group>/<action> answers Spy.<Group>.Response<Action> read from
 // <data>/api/<group>/<action>.json (protobuf JSON; status and error message from an optional <action>.status: "CODE message"),
-// in the envelope and encryption that RequestObject reads; GET serves any other file under the data folder (master data, assets, images).
+// in the envelope and encryption that RequestObject reads; GET serves any other file under the data folder (assets, images), and a
+// master data file from its text tables beside it (<file>.txt, encoded by MasterFile).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -138,8 +139,10 @@ namespace GameServer
 		byte[] ReadDataFile(string path)
 		{
 			var file = Path.GetFullPath(Path.Combine(DataFolder, path));
-			if (!file.StartsWith(DataFolder + Path.DirectorySeparatorChar) || !File.Exists(file))
+			if (!file.StartsWith(DataFolder + Path.DirectorySeparatorChar))
 				return null;
+			if (!File.Exists(file))
+				return File.Exists(file + ".txt") ? MasterFile.Encode(File.ReadAllText(file + ".txt")) : null;
 			return File.ReadAllBytes(file);
 		}
 

@@ -1,11 +1,123 @@
-// The start of the game outside Unity: plays the Unity player's part for the game's code.
+// The start of the game outside Unity: plays the Unity player's part for the game's code. It points the game at a server (by
+// default the server stand-in, started in-process), builds each scene from its root classes, runs the frame loop, shows the
+// text screen and reads typed commands: show, click PATH, type PATH TEXT, wait SECONDS, quit.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
 namespace Player
 {
 	public static class Program
 	{
+		const float FrameTime = 1f / 30;
+
+		// Per scene, the classes the code says sit in it: the Zenject context with the scene's installer (woken first),
+		// SceneInitializer, and the scene's SceneManagerBase subclass.
+		static readonly (string scene, string installer, string manager)[] Scenes =
+		{
+			("Title", "Jallalio.Title.TitleInstaller", "Jallalio.Title.TitleManager"),
+			("Download", "Jallalio.Download.DownloadInstaller", "Jallalio.Download.DownloadManager"),
+			("Home", "Jallalio.Home.HomeInstaller", "Jallalio.Home.HomeManager"),
+			("Quest", "Jallalio.Quest.QuestInstaller", "Jallalio.Quest.QuestManager"),
+		};
+
 		public static int Main(string[] args)
 		{
+			string Setting(string name, string variable)
+			{
+				var i = Array.IndexOf(args, "--" + name);
+				return i >= 0 && i + 1 < args.Length ? args[i + 1] : System.Environment.GetEnvironmentVariable(variable);
+			}
+			var commands = Setting("commands", "JALLALIO_COMMANDS");
+			return Run(Setting("server", "JALLALIO_SERVER"), Setting("server-data", "JALLALIO_SERVER_DATA"),
+				Setting("data-path", "JALLALIO_DATA_PATH") ?? Path.Combine(System.Environment.CurrentDirectory, "PlayerData"),
+				Setting("scene", "JALLALIO_SCENE") ?? "Title",
+				(Setting("log", "JALLALIO_LOG") ?? "off") == "on",
+				commands == null ? Console.In : new StreamReader(commands), Console.Out);
+		}
+
+		public static int Run(string server, string serverData, string dataPath, string firstScene, bool log, TextReader input, TextWriter output)
+		{
+			Directory.CreateDirectory(dataPath);
+			Application.persistentDataPath = dataPath;
+			using var stand_in = server == null ? new GameServer.Server(serverData) : null;
+			if (stand_in != null)
+				stand_in.UseForGame();
+			else
+				Jallalio.Environment.GameServerURLRoot = Jallalio.Environment.MasterServerURLRoot = Jallalio.Environment.ImageServerURLRoot = server;
+
+			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
+			SceneManager.SceneTable = Build;
+			SceneManager.LoadScene(firstScene);
+			Frames(1, log);
+			output.Write(TextScreen.Show());
+
+			string line;
+			while ((line = input.ReadLine()) != null)
+			{
+				var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+				if (words.Length == 0 || words[0].StartsWith("#"))
+					continue;
+				switch (words[0])
+				{
+					case "show":
+						output.Write(TextScreen.Show());
+						break;
+					case "click" when words.Length > 1:
+						if (!TextScreen.Click(string.Join(" ", words.Skip(1))))
+							output.WriteLine("nothing to click at " + string.Join(" ", words.Skip(1)));
+						Frames(FrameTime, log);
+						break;
+					case "type" when words.Length > 2:
+						if (!TextScreen.Type(words[1], words[2]))
+							output.WriteLine("nothing to type into at " + words[1]);
+						Frames(FrameTime, log);
+						break;
+					case "wait" when words.Length > 1:
+						Frames(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), log);
+						break;
+					case "quit":
+						return 0;
+					default:
+						output.WriteLine("commands: show, click PATH, type PATH TEXT, wait SECONDS, quit");
+						break;
+				}
+			}
 			return 0;
+		}
+
+		static GameObject[] Build(string name)
+		{
+			var scene = Scenes.FirstOrDefault(s => s.scene == name);
+			if (scene.scene == null)
+				return null;
+			var game = typeof(Jallalio.Environment).Assembly;
+			var context = new GameObject("SceneContext");
+			context.AddComponent<Zenject.SceneContext>();
+			context.AddComponent(game.GetType(scene.installer, true));
+			var initializer = new GameObject("SceneInitializer");
+			initializer.AddComponent(game.GetType("Jallalio.SceneInitializer", true));
+			var manager = new GameObject(name + "Manager");
+			manager.AddComponent(game.GetType(scene.manager, true));
+			return new[] { context, initializer, manager };
+		}
+
+		// Runs frames of FrameTime, paced by the clock as the device's frame rate paces them.
+		static void Frames(float seconds, bool log)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			for (var frame = 1; frame <= Math.Max(1, (int)Math.Round(seconds / FrameTime)); frame++)
+			{
+				PlayerLoop.RunFrame(FrameTime);
+				if (log)
+					Debug.unityLogger.logEnabled = true;
+				var ahead = frame * FrameTime * 1000 - clock.ElapsedMilliseconds;
+				if (ahead > 0)
+					System.Threading.Thread.Sleep((int)ahead);
+			}
 		}
 	}
 }
