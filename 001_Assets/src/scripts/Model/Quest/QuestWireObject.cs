@@ -1,4 +1,4 @@
-using Jallalio.Quest.Actors;
+using static Jallalio.Quest.Actors;
 using UnityEngine;
 
 namespace Jallalio.Quest

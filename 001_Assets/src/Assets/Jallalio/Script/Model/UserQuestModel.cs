@@ -28,9 +28,9 @@ namespace Jallalio
             get { return ClearCount > 0; }
         }
 
-        Quest _mQuest;
+        Master.Quest _mQuest;
 
-        public Quest mQuest
+        public Master.Quest mQuest
         {
             get
             {

@@ -8,6 +8,7 @@ namespace Jallalio
     /// </summary>
     public static class CueName
     {
+        public const string BGM_TOP = "Home";
         /// <summary>
         /// BGMキュー名を取得
         /// </summary>
@@ -134,5 +135,6 @@ namespace Jallalio
         [InfoAttribute(Type=typeof(string)                   , String="AttackOnBigMonster")]Boss2,
         [InfoAttribute(Type=typeof(string)                   , String="Adventure"                   )]ADV6,
         [InfoAttribute(Type=typeof(string)                   , String="")]ADV7,
+        None,
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using Jallalio.UI;
 using Jallalio.Home.Facility.Friendship;
-using Jallalio.Home.QuestSelect.CharacterQuest.UI;
+using Jallalio.Home.QuestSelect.CharacterQuest.UI; using FilterPopup = Jallalio.Home.QuestSelect.CharacterQuest.UI.FilterPopup;
 using Jallalio.Master;
 using UniRx;
 using UnityEngine;

@@ -3,7 +3,7 @@ using Jallalio.UI;
 using Jallalio.Home.Facility.Friendship;
 using UniRx;
 using Jallalio.Home.ContentList.CharacterList;
-using Jallalio.Home.QuestSelect.CharacterQuest.UI;
+using Jallalio.Home.QuestSelect.CharacterQuest.UI; using FilterPopup = Jallalio.Home.QuestSelect.CharacterQuest.UI.FilterPopup;
 using System;
 using UnityEngine;
 

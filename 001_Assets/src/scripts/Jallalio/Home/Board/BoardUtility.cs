@@ -1,6 +1,6 @@
 using Jallalio.Master;
 using Jallalio.Home.Board.UI;
-using Jallalio.Home.Board.UI.StatusIcon;
+using static Jallalio.Home.Board.UI.StatusIcon;
 
 namespace Jallalio.Home.Board
 {

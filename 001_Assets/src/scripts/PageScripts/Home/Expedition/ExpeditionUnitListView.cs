@@ -7,7 +7,7 @@ using DG.Tweening;
 using Jallalio;
 using Jallalio.Status;
 using Jallalio.UI;
-using Jallalio.UI.ScrollGrid;
+using static Jallalio.UI.ScrollGrid;
 using Jallalio.Home.UnitSettings;
 
 namespace Jallalio.Home.Expedition

@@ -11,7 +11,7 @@ namespace Jallalio
         }
  
         public int QuestId { get; private set; }
-        public Quest Quest { get; private set; }
+        public Master.Quest Quest { get; private set; }
         public QuestMission QuestMission1 { get; private set; }
         public QuestMission QuestMission2 { get; private set; }
         public QuestMission QuestMission3 { get; private set; }

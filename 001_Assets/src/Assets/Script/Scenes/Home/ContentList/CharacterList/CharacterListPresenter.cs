@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UniRx;
-using Jallalio.Home.QuestSelect.CharacterQuest.UI;
+using Jallalio.Home.QuestSelect.CharacterQuest.UI; using FilterPopup = Jallalio.Home.QuestSelect.CharacterQuest.UI.FilterPopup;
 using Jallalio.Master;
 using Jallalio.UI;
 using System.Linq;

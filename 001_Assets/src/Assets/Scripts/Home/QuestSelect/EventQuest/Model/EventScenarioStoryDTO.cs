@@ -11,8 +11,8 @@ namespace Jallalio.Home.QuestSelect.EventQuest.Model
         private int _QuestId;
         public int QuestId { get { return _QuestId; } set { _QuestId = value; } }
         
-        private Quest _mQuest;
-        public Quest mQuest
+        private Master.Quest _mQuest;
+        public Master.Quest mQuest
         {
             get
             {

@@ -6,7 +6,7 @@ using Jallalio.UI;
 
 namespace Jallalio.Home.Deck
 {
-	public class DeckSelectPageBase : PageBase, IDisposable
+	public abstract class DeckSelectPageBase : PageBase, IDisposable
 	{
 		public const string DATA_KEY_DECK_NO = "deck_no";
 		public const string DATA_KEY_VIEW_MODE = "team_view_mode";

@@ -16,7 +16,7 @@ using Jallalio.Context;
 using Jallalio.Sound;
 using Jallalio.Ability.Util;
 using Jallalio.Battle;
-using Jallalio.Constants;
+using static Jallalio.Constants;
 using Jallalio.Home;
 using Jallalio.Atlas.Util;
 

@@ -20,8 +20,8 @@ namespace Jallalio.Home.QuestSelect.CharacterQuest.Model {
     public struct CharacterQuestDTO : IQuestDTO {
         public int QuestId { get; set; }
 
-        private Quest _mQuest;
-        public Quest mQuest {
+        private Master.Quest _mQuest;
+        public Master.Quest mQuest {
             get { return _mQuest ?? (_mQuest = Quest.Get(QuestId)); }
         }
         

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UniRx;
 using Jallalio.Home.QuestSelect.CharacterQuest.Model;
-using Jallalio.Home.QuestSelect.CharacterQuest.UI;
+using Jallalio.Home.QuestSelect.CharacterQuest.UI; using FilterPopup = Jallalio.Home.QuestSelect.CharacterQuest.UI.FilterPopup;
 using Jallalio.Master;
 using Jallalio.UI;
 using UnityEngine;

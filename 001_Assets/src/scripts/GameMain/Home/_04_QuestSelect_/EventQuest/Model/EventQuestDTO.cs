@@ -6,7 +6,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.Model
     public struct EventQuestDTO : IQuestDTO
     {
         int _questId;
-        Quest _mQuest;
+        Master.Quest _mQuest;
         EventMapQuest _mEventMapQuest;
         bool _isNew;
         bool _isClear;
@@ -22,7 +22,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.Model
             set { _questId = value; }
         }
 
-        public Quest mQuest
+        public Master.Quest mQuest
         {
             get
             {

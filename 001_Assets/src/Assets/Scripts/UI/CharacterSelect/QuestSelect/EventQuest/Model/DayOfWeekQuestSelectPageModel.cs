@@ -16,10 +16,10 @@ namespace Jallalio.Home.QuestSelect.EventQuest.Model
 
     public class DayOfWeekQuestDTO : IQuestDTO
     {
-        private Quest _mQuest;
+        private Master.Quest _mQuest;
 
         public int QuestId { get; set; }
-        public Quest mQuest
+        public Master.Quest mQuest
         {
             get
             {

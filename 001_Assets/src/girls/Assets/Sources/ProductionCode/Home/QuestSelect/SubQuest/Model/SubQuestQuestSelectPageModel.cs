@@ -25,8 +25,8 @@ namespace Jallalio.Home.QuestSelect.SubQuest.Model
         public int QuestId { get; set; }
 
         public SubquestMission mSubquestMission;
-        Quest _mQuest;
-        public Quest mQuest
+        Master.Quest _mQuest;
+        public Master.Quest mQuest
         {
             get
             {
