@@ -146,7 +146,7 @@ namespace Jallalio
             return DateTime.Compare(now, end_date) < 0 && DateTime.Compare(now, begin_date) > 0;
         }
 
-        public static bool IsInTerm(DateTime begin_date, DateTime end_date)
+        public static bool IsInTerm(this DateTime begin_date, DateTime end_date)
         {
             var now = TimeEx.NowDateTime();
             return IsStart(now, begin_date) && !IsEnd(now, end_date);

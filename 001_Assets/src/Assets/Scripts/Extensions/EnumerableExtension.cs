@@ -48,6 +48,11 @@ namespace Jallalio
             return -1;
         }
 
+        public static IEnumerable<T> AsSafeEnumerable<T>(this IEnumerable<T> source)
+        {
+            return source ?? Enumerable.Empty<T>();
+        }
+
         public static IEnumerable<T> ConcatSafe<T>(this IEnumerable<T> first, IEnumerable<T> second)
         {
             if (first == null)

@@ -21,7 +21,7 @@ namespace Jallalio.Model
         {
             get
             {
-                return ItemRecipeList.ConcatSafe(WeaponRecipeList);
+                return ItemRecipeList.ConcatSafe<RecipeModel>(WeaponRecipeList);
             }
         }
 
