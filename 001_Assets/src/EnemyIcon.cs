@@ -3,7 +3,6 @@ using Cysharp.Threading.Tasks;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using PlayerWeapon = Jallalio.MasterExt.PlayerWeapon;
 
 namespace Jallalio.UI
 {

@@ -5,7 +5,6 @@ using Jallalio.Home.Profile.UI;
 using Jallalio.Networking;
 using Jallalio.Master;
 using Jallalio.Model;
-using Jallalio.Scene;
 using Jallalio.UI;
 using UniRx;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Jallalio.Extension;
 using Jallalio.UI;
 using UnityEngine;
 using UnityEngine.UI;

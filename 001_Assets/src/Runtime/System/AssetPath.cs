@@ -1,6 +1,4 @@
 using UnityEngine;
-using Jallalio.Data;
-using Jallalio.Log;
 
 namespace Jallalio
 {

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UniRx; using Unit = UniRx.Unit;
 using DG.Tweening;
-using Jallalio.Battle;
 using Jallalio.Master;
 using Jallalio.Model;
 

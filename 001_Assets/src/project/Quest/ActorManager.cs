@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System; using UniRx;
-using Jallalio.Battle;
 using Jallalio.Model;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using Jallalio.Master;
 using Jallalio.Quest.Model;
-using Jallalio.Quest.Services;
 using Jallalio.Quest.UI;
 using System;
 using UniRx; using Unit = UniRx.Unit;

@@ -2,7 +2,6 @@ using System;
 using Jallalio.Master;
 using Jallalio.Quest.Model;
 using Jallalio.Quest.UI;
-using Jallalio.Quest.Services;
 using UniRx;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using Jallalio.Networking;
 using Jallalio.UI;
 using Spy.Common;
 using UniRx;
-using Jallalio.Web;
 using UnityEngine;
 
 namespace Jallalio {

@@ -2,7 +2,6 @@ using Jallalio.Master;
 using Jallalio.Networking;
 using Jallalio.UI;
 using UniRx;
-using Jallalio.Web;
 using UnityEngine;
 
 namespace Jallalio {

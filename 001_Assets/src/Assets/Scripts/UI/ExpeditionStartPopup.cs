@@ -5,7 +5,6 @@ using System;
 using UniRx.Triggers;
 using UnityEngine.EventSystems;
 using Jallalio.Model;
-using Jallalio.Storage;
 using Jallalio.UI;
 using DG.Tweening;
 

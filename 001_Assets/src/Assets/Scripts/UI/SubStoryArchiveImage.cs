@@ -1,7 +1,4 @@
 using Cysharp.Threading.Tasks;
-using Jallalio.Const;
-using Jallalio.Resource;
-using Jallalio.UI.Lazyload;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Linq;
 using Jallalio.Home.Gacha.Model;
 using Jallalio.Home.Gacha.UI;
 using Jallalio.UI;
-using Jallalio.UI.Extensions;
 using UniRx;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Jallalio.Model;
-using Jallalio.Extension;
 
 namespace Jallalio.Quest.Pause
 {

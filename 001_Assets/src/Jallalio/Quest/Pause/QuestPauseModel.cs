@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Jallalio.Extension;
 using Jallalio.Master;
 using Jallalio.Model;
 using UniRx;

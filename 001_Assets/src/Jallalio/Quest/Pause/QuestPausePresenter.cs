@@ -2,18 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UniRx;
-using Jallalio.Extension;
 using System.Linq;
 using Jallalio.Quest.Pause.UI;
 using Jallalio.Model;
 using DG.Tweening;
-using Jallalio.Common;
 using Jallalio.Home;
 using Jallalio.UI;
-using Jallalio.Base.Logger;
-using Jallalio.Const;
 using Jallalio.Master;
-using Jallalio.Quest.Battle;
 using Jallalio.Home.Option.Settings;
 
 namespace Jallalio.Quest.Pause

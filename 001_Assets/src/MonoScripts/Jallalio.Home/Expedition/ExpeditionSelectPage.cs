@@ -8,7 +8,6 @@ using Jallalio.UI;
 using Jallalio.Networking;
 using Spy.Common;
 using Jallalio.Model;
-using Jallalio.Repository;
 using Jallalio.Utility;
 using System.Linq;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MasterTable = Jallalio.Master;
 using UniRx;
-using ScenarioArchiveModel = Jallalio.Home.QuestSelect.ScenarioTeahouse.Model;
 using Jallalio.Home.QuestSelect.CharacterQuest.Model;
 using Jallalio.Home.QuestSelect.CharacterQuest.UI;
 

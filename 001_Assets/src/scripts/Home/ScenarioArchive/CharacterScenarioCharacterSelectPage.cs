@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UniRx;
-using ScenarioArchiveModel = Jallalio.Home.QuestSelect.ScenarioTeahouse.Model;
 using MasterTable = Jallalio.Master;
 
 namespace Jallalio.Home.ScenarioArchive

@@ -11,7 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Jallalio.MFB;
 using Zenject;
 using Google.Protobuf;
 using CodeStage.AntiCheat.ObscuredTypes;

@@ -1,5 +1,4 @@
 using Jallalio.Master;
-using Jallalio.Master.Entity;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

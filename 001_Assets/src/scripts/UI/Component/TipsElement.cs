@@ -1,8 +1,5 @@
 using System;
 using Jallalio.Master;
-using Jallalio.Master.Entity;
-using Jallalio.Network.Manager;
-using Jallalio.Proto;
 using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Jallalio.Common;
 using Jallalio.Master;
 using UniRx;
 using UnityEngine;

@@ -1,8 +1,6 @@
-using Jallalio.Engine;
 using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.UI;
-using Jallalio.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Jallalio.Util;
 using UnityEngine;
 
 namespace Jallalio.Adv

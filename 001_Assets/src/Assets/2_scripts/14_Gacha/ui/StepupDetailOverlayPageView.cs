@@ -1,6 +1,5 @@
 using System;
 using Jallalio.UI;
-using Jallalio.UI.Extensions;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

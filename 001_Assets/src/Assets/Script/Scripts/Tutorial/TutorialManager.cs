@@ -10,7 +10,6 @@ using Jallalio.UI;
 using Spy.Tutorial;
 using Jallalio.Quest;
 using Jallalio.Home.Profile;
-using Jallalio.Home.UI.Resident;
 
 namespace Jallalio.Tutorial
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Spy.Common;
 using Jallalio.Master;
-using Jallalio.Tools;
 using UnityEngine;
 
 namespace Jallalio.Model

@@ -1,12 +1,8 @@
 using System;
 using System.Linq;
 using DG.Tweening;
-using Jallalio.Const;
-using Jallalio.Home.Contents.Visual;
-using Jallalio.Home.Scenario;
 using Jallalio.Home.ScenarioArchive.UI;
 using Jallalio.Model;
-using Jallalio.Network;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ namespace Jallalio
 {
     using System;
     using Jallalio.Master;
-    using Jallalio.Common;
 
     /// <summary> リソースIDと個数をペアにして表現するクラス </summary>
     [Serializable]

@@ -4,11 +4,9 @@ using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Jallalio.Error;
 using Jallalio.Model;
 using Jallalio.Master;
 using Jallalio.UI;
-using Jallalio.Home.Battle.Stage.Map;
 using Jallalio.Home.UnitSettings;
 
 namespace Jallalio.Home.WeaponList.Sell

@@ -1,4 +1,3 @@
-using Jallalio.Data.Repository;
 using Jallalio.Master;
 using System;
 using UniRx;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Jallalio.DataStore;
 using Jallalio.Home.PossessionList.UI;
 using UniRx;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UniRx;
 using UnityEngine;
-using Jallalio.Extension;
 
 namespace Jallalio.Quest.Pause.UI
 {

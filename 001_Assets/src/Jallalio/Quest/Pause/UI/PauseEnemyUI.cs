@@ -1,5 +1,4 @@
 using System;
-using Jallalio.Common;
 using Jallalio.UI;
 using UniRx;
 using UnityEngine;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jallalio.Base.Sound;
-using Jallalio.Common;
-using Jallalio.Extension;
 using Jallalio.Home;
 using Jallalio.Home.Achievement.UI;
 using Jallalio.UI;

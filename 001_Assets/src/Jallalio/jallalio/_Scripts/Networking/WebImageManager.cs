@@ -6,7 +6,6 @@ using System.Threading;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
-using Jallalio.Utils;
 
 
 namespace Jallalio.Networking

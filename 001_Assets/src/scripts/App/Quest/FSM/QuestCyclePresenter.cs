@@ -13,7 +13,6 @@ using UnityEngine;
 using UniRx;
 using Jallalio.UI;
 using UniRx.Triggers;
-using Jallalio.Extension;
 
 namespace Jallalio.Quest
 {

@@ -8,7 +8,6 @@ using Jallalio.Home.UnitSettings;
 using Jallalio.Model;
 using Jallalio.Networking;
 using Jallalio.Home.Expedition.UI;
-using Jallalio.Status;
 using UniRx;
 using Jallalio.UI;
 using DateTimeExtensions = Jallalio.DateTimeExtensions;

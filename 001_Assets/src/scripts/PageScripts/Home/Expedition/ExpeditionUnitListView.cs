@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Jallalio;
-using Jallalio.Status;
 using Jallalio.UI;
 using static Jallalio.UI.ScrollGrid;
 using Jallalio.Home.UnitSettings;

@@ -10,7 +10,6 @@ using Jallalio.UI;
 using Jallalio.Home;
 using Jallalio.Quest;
 using Jallalio.Home.Campaign;
-using Jallalio.Unit;
 namespace Jallalio.Home.Atelier
 {
   public class AtelierEntranceView : ViewBase

@@ -7,15 +7,11 @@ using UnityEngine.SceneManagement;
 using DG.Tweening;
 using UniRx;
 using UniRx.Triggers;
-using Jallalio.Battle;
-using Jallalio.Home.Voice;
 using Jallalio.Model;
-using Jallalio.Net;
 using Jallalio.Quest;
 using Jallalio.UI;
 using Jallalio.Home;
 using Jallalio.Home.Atelier;
-using Jallalio.Information;
 namespace Jallalio.Home.Atelier
 {
     public class AtelierTopPage : PageBase, IDisposable

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UniRx;
 using Jallalio.UI;
-using Jallalio.World;
 using Jallalio.Networking;
 
 namespace Jallalio.Home.Profile

@@ -4,13 +4,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using UniRx;
-using Jallalio.Common;
 using Jallalio.Model;
-using Jallalio.World;
 using Jallalio.UI;
 using Jallalio.Home.Profile.UI;
 using Jallalio.Networking;
-using Jallalio.Extensions;
 using Spy;
 
 namespace Jallalio.Home.Profile

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UniRx;
 using Jallalio.Networking;
-using Jallalio.Network;
 using Jallalio.Home.QuestSelect.Model;
 using Jallalio.Home.QuestSelect.EventQuest.UI;
 using Jallalio.Home.QuestSelect.EventQuest.Model;

@@ -1,4 +1,3 @@
-using Jallalio.Util;
 
 namespace Jallalio.Home.LoginBonus
 {

@@ -1,5 +1,4 @@
 using Jallalio.Master;
-using Jallalio.Util;
 
 namespace Jallalio.Home.LoginBonus
 {

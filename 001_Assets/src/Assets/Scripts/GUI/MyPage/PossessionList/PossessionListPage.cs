@@ -4,8 +4,6 @@ using TMPro;
 using Jallalio.Home.Common;
 using Jallalio.Master;
 using Jallalio.Model;
-using Jallalio.Extensions;
-using Jallalio.Home.FreeQuest;
 using Jallalio.Networking;
 using UnityEngine;
 using UnityEngine.UI;

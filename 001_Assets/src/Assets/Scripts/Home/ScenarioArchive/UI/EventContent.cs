@@ -1,6 +1,5 @@
 using System;
 using UniRx; using Unit = UniRx.Unit;
-using Jallalio.Const;
 using Jallalio.Master;
 using Jallalio.UI;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using UniRx;
-using Jallalio.Const;
 using Jallalio.UI;
 using UnityEngine;
 using UnityEngine.UI;

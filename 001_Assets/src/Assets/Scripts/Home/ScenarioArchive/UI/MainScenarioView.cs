@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Jallalio.Const;
 using Jallalio.Model;
-using Jallalio.Resource;
-using Jallalio.Semantic;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

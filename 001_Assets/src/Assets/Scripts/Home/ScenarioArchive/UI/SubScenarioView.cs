@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Jallalio.Model;
-using Jallalio.Resource;
-using Jallalio.Semantic;
 
 namespace Jallalio.Home.ScenarioArchive.UI
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Jallalio.Semantic;
 using Jallalio.UI;
 using UnityEngine;
 

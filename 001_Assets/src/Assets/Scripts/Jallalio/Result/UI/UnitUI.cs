@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Jallalio.Quest.Result.DTO;
-using Jallalio.Quest.Result.Tween;
 using Jallalio.Home.UnitSettings;
 using Jallalio.UI.Parts;
-using Jallalio.UI.Animation;
 
 namespace Jallalio.Quest.Result.UI
 {

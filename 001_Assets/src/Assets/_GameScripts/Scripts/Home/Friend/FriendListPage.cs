@@ -5,7 +5,6 @@ namespace Jallalio.Home
     using Jallalio.Networking;
     using static Jallalio.Networking.API;
     using Jallalio.UI;
-    using Jallalio.Utility.Design;
     using Spy.Friend;
     using System;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Jallalio;
-using Jallalio.Shop;
 using Jallalio.Master;
 
 namespace Jallalio.Home.Shop

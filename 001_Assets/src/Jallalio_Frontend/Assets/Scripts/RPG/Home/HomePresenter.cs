@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using UniRx; using Unit = UniRx.Unit;
 using Zenject;
 using Jallalio.Master;
-using Jallalio.Home.Team;
 using Jallalio.Quest;
 using Jallalio.Home.Atelier;
 

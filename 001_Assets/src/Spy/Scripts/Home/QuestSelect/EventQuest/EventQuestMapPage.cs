@@ -13,7 +13,6 @@ using UniRx; using Unit = UniRx.Unit;
 using UnityEngine;
 using Zenject;
 using UserQuestProgressHelper = Jallalio.UserQuestProgressHelper;
-using Jallalio.Helper;
 using Jallalio.Home;
 using Spy.Eventmap;
 using Spy.Common;

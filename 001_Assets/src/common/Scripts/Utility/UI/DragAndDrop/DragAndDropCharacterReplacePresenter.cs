@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Jallalio.Application;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UniRx;

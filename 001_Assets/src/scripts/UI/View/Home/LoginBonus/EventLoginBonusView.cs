@@ -1,6 +1,5 @@
 using Jallalio.Master;
 using Jallalio.UI;
-using Jallalio.Util;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using Jallalio.Extensions;
 using Jallalio.Home;
 using Jallalio.Home.Expedition;
 using Jallalio.Home.ScenarioArchive;
 using Jallalio.Master;
 using Jallalio.Model;
-using Jallalio.NetAPI;
 using UniRx;
 using UnityEngine;
 

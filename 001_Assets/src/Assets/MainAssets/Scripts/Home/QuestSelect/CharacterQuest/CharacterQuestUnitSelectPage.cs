@@ -7,7 +7,6 @@ using Jallalio.Master;
 using Jallalio.Home.ScenarioArchive;
 using Jallalio.Home.QuestSelect.CharacterQuest.Model;
 using Jallalio.Home.QuestSelect.CharacterQuest.UI;
-using Jallalio.Home.Scenario;
 using UniRx;
 using UnityEngine;
 

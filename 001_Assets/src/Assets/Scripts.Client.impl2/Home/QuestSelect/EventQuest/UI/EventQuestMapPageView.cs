@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using Jallalio.UI;
-using Jallalio.Logic;
 using Jallalio.Home.QuestSelect.Model;
 namespace Jallalio.Home.QuestSelect.EventQuest.UI
 {

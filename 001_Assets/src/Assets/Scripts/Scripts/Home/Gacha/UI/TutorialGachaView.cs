@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using Jallalio.Home.Gacha.Model;
 using Jallalio.Home.Gacha.UI;
 using Jallalio.Adv;
-using Jallalio.node;
 using Jallalio.UI;
 
 namespace Jallalio.Home.Gacha

@@ -1,5 +1,4 @@
 using System;
-using Jallalio.UI.Effect;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

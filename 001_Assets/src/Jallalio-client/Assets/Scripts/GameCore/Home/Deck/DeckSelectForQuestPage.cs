@@ -4,8 +4,6 @@ using Jallalio.Model;
 using System.Linq;
 using System.Collections.Generic;
 using Jallalio.Quest;
-using Jallalio.UI.Egg;
-using Jallalio.Network;
 using UniRx;
 
 namespace Jallalio.Home.Deck

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Jallalio.Util;
 
 namespace Jallalio.Quest.Pause.UI
 {

@@ -7,20 +7,10 @@ using UniRx;
 using UniRx.Async;
 using UnityEngine.UI;
 
-using Jallalio.Castle;
-using Jallalio.Castle.UnitEdit;
 using Jallalio.UI;
-using Jallalio.User;
-using Jallalio.Atlas;
-using Jallalio.Context;
-using Jallalio.Sound;
-using Jallalio.Ability.Util;
-using Jallalio.Battle;
 using static Jallalio.Constants;
 using Jallalio.Home;
-using Jallalio.Atlas.Util;
 
-using Jallalio.Unit;
 using Jallalio.Home.QuestSelect.UI;
 
 namespace Jallalio.Quest.Pause.UI

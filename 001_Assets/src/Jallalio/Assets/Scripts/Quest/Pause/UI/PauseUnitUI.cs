@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UniRx.Async;
-using Jallalio.Castle;
 using Jallalio.UI;
 using Jallalio.Model;
 

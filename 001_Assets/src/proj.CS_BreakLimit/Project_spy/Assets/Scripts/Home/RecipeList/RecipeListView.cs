@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UniRx;
 using Jallalio.Model;
 using Jallalio.UI;
-using Jallalio.Extensions;
 using System.Linq;
 using System;
 

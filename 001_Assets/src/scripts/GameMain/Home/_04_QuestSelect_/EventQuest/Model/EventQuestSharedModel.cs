@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UniRx;
-using Jallalio.Home.QuestSelect.Data;
 using Jallalio.Home.QuestSelect.Model;
 using Jallalio.Master;
 

@@ -1,5 +1,4 @@
 using System;
-using Jallalio.Home.QuestSelect.Data;
 using Jallalio.Master;
 using UnityEngine;
 

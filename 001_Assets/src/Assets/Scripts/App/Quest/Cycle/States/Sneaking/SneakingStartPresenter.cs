@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using DG.Tweening;
-using Jallalio.Extensions;
 using Jallalio.Model;
 using Jallalio.Quest.Model;
 using Jallalio.Quest.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Jallalio.Home.QuestSelect.MainQuest.Model;
-using Jallalio.Sound;
 using Jallalio.UI;
 using UniRx;
 using UnityEngine;

@@ -4,10 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Jallalio.Home.Gacha.Model;
-using Jallalio.UI.Model;
 using Jallalio.UI;
 using UniRx;
-using Jallalio.Core;
 
 namespace Jallalio.Home.Gacha.UI
 {

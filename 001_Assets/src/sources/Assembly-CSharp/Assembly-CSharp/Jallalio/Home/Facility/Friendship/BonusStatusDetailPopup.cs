@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Jallalio.Extensions;
-using Jallalio.Map;
 using Jallalio.Model;
 using Jallalio.UI;
 using UniRx;

@@ -7,8 +7,6 @@ using UnityEngine.UI;
 using Jallalio.Model;
 using Jallalio.Master;
 using Jallalio.UI;
-using Jallalio.Network;
-using Jallalio.Network.Response;
 using Jallalio.Quest;
 
 namespace Jallalio.Home.QuestSelect.UI

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UniRx;
 using Jallalio.UI;
 using Jallalio.Model;
-using Jallalio.Network.Response;
 using Jallalio.Quest;
 
 namespace Jallalio.Home.QuestSelect.UI

@@ -1,7 +1,6 @@
 using Jallalio.Model;
 using Jallalio.Master;
 using UniRx;
-using Jallalio.Network.Response;
 using Jallalio.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using Jallalio.Model;
 using Jallalio.Master;
 using System;
 using UniRx;
-using Jallalio.Network.Response;
 using Jallalio.Quest;
 using Jallalio.UI;
 using System.Collections.Generic;
