@@ -212,7 +212,7 @@ namespace Jallalio
 
             JallalioBillingManager.Create();
 
-            if (LevelManager.Instance.CurrentScene == SceneType.Opening)
+            if (LevelManager.Instance.CurrentScene == LevelManager.SceneType.Opening)
             {
                 //起動シーンのみ決済データの復元
                 JallalioBillingManager.Instance.Restore();

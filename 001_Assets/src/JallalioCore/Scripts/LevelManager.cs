@@ -201,6 +201,7 @@ namespace Jallalio
 			Download,
 			Home,
 			Quest,
+			Opening,
 		}
 	}
 }
