@@ -455,7 +455,7 @@ namespace Jallalio.Home.Top
             {
                 // 誰がしゃべるのか取得
                 StandingUnit speaker = null;
-                if (talkModel.TalkType == TalkModel.TalkTypes.Solo)
+                if (talkModel.TalkType == TalkType.Unit)
                 {
                     if (sentence.speakerId == view.UnitArea.SpineUnitOne.UnitId)
                     {

@@ -13,7 +13,7 @@ namespace Jallalio.Home.UI
         private UnityEngine.UI.Text txtStamina = null;
 
         [SerializeField]
-        private Jallalio.UI.GaugeEx gaugeStamina = null;
+        private Jallalio.GaugeEx gaugeStamina = null;
 
         [SerializeField]
         private Jallalio.UI.ButtonEx btnPlus = null;

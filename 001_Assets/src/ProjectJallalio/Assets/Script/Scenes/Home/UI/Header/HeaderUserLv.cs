@@ -14,7 +14,7 @@ namespace Jallalio.Home.UI
         private UnityEngine.UI.Text txtExp = null;
 
         [SerializeField]
-        private Jallalio.UI.GaugeEx gaugeExp = null;
+        private Jallalio.GaugeEx gaugeExp = null;
 
         public void SetActive(bool active)
         {
