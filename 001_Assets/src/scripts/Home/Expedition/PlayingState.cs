@@ -1,0 +1,14 @@
+namespace Jallalio.Home.Expedition
+{
+    /// <summary>
+    /// 派遣の進行状態
+    /// </summary>
+    public enum PlayingState
+    {
+        Nothing,
+        Idle,
+        Empty,
+        During,
+        WaitReceive,
+    }
+}
