@@ -5,7 +5,7 @@ using UnityEngine;
 using UniRx;
 using Jallalio.UI;
 using Jallalio.Networking;
-using Jallalio.Misc;
+using static Jallalio.Misc;
 using Spy;
 
 namespace Jallalio.Home.Profile

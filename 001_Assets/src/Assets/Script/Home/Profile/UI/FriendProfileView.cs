@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UniRx;
 using Jallalio.UI;
 using Jallalio.Networking;
-using Jallalio.Misc;
+using static Jallalio.Misc;
 
 namespace Jallalio.Home.Profile.UI
 {
