@@ -9,7 +9,7 @@ namespace Jallalio
         /// 所持数
         /// </summary>
         /// <returns></returns>
-        public static string ItemAmountString(int amount)
+        public static string ItemAmountString(this int amount)
         {
             if(amount > 999)
             {

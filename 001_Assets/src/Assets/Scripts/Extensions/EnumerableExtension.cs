@@ -29,6 +29,11 @@ namespace Jallalio
             }
         }
 
+        public static void ForEachWithIncr<T, U>(this IEnumerable<T> source, IEnumerable<U> other, Action<int, U> action)
+        {
+            source.Zip(other, (_, item) => item).ForEachWithIncr(action);
+        }
+
         public static T Find<T>(this IEnumerable<T> source, Predicate<T> match)
         {
             return source.FirstOrDefault(item => match(item));
