@@ -1,4 +1,4 @@
-// Stands in for Unity's asset objects (textures, sprites, materials, shaders, text assets, meshes, ScriptableObject, AssetBundle):
+// Stands in for Unity's asset objects (textures, sprites, materials, shaders, text assets, meshes, ScriptableObject):
 // blank objects that keep what they are given; Texture2D.LoadImage reads the size from PNG or JPEG bytes.
 using System.Collections.Generic;
 using System.Text;
@@ -145,6 +145,4 @@ namespace UnityEngine
 	public class ScriptableObject : Object { }
 
 	public class RuntimeAnimatorController : Object { }
-
-	public class AssetBundle : Object { }
 }
