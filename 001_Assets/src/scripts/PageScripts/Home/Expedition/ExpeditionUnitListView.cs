@@ -5,9 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Jallalio;
-using Jallalio.Status;
 using Jallalio.UI;
-using Jallalio.UI.ScrollGrid;
+using static Jallalio.UI.ScrollGrid;
 using Jallalio.Home.UnitSettings;
 
 namespace Jallalio.Home.Expedition
