@@ -1271,7 +1271,7 @@ public class AdvCommand : IDisposable
             var sequence = DOTween.Sequence()
                 .Append(advView.ObjectsRoot.transform.DOLocalMove(new Vector3((float)camera.move_x, (float)camera.move_y, 0.0f), camera.time))
                 .Join(advView.ObjectsRoot.transform.DOScale(new Vector3(camera.scale_x, camera.scale_y, 0.0f), camera.time))
-                .SetEase(camera.easing);
+                .SetEase((Ease)camera.easing);
             if (camera.wait)
             {
                 modelData.CommandExecutor.Stop();
