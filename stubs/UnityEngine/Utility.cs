@@ -130,6 +130,6 @@ namespace UnityEngine
 
 	public static class GL
 	{
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { }
 	}
 }

@@ -1050,7 +1050,7 @@ public class AdvCommand : IDisposable
                 break;
         }
 
-        advView.Fade.FadeIn(effectData.time, type);
+        advView.Fade.FadeIn(effectData.time, type, null);
 
         if (effectData.wait)
         {
@@ -1076,7 +1076,7 @@ public class AdvCommand : IDisposable
                 type = ScreenFade.FadeType.RightToLeft;
                 break;
         }
-        advView.Fade.FadeOut(effectData.time, type);
+        advView.Fade.FadeOut(effectData.time, type, null);
 
         if (effectData.wait)
         {

@@ -87,7 +87,7 @@ namespace Jallalio.Adv
 		{
 			var name = AssetBundleManagerEx.GetAssetBundleName(GetPath(file));
 			var download = AssetBundleManagerEx.IsNeedDownload(name)
-				? AssetBundleManagerEx.DownloadAssetBundles(new[] { name }).Last().Do(_ => AdvAssetBundleManager.AddAsset(name)).AsUnitObservable()
+				? AssetBundleManagerEx.DownloadAssetBundles(new[] { name }).AsSingleUnitObservable().Do(_ => AdvAssetBundleManager.AddAsset(name))
 				: Observable.ReturnUnit();
 			return download.Select(_ => AssetBundleManagerEx.LocalPathRoot + name);
 		}

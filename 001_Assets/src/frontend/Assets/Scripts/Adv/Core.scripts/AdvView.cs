@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using UniRx;
 using UnityEngine.UI;
 
 namespace Jallalio.Adv

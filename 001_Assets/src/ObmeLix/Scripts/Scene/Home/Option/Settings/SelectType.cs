@@ -1,0 +1,9 @@
+namespace Jallalio.Home.Option.Settings
+{
+    /// <summary>設定項目の選び方</summary>
+    public enum SelectType
+    {
+        Switch,
+        Slider,
+    }
+}

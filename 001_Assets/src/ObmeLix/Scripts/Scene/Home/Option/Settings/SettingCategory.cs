@@ -1,0 +1,12 @@
+namespace Jallalio.Home.Option.Settings
+{
+    /// <summary>設定項目のカテゴリ</summary>
+    public enum SettingCategory
+    {
+        System,
+        Sound,
+        Adv,
+        SpyMission,
+        Notification,
+    }
+}
