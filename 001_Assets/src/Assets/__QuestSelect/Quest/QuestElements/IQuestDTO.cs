@@ -10,6 +10,5 @@ namespace Jallalio.Home.QuestSelect.Model
         bool IsRelease { get; }
         bool IsView { get; }
         string UnreleasedReason { get; }
-        string StoryTitle { get; }
     }
 }

@@ -56,7 +56,7 @@ namespace Jallalio.Home.QuestSelect
             {
                 foreach (var drop in Jallalio.Master.Drop.GetsByDropGroupId(questRank.drop_group_id))
                 {
-                    dropList.Add(new Drop((Jallalio.Quest.ResourceType) drop.resource_type, drop.resource_id));
+                    dropList.Add(new Drop((Jallalio.ResourceType) drop.resource_type, drop.resource_id));
                 }
             }
 
@@ -65,7 +65,7 @@ namespace Jallalio.Home.QuestSelect
             var isQuestCompleted = UserQuestProgressHelper.IsCompleteQuest(questId);
             Rewards = Jallalio.Master.QuestMissionReward.Gets(questId)
                 .OrderByDescending(m => m.resource_type == 6) // バッジ報酬を先にする
-                .Select(m => new Reward((Jallalio.Quest.ResourceType) m.resource_type, m.resource_id, m.amount,
+                .Select(m => new Reward((Jallalio.ResourceType) m.resource_type, m.resource_id, m.amount,
                     isQuestCompleted))
                 .ToList();
         }
@@ -95,11 +95,11 @@ namespace Jallalio.Home.QuestSelect
 
         public class Drop
         {
-            public readonly Jallalio.Quest.ResourceType resourceType;
+            public readonly Jallalio.ResourceType resourceType;
 
             public readonly int id;
 
-            public Drop(Jallalio.Quest.ResourceType resourceType, int id)
+            public Drop(Jallalio.ResourceType resourceType, int id)
             {
                 this.resourceType = resourceType;
                 this.id = id;
@@ -121,7 +121,7 @@ namespace Jallalio.Home.QuestSelect
 
         public class Reward
         {
-            public readonly Jallalio.Quest.ResourceType resourceType;
+            public readonly Jallalio.ResourceType resourceType;
 
             public readonly int id;
 
@@ -129,7 +129,7 @@ namespace Jallalio.Home.QuestSelect
 
             public readonly bool isReceived;
 
-            public Reward(Jallalio.Quest.ResourceType resourceType, int id, int amount, bool isReceived)
+            public Reward(Jallalio.ResourceType resourceType, int id, int amount, bool isReceived)
             {
                 this.resourceType = resourceType;
                 this.id = id;
