@@ -1,6 +1,6 @@
 // The asset bundles: the catalog (MasterServerURLRoot + "assetbundles/catalog.txt", one bundle a line: its name, its size in bytes,
 // the MD5 of its file, and 1 when the game needs it before it starts, tab-separated), the files downloaded to
-// persistentDataPath/assetbundles/<name>, and loads by logical path "Folder/id" (the bundle is the path in lower case, the asset its last part).
+// persistentDataPath/assetbundles/<name>, and loads by logical path "Folder/id" (the bundle is the path in lower case, the asset its last part); 4 downloads run at once, High priority first.
 using System;
 using System.Collections.Generic;
 using System.IO;
