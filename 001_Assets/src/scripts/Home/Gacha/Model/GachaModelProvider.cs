@@ -32,7 +32,7 @@ namespace Jallalio.Home.Gacha.Model
                 var features = responseList.MGachaFeatureList.Where(m1 => m1.GachaId == m.GachaId).ToArray();
                 if (!TimeEx.IsWithInPeriod(m.StartAt, m.EndAt)) continue;
 
-                if (m.GachaType == GachaType.Normal)
+                if ((GachaType)m.GachaType == GachaType.Normal)
                 {
                     var normalDetails = responseList.MGachaNormalDetailList.Where(m1 => m1.GachaId == m.GachaId);
                     var normalOmakes = responseList.MGachaNormalOmakeList.Where(m1 => m1.GachaId == m.GachaId);
@@ -45,7 +45,7 @@ namespace Jallalio.Home.Gacha.Model
                     _normals.Add(new NormalGachaModel(m, features, normalDetails, normalOmakes, tUserGacha, tUserGachaDetails));
                 }
 
-                if (m.GachaType == GachaType.Stepup)
+                if ((GachaType)m.GachaType == GachaType.StepUp)
                 {
                     var stepup = responseList.MGachaStepupList.Where(m1 => m1.GachaId == m.GachaId).FirstOrDefault();
                     var stepupDetails = responseList.MGachaStepupDetailList.Where(m1 => m1.GachaId == m.GachaId);
