@@ -102,7 +102,7 @@ namespace Jallalio.Adv
 
 		private void OnTap()
 		{
-			if (model.IsCommandLock || model.WaitTime > 0)
+			if (model.IsCommandLock || model.WaitTime > 0 || model.IsShowMessageLog.Value)
 			{
 				return;
 			}
