@@ -25,14 +25,14 @@ namespace DG.Tweening
 
 		public static void Complete(this Tween t)
 		{
-			if (!t.active || t.sequenced || t.loops < 0) return;
+			if (t == null || !t.active || t.sequenced || t.loops < 0) return;
 			t.delayElapsed = t.delay;
 			t.Goto(t.duration * t.loops);
 		}
 
 		public static void Kill(this Tween t, bool complete = false)
 		{
-			if (!t.active || t.sequenced) return;
+			if (t == null || !t.active || t.sequenced) return;
 			if (complete) t.Complete();
 			if (t.active) t.Killed();
 		}
