@@ -70,7 +70,7 @@ namespace Jallalio.Home.Route
                 .Where(quest => UserQuestProgressHelper.IsClearQuest(quest.questId));
         }
 
-        public Model.RecipeModel Recipe { get { return LocalUser.Instance.FindRecipe(RecipeId); } }
+        public Jallalio.Model.RecipeModel Recipe { get { return LocalUser.Instance.FindRecipe(RecipeId); } }
 
         public void Dispose()
         {
