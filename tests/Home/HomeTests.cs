@@ -1,13 +1,17 @@
+using System.Linq;
 using System.Reflection;
 using Jallalio;
 using Jallalio.Home.Campaign;
+using Jallalio.Home.Model;
+using Jallalio.Master;
 using UniRx;
 using UnityEngine;
 using Xunit;
 
 namespace Tests.Home
 {
-	// The Home jobs as far as they build: the page router's light page transition (1.9) and the campaign display rule (9.4).
+	// The Home jobs as far as they build: the page router's light page transition (1.9), the home characters' talk (9.2) and the
+	// campaign display rule (9.4).
 	[Collection("Unity")]
 	public class HomeTests
 	{
@@ -55,6 +59,29 @@ namespace Tests.Home
 			Object.Destroy(go);
 			PlayerLoop.RunFrame(0.01f);
 			Assert.Null(PageTransitionLight.Instance);
+		}
+
+		[Fact]
+		public void HomeTalkPlaysAUnitsOneLineOrACharactersSceneInPhraseOrderWithItsFlags()
+		{
+			var solo = new TalkModel(new HomeVoiceUnit(101, 1, "v_101", "smile", "wave", "open", "red", 0, 1));
+			var duet = new TalkModel(new[]
+			{
+				new HomeVoiceCharacter(1, 2, 1, 2, "v_b", "f2", "b2", "e2", "c2", 1, 0, 2),
+				new HomeVoiceCharacter(1, 2, 1, 1, "v_a", "f1", "b1", "e1", "c1", 0, 1, 1),
+			});
+			Assert.Equal(TalkType.Unit, solo.TalkType);
+			var line = Assert.Single(solo.Sentences);
+			Assert.Equal((101, 1, "v_101", "smile", "wave", false, true),
+				(line.speakerId, line.order, line.voice, line.faceAnim, line.bodyAnim, line.isLoop, line.endedToIdle));
+
+			Assert.Equal(TalkType.Character, duet.TalkType);
+			Assert.Equal(new[] { "v_a", "v_b" }, duet.Sentences.Select(s => s.voice));
+			Assert.Equal(new[] { 1, 2 }, duet.Sentences.Select(s => s.speakerId));
+			Assert.Equal(new[] { false, true }, duet.Sentences.Select(s => s.isLoop));
+
+			var group = new UnitTalkGroupModel(101, new[] { solo }, new[] { duet });
+			Assert.Equal(new[] { solo, duet }, group.AllTalkModels);
 		}
 
 		[Fact]
