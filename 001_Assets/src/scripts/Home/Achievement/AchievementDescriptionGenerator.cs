@@ -102,7 +102,7 @@ namespace Jallalio.Home.Achievement
                         return mAchievementConditionDetail.val_5.ToString();
 
                     case Tag_QuestName:
-                        return UserQuestProgressHelper.GetQuestName(Quest.Get(mAchievementConditionDetail.val_1));
+                        return UserQuestProgressHelper.GetQuestName(Master.Quest.Get(mAchievementConditionDetail.val_1));
 
                     case Tag_EnemyName:
                         return Enemy.Get(mAchievementConditionDetail.val_1).name;
@@ -124,7 +124,7 @@ namespace Jallalio.Home.Achievement
                         return Master.Spy.Get(mAchievementConditionDetail.val_1).title;
 
                     case Tag_GachaName:
-                        return Gacha.Get(mAchievementConditionDetail.val_1).name;
+                        return Master.Gacha.Get(mAchievementConditionDetail.val_1).name;
 
                     case Tag_CharacterName:
                         return Master.Character.Get(mAchievementConditionDetail.val_1).name;
