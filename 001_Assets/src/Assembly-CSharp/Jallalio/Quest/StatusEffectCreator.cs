@@ -9,7 +9,6 @@ using Jallalio.Quest.Model;
 using Jallalio.Master;
 using System.Collections;
 using Jallalio;
-using Jallalio.Quest.Timeline;
 using DG.Tweening;
 
 

@@ -3,7 +3,6 @@ using Google.Protobuf;
 using Pb;
 using Jallalio.FSM;
 using Jallalio.Model;
-using Jallalio.Quest.Effect;
 using Jallalio.Quest.Model;
 using Jallalio.Quest.UI;
 using Jallalio.UI;

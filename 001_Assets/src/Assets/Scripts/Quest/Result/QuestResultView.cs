@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Scenario.Data;
 using UniRx;
 using Cysharp.Threading.Tasks;
 

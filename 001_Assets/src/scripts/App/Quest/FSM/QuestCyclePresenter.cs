@@ -7,7 +7,6 @@ using Jallalio.FSM;
 using Jallalio.Quest.Model;
 using Jallalio.Quest.UI;
 using Zenject;
-using OverlayPages = Jallalio.Quest.Model.QuestModel.OverlayPages;
 using Presenter = Zenject.IInitializable;
 using UnityEngine;
 using UniRx;

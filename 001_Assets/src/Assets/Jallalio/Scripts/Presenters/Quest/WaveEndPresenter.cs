@@ -1,7 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using Jallalio.Master;
-using Jallalio.Quest.FSM;
+using Jallalio.FSM;
 using Jallalio.Quest.Model;
 using Jallalio.Quest.UI;
 using System;

@@ -1,4 +1,4 @@
-using Jallalio.Quest.FSM;
+using Jallalio.FSM;
 using Jallalio.Quest.Model;
 using System.Collections;
 using Zenject;

@@ -10,7 +10,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using Debug = Jallalio.QuestCommon.DebugSupport;
 
 namespace Jallalio.Quest
 {

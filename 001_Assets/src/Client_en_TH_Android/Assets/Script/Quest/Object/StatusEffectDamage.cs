@@ -13,7 +13,7 @@ namespace Jallalio.Quest {
             get { return damage; }
         }
 
-        public StatusEffectDamage(Master.Skill skill, EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
+        public StatusEffectDamage(Master.Skill skill, Model.EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
             : base(skill, effect, isSuccess, isCritical, user, target, isApplyEnable, category) {
         }
         public override void Enter() {

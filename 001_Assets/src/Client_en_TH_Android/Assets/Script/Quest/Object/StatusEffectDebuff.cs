@@ -5,7 +5,7 @@ namespace Jallalio.Quest {
     public class StatusEffectDebuff : StatusEffect {
         int debuffValue;
 
-        public StatusEffectDebuff(Master.Skill skill, EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
+        public StatusEffectDebuff(Master.Skill skill, Model.EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
             : base(skill, effect, isSuccess, isCritical, user, target, isApplyEnable, category) {
         }
         public override void Enter() {

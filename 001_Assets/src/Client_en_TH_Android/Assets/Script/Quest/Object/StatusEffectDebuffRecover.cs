@@ -3,7 +3,7 @@ using System.Linq;
 namespace Jallalio.Quest {
     public class StatusEffectDebuffRecover : StatusEffect {
 
-        public StatusEffectDebuffRecover(Master.Skill skill, EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
+        public StatusEffectDebuffRecover(Master.Skill skill, Model.EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
             : base(skill, effect, isSuccess, isCritical, user, target, isApplyEnable, category) {
         }
 

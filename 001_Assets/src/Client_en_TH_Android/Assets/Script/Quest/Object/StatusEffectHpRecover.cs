@@ -4,7 +4,7 @@ namespace Jallalio.Quest {
     public class StatusEffectHpRecover : StatusEffect {
         int recoverValue;
 
-        public StatusEffectHpRecover(Master.Skill skill, EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
+        public StatusEffectHpRecover(Master.Skill skill, Model.EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
             : base(skill, effect, isSuccess, isCritical, user, target, isApplyEnable, category) {
         }
         public override void Enter() {

@@ -5,7 +5,7 @@ namespace Jallalio.Quest {
         int reduceValue;
         int displayValue;
 
-        public StatusEffectHpReduce(Master.Skill skill, EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
+        public StatusEffectHpReduce(Master.Skill skill, Model.EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
             : base(skill, effect, isSuccess, isCritical, user, target, isApplyEnable, category) {
         }
         public override void Enter() {

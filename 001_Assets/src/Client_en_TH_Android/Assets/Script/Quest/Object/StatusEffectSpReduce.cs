@@ -4,7 +4,7 @@ namespace Jallalio.Quest {
     public class StatusEffectSpReduce : StatusEffect {
         int reduceValue;
 
-        public StatusEffectSpReduce(Master.Skill skill, EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
+        public StatusEffectSpReduce(Master.Skill skill, Model.EffectModel effect, bool isSuccess, bool isCritical, Actor user, Actor target, bool isApplyEnable, SkillCategory category)
             : base(skill, effect, isSuccess, isCritical, user, target, isApplyEnable, category) {
         }
         public override void Enter() {

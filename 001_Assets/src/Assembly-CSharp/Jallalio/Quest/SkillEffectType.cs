@@ -1,0 +1,19 @@
+// skill_effect.effect_type values as StatusEffectCreator compares them (the same numbering as EffectType).
+namespace Jallalio.Quest
+{
+    public enum SkillEffectType
+    {
+        Damage = 1,
+        HpRecover = 2,
+        HpReduce = 3,
+        SpRecover = 4,
+        SpReduce = 5,
+        Resurrection = 6,
+        StatusAilment = 7,
+        StatusAilmentRecover = 8,
+        Buff = 9,
+        BuffRecover = 10,
+        Debuff = 11,
+        DebuffRecover = 12,
+    }
+}

@@ -1,0 +1,10 @@
+// What the stamina popup for retrying a quest is shown for.
+namespace Jallalio.UI
+{
+    public enum QuestRetryPopupType
+    {
+        Result,
+        Continue,
+        Failed,
+    }
+}

@@ -1,0 +1,11 @@
+// The pause popup's tabs.
+namespace Jallalio.Quest
+{
+    public enum PauseCategoryType
+    {
+        Members,
+        Enemies,
+        Retire,
+        Settings,
+    }
+}

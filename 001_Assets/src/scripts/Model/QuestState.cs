@@ -1,0 +1,20 @@
+// The Quest scene's states, which the presenters' transitions compare with QuestModel.CurrentState.
+namespace Jallalio.Quest
+{
+    public enum QuestState
+    {
+        ToNextWave,
+        WaveStart,
+        SneakingStart,
+        SneakingSuccess,
+        SneakingFailed,
+        BattleStart,
+        BattleFlow,
+        BattleAction,
+        BattleWin,
+        BranchStart,
+        WaveEnd,
+        QuestClear,
+        Result,
+    }
+}
