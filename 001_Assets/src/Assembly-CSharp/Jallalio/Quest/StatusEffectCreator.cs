@@ -291,7 +291,7 @@ namespace Jallalio.Quest
             // 計算式
             // スキル成功率 + 使用者状態異常増減値(値は属性間ではなく個別) - 対象者状態異常耐性増減値(値は属性間ではなく個別)
 
-            var percentage = effect.SuccessPer;
+            var percentage = (float)effect.SuccessPer;
 
             // 使用者が暗闇の時は攻撃失敗する確率が上がる
             if (effect.EffectType == EffectType.Damage && user != null)

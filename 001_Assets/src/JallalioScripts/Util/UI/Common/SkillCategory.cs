@@ -17,5 +17,6 @@ namespace Jallalio
         EquipSkill			= 7,		///< 装備スキル
         ItemSkill			= 8,		///< アイテムスキル
         GimmickSkill		= 9,		///< ギミックスキル
+        GambitSkill = 10,
     }
 }

@@ -26,13 +26,6 @@ namespace Jallalio.FSM
 
         private readonly List<ITransition> transitions = new List<ITransition>();
 
-        protected FiniteStateMachine Fsm { get; }
-
-        protected State(FiniteStateMachine fsm)
-        {
-            Fsm = fsm;
-        }
-
         public IEnumerable<ITransition> Transitions => transitions;
 
         public State SetTransition(State to, Func<bool> condition)

@@ -18,5 +18,6 @@ namespace Jallalio
 
         Taunt       = 6, // 挑発(敵からの攻撃を自分に集中させる)
         Counter     = 7, // カウンター(敵から攻撃された時にやり返す)
+        Stun = Faint, Thunder = Paralysis, Darkness = Dark,
 	}
 }
