@@ -36,7 +36,6 @@ namespace Tests.Shop
 			Assert.Equal("3,2,1,0", string.Join(",", seen.GetRange(1, seen.Count - 1)));
 			Assert.Equal(0, pass.RemainSecond.Value);
 			Assert.False(pass.IsEffect.Value);
-			Assert.Contains(1, seen);
 
 			var expired = new UserSubscription();
 			expired.Update(new TUserSubscription { SubscriptionId = 1, ExpirationAt = At(now, -60) });
