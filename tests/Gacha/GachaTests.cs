@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Gacha
 {
-	// The gacha's own models as the draw (5.2, 5.3) and the rates popup (5.4) build them from the server's answers.
+	// The gacha's own models as the draw (5.2), its effect and results (5.3) and the rates popup (5.4) build them from the server's answers.
 	[Collection("Unity")]
 	public class GachaTests
 	{
@@ -33,17 +33,21 @@ namespace Tests.Gacha
 
 		static Resource UnitResource(int unitId) => new Resource { ResourceType = (int)ResourceType.Unit, ResourceId = unitId, Amount = 1 };
 
-		[Fact]
-		public void DrawnUnitsAlreadyOwnedOrDrawnTwiceAreReplacedByTheirItemsAndTheBonusIsKept()
+		static void LoadMasters()
 		{
-			Jallalio.Master.Unit.LoadAllBinary(Rows(w => { w.Write(2); UnitRow(w, 1, "Alma"); UnitRow(w, 2, "Bern"); }));
+			Jallalio.Master.Unit.LoadAllBinary(Rows(w => { w.Write(3); UnitRow(w, 1, "Alma"); UnitRow(w, 2, "Bern"); UnitRow(w, 3, "Cora"); }));
 			Jallalio.Master.ResourceReplace.LoadAllBinary(Rows(w =>
 			{
 				w.Write(2);
 				w.Write((int)ResourceType.Unit); w.Write(1); w.Write(900); w.Write(10);
 				w.Write((int)ResourceType.Unit); w.Write(2); w.Write(900); w.Write(20);
 			}));
+		}
 
+		[Fact]
+		public void DrawnUnitsAlreadyOwnedOrDrawnTwiceAreReplacedByTheirItemsAndTheBonusIsKept()
+		{
+			LoadMasters();
 			var result = new GachaResultDTO(
 				new[] { UnitResource(1), UnitResource(2), UnitResource(2) },
 				new[] { new Resource { ResourceType = (int)ResourceType.Item, ResourceId = 5, Amount = 3 } },
@@ -58,6 +62,25 @@ namespace Tests.Gacha
 			Assert.Equal(new[] { 1, 2, 3 }, result.Units.Select(u => u.EffectType));
 			Assert.Equal((ResourceType.Item, 5, 3), (result.Omakes[0].resource_type, result.Omakes[0].resource_id, result.Omakes[0].amount));
 			Assert.Equal((2, 1), (result.LeverType, result.EffectType));
+		}
+
+		[Fact]
+		public void TheEffectShowsEachDrawnUnitAndASkipKeepsOnlyTheNewOnesNotShownYet()
+		{
+			LoadMasters();
+			var result = new GachaResultDTO(new[] { UnitResource(1), UnitResource(2), UnitResource(3), UnitResource(2) },
+				new Resource[0], new[] { 1 }, 1, 1, new[] { 1, 2, 3, 4 });
+			var effect = new GachaEffectModel(result.Units, new[] { 1 });
+
+			Assert.False(effect.IsCurrentUnitNew());
+			effect.IncreaseCurrentUnitIndex();
+			Assert.True(effect.IsCurrentUnitNew());
+			Assert.True(effect.ExistRemainingUnits());
+
+			Assert.Equal(3, effect.SkipState());
+			Assert.Equal(new[] { 3 }, effect.Units.Select(u => u.UnitId));
+			Assert.True(effect.IsSkip);
+			Assert.False(effect.ExistRemainingUnits());
 		}
 
 		[Fact]
