@@ -43,7 +43,7 @@ namespace Jallalio.Adv
 			Observable.EveryUpdate().Subscribe(_ => Update()).AddTo(disposables);
 		}
 
-		public static string GetPath(string file)
+		private static string GetPath(string file)
 		{
 			return "Adv/" + file;
 		}

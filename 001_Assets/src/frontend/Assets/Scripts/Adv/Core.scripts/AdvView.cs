@@ -153,7 +153,7 @@ namespace Jallalio.Adv
 			LoadImage(still, AdvCommandDefine.BackgroundResourceType.Still, file, show, Color.white);
 		}
 
-		public static string GetImagePath(AdvCommandDefine.BackgroundResourceType type, string file)
+		private static string GetImagePath(AdvCommandDefine.BackgroundResourceType type, string file)
 		{
 			return string.Format("TextureAdv{0}/{1}", type, file);
 		}
