@@ -30,7 +30,7 @@ namespace Jallalio.Model
             TotalValueSections = Calculator.CalcTotalExpSectionsSetMaxLv(max_lv, calc_exp_min, calc_exp_max, exp);
         }
 
-        public GrowthModel(UserLv[] userLvAll)
+        public GrowthModel(Master.UserLv[] userLvAll)
         {
             TotalValueSections = userLvAll.Select(userLv => userLv.exp).ToArray();
         }

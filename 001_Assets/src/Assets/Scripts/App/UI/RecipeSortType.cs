@@ -1,0 +1,9 @@
+// The recipe list's sort keys; EnumsExtension.GetString names them.
+namespace Jallalio.Home
+{
+    public enum RecipeSortType
+    {
+        GetOrder,
+        Cost,
+    }
+}
