@@ -7,5 +7,7 @@ namespace Jallalio
 	{
 		Battle				=		1,	///< 戦闘
 		Story				=		2,	///< ストーリー
+		SingleClear			=		3,
+		Alba				=		4,
 	}
 }
