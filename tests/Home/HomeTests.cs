@@ -3,6 +3,7 @@ using System.Reflection;
 using Jallalio;
 using Jallalio.Home.Campaign;
 using Jallalio.Home.Model;
+using Jallalio.Home.PresentBox;
 using Jallalio.Master;
 using UniRx;
 using UnityEngine;
@@ -10,8 +11,8 @@ using Xunit;
 
 namespace Tests.Home
 {
-	// The Home jobs as far as they build: the page router's light page transition (1.9), the home characters' talk (9.2) and the
-	// campaign display rule (9.4).
+	// The Home jobs as far as they build: the page router's light page transition (1.9), the home characters' talk (9.2), the
+	// campaign display rule (9.4) and the present box's list and receive-all batch (9.6).
 	[Collection("Unity")]
 	public class HomeTests
 	{
@@ -82,6 +83,33 @@ namespace Tests.Home
 
 			var group = new UnitTalkGroupModel(101, new[] { solo }, new[] { duet });
 			Assert.Equal(new[] { solo, duet }, group.AllTalkModels);
+		}
+
+		[Fact]
+		public void PresentBoxShowsEachPresentsDatesAndReceivesAllAtMostAHundredAtATime()
+		{
+			var res = new Spy.Present.ResponseGetList();
+			for (var id = 1; id <= 101; id++)
+			{
+				res.TUserPresentBoxList.Add(new Spy.Present.ResponseGetList.Types.TUserPresentBox
+				{
+					PresentBoxId = id, ResourceType = 4, Amount = 10 * id, CreatedAt = "2026-12-10 08:30:00",
+					LimitedAt = id == 1 ? "2037-12-31 23:59:59" : "",
+				});
+			}
+			var model = new PresentBoxModel();
+			model.SetList(new PresentBoxListDTO(res));
+
+			var first = model.NotReceiveList.list[0];
+			Assert.Equal(("Gold", 10, "2026/12/10", "2037/12/31 23:59"), (first.Name, first.Amount, first.GetDate, first.LimitedDate));
+			Assert.Equal("No time limit", model.NotReceiveList.list[1].LimitedDate);
+
+			var batch = model.GetRequestReceiveList.Select(p => p.present_box_id).ToArray();
+			Assert.Equal(Enumerable.Range(1, 100), batch);
+			model.DeleteList(batch);
+			Assert.Equal(101, Assert.Single(model.NotReceiveList.list).present_box_id);
+			model.DeleteList(101);
+			Assert.Null(model.GetRequestReceiveList);
 		}
 
 		[Fact]
