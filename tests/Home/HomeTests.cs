@@ -97,8 +97,11 @@ namespace Tests.Home
 					LimitedAt = id == 1 ? "2037-12-31 23:59:59" : "",
 				});
 			}
+			var words = typeof(Jallalio.WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic);
+			words.SetValue(null, null);
 			var model = new PresentBoxModel();
 			model.SetList(new PresentBoxListDTO(res));
+			words.SetValue(null, null);
 
 			var first = model.NotReceiveList.list[0];
 			Assert.Equal(("Gold", 10, "2026/12/10", "2037/12/31 23:59"), (first.Name, first.Amount, first.GetDate, first.LimitedDate));
