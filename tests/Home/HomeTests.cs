@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Reflection;
 using Jallalio;
 using Jallalio.Home.Campaign;
@@ -12,7 +14,7 @@ using Xunit;
 namespace Tests.Home
 {
 	// The Home jobs as far as they build: the page router's light page transition (1.9), the home characters' talk (9.2), the
-	// campaign display rule (9.4) and the present box's list and receive-all batch (9.6).
+	// campaigns in their period with their shown effect and display rule (9.4) and the present box's list and receive-all batch (9.6).
 	[Collection("Unity")]
 	public class HomeTests
 	{
@@ -113,6 +115,44 @@ namespace Tests.Home
 			Assert.Equal(101, Assert.Single(model.NotReceiveList.list).present_box_id);
 			model.DeleteList(101);
 			Assert.Null(model.GetRequestReceiveList);
+		}
+
+		static BinaryReader Rows(System.Action<BinaryWriter> write)
+		{
+			var stream = new MemoryStream();
+			var writer = new BinaryWriter(stream, Encoding.UTF8);
+			write(writer);
+			writer.Flush();
+			stream.Position = 0;
+			return new BinaryReader(stream, Encoding.UTF8);
+		}
+
+		[Fact]
+		public void CampaignsAreFoundByTypeOnlyWithinTheirPeriodAndShowTheirEffect()
+		{
+			Jallalio.Master.CampaignDetail.LoadAllBinary(Rows(w =>
+			{
+				w.Write(3);
+				w.Write(1); w.Write((int)CampaignType.CreateWeaponGoldOff); w.Write(0); w.Write(0); w.Write("t"); w.Write("d"); w.Write(0); w.Write(30);
+				w.Write(2); w.Write((int)CampaignType.MissionExp); w.Write((int)CampaignMissionCategory.Event); w.Write(0); w.Write("t"); w.Write("d"); w.Write(0); w.Write(150);
+				w.Write(3); w.Write((int)CampaignType.MissionGold); w.Write((int)CampaignMissionCategory.Main); w.Write(0); w.Write("t"); w.Write("d"); w.Write(0); w.Write(200);
+			}));
+			Jallalio.Master.Campaign.LoadAllBinary(Rows(w =>
+			{
+				w.Write(3);
+				w.Write(10); w.Write(1); w.Write(1); w.Write("2020-01-01 00:00:00"); w.Write("2099-12-31 23:59:59");
+				w.Write(11); w.Write(2); w.Write(2); w.Write("2020-01-01 00:00:00"); w.Write("2099-12-31 23:59:59");
+				w.Write(12); w.Write(3); w.Write(3); w.Write("2020-01-01 00:00:00"); w.Write("2020-01-31 23:59:59");
+			}));
+			Jallalio.TimeEx.SetServerTime(1781049600); // 2026-06-10 (UTC)
+			CampaignManager.Reset();
+
+			var goldOff = CampaignManager.Instance.FindCampaignByType(CampaignType.CreateWeaponGoldOff);
+			Assert.Equal(("30", CampaignMissionCategory.None), (goldOff.EffectValueString, goldOff.missionCategory));
+			var exp = CampaignManager.Instance.FindCampaignByType(CampaignType.MissionExp);
+			Assert.Equal(("1.5", CampaignMissionCategory.Event, 2), (exp.EffectValueString, exp.missionCategory, exp.Order));
+			Assert.Null(CampaignManager.Instance.FindCampaignByType(CampaignType.MissionGold));
+			CampaignManager.Reset();
 		}
 
 		[Fact]
