@@ -36,7 +36,7 @@ namespace Jallalio
             {
                 if (_mQuest == null)
                 {
-                    _mQuest = Quest.Get(QuestId);
+                    _mQuest = Master.Quest.Get(QuestId);
                 }
                 return _mQuest;
             }
