@@ -596,7 +596,7 @@ namespace Jallalio.Quest
             targets = new List<Actor>(targets);
             if (targets.IsNullOrNotAny()) return target;
             // 状態異常回復の時は 対象に入っていない敵がターゲットになることを防ぐ
-            if (effectType == (int)SkillEffectType.StatusAilmentRecover)
+            if (effectType == (int)EffectType.StatusAilmentRecover)
             {
                 var actor = targets.Where(a => a.Buddy.StatusAilment[(int)StatusAilmentType.Poison].Value).Random();
                 if (actor != null && user.IsEnemy != actor.IsEnemy)
