@@ -46,7 +46,7 @@ namespace Jallalio
 
             btn.OnClickAsObservable().Subscribe(_ =>
             {
-                PopupManager.CloseByTouchGuard();
+                UI.PopupManager.CloseByTouchGuard();
             }).AddTo(this);
         }
 

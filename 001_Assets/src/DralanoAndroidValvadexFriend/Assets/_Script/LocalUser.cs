@@ -368,7 +368,7 @@ namespace Jallalio
             userStamina = new Model.UserStamina();
             UserTutorial = new Model.UserTutorial();
             UserTutorialHowToPlay = new Model.UserTutorialHowToPlay();
-            UserCountList = new Model.UserCountList();
+            UserCountList = new Jallalio.UserCountList();
             this.UserAchievementList = new UserAchievementList();
             UserEventList = new Model.UserEventList();
 
@@ -780,10 +780,10 @@ namespace Jallalio
         }
 
         public void Update(IEnumerable<TUserSpy> t_user_spy_list, IEnumerable<TUserSpyPlaying> t_user_spy_playing_list) =>
-            this.UserExpedition.Update(t_user_spy_list, t_user_spy_playing_list, isCompared: true);
+            this.UserExpedition.Update(t_user_spy_list, t_user_spy_playing_list, isRemove: true);
 
         public void UpdateTargetOnly(IEnumerable<TUserSpy> t_user_spy_list, IEnumerable<TUserSpyPlaying> t_user_spy_playing_list) =>
-            this.UserExpedition.Update(t_user_spy_list, t_user_spy_playing_list, isCompared: false);
+            this.UserExpedition.Update(t_user_spy_list, t_user_spy_playing_list, isRemove: false);
 
         public void UpdateSpyToday(int current_count, int max_count) =>
             this.UserExpedition.Update(current_count, max_count);

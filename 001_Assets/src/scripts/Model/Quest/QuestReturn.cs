@@ -53,10 +53,10 @@ namespace Jallalio.Quest
         {
             CommonPopup popup = CommonPopup.CreateNoCloseButton();
             popup.SetData(
-                Constants.BUTTON_CONFIRM,
+                Jallalio.Constants.BUTTON_CONFIRM,
                 WordManager.GetWord("quest_return_message"),
-                Constants.BUTTON_YES,
-                Constants.BUTTON_NO,
+                Jallalio.Constants.BUTTON_YES,
+                Jallalio.Constants.BUTTON_NO,
                 () =>
                 {
                     PopupManager.CloseLatest();
@@ -92,7 +92,7 @@ namespace Jallalio.Quest
             string title = WordManager.GetWord("title_error");
             string message = WordManager.GetWord("msg_out_of_term");
             CommonPopup popup = CommonPopup.Create();
-            popup.SetData(title, message, Constants.BUTTON_OK, () => { Retire(questId, PopupManager.CloseLatest, popup.gameObject); });
+            popup.SetData(title, message, Jallalio.Constants.BUTTON_OK, () => { Retire(questId, PopupManager.CloseLatest, popup.gameObject); });
             PopupManager.Open(popup);
         }
 

@@ -58,7 +58,7 @@ namespace Jallalio.UI
 							return null;
 						}
 
-						var loading = path.LoadFromAssetBundleAsync<Texture>(gameObject)
+						var loading = ResourceLoader.LoadFromAssetBundleAsync<Texture>(path, gameObject)
 							.Subscribe(observer);
 
 						return loading;

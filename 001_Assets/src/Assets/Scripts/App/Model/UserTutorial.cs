@@ -16,7 +16,7 @@ namespace Jallalio.Model
         /// </summary>
         public bool IsTutorialEnded
         {
-            get { return _tutorialStatus.Value == TutorialStatus.End; }
+            get { return _tutorialStatus.Value == global::Jallalio.Tutorial.TutorialStatus.End; }
         }
 
 		/// <summary>

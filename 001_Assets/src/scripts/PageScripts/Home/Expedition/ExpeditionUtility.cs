@@ -39,7 +39,7 @@ namespace Jallalio.Home.Expedition
             switch(index)
             {
                 case ExpeditionSpyIndex.QuestClear:
-                    string quest_name = UserQuestProgressHelper.GetQuestName(Quest.Get(10100075));
+                    string quest_name = UserQuestProgressHelper.GetQuestName(Master.Quest.Get(10100075));
                     return string.Format(WordManager.GetWord("expedition_lock_mission"), quest_name);
                 case ExpeditionSpyIndex.Subscription:
                     return WordManager.GetWord("expedition_lock_subscription");

@@ -245,7 +245,7 @@ namespace Jallalio
                 Campaign.LoadAllBinary(reader);
                 CampaignDetail.LoadAllBinary(reader);
                 Drop.LoadAllBinary(reader);
-                Gamecenter.LoadAllBinary(reader);
+                Master.Gamecenter.LoadAllBinary(reader);
                 MainquestChapter.LoadAllBinary(reader);
                 MainquestMission.LoadAllBinary(reader);
                 Master.Quest.LoadAllBinary(reader);
