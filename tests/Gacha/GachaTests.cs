@@ -14,16 +14,6 @@ namespace Tests.Gacha
 	[Collection("Unity")]
 	public class GachaTests
 	{
-		static BinaryReader Rows(System.Action<BinaryWriter> write)
-		{
-			var stream = new MemoryStream();
-			var writer = new BinaryWriter(stream, Encoding.UTF8);
-			write(writer);
-			writer.Flush();
-			stream.Position = 0;
-			return new BinaryReader(stream, Encoding.UTF8);
-		}
-
 		static void UnitRow(BinaryWriter w, int unitId, string name)
 		{
 			w.Write(unitId); w.Write(unitId); w.Write(""); w.Write(name);
@@ -35,8 +25,8 @@ namespace Tests.Gacha
 
 		static void LoadMasters()
 		{
-			Jallalio.Master.Unit.LoadAllBinary(Rows(w => { w.Write(3); UnitRow(w, 1, "Alma"); UnitRow(w, 2, "Bern"); UnitRow(w, 3, "Cora"); }));
-			Jallalio.Master.ResourceReplace.LoadAllBinary(Rows(w =>
+			Jallalio.Master.Unit.LoadAllBinary(Tests.Master.MasterTableTests.Rows(w => { w.Write(3); UnitRow(w, 1, "Alma"); UnitRow(w, 2, "Bern"); UnitRow(w, 3, "Cora"); }));
+			Jallalio.Master.ResourceReplace.LoadAllBinary(Tests.Master.MasterTableTests.Rows(w =>
 			{
 				w.Write(2);
 				w.Write((int)ResourceType.Unit); w.Write(1); w.Write(900); w.Write(10);

@@ -117,27 +117,17 @@ namespace Tests.Home
 			Assert.Null(model.GetRequestReceiveList);
 		}
 
-		static BinaryReader Rows(System.Action<BinaryWriter> write)
-		{
-			var stream = new MemoryStream();
-			var writer = new BinaryWriter(stream, Encoding.UTF8);
-			write(writer);
-			writer.Flush();
-			stream.Position = 0;
-			return new BinaryReader(stream, Encoding.UTF8);
-		}
-
 		[Fact]
 		public void CampaignsAreFoundByTypeOnlyWithinTheirPeriodAndShowTheirEffect()
 		{
-			Jallalio.Master.CampaignDetail.LoadAllBinary(Rows(w =>
+			Jallalio.Master.CampaignDetail.LoadAllBinary(Tests.Master.MasterTableTests.Rows(w =>
 			{
 				w.Write(3);
 				w.Write(1); w.Write((int)CampaignType.CreateWeaponGoldOff); w.Write(0); w.Write(0); w.Write("t"); w.Write("d"); w.Write(0); w.Write(30);
 				w.Write(2); w.Write((int)CampaignType.MissionExp); w.Write((int)CampaignMissionCategory.Event); w.Write(0); w.Write("t"); w.Write("d"); w.Write(0); w.Write(150);
 				w.Write(3); w.Write((int)CampaignType.MissionGold); w.Write((int)CampaignMissionCategory.Main); w.Write(0); w.Write("t"); w.Write("d"); w.Write(0); w.Write(200);
 			}));
-			Jallalio.Master.Campaign.LoadAllBinary(Rows(w =>
+			Jallalio.Master.Campaign.LoadAllBinary(Tests.Master.MasterTableTests.Rows(w =>
 			{
 				w.Write(3);
 				w.Write(10); w.Write(1); w.Write(1); w.Write("2020-01-01 00:00:00"); w.Write("2099-12-31 23:59:59");

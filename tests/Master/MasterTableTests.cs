@@ -10,7 +10,7 @@ namespace Tests.Master
 	// a row count, then each row's columns in order (Int32, or a length-prefixed UTF-8 string).
 	public class MasterTableTests
 	{
-		static BinaryReader Rows(System.Action<BinaryWriter> write)
+		internal static BinaryReader Rows(System.Action<BinaryWriter> write)
 		{
 			var stream = new MemoryStream();
 			var writer = new BinaryWriter(stream, Encoding.UTF8);
