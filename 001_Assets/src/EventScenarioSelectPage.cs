@@ -6,7 +6,6 @@ using Jallalio.Home.QuestSelect.Model;
 using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.Networking;
-using Jallalio.Networking.Data;
 using Jallalio.UI;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using UniRx; using Unit = UniRx.Unit;
 using Spy.Common;
 
 using Jallalio.Networking;
-using Jallalio.Networking.Data;
 
 using Jallalio.Model;
 using Jallalio.Master;

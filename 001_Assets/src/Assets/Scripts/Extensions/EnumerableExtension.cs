@@ -39,7 +39,7 @@ namespace Jallalio
             return source.FirstOrDefault(item => match(item));
         }
 
-        public static int ElementOrder<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        public static int ElementOrder<T>(this IEnumerable<T> source, Predicate<T> predicate)
         {
             var i = 0;
             foreach (var item in source)
@@ -65,6 +65,23 @@ namespace Jallalio
                 return second ?? Enumerable.Empty<T>();
             }
             return second == null ? first : first.Concat(second);
+        }
+
+        public static IOrderedEnumerable<T> OrderBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector, bool isAscending)
+        {
+            return isAscending ? source.OrderBy(keySelector) : source.OrderByDescending(keySelector);
+        }
+
+        public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            return source.GroupBy(keySelector).Select(group => group.First());
+        }
+
+        // 要素を1つ無作為に選ぶ (空なら default)
+        public static T Random<T>(this IEnumerable<T> source)
+        {
+            var list = source.ToList();
+            return list.Count == 0 ? default(T) : list[UnityEngine.Random.Range(0, list.Count)];
         }
     }
 }

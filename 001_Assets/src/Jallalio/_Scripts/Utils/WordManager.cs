@@ -17,7 +17,7 @@ namespace Jallalio
             }
         }
 
-        public static string GetWordFormat(string key,params object[] str ){
+        public static string GetWordFormat(this string key,params object[] str ){
             string text = GetWord(key);
             return string.Format(text, str);
         }

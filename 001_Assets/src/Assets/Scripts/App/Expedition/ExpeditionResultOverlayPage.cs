@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Jallalio.Home.Expedition.UI;
-using Jallalio.UI;
+using Jallalio.UI; using Jallalio.Model;
 using UniRx;
 using UnityEngine;
 

@@ -68,7 +68,7 @@ namespace Jallalio.Home.ScenarioArchive {
 				var chapterId = mSubquestChapter.chapter_id;
 				
 				var quests = SubquestMission.Gets(subQuestId, chapterId).Select(sub => {
-					var quest = Quest.Get(sub.quest_id);
+					var quest = Master.Quest.Get(sub.quest_id);
 					return quest;
 				});
 			

@@ -1,6 +1,6 @@
 using System;
 using Jallalio.Home;
-using Jallalio.UI;
+using Jallalio.UI; using Jallalio.Model;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using TMPro;
-using Jallalio.Home.Common;
 using Jallalio.Master;
 using Jallalio.Model;
 using Jallalio.Networking;

@@ -45,7 +45,7 @@ namespace Jallalio.Model
 
             popup.SetData(WordManager.GetWord("lock_title_locked")
                         , WordManager.GetWord("lock_msg_locked")
-                        , WordManager.GetWordFormat("lock_msg_condition", UserQuestProgressHelper.GetQuestName(Quest.Get(questId)))
+                        , WordManager.GetWordFormat("lock_msg_condition", UserQuestProgressHelper.GetQuestName(Master.Quest.Get(questId)))
                         , WordManager.GetWord("lock_btn_move")
                         , () => {
                             Home.HomePresenter.Instance.ChangePage(Home.PageType.MainQuestChapterSelect);

@@ -56,7 +56,7 @@ namespace Jallalio.Home
             {
                 return new TransitionData(PageType.QuestSelectTop);
             }
-            var targetQuest = Quest.Get(questId);
+            var targetQuest = Master.Quest.Get(questId);
             while (targetQuest.quest_category == 4)
             {
                 // 期間限定クエストであれば公開条件をチェックしていなくても表示されるのでここで弾く
@@ -159,7 +159,7 @@ namespace Jallalio.Home
                     }
                     else
                     {
-                        var questName = UserQuestProgressHelper.GetQuestName(Quest.Get(transitionValue));
+                        var questName = UserQuestProgressHelper.GetQuestName(Master.Quest.Get(transitionValue));
                         return string.Format(WordManager.GetWord("achieve_msg_to_target_quest"), questName);
                     }
                 case TransitionType.CharacterList:

@@ -308,7 +308,7 @@ namespace Jallalio.Home
 			ChangePage(transitionData.pageType, transitionData.data, transitionData.registerToBackStack, transitionData.byAccordionMenu);
 		}
 
-		public void ChangePage(PageType type, Dictionary<string, object> data, bool registerToBackStack = true, bool byAccordionMenu = false, bool forceTransition = false)
+		public void ChangePage(PageType type, Dictionary<string, object> data = null, bool registerToBackStack = true, bool byAccordionMenu = false, bool forceTransition = false)
 		{
 			if (CurrentPage != null && CurrentPage.PageType == type && !forceTransition)
 			{

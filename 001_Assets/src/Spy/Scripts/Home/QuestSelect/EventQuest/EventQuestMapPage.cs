@@ -579,7 +579,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest
             {
                 case EventMapPlaceReleaseConditionType.TargetQuestCleared:
                     var questId = eventMapConditionDetail.val_1;
-                    var quest = Quest.Get(questId);
+                    var quest = Master.Quest.Get(questId);
                     return WordManager.GetWordFormat("event_condition_quest_clear",
                         UserQuestProgressHelper.GetQuestName(quest));
                 case EventMapPlaceReleaseConditionType.TotalEventPointCountReached:
@@ -587,7 +587,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest
                     return WordManager.GetWordFormat("event_condition_event_point_reached", point);
                 case EventMapPlaceReleaseConditionType.TargetQuestComplete:
                     var completeQuestId = eventMapConditionDetail.val_1;
-                    var eventQuest = Quest.Get(completeQuestId);
+                    var eventQuest = Master.Quest.Get(completeQuestId);
                     return WordManager.GetWordFormat("event_condition_quest_complete",
                         UserQuestProgressHelper.GetQuestName(eventQuest));
                 default:

@@ -508,7 +508,7 @@ namespace Jallalio.Home.Board
             if (squareType == BoardSquareType.Quest)
             {
                 int questId = dto.square_type_value;
-                Quest quest = Quest.Get(questId);
+                Master.Quest quest = Master.Quest.Get(questId);
 
                 view.OnTransition.Subscribe(_ =>
                 {
@@ -540,7 +540,7 @@ namespace Jallalio.Home.Board
 
 			if (squareType == BoardSquareType.Quest) {
 				int questId = dto.square_type_value;
-				Quest quest = Quest.Get(questId);
+				Master.Quest quest = Master.Quest.Get(questId);
 
 				view.SetQuest(quest);
 

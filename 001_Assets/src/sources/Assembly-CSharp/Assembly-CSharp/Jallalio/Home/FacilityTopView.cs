@@ -14,22 +14,22 @@ namespace Jallalio.Home
         private Transform prefabParent = null;
 
         [SerializeField]
-        private UI.ButtonEx btnItem = null;
+        private Jallalio.UI.ButtonEx btnItem = null;
 
         [SerializeField]
-        private UI.ButtonEx btnWeapon = null;
+        private Jallalio.UI.ButtonEx btnWeapon = null;
 
         [SerializeField]
-        private UI.ButtonEx btnExpedition = null;
+        private Jallalio.UI.ButtonEx btnExpedition = null;
 
         [SerializeField]
-        private UI.ButtonEx btnLockExpedition = null;
+        private Jallalio.UI.ButtonEx btnLockExpedition = null;
 
         [SerializeField]
-        private UI.ButtonEx btnFriendship = null;
+        private Jallalio.UI.ButtonEx btnFriendship = null;
 
         [SerializeField]
-        private UI.ButtonEx btnScenarioArchive = null;
+        private Jallalio.UI.ButtonEx btnScenarioArchive = null;
 
         [SerializeField]
         private GameObject goNoticeExpedition = null;

@@ -5,7 +5,6 @@ using DG.Tweening;
 using TMPro;
 using Jallalio.UI;
 using Jallalio.Master;
-using Jallalio.Home.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx; using Unit = UniRx.Unit;

@@ -154,7 +154,7 @@ namespace Jallalio.Home.Facility.Friendship
         /// </summary>
         /// <param name="name"></param>
         /// <param name="param"></param>
-        public void SetBonusStatus(string name, Model.Parameter param)
+        public void SetBonusStatus(string name, Jallalio.Model.Parameter param)
         {
             this.txtBonusTargetName.text = name;
             this.BonusStatus.ForEach(item =>

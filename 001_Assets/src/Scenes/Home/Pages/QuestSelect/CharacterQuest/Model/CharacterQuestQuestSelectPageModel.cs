@@ -22,7 +22,7 @@ namespace Jallalio.Home.QuestSelect.CharacterQuest.Model {
 
         private Master.Quest _mQuest;
         public Master.Quest mQuest {
-            get { return _mQuest ?? (_mQuest = Quest.Get(QuestId)); }
+            get { return _mQuest ?? (_mQuest = Master.Quest.Get(QuestId)); }
         }
         
         public bool IsNew { get; set; }

@@ -28,7 +28,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.Model
             {
                 if (_mQuest == null)
                 {
-                    _mQuest = Quest.Get(QuestId);
+                    _mQuest = Master.Quest.Get(QuestId);
                 }
 
                 return _mQuest;

@@ -23,7 +23,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.Model
         {
             get
             {
-                if (_mQuest == null) _mQuest = Quest.Get(this.QuestId);
+                if (_mQuest == null) _mQuest = Master.Quest.Get(this.QuestId);
                 return _mQuest;
             }
         }

@@ -1,5 +1,5 @@
 using System;
-using UniRx;
+using UniRx; using Jallalio.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

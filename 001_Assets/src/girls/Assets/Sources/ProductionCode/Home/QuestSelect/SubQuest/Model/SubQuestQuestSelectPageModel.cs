@@ -32,7 +32,7 @@ namespace Jallalio.Home.QuestSelect.SubQuest.Model
             {
                 if (_mQuest == null)
                 {
-                    _mQuest = Quest.Get(QuestId);
+                    _mQuest = Master.Quest.Get(QuestId);
                 }
                 return _mQuest;
             }

@@ -1,0 +1,11 @@
+namespace Jallalio.Home.PossessionList
+{
+    public enum CategoryType
+    {
+        Mission,
+        Equipment,
+        Material,
+        Recipe,
+        Other,
+    }
+}

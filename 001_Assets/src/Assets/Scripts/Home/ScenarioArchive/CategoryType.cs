@@ -1,0 +1,11 @@
+namespace Jallalio.Home.ScenarioArchive
+{
+    public enum CategoryType
+    {
+        Event,
+        Main,
+        Sub,
+        Character,
+        Tips,
+    }
+}
