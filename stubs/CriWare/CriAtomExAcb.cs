@@ -2,6 +2,7 @@
 // one cue a line: its name, a tab, and its length in milliseconds.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 public class CriAtomExAcb
 {
@@ -21,6 +22,11 @@ public class CriAtomExAcb
 	public bool Exists(string cueName)
 	{
 		return lengths.ContainsKey(cueName);
+	}
+
+	public CriAtomEx.CueInfo[] GetCueInfoList()
+	{
+		return lengths.Select(cue => new CriAtomEx.CueInfo { name = cue.Key, length = cue.Value }).ToArray();
 	}
 
 	internal bool TryGetLength(string cueName, out long length)

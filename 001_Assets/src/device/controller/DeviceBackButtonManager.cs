@@ -2,7 +2,7 @@ using System;
 using Jallalio.Home;
 using Jallalio.Home.QuestSelect;
 using Jallalio.Tutorial;
-using Jallalio.UI;
+using Jallalio.UI; using Jallalio;
 using UnityEngine;
 using UniRx;
 

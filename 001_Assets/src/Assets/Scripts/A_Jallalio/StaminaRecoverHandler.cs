@@ -164,7 +164,7 @@ namespace Jallalio {
         /// 回復開始
         /// </summary>
         /// <param name="needStamina">Need stamina.</param>
-        public void Show(int? needStamina) {
+        public void Show(int? needStamina = null) {
             this.needStamina = needStamina;
             this.prevPopupStackCount = PopupManager.StackCount.Value;
             this.ShowCore();

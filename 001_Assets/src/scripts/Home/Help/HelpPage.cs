@@ -86,7 +86,7 @@ namespace Jallalio.Home.Help
         {
             base.Close(destination);
             Dispose();
-            Destroy(view.gameObject);
+            GameObject.Destroy(view.gameObject);
             view = null;
         }
 

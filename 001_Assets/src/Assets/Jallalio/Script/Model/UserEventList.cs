@@ -2,12 +2,16 @@
 using System;
 using System.Collections.Generic;
 using Spy.Common;
+using UniRx;
 
 namespace Jallalio.Model
 {
     public class UserEventList : IDisposable
     {
         private Dictionary<int, TUserEvent> events = new Dictionary<int, TUserEvent>();
+        private Subject<Unit> onUpdate = new Subject<Unit>();
+
+        public IObservable<Unit> OnUpdate { get { return onUpdate; } }
 
         public void Update(IEnumerable<TUserEvent> t_user_event_list)
         {
@@ -20,6 +24,7 @@ namespace Jallalio.Model
         public void Update(TUserEvent t_user_event)
         {
             events[t_user_event.EventId] = t_user_event;
+            onUpdate.OnNext(Unit.Default);
         }
 
         public int GetEventPoint(int eventId)

@@ -181,7 +181,7 @@ namespace Jallalio.Home.Info
 
             if (view != null)
             {
-                Destroy(view.gameObject);
+                GameObject.Destroy(view.gameObject);
                 view = null;
             }
         }

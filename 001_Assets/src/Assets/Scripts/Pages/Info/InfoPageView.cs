@@ -21,7 +21,7 @@ namespace Jallalio.Home.Info
 
         public static InfoPageView Create()
         {
-            return UI.UICreator.CreatePage<InfoPageView>("Prefabs/UI/Info/InfoPageUI");
+            return Jallalio.UI.UICreator.CreatePage<InfoPageView>("Prefabs/UI/Info/InfoPageUI");
         }
 
         public IObservable<int> OnClickTab => tabs.Select(t => t.OnClick).Merge();

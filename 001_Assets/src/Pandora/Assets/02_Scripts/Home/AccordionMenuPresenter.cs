@@ -144,9 +144,9 @@ namespace Jallalio.Home
             }
         }
 
-        public void Open(bool immediate = false)
+        public void Open(bool immediate = false, bool forceOpen = false)
         {
-            if (!IsOpenable)
+            if (!IsOpenable && !forceOpen)
             {
                 return;
             }

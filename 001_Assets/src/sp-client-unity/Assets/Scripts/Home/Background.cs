@@ -22,7 +22,7 @@ namespace Jallalio.Home {
 		IObservable<Unit> LoadCore(string path){
 			return Observable
 				.Create<Unit>((observer)=>{
-					return ResourceLoader.LoadFromAssetBundleAsync<Texture> (path, gameObject, cacheable: true, decompress: true, loadPriority: LoadPriority.Normal)
+					return ResourceLoader.LoadFromAssetBundleAsync<Texture> (path, gameObject, priority: LoadPriority.Normal)
 						.Subscribe((tex)=>{
 							img.texture = tex;
 							observer.OnNext(Unit.Default);

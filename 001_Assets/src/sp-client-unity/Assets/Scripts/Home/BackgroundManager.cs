@@ -169,9 +169,7 @@ namespace Jallalio.Home {
 		IObservable<Unit> LoadCore(string path, bool withReflect){
 			return Observable.Create<Unit>((observer) =>  {
 				return ResourceLoader.LoadFromAssetBundleAsync<Texture>(path, gameObject, 
-					cacheable: true, 
-					decompress: true, 
-					loadPriority: LoadPriority.Normal)
+					priority: LoadPriority.Normal)
 					.Subscribe(tex => {
 						texture = tex;
 

@@ -11,7 +11,7 @@ namespace Jallalio.UI
         public static BackgroundThumbnailIcon Create(Transform parent)
         {
             var path = "Prefabs/UI/Icon/BackgroundThumbnailIcon";
-            var obj = UICreator.Create<BackgroundThumbnailIcon>(path: path, parent: parent, scale: Vector3.one);
+            var obj = UICreator.Create<BackgroundThumbnailIcon>(path, parent, Vector3.one);
             return obj;
         }
 

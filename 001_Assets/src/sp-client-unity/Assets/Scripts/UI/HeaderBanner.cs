@@ -36,7 +36,7 @@ namespace Jallalio.Home.UI
             loadDisposable.DisposeSafe();
             rawImage.color = Color.clear;
 
-            loadDisposable = ResourceLoader.LoadWebImage(data.BannerImg, gameObject, useCache: true)
+            loadDisposable = ResourceLoader.LoadWebImage(data.BannerImg, gameObject)
                 .Subscribe(tex =>
                 {
                     rawImage.texture = tex;

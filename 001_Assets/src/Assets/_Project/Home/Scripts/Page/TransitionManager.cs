@@ -9,7 +9,7 @@ namespace Jallalio.Home
 {
     public static class TransitionManager
     {
-        public static TransitionData GetTransitionData(TransitionType transitionType, int transitionValue, bool allowMissionTransition)
+        public static TransitionData GetTransitionData(TransitionType transitionType, int transitionValue, bool allowMissionTransition = false)
         {
             switch (transitionType)
             {

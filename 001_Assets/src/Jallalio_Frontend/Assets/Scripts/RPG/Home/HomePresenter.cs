@@ -330,8 +330,8 @@ namespace Jallalio.Home
 			}
 
 			var closeAnimationMode = byAccordionMenu
-				? AccordionMenuPresenter.CloseAnimationMode.FadeOut
-				: AccordionMenuPresenter.CloseAnimationMode.Enabled;
+				? AccordionMenuPresenter.CloseAnimationMode.Fast
+				: AccordionMenuPresenter.CloseAnimationMode.Normal;
 			AccordionMenuPresenter.Instance.SetAnimationMode(closeAnimationMode);
 
 			PageBase nextPage = null;
