@@ -19,6 +19,7 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		internal byte[] data;
+		public static Texture2D whiteTexture { get; } = new Texture2D(4, 4) { name = "UnityWhite" };
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{

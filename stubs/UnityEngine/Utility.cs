@@ -1,5 +1,5 @@
 // Stands in for Unity's small helpers: ColorUtility, RectTransformUtility, JsonUtility (the fields Unity serializes),
-// Matrix4x4, RectOffset, TextAnchor, and the drawing calls (Graphics, GL) that have nothing to draw on here.
+// Matrix4x4, RectOffset, TextAnchor, GUIUtility's clipboard, and the drawing calls (Graphics, GL) that have nothing to draw on here.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -18,6 +18,11 @@ namespace UnityEngine
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
 		public int horizontal { get { return left + right; } }
 		public int vertical { get { return top + bottom; } }
+	}
+
+	public static class GUIUtility
+	{
+		public static string systemCopyBuffer { get; set; } = "";
 	}
 
 	public static class ColorUtility

@@ -179,7 +179,7 @@ namespace Jallalio
             FadeOut(DefaultTime, FadeType.Default, onFinished);
         }
 
-        public void FadeOut(float time, FadeType fadeType, TweenCallback onFinished)
+        public void FadeOut(float time, FadeType fadeType, TweenCallback onFinished = null)
         {
             gameObject.SetActive(true);
             switch (fadeType)

@@ -78,7 +78,7 @@ public static class JudgeCondition {
     /// <summary>
     /// 戦闘ユニットがいっぱい判定
     /// </summary>
-    public static void JudgeWeaponCountInHome(Action onExcute, Action onFailed, WeaponJudgeType judgeType = WeaponJudgeType.AndOver) {
+    public static void JudgeWeaponCountInHome(Action onExcute, Action onFailed = null, WeaponJudgeType judgeType = WeaponJudgeType.AndOver) {
         var toShop = new Action(() => {
             HomePresenter.Instance.ChangePage(PageType.Shop);
         });

@@ -23,7 +23,7 @@ namespace Jallalio.Home
             base.Initialize();
 
             //売却へ移動
-            WeaponListView.OnSell.Subscribe(_ => {
+            View.OnSell.Subscribe(_ => {
                 HomePresenter.Instance.ChangePage( PageType.WeaponSell );
             }).AddTo(disposable);
         }

@@ -47,7 +47,7 @@ namespace Jallalio.Home
                 .AddTo(disposable);
         }
 
-        public virtual void UpdateModel( int? unitID )
+        public virtual void UpdateModel( int? unitID = null )
         {
             if (Model == null)
             {

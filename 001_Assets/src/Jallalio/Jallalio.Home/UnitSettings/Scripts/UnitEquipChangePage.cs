@@ -150,7 +150,7 @@ namespace Jallalio.Home.UnitSettings
 			{
 				confirmOtherUnitEquipPopup = CommonPopup.Create();
 			}
-			confirmOtherUnitEquipPopup.SetData(title: WordManager.GetWord("popup_title_equipchange"), text: WordManager.GetWord("msg_confirm_other_unit_equip"), yesButtonTitle: Constants.BUTTON_YES, noButonTitle: Constants.BUTTON_NO, onYes: onYes + PopupManager.CloseLatest, onNo: PopupManager.CloseLatest);
+			confirmOtherUnitEquipPopup.SetData(WordManager.GetWord("popup_title_equipchange"), WordManager.GetWord("msg_confirm_other_unit_equip"), Constants.BUTTON_YES, Constants.BUTTON_NO, onYes + PopupManager.CloseLatest, PopupManager.CloseLatest);
 			PopupManager.Open(confirmOtherUnitEquipPopup);
 		}
 

@@ -32,7 +32,7 @@ namespace Jallalio.Home.UnitSettings
 				return;
 			}
 			CommonHeaderPresenter.Instance.Hide();
-			AccordionMenuPresenter.Instance.SetActive(is_active: false);
+			AccordionMenuPresenter.Instance.SetActive(false);
 			if (view == null)
 			{
 				view = UnitEvolveResultView.Create();
@@ -48,7 +48,7 @@ namespace Jallalio.Home.UnitSettings
 
 		public override void Close(PageType destination)
 		{
-			AccordionMenuPresenter.Instance.SetActive(is_active: true);
+			AccordionMenuPresenter.Instance.SetActive(true);
 			view.Hide();
 		}
 

@@ -27,7 +27,7 @@ namespace Jallalio.Home.UnitSettings
 		{
 			base.UpdateID(id);
 			EvolveInfo = new Tuple<int, int, int>[base.UserUnit.evolve.materials.Length];
-			LinqExtensions.ForEachWithIncr<ItemModel>(base.UserUnit.evolve.materials, delegate(int i, ItemModel mat)
+			EnumerableExtension.ForEachWithIncr<ItemModel>(base.UserUnit.evolve.materials, delegate(int i, ItemModel mat)
 			{
 				ItemModel value = null;
 				LocalUser.Instance.ItemEvolveMaterial.TryGetValue(mat.id, out value);

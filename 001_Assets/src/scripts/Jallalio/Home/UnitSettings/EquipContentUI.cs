@@ -41,7 +41,7 @@ namespace Jallalio.Home.UnitSettings
 			get { return WeaponIcon.OnClick; }
 		}
 
-		public void SetWeaponIcon(UserWeaponModel model, bool btnEnabled, bool? isEquip)
+		public void SetWeaponIcon(UserWeaponModel model, bool btnEnabled = false, bool? isEquip = null)
 		{
 			WeaponIcon.SetButtonEnable(btnEnabled);
 			WeaponIcon.gameObject.SetActive(true);

@@ -42,7 +42,7 @@ namespace Jallalio.UI
                 return string.Empty;
             }
 
-            return Jallalio.UI.AssetPath.ToGachaFeatureUnit((int)id);
+            return Jallalio.AssetPath.ToGachaFeatureUnit((int)id);
         }
 
         protected override void OnDestroy()

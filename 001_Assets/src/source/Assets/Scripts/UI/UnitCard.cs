@@ -30,7 +30,7 @@ namespace Jallalio.UI
         /// </summary>
         /// <param name="unitID">ユニットInt</param>
         /// <param name="adjustCenterPos">ユニットポジションを調整するかどうか</param>
-        public void SetUnit(int? unitID, bool adjustCenterPos)
+        public void SetUnit(int? unitID, bool adjustCenterPos = false)
         {
             IsAdjustCenterPos = adjustCenterPos;
             cardCenterPosInt = GetCardCenterPos(unitID);

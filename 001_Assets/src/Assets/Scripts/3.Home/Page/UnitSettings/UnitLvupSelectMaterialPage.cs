@@ -85,7 +85,7 @@ namespace Jallalio.Home.UnitSettings
                 return base.IsTransition();
             }
 
-            LockUnlock.OpenLockedPopup(UnlockPointType_Enum.UnitLvup);
+            LockUnlock.OpenLockedPopup((int)UnlockPointType_Enum.UnitLvup);
 
             return Observable.Return(false);
         }
@@ -412,7 +412,7 @@ namespace Jallalio.Home.UnitSettings
         {
             return
                 SoundManager.Instance
-                .DownLoadAndRegisterCueSheet(CueSheetName.GetLvUp(characterId), isRelease: false)
+                .DownLoadAndRegisterCueSheet(CueSheetName.GetLvUp(characterId), false)
                 .AsSingleUnitObservable();
         }
 
@@ -426,7 +426,7 @@ namespace Jallalio.Home.UnitSettings
             parameter.Add("add_exp", addExp);
             parameter.Add("clear_response", resultReponse);
 
-            HomePresenter.Instance.ChangePage(PageType.UnitLvupResult, parameter, addBackStack: true, playSe: false, isResetStack: false);
+            HomePresenter.Instance.ChangePage(PageType.UnitLvupResult, parameter, true, false, false);
         }
 
         void UpdateModel(int unitID)

@@ -115,7 +115,7 @@ namespace Jallalio.Home.Atelier
 
                     if (!userRecipeWeapon.StartDate.IsInTerm(userRecipeWeapon.EndDate))
                     {
-                        UI.UICreator.OpenOutOfTermPopup(() => BackManager.Back());
+                        Jallalio.UI.UICreator.OpenOutOfTermPopup(() => BackManager.Back());
                         return;
                     }
                 }
@@ -124,7 +124,7 @@ namespace Jallalio.Home.Atelier
                     var userRecipeItem = userRecipeList.ItemRecipeList.Find(recipe => model.RecipeID == recipe.RecipeID);
                     if (!userRecipeItem.StartDate.IsInTerm(userRecipeItem.EndDate))
                     {
-                        UI.UICreator.OpenOutOfTermPopup(() => BackManager.Back());
+                        Jallalio.UI.UICreator.OpenOutOfTermPopup(() => BackManager.Back());
                         return;
                     }
                 }
@@ -144,7 +144,7 @@ namespace Jallalio.Home.Atelier
 
             view.OnClickBoost.Subscribe(_ =>
             {
-                var itemType = model.ResourceType == (int)ResourceType.Weapon ? ItemType.WeaponAtelierBooster : ItemType.ItemAtelierBooster;
+                var itemType = model.ResourceType == (int)ResourceType.Weapon ? ItemType.BoostWeapon : ItemType.BoostItem;
                 var id = AtelierConfirmModel.BoostItemID;
 
                 var items = LocalUser.Instance.Item

@@ -133,7 +133,7 @@ namespace Jallalio.Home.PossessionList
              Action<Jallalio.Model.ItemModel, int, int, int, int> OnComplete
         )
         {
-            Home.Common.Loading.Instance.Show(LoadingType.Mini);
+            Loading.Instance.Show(LoadingType.Mini);
 
             API.ItemSell(new Tuple<int, int>[1] { info })
                 .Take(1)
@@ -148,7 +148,7 @@ namespace Jallalio.Home.PossessionList
 
                     OnUpdateView();
                     OnComplete(item, before, after, beforeGold, afterGold);
-                    Home.Common.Loading.Instance.Hide();
+                    Loading.Instance.Hide();
                 })
                 .AddTo(disposable);
         }
@@ -158,7 +158,7 @@ namespace Jallalio.Home.PossessionList
              Action<Jallalio.Model.ItemModel, int, int, int, int> OnComplete
         )
         {
-            Home.Common.Loading.Instance.Show(LoadingType.Mini);
+            Loading.Instance.Show(LoadingType.Mini);
 
             API.StaminaRecover(item.id)
                 .Take(1)
@@ -173,7 +173,7 @@ namespace Jallalio.Home.PossessionList
 
                     OnUpdateView();
                     OnComplete(item, before, after, beforeStamina, afterStamina);
-                    Home.Common.Loading.Instance.Hide();
+                    Loading.Instance.Hide();
                 })
                 .AddTo(disposable);
         }

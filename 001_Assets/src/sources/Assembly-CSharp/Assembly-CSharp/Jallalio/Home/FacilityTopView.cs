@@ -44,7 +44,7 @@ namespace Jallalio.Home
         public static FacilityTopView Create()
         {
             var path = $"Prefabs/UI/Facility/{nameof(FacilityTopView)}";
-            return UI.UICreator.CreatePage<FacilityTopView>(path);
+            return Jallalio.UI.UICreator.CreatePage<FacilityTopView>(path);
         }
 
         public IObservable<Unit> OnItem

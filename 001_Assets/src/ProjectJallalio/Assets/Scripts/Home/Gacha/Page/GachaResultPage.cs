@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using UniRx;
+using UniRx; using Jallalio.UI;
 using Jallalio.Home.Gacha.UI;
 using Jallalio.Home.Gacha.Model;
 using Jallalio.Home.UnitSettings;

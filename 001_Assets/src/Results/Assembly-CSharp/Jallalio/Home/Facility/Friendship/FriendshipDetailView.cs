@@ -68,7 +68,7 @@ namespace Jallalio.Home.Facility.Friendship
             this.txtFriendshipLv.gameObject.SetActive(false);
             this.Gauge.gameObject.SetActive(false);
 
-            this.SetBonusStatus("", new Model.Parameter(0, 0, 0, 0, 0, 0));
+            this.SetBonusStatus("", new Jallalio.Model.Parameter(0, 0, 0, 0, 0, 0));
 
             imgBonusStatusDetailButton = this._btnBonusStatusDetail.GetComponent<Image>();
 

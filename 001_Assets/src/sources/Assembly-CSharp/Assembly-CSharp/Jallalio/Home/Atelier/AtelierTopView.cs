@@ -20,7 +20,7 @@ namespace Jallalio.Home.Atelier
         public static AtelierTopView Create()
         {
             var path = $"Prefabs/UI/Facility/{nameof(AtelierTopView)}";
-            return UI.UICreator.CreatePage<AtelierTopView>(path);
+            return Jallalio.UI.UICreator.CreatePage<AtelierTopView>(path);
         }
 
         public IObservable<WeaponType> OnWeapon
