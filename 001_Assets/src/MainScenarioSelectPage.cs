@@ -78,7 +78,7 @@ namespace Jallalio.Home.ScenarioArchive
                 var questId = mMainQuestMission.quest_id;
                 var userArchive = LocalUser.Instance.UserArchive.Find(questId);
                 var mQuestAdv = QuestAdv.Get(questId);
-                if (userArchive != null && mQuestAdv != null && mQuestAdv.situation_type == (int)SituationType.MainQuest)
+                if (userArchive != null && mQuestAdv != null && mQuestAdv.situation_type == (int)Jallalio.Quest.Model.AdvSituationType.MainQuest)
                 {
                     var isComplete = false;
                     var isClear = true;

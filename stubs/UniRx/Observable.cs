@@ -39,6 +39,10 @@ namespace UniRx
 		public static IObservable<R> Zip<L, T, R>(this IObservable<L> left, IObservable<T> right, Func<L, T, R> selector) { return Rx.Zip(left, right, selector); }
 		public static IObservable<IList<T>> CombineLatest<T>(params IObservable<T>[] sources) { return Rx.CombineLatest(sources); }
 		public static IObservable<R> CombineLatest<L, T, R>(this IObservable<L> left, IObservable<T> right, Func<L, T, R> selector) { return Rx.CombineLatest(left, right, selector); }
+		public static IObservable<R> CombineLatest<T1, T2, T3, T4, R>(this IObservable<T1> source1, IObservable<T2> source2, IObservable<T3> source3, IObservable<T4> source4, Func<T1, T2, T3, T4, R> selector)
+		{
+			return Rx.CombineLatest(source1, source2, source3, source4, selector);
+		}
 		public static IObservable<T> Switch<T>(this IObservable<IObservable<T>> sources) { return Rx.Switch(sources); }
 		public static IObservable<T> StartWith<T>(this IObservable<T> source, T value) { return Rx.StartWith(source, value); }
 

@@ -1,4 +1,6 @@
 public enum QuestItemSettingMode{
 	BattleItem,
 	BoostItem,
+	QuestItem = BattleItem,
+	Item = BattleItem,
 }

@@ -3,6 +3,7 @@ namespace Jallalio.Quest.Model
 {
     public enum AdvSituationType
     {
+        MainQuest = 0,
         WaveStart = 1,
         BattleStart = 2,
         EnemyHp = 3,

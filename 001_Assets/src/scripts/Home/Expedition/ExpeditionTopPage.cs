@@ -55,7 +55,7 @@ namespace Jallalio.Home.Expedition
             CommonHeaderPresenter.Instance.SetTitle(WordManager.GetWord("expedition_title_view"));
             CommonHeaderPresenter.Instance.Show(CommonHeaderPresenter.ElementFlag.Back | CommonHeaderPresenter.ElementFlag.Title);
 
-            TutorialHowToPlayPresenter.Instance.OpenIfUnread(TutorialType.ExpeditionTopPage, openIfAlreadyRead: true);
+            TutorialHowToPlayPresenter.Instance.OpenIfUnread(TutorialType.ExpeditionTopPage, callReadAPI: true);
             UpdateView();
         }
 
@@ -131,7 +131,7 @@ namespace Jallalio.Home.Expedition
                          }
                      }).AddTo(disposable);
                 // ロックされているもの
-                if (spyModel.SpyState == SpyState.NG)
+                if (spyModel.SpyState == ExpeditionSpyState.HoldFlameNotUnlock)
                 {
                     string message = ExpeditionUtility.GetLockMessage((ExpeditionSpyIndex)spyModel.Index);
                     contentUI.SetLockView(message);
@@ -248,8 +248,8 @@ namespace Jallalio.Home.Expedition
 
             ResourcePair needResource = new ResourcePair(ResourceType.Crystal, 3, ExpeditionUtility.UseCrystal(remainSecond), 0);
             JudgeCondition.JudgeHaveResource(needResource,
-                openPositiveCallback: () => OpenConfirmForceClearPopup(needResource, playing.Index, data),
-                openNegativeCallback: null);
+                onExecute: () => OpenConfirmForceClearPopup(needResource, playing.Index, data),
+                onFailed: null);
         }
 
         private void OpenConfirmStopPopup(int user_spy_id)
@@ -288,10 +288,10 @@ namespace Jallalio.Home.Expedition
             }
 
             commonPopup.SetData(
-                okButtonText: Constants.BUTTON_CONFIRM,
+                title: Constants.BUTTON_CONFIRM,
                 message: WordManager.GetWord("expedition_after_stop"),
-                btnWord: Constants.BUTTON_CONFIRM,
-                callback: PopupManager.CloseAll);
+                positive: Constants.BUTTON_CONFIRM,
+                onPositive: PopupManager.CloseAll);
 
             PopupManager.Open(commonPopup);
         }
@@ -306,15 +306,15 @@ namespace Jallalio.Home.Expedition
             int before = LocalUser.Instance.CrystalTotal.Value;
             int after = before - needResource.amount;
             confirmConsumeCurrencyPopup.SetData(
-                rp: needResource,
-                remain: before,
-                after_remain: after,
+                resource: needResource,
+                before: before,
+                after: after,
                 title: WordManager.GetWord("expedition_title_force_clear"),
-                message: string.Format(WordManager.GetWord("expedition_confirm_force_clear"), needResource.amount),
-                desc: WordManager.GetWord("msg_confirm_common_1"),
-                btn1Word: WordManager.GetWord("expedition_btn_force_clear"),
-                btn2Word: Constants.BUTTON_CANCEL,
-                positive: () =>
+                message1: string.Format(WordManager.GetWord("expedition_confirm_force_clear"), needResource.amount),
+                message2: WordManager.GetWord("msg_confirm_common_1"),
+                positive: WordManager.GetWord("expedition_btn_force_clear"),
+                negative: Constants.BUTTON_CANCEL,
+                onPositive: () =>
                 {
                     Action<int> onComplete = crystal =>
                     {
@@ -322,7 +322,7 @@ namespace Jallalio.Home.Expedition
                     };
                     CallAPIForceClear(dto, onComplete);
                 },
-                negative: PopupManager.CloseLatest);
+                onNegative: PopupManager.CloseLatest);
             PopupManager.Open(confirmConsumeCurrencyPopup);
         }
 
@@ -339,14 +339,14 @@ namespace Jallalio.Home.Expedition
                 resultConsumeCurrencyPopup = ResultConsumeCurrencyPopup.Create();
             }
             resultConsumeCurrencyPopup.SetData(
-                rp: new ResourcePair(ResourceType.Crystal, 0, 0, 0),
-                remain: before,
-                after_remain: after,
+                resource: new ResourcePair(ResourceType.Crystal, 0, 0, 0),
+                before: before,
+                after: after,
                 title: WordManager.GetWord("expedition_title_force_clear"),
-                message: WordManager.GetWord("expedition_after_force_clear"),
-                desc: string.Empty,
-                btnWord: Constants.BUTTON_CONFIRM,
-                callback: PopupManager.CloseAll);
+                message1: WordManager.GetWord("expedition_after_force_clear"),
+                message2: string.Empty,
+                positive: Constants.BUTTON_CONFIRM,
+                onPositive: PopupManager.CloseAll);
             PopupManager.Open(resultConsumeCurrencyPopup);
         }
 
@@ -359,10 +359,10 @@ namespace Jallalio.Home.Expedition
             }
 
             commonPopup.SetData(
-                okButtonText: ConstantWords.Confirm,
+                title: ConstantWords.Confirm,
                 message: WordManager.GetWord("expedition_already_clear"),
-                btnWord: Constants.BUTTON_CONFIRM,
-                callback: PopupManager.CloseAll
+                positive: Constants.BUTTON_CONFIRM,
+                onPositive: PopupManager.CloseAll
             );
 
             PopupManager.Open(commonPopup);

@@ -27,7 +27,7 @@ namespace Jallalio.Home.ScenarioArchive
 
         Action<int> ToEvent = id =>
         {
-            var unitId = ArchiveEventChapter.Get(id).unit_id_1;
+            var unitId = Master.ArchiveEventChapter.Get(id).unit_id_1;
             var data = new Dictionary<string, object>
             {
                 {
@@ -156,8 +156,8 @@ namespace Jallalio.Home.ScenarioArchive
 
         public override void Close(PageType destination)
         {
-            Destroy(view.gameObject);
-            Destroy(filterPopup);
+            GameObject.Destroy(view.gameObject);
+            GameObject.Destroy(filterPopup);
             view = null;
             model = null;
             characterListPresenter.Dispose();

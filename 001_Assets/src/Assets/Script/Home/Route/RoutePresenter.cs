@@ -58,7 +58,7 @@ namespace Jallalio.Home.Route {
 			list.Add("quest_id", questId);
 			list.Add("back_to_home", new BackToHomeModel(BackToPage.AtelierConfirm, model.RecipeId));
 			HomePresenter.Instance.ChangePage(PageType.QuestInfo, list, true, false, false);
-			PopupManager.CloseLatest();
+			Jallalio.UI.PopupManager.CloseLatest();
 		}
 
 		public void Dispose() {

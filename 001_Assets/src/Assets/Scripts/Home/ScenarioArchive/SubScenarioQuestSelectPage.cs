@@ -104,7 +104,7 @@ namespace Jallalio.Home.ScenarioArchive {
 			
 			model.QuestDTOs = dtos.OrderBy (m => m.mSubquestMission.order).ToArray();
 			
-			view.questList.SetQuests(model.QuestDTOs.Where(d => d.IsView).Select(q => (IQuestDTO) q), false);
+			view.questList.SetQuests(model.QuestDTOs.Where(d => d.IsView).Select(q => (QuestSelect.Model.IQuestDTO) q), false);
 			view.questList.SetActiveStoryButtonQuestNumber(true);
 			view.questList.OnClickQuest
 				.Subscribe(

@@ -46,7 +46,7 @@ namespace Jallalio.Home.QuestSelect.SubQuest.UI
         {
             list.Scroll(dto, immediate);
         }
-        public void Scroll(Transform transform, bool immediate)
+        public void Scroll(Transform transform, bool immediate = false)
         {
             list.Scroll(transform, immediate);
         }

@@ -45,7 +45,7 @@ namespace Jallalio.Home.Board
             return SpriteReference.GetBoarAtlasImageByName(path);
         }
 
-        public static BoardSquareTypeGroup ConvertToGroup(BoardSquareType type)
+        public static BoardSquareTypeGroup ConvertToGroup(this BoardSquareType type)
         {
             switch (type)
             {
@@ -96,7 +96,7 @@ namespace Jallalio.Home.Board
             throw new System.NotImplementedException("例外");
         }
 
-        public static string ConditionSentence(BoardConditionType type, int value1, int value2)
+        public static string ConditionSentence(this BoardConditionType type, int value1, int value2)
         {
             switch (type)
             {

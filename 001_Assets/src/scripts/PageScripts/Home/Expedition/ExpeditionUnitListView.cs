@@ -7,7 +7,7 @@ using DG.Tweening;
 using Jallalio;
 using Jallalio.UI;
 using static Jallalio.UI.ScrollGrid;
-using Jallalio.Home.UnitSettings;
+using Jallalio.Home.UnitSettings; using Jallalio.Model;
 
 namespace Jallalio.Home.Expedition
 {
@@ -35,7 +35,7 @@ namespace Jallalio.Home.Expedition
 			var content = item.UITransform.GetComponent<UnitListContent>();
 			if(model == null || model.UnitID == 0) return;
 
-			content.SetUnit (model, sortType, Status.PageType.ExpeditionUnitList);
+			content.SetUnit (model, sortType, PageType.ExpeditionUnitList);
 			if(in_deck_list.IsNullOrNotAny())
             {
 				content.UnitIcon.SetInDeck(false);

@@ -96,7 +96,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest
 				});
 			}
 
-			var cueSheetLoad = SoundManager.Instance.DownLoadAndRegisterCueSheet(CueSheetName.GetQuestSelect(QuestCategory.EventQuest, this.model.EventId), true).AsSingleUnitObservable();
+			var cueSheetLoad = SoundManager.Instance.DownLoadAndRegisterCueSheet(CueSheetName.GetQuestSelect((int)QuestCategory.Event, this.model.EventId), true).AsSingleUnitObservable();
 			var bgLoad = view.LoadBG(model.mEventMap.map_id);
 			var logoLoad = view.LoadLogo(model.EventId);
 			var unitLoad = view.LoadUnit(model.mEventMapPlace.view_unit_id);
@@ -225,7 +225,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest
 			this.unitTalkPlayBack.Stop();
 			this.view.standingUnit.SetLipSync(SoundManager.Instance.AdvUnitVoicePlayer);
 			this.unitTalkPlayBack = SoundManager.Instance
-					.PlayVoice(CueName.GetQuestSelect(QuestCategory.EventQuest, this.model.EventId), true);
+					.PlayVoice(CueName.GetQuestSelect((int)QuestCategory.Event, this.model.EventId), true);
 
 			Observable.EveryUpdate()
 				.Select(_ => this.unitTalkPlayBack)

@@ -31,7 +31,7 @@ namespace Jallalio
             }
 
             QuestId = quest_id;
-            Quest = Quest.Get(quest_id);
+            Quest = Master.Quest.Get(quest_id);
 
 
             QuestMission1 = QuestMission.Get(Quest.quest_mission_id_1);

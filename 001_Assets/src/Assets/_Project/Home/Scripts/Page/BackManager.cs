@@ -57,7 +57,7 @@ namespace Jallalio.Home
             stack.Clear();
         }
 
-        public static void Remove(int count)
+        public static void Remove(int count = 1)
         {
             for (int i = 0; i < count; i++)
             {

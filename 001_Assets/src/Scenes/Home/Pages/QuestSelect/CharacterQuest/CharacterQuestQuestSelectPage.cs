@@ -35,7 +35,7 @@ namespace Jallalio.Home.QuestSelect.CharacterQuest {
                 view.SetActive(false);
             }
             var unitRequest = view.LoadUnit(model.UnitId);
-            var bgmRequest = SoundManager.Instance.DownLoadAndRegisterCueSheet(CueSheetName.GetQuestSelect(QuestSelectPageType.CharacterQuest, model.mUnit.character_id)).AsSingleUnitObservable();
+            var bgmRequest = SoundManager.Instance.DownLoadAndRegisterCueSheet(CueSheetName.GetQuestSelect((int)QuestCategory.Character, model.mUnit.character_id)).AsSingleUnitObservable();
             var requests = new[] {
                 base.Prepare(data),
                 unitRequest,
@@ -104,7 +104,7 @@ namespace Jallalio.Home.QuestSelect.CharacterQuest {
         private void OnClickUnit() {
             unitTalkPlayBack.Stop();
             view.standingUnit.SetLipSync(SoundManager.Instance.AdvUnitVoicePlayer);
-            unitTalkPlayBack = SoundManager.Instance.PlayVoice(CueName.GetQuestSelect(QuestSelectPageType.CharacterQuest, model.mUnit.character_id));
+            unitTalkPlayBack = SoundManager.Instance.PlayVoice(CueName.GetQuestSelect((int)QuestCategory.Character, model.mUnit.character_id));
 
             // 再生完了したら口パク解除
             Observable

@@ -524,7 +524,7 @@ namespace Jallalio.Home.Board
                     switch(quest.quest_category)
                     {
                         // キャラクタークエスト
-                        case (int)QuestCategory.CharacterQuest:
+                        case (int)QuestCategory.Character:
                             {
                                 // キャラクタークエストを解除し、選曲画面に遷移する
                                 var _quest = CharacterquestMission.GetByQuestId(questId);
@@ -549,7 +549,7 @@ namespace Jallalio.Home.Board
 				}).AddTo(disposable);
 			}
 			else if (squareType == BoardSquareType.JallalioBurst) {
-				var board = Board.Get(dto.board_id);
+				var board = Master.Board.Get(dto.board_id);
 				var unitId = board.unit_id;
 				var unit = LocalUser.Instance.FindUnit(unitId);
 				var burst = unit.GetSkill(SkillCategory.JallalioBurst);

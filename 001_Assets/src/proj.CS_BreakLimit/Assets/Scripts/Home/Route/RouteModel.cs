@@ -50,8 +50,8 @@ namespace Jallalio.Home.Route
         {
             var drops = Drop.Get(resourceId);
             var groupIds = drops.Select(f => f.drop_group_id);
-            var questIds = QuestRank.Get(m => groupIds.Contains(m.drop_group_id)).Select(m => m.quest_id).Distinct();
-            var quests = Quest.Gets(questIds);
+            var questIds = Master.QuestRank.Get(m => groupIds.Contains(m.drop_group_id)).Select(m => m.quest_id).Distinct();
+            var quests = Master.Quest.Gets(questIds);
             var dtos = quests.Where(q => q != null).Where(q => q.quest_type == 1).Select(quest =>
             {
                 var title = UserQuestProgressHelper.GetQuestTitle(quest);

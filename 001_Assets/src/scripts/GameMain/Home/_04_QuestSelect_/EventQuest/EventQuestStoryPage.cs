@@ -56,7 +56,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest
             }
             view.SetActive (false);
 
-            var cueSheetLoad = SoundManager.Instance.DownLoadAndRegisterCueSheet (CueSheetName.GetQuestSelect(QuestType.Event, model.EventId), true)
+            var cueSheetLoad = SoundManager.Instance.DownLoadAndRegisterCueSheet (CueSheetName.GetQuestSelect((int)QuestCategory.Event, model.EventId), true)
                                            .AsSingleUnitObservable ();
 
             return Observable.Zip (
@@ -146,7 +146,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest
         {
             unitTalkPlayBack.Stop ();
             view.standingUnit.SetLipSync (SoundManager.Instance.AdvUnitVoicePlayer);
-            unitTalkPlayBack = SoundManager.Instance.PlayVoice (CueName.GetQuestSelect(QuestType.Event, model.EventId), true);
+            unitTalkPlayBack = SoundManager.Instance.PlayVoice (CueName.GetQuestSelect((int)QuestCategory.Event, model.EventId), true);
 
             Observable.EveryUpdate ()
                 .Select (_ => unitTalkPlayBack)

@@ -49,7 +49,7 @@ public class QuestItemSettingModel
             try
             {
                 var ids = ListWithFilterSort.DisplayModels().Select(model => model.id).ToArray();
-                return SimulateUseItem.ItemUseModelList.Values.Where(item => item.Type != (int)ItemCategory.QuestBoost && item.Type != 3).Where(item => ids.Contains(item.ID));
+                return SimulateUseItem.ItemUseModelList.Values.Where(item => item.Type != (int)Jallalio.QuestItemType.Boost && item.Type != 3).Where(item => ids.Contains(item.ID));
             }
             catch
             {
@@ -64,7 +64,7 @@ public class QuestItemSettingModel
         {
             try
             {
-                return SimulateUseItem.ItemUseModelList.Values.Where(item => item.Type == (int)ItemCategory.QuestBoost);
+                return SimulateUseItem.ItemUseModelList.Values.Where(item => item.Type == (int)Jallalio.QuestItemType.Boost);
             }
             catch
             {

@@ -22,7 +22,7 @@ namespace Jallalio
             return AssetBundleManagerEx.LoadAsset<T, Unit>(path, reference);
         }
 
-        public static IObservable<T> LoadFromAssetBundleAsync<T>(string path, GameObject reference, bool autoRetry = false, bool askRetry = false, LoadPriority priority = LoadPriority.Normal) where T : Object
+        public static IObservable<T> LoadFromAssetBundleAsync<T>(string path, GameObject reference, bool autoRetry = false, bool askRetry = false, LoadPriority priority = LoadPriority.Normal, bool isDontDestroyOnLoad = false) where T : Object
         {
             if (autoRetry)
             {
@@ -167,7 +167,7 @@ namespace Jallalio
             });
         }
 
-        public static IObservable<float> LoadAssetBundles(string[] path, GameObject reference, bool ignoreNotFound = false)
+        public static IObservable<float> LoadAssetBundles(string[] path, GameObject reference, bool ignoreNotFound = false, bool justCache = false)
         {
             IObservable<float> stream = null;
             stream = AssetBundleManagerEx.LoadAssetBundles(path, reference)

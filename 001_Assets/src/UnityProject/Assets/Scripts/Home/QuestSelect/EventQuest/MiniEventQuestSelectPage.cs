@@ -86,7 +86,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest
 
                 var mQuest = Master.Quest.Get(quest_id);
                 bool isView;
-                bool is_independence = mQuest.quest_type == (int)Quest.QuestType.INDEPENDENCE;
+                bool is_independence = mQuest.quest_type == (int)QuestType.SingleClear;
                 if (is_independence)
                 {
                     isView = UserQuestProgressHelper.CheckIsView(quest_id) && !isClear;

@@ -38,27 +38,27 @@ namespace Jallalio.Home.QuestSelect.UI
         {
             if (dto is MainQuestDTO)
             {
-                SetData(dto as MainQuestDTO);
+                SetData((MainQuestDTO)dto);
             }
             else if (dto is CharacterQuestDTO)
             {
-                SetData(dto as CharacterQuestDTO);
+                SetData((CharacterQuestDTO)dto);
             }
             else if (dto is SubQuestDTO)
             {
-                SetData(dto as SubQuestDTO);
+                SetData((SubQuestDTO)dto);
             }
             else if (dto is EventQuestDTO)
             {
-                SetData(dto as EventQuestDTO);
+                SetData((EventQuestDTO)dto);
             }
             else if (dto is EventQuestStoryDTO)
             {
-                SetData(dto as EventQuestStoryDTO);
+                SetData((EventQuestStoryDTO)dto);
             }
             else if (dto is EventScenarioStoryDTO)
             {
-                SetData(dto as EventScenarioStoryDTO);
+                SetData((EventScenarioStoryDTO)dto);
             }
             else if (dto is MiniEventQuestDTO)
             {

@@ -82,5 +82,10 @@ namespace Jallalio.Home.QuestSelect.EventQuest.Model
             get { return _unreleasedReason; }
             set { _unreleasedReason = value; }
         }
+
+        public string StoryTitle
+        {
+            get { return mEventMapQuest.title; }
+        }
     }
 }

@@ -30,7 +30,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.UI
                 {
                     var objResourceLoader = ResourceLoader.LoadFromAssetBundleAsync<Texture>(
                         path: path,
-                        belongsTo: this.img.gameObject,
+                        reference: this.img.gameObject,
                         isDontDestroyOnLoad: false
                     ).Subscribe(tex =>
                     {

@@ -45,7 +45,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.UI
             var path = AssetPath.ToEventTitle(eventId);
             var textureLoadStream = ResourceLoader.LoadFromAssetBundleAsync<Texture>(
                         path: path,
-                        belongsTo: this.gameObject,
+                        reference: this.gameObject,
                         isDontDestroyOnLoad: false
                     ).Do(tex =>
                     {

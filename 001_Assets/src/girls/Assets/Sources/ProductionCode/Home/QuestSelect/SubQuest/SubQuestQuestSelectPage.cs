@@ -92,7 +92,7 @@ namespace Jallalio.Home.QuestSelect.SubQuest
                 var isRelease = UserQuestProgressHelper.CheckIsRelease(questId);
 
                 var mQuest = Master.Quest.Get(questId);
-                var isAlwaysView = mQuest.quest_type == QuestType.Event;
+                var isAlwaysView = mQuest.quest_type == (int)QuestType.SingleClear;
                 bool isView;
                 if (isAlwaysView)
                 {

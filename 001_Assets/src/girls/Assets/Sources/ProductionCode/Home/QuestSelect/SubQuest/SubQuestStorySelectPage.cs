@@ -132,7 +132,7 @@ namespace Jallalio.Home.QuestSelect.SubQuest
                     Observable.NextFrame()
                         .Subscribe(_ =>
                         {
-                            view.Scroll(targetDTO, isSilent: true);
+                            view.Scroll(targetDTO, immediate: true);
                         })
                         .AddTo(disposables);
                 }

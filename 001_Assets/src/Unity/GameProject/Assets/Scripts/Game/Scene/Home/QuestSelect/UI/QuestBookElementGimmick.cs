@@ -40,7 +40,7 @@ namespace Jallalio.Home.QuestSelect.UI
 
         public void SetData(int gimmickId, int questId)
         {
-            var gimmick = QuestGimmick.Get(gimmickId);
+            var gimmick = Master.QuestGimmick.Get(gimmickId);
             var questWaves = QuestWave.Gets(questId);
             var questGimmickDetails = new List<QuestGimmickDetail>();
 
