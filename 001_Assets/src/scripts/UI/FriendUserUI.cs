@@ -215,7 +215,7 @@ namespace Jallalio.UI
 			);
 		}
 
-		public FriendUserUIModel(int userId, int viewUserId, string userName, string comment, int userLv, string lastLoginTime, int homeUnitId, int homeBackgroundId, int friendUnitId, int friendUnitRarity, int friendPoint, Status state, FriendUserUI.UIType uiType)
+		public FriendUserUIModel(int userId, int viewUserId, string userName, string comment, int userLv, string lastLoginTime, int homeUnitId, int homeBackgroundId, int friendUnitId, int friendUnitRarity, int friendPoint, Status state = default, FriendUserUI.UIType uiType = default)
 		{
 			Set(userId, viewUserId, userName, comment, userLv, lastLoginTime, homeUnitId, homeBackgroundId, friendUnitId, friendUnitRarity, friendPoint, state, uiType);
 		}

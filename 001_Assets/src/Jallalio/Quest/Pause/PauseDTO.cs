@@ -61,12 +61,12 @@ namespace Jallalio.Quest.Pause
         public IEnumerable<ParameterType> debuffs;
         public IEnumerable<EffectType> otherEffects;
 
-        public StatusEffectDTO(IEnumerable<StatusAilmentType> ailments, IEnumerable<ParameterType> buffs, IEnumerable<ParameterType> debuffs, IEnumerable<EffectType> otherEffects)
+        public StatusEffectDTO(IEnumerable<StatusAilmentType> currentAilments, IEnumerable<ParameterType> currentBuffs, IEnumerable<ParameterType> currentDebuffs, IEnumerable<EffectType> currentOtherEffects)
         {
-            this.ailments = ailments;
-            this.buffs = buffs;
-            this.debuffs = debuffs;
-            this.otherEffects = otherEffects;
+            this.ailments = currentAilments;
+            this.buffs = currentBuffs;
+            this.debuffs = currentDebuffs;
+            this.otherEffects = currentOtherEffects;
         }
     }
 

@@ -203,14 +203,14 @@ namespace Jallalio.Quest {
             Loading.Instance.SetActiveDownloadProgress(true);
 
             var data = new Dictionary<string, object>();
-            data.Add(global::Constants.DATA_KEY_QUEST_ID, dto.QuestId);
-            data.Add(global::Constants.DATA_KEY_TOKEN, dto.Token);
-            data.Add(global::Constants.DATA_KEY_DECK_NO, dto.DeckNo);
-            data.Add(global::Constants.DATA_KEY_FRIEND, dto.Friend);
-            data.Add(global::Constants.DATA_KEY_ENEMY_DROP, dto.EnemyItemDropList);
-            data.Add(global::Constants.DATA_KEY_GIMMICK_DROP, dto.GimmickItemDropList);
-            data.Add(global::Constants.DATA_KEY_QUEST_ITEM, dto.ItemIdList);
-            data.Add(global::Constants.DATA_KEY_BACK_TO_HOME, dto.BackToHome);
+            data.Add(Constants.DATA_KEY_QUEST_ID, dto.QuestId);
+            data.Add(Constants.DATA_KEY_TOKEN, dto.Token);
+            data.Add(Constants.DATA_KEY_DECK_NO, dto.DeckNo);
+            data.Add(Constants.DATA_KEY_FRIEND, dto.Friend);
+            data.Add(Constants.DATA_KEY_ENEMY_DROP, dto.EnemyItemDropList);
+            data.Add(Constants.DATA_KEY_GIMMICK_DROP, dto.GimmickItemDropList);
+            data.Add(Constants.DATA_KEY_QUEST_ITEM, dto.ItemIdList);
+            data.Add(Constants.DATA_KEY_BACK_TO_HOME, dto.BackToHome);
             LevelManager.Instance.ChangeTo(LevelManager.SceneType.Quest, data);
         }
 
@@ -486,12 +486,12 @@ namespace Jallalio.Quest {
 
                     return new PauseEnemyDTO(
                         enemyModelId: enemyModelId,
-                        index: index,
+                        order: index,
                         name: name,
                         style: style,
                         currentHp: currentHp,
                         maxHp: maxHp,
-                        statusInfo: statusEffectDTO
+                        statusEffects: statusEffectDTO
                     );
                 });
 

@@ -373,23 +373,23 @@ namespace Jallalio.Quest.Result
                 {
                     if (resultModel.isUnlockSpy)
                     {
-                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_expedition"), Constants.BUTTON_CONFIRM);   
+                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_expedition"), Jallalio.Constants.BUTTON_CONFIRM);   
                     }
                     if (resultModel.isUnlockSpyFrame)
                     {
-                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_expedition_count"), Constants.BUTTON_CONFIRM);     
+                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_expedition_count"), Jallalio.Constants.BUTTON_CONFIRM);     
                     }
                     if (resultModel.isUnlockLvup)
                     {
-                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_unit_lvup"), Constants.BUTTON_CONFIRM);   
+                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_unit_lvup"), Jallalio.Constants.BUTTON_CONFIRM);   
                     }
                     if (resultModel.isUnlockBoard)
                     {
-                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_unit_board"), Constants.BUTTON_CONFIRM);   
+                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_unit_board"), Jallalio.Constants.BUTTON_CONFIRM);   
                     }
                     if (resultModel.isUnlockEvent)
                     {
-                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_event"), Constants.BUTTON_CONFIRM);     
+                        UICreator.OpenSimplePopup(WordManager.GetWord("lock_msg_unlock_event"), Jallalio.Constants.BUTTON_CONFIRM);     
                     }
                     secondView.SetNextBtnIntaractable(true);
                     secondView.SetRestartBtnIntaractable(true);

@@ -100,7 +100,7 @@ namespace Jallalio.Quest.Result.UI
                 }).AddTo(disposable);
         }
 
-        public void ShowForce(System.Action onComplete)
+        public void ShowForce(System.Action onComplete = null)
         {
             if (disposable != null) disposable.Dispose();
 
