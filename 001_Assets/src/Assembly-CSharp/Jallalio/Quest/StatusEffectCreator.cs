@@ -190,7 +190,7 @@ namespace Jallalio.Quest
             return statusEffectDictionary;
         }
 
-        public static List<StatusEffect> CreateEffect(EffectModel effect, Actor user, IEnumerable<Actor> targets, SkillCategory skillCategory, bool isApplyEnable)
+        public static List<StatusEffect> CreateEffect(EffectModel effect, Actor user, IEnumerable<Actor> targets, SkillCategory skillCategory, bool isApplyEnable = true)
         {
             return StatusEffectCreator.CreateEffect(null, effect, user, targets, skillCategory, isApplyEnable);
         }

@@ -80,13 +80,13 @@ namespace Jallalio.Quest
             assetPath.Add(SkillEffect.GetPrefabPath(Constants.BATTLE_EFFECT_NAME_ADD_SP_RECOVERY));
             assetPath.Add(SkillEffect.GetPrefabPath(Constants.BATTLE_EFFECT_NAME_STATE_SP_RECOVERY));
 
-            assetPath.Add(SkillEffect.GetPrefabPath(EnumsExtension.GetAddEffectName(StatusAilmentType.Paralysis)));
-            assetPath.Add(SkillEffect.GetPrefabPath(EnumsExtension.GetStateEffectName(StatusAilmentType.Paralysis)));
-            assetPath.Add(SkillEffect.GetPrefabPath(EnumsExtension.GetAddEffectName(StatusAilmentType.Dark)));
-            assetPath.Add(SkillEffect.GetPrefabPath(EnumsExtension.GetStateEffectName(StatusAilmentType.Dark)));
-            assetPath.Add(SkillEffect.GetPrefabPath(EnumsExtension.GetAddEffectName(StatusAilmentType.Poison)));
-            assetPath.Add(SkillEffect.GetPrefabPath(EnumsExtension.GetStateEffectName(StatusAilmentType.Poison)));
-            assetPath.Add(SkillEffect.GetPrefabPath(EnumsExtension.GetAddEffectName(StatusAilmentType.Lock)));
+            assetPath.Add(SkillEffect.GetPrefabPath(Jallalio.EnumsExtension.GetAddEffectName(StatusAilmentType.Paralysis)));
+            assetPath.Add(SkillEffect.GetPrefabPath(Jallalio.EnumsExtension.GetStateEffectName(StatusAilmentType.Paralysis)));
+            assetPath.Add(SkillEffect.GetPrefabPath(Jallalio.EnumsExtension.GetAddEffectName(StatusAilmentType.Dark)));
+            assetPath.Add(SkillEffect.GetPrefabPath(Jallalio.EnumsExtension.GetStateEffectName(StatusAilmentType.Dark)));
+            assetPath.Add(SkillEffect.GetPrefabPath(Jallalio.EnumsExtension.GetAddEffectName(StatusAilmentType.Poison)));
+            assetPath.Add(SkillEffect.GetPrefabPath(Jallalio.EnumsExtension.GetStateEffectName(StatusAilmentType.Poison)));
+            assetPath.Add(SkillEffect.GetPrefabPath(Jallalio.EnumsExtension.GetAddEffectName(StatusAilmentType.Lock)));
 
             if (tutorialData == null)
             {

@@ -496,11 +496,11 @@ namespace Jallalio.Quest {
                 });
 
             presenter.Open(
-                waveNo: waveNo,
-                pauseUnitInfoList: pauseUnitList,
-                pauseEnemyInfoList: pauseEnemyList,
-                retire: Retire,
-                restart: TimeManager.Instance.Restart
+                questId: waveNo,
+                units: pauseUnitList,
+                enemies: pauseEnemyList,
+                onBackHome: Retire,
+                onClose: TimeManager.Instance.Restart
             );
         }
 

@@ -66,7 +66,7 @@ namespace Jallalio.Quest
             {
                 var effectPoint = skillUser.GetBoneWorldPosition(Constants.SPINE_BORN_EFFECT_POINT);
                 var effectUI = BattleEffectUI.Create(effectPoint);
-                effectUI.Set(WordManager.GetWord("battle_message_less_sp"), Color.white, forDeath: false);
+                effectUI.Set(WordManager.GetWord("battle_message_less_sp"), Color.white, isCounter: false);
                 skillBuddy.SetBattleEffect(effectUI, null);
                 QuestManager.Instance.StartCoroutine(skillBuddy.PlayBattleEffect());
 
@@ -83,11 +83,11 @@ namespace Jallalio.Quest
                 yield break;
             }
             //エフェクトの発動確率にかかる際
-            if (skill.Category == SkillCategory.NormalSkill && (bool)skillBuddy.StatusAilment[StatusAilmentType.Paralysis].Value && UnityEngine.Random.Range(0, 2) % 2 == 0)
+            if (skill.Category == SkillCategory.NormalAttack && (bool)skillBuddy.StatusAilment[StatusAilmentType.Paralysis].Value && UnityEngine.Random.Range(0, 2) % 2 == 0)
             {
                 skillBuddy.ResetBattleGauge();
                 var effectPoint = skillUser.GetBoneWorldPosition(Constants.SPINE_BORN_EFFECT_POINT);
-                var effectUI = SkillEffect.CreateSubEffect(EnumsExtension.GetStateEffectName(StatusAilmentType.Paralysis), skillUser.transform, skillUser);
+                var effectUI = SkillEffect.CreateSubEffect(Jallalio.EnumsExtension.GetStateEffectName(StatusAilmentType.Paralysis), skillUser.transform, skillUser);
                 effectUI.transform.position = effectPoint;
 
                 skillBuddy.SetBattleEffect(null, effectUI);
@@ -107,7 +107,7 @@ namespace Jallalio.Quest
             {
                 var effectPoint = skillUser.GetBoneWorldPosition(Constants.SPINE_BORN_EFFECT_POINT);
                 var effectUI = BattleEffectUI.Create(effectPoint);
-                effectUI.Set(forMiss: false);
+                effectUI.Set(isCounter: false);
                 skillBuddy.SetBattleEffect(effectUI, null);
                 QuestManager.Instance.StartCoroutine(skillBuddy.PlayBattleEffect());
                 skillBuddy.SpDamage(skill.UseSp);
@@ -174,13 +174,13 @@ namespace Jallalio.Quest
             if (skill.IsJallalioBurst == false && (bool)skillBuddy.StatusAilment[StatusAilmentType.Dark].Value)
             {
                 var effectPoint = skillUser.GetBoneWorldPosition(Constants.SPINE_BORN_EFFECT_POINT);
-                var effectUI = SkillEffect.CreateSubEffect(EnumsExtension.GetStateEffectName(StatusAilmentType.Dark), skillUser.transform, skillUser);
+                var effectUI = SkillEffect.CreateSubEffect(Jallalio.EnumsExtension.GetStateEffectName(StatusAilmentType.Dark), skillUser.transform, skillUser);
                 effectUI.transform.position = effectPoint;
 
                 skillBuddy.SetBattleEffect(null, effectUI);
                 QuestManager.Instance.StartCoroutine(skillBuddy.PlayBattleEffect());
             }
-            if (skill.Category != SkillCategory.NormalSkill)
+            if (skill.Category != SkillCategory.NormalAttack)
             {
                 this.ShowSkillName(skill.Skill.name);
             }

@@ -104,7 +104,7 @@ namespace Jallalio.Quest
         }
 
         protected virtual void UpdateStatus(float deltaTime, PassiveActiveFlag passiveActiveFlag,
-                                            bool inBattleAction)
+                                            bool inBattleAction = false)
         {
             foreach (MyBuddy buddy in ActorManager.Instance.MyActors)
             {
@@ -130,7 +130,7 @@ namespace Jallalio.Quest
         /// </summary>
         /// <param name="onFadeOut">Black out end.</param>
         /// <param name="onFadeIn">Fade in start.</param>
-        public IEnumerator FadeOutAndIn(Action onFadeOut, Action onFadeIn)
+        public IEnumerator FadeOutAndIn(Action onFadeOut, Action onFadeIn = null)
         {
             // 画面戦切り替えエフェクト
             var cutIn = OverlayEffectManager.Instance.BattleTransitionEffect;

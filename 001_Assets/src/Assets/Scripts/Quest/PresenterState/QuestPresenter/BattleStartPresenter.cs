@@ -41,7 +41,7 @@ namespace Jallalio.Quest
 			if (model.IsTutorial) {
 				foreach (var ev in model.TutorialData.WaveEvents) {
 					if (ev.WaveId != model.Wave.Current.wave_id) continue;
-					if (ev.HowToPlayType != TutorialQuestWave.QuestHowToPlayType.BattleStart) continue; // 戦闘開始時の説明トリガー
+					if (ev.HowToPlayType != TutorialQuestWave.QuestHowToPlayType.WaveEventStart) continue; // 戦闘開始時の説明トリガー
 					OpenHowToPlayPopup(ev.HowToPlayId);
 				}
 			}

@@ -82,7 +82,7 @@ namespace Jallalio.Quest
                 {
                     if (ev.WaveId != model.Wave.Current.wave_id)
                         continue;
-                    if ((Tutorial.EventTrigger) ev.HowToPlayType != Tutorial.EventTrigger.WaveStart)
+                    if (ev.HowToPlayType != Tutorial.TutorialQuestWave.QuestHowToPlayType.WaveEventStart)
                         continue;
 
                     OpenHowToPlayPopup(ev.HowToPlayId);

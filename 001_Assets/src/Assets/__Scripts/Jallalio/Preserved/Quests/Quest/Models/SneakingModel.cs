@@ -9,7 +9,7 @@ namespace Jallalio.Quest.Model
     public class SneakingModel: IDisposable
     {
         public ObscuredFloatReactiveProperty ReleaseTimer { get; } = new ObscuredFloatReactiveProperty();
-        public QuestGimmick QuestGimmick { get; private set; }
+        public Master.QuestGimmick QuestGimmick { get; private set; }
 
         public QuestGimmickDetail QuestGimmickDetail { get; private set; }
 
@@ -24,7 +24,7 @@ namespace Jallalio.Quest.Model
         public ObscuredBool IsReleasedByItem { get; set; } = false;
 
 
-        public void Set(QuestGimmick gimmick, QuestGimmickDetail gimmickDetail, WarningModel warning, int gimmickNeedValueId)
+        public void Set(Master.QuestGimmick gimmick, QuestGimmickDetail gimmickDetail, WarningModel warning, int gimmickNeedValueId)
         {
             this.QuestGimmick = gimmick;
             QuestGimmickDetail = gimmickDetail;

@@ -55,7 +55,7 @@ namespace Jallalio.Quest
             }
             count++;
 
-            if(wave.wave_type == QuestWaveType.EnemyOrBoss)
+            if(wave.wave_type == (int)WaveType.EnemyOrBoss)
             {
                 int try1 = GetRemainWaveCount(wave.next_wave_id, count);
                 int try2 = GetRemainWaveCount(wave.value_id_2, count);
