@@ -144,5 +144,13 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object { }
 
-	public class RuntimeAnimatorController : Object { }
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length { get; set; }
+	}
 }

@@ -34,7 +34,7 @@ namespace Jallalio.Quest {
 
         public QueueSequence Sequence;
 
-        public SkillQueueItem(Jallalio.Quest.Model.QuestSkillModel skill, Actor user, QueueSequence sequence, Action onExecute, Action onFinish) {
+        public SkillQueueItem(Jallalio.Quest.Model.QuestSkillModel skill, Actor user, QueueSequence sequence, Action onExecute = null, Action onFinish = null) {
             Skill = skill;
             User = user;
             OnExecute = onExecute;

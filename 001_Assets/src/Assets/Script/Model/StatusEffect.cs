@@ -83,11 +83,11 @@ namespace Jallalio.Quest
 						value: 1,
 						status: 1,
 						target: 1,
-						jallalioConsume: 1,
-						percent: 1,
+						effectId: 1,
+						effectType: 1,
 						activeTime: 1,
 						activeInterval: 1,
-						successRate: 1
+						successPer: 1
 					);
 				}
 				return effect;

@@ -55,7 +55,7 @@ namespace Jallalio.Quest
             view.HeaderUI.WaveProgressUI.Initialize(wave.MaxWaveCount);
 
             QuestCameraManager.Instance.QuestCamera.InitPosition((ActorActionType)wave.Current.action_id);
-            foreach (var buddy in ActorManager.Instance.MyActors.Buddys.Values)
+            foreach (MyBuddy buddy in ActorManager.Instance.MyActors.Buddys.Values)
             {
                 buddy.InitPosition((ActorActionType)model.Wave.Current.action_id);
             }
@@ -268,7 +268,7 @@ namespace Jallalio.Quest
                             }
                             else
                             {
-                                buddy.SetActive(true, animation: false);
+                                buddy.SetActive(true);
                                 buddy.SetSpineAnimatorState(SpineAnimatorState.Idle, true);
                             }
                         }
@@ -440,7 +440,7 @@ namespace Jallalio.Quest
                 return false;
             }
 
-            if (item.ItemQuest.type == ItemQuestType.Battle)
+            if (item.ItemType == QuestItemType.Battle)
             {
                 return model.InBattle.Value;
             }
@@ -470,7 +470,7 @@ namespace Jallalio.Quest
                 var boardPosition = new Vector3Int(i, Constants.MATRIX[i].x, Constants.MATRIX[i].y);
                 var buddy = MyBuddy.Create(QuestNodeManager.Instance.MyActorsParent, i, boardPosition, userUnit, userSubUnit, model.FriendModel);
 
-                buddy.SetActive(true, animation: false);
+                buddy.SetActive(true);
 
                 buddy.CurrentHp.Where(value => buddy.IsDead).Subscribe(value =>
                 {
@@ -499,7 +499,7 @@ namespace Jallalio.Quest
                     ScoreEvent.Instance.AddDamage(value);
                 }).AddTo(buddy.gameObject);
 
-                buddy.StatusAilment[StatusAilmentId.Sealed].Where(value => value).Subscribe(value =>
+                buddy.StatusAilment[StatusAilmentType.Lock].Where(value => value).Subscribe(value =>
                 {
                     // 封印されたらスキル待機状態解除
                     buddy.IsSkillStandby.Value = false;
@@ -749,7 +749,7 @@ namespace Jallalio.Quest
             });
             buddy.OnChangeDisposable.Add(onDisposable);
 
-            onDisposable = buddy.StatusAilment[StatusAilmentId.Sealed].Subscribe(value =>
+            onDisposable = buddy.StatusAilment[StatusAilmentType.Lock].Subscribe(value =>
             {
                 skill.Interactable.Value = GetSkillButtonInteractable(skill, buddy);
             });
@@ -863,7 +863,7 @@ namespace Jallalio.Quest
                 return false;
             }
 
-            if (buddy.StatusAilment[StatusAilmentId.Sealed].Value)
+            if (buddy.StatusAilment[StatusAilmentType.Lock].Value)
             {
                 return false;
             }

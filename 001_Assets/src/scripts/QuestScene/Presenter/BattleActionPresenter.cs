@@ -288,7 +288,7 @@ namespace Jallalio.Quest
 
             var deltaTime = TimeEx.deltaTime;
             UpdateWarning(deltaTime);
-            foreach (var buddy in ActorManager.Instance.MyActors.Buddys.Values)
+            foreach (MyBuddy buddy in ActorManager.Instance.MyActors.Buddys.Values)
             {
                 buddy.UpdateRecastTimer(deltaTime);
             }

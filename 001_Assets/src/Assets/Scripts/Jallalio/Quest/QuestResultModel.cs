@@ -99,7 +99,7 @@ namespace Jallalio.Quest
                 afterStaminaMax = currentStaminaMax;
             }
 
-            afterUserLv = UserLv.GetByExp(tuser.Exp).lv;
+            afterUserLv = Master.UserLv.GetByExp(tuser.Exp).lv;
             var afterTUserUnitList = responseClear.UpdateResourceResult.TUserUnitList;
             var afterTUserCharacterFriendlyList = responseClear.TUserCharacterFriendlyList;
 
@@ -148,11 +148,11 @@ namespace Jallalio.Quest
         {
             int currentExp   = LocalUser.Instance.UserLv.CurrentTotalExp.Value;
 
-            int[] expSections = UserLv.GetAll().Where(m => {
+            int[] expSections = Master.UserLv.GetAll().Where(m => {
                 return TimeEx.IsWithInPeriod(m.start_at,m.end_at);
             }).Select(info => info.exp).OrderBy(exp => exp).ToArray();
 
-            int afterMaxExp  = UserLv.MaxLv().exp;
+            int afterMaxExp  = Master.UserLv.MaxLv().exp;
             return new DTO.SimulateData(currentExp, add, afterMaxExp, expSections, 0);
         }
 

@@ -61,7 +61,7 @@ namespace Jallalio.Quest
         public AilmentTable StatusAilment { get; } = new AilmentTable();
         public Dictionary<int, ObscuredInt> Buff { get; } = new Dictionary<int, ObscuredInt>();
         public Dictionary<int, ObscuredInt> Debuff { get; } = new Dictionary<int, ObscuredInt>();
-        public List<StatusEffect> StatusEffects { get; } = new List<StatusEffect>();
+        public ReactiveCollection<StatusEffect> StatusEffects { get; } = new ReactiveCollection<StatusEffect>();
         public List<StatusEffect> RemoveStatusEffects { get; } = new List<StatusEffect>();
 
         public bool IsHide { get; set; }

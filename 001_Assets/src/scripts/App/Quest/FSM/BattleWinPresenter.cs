@@ -29,12 +29,12 @@ namespace Jallalio.Quest
             if(!model.Wave.IsClear.HasValue)
                 model.Wave.IsClear = 1;
 
-            foreach(var b in ActorManager.Instance.MyActors.Buddys.Values)
+            foreach(MyBuddy b in ActorManager.Instance.MyActors.Buddys.Values)
             {
                 b.IsChange.Value = false;
                 b.MainActor.ActiveSkill.IsWait.Value = false;
                 b.MainActor.JallalioBurst.IsWait.Value = false;
-                b.InactivePassiveSkill(PassiveActiveFlag.Battle, isSkip: true);
+                b.InactivePassiveSkill(PassiveActiveFlag.Battle, reset: true);
             }
 
             SkillQueue.Instance.Clear();

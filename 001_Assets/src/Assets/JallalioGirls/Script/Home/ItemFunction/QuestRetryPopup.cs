@@ -38,7 +38,7 @@ namespace Jallalio.UI
         public IObservable<Unit> YesButtonOnClickAsObservable { get { return btnYes.OnClickAsObservable(); } }
         public IObservable<Unit> NoButtonOnClickAsObservable { get { return btnNo.OnClickAsObservable(); } }
 
-        public void Set(QuestRetryPopupType pupupType , ResourceType resource , int current, int use, int max)
+        public void Set(QuestRetryPopupType pupupType , ResourceType resource , int current, int use, int max = 0)
         {
             ResourceLoader.LoadTexture(resource, -1, gameObject, CurrencyIconType.x64).Subscribe(texture => {
                 resourceIcon.texture = texture;

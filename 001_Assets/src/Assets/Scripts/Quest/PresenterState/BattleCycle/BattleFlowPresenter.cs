@@ -210,7 +210,7 @@ namespace Jallalio.Quest
 		{
 			MyActor actor = buddy.MainActor;
 			// 自分の戦闘不能状態
-			if (buddy.StatusAilment[StatusAilmentValue.Buddy.BatteDown].Value)
+			if (buddy.StatusAilment[StatusAilmentType.Faint].Value)
 			{
 				return actor.NormalAttack;
 			}

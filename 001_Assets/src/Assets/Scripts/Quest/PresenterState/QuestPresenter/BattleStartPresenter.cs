@@ -255,7 +255,7 @@ namespace Jallalio.Quest
 					.AddTo(enemyBuddy.gameObject);
 				
 				// 戦闘不能2回目以降のスキルを予約しない
-				enemyBuddy.StatusAilment[StatusAilmentValue.Buddy.BatteDown].Subscribe(value =>
+				enemyBuddy.StatusAilment[StatusAilmentType.Faint].Subscribe(value =>
 				{
 					if (value)
 					{
@@ -328,7 +328,7 @@ namespace Jallalio.Quest
 		{
 			// ボス
 			Jallalio.Master.Enemy boss = null;
-			foreach (var enemy in ActorManager.Instance.EnemyActors.MainActors)
+			foreach (EnemyActor enemy in ActorManager.Instance.EnemyActors.MainActors)
 			{
 				if (boss == null)
 				{

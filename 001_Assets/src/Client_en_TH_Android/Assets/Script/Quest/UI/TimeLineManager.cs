@@ -86,7 +86,7 @@ namespace Jallalio.Quest.UI {
                 var pos = pin.transform.localPosition;
                 pos.x = -pin.PositionValue * width;
 
-                if (pin.UpOrDown == TimeLinePin.Side.Up) {
+                if (pin.UpOrDown == TimeLinePin.Side.UpSide) {
                     if (statistics_up.ContainsKey(placement)) {
                         ++statistics_up[placement];
                     } else {
