@@ -41,7 +41,7 @@ namespace Jallalio.Quest
 			if (model.IsTutorial) {
 				foreach (var ev in model.TutorialData.WaveEvents) {
 					if (ev.WaveId != model.Wave.Current.wave_id) continue;
-					if (ev.HowToPlayType != TutorialQuestWave.QuestHowToPlayType.BattleStart) continue; // 戦闘開始時の説明トリガー
+					if (ev.HowToPlayType != TutorialQuestWave.QuestHowToPlayType.WaveEventStart) continue; // 戦闘開始時の説明トリガー
 					OpenHowToPlayPopup(ev.HowToPlayId);
 				}
 			}
@@ -255,7 +255,7 @@ namespace Jallalio.Quest
 					.AddTo(enemyBuddy.gameObject);
 				
 				// 戦闘不能2回目以降のスキルを予約しない
-				enemyBuddy.StatusAilment[StatusAilmentValue.Buddy.BatteDown].Subscribe(value =>
+				enemyBuddy.StatusAilment[StatusAilmentType.Faint].Subscribe(value =>
 				{
 					if (value)
 					{
@@ -328,7 +328,7 @@ namespace Jallalio.Quest
 		{
 			// ボス
 			Jallalio.Master.Enemy boss = null;
-			foreach (var enemy in ActorManager.Instance.EnemyActors.MainActors)
+			foreach (EnemyActor enemy in ActorManager.Instance.EnemyActors.MainActors)
 			{
 				if (boss == null)
 				{
