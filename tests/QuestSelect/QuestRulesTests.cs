@@ -98,12 +98,12 @@ namespace Tests.QuestSelect
 			}));
 			QuestBattle.LoadAllBinary(Rows(3, w =>
 			{
-				foreach (var (group, enemy) in new[] { (10, 501), (10, 502), (11, 501) })
+				foreach (var (group, enemy, position) in new[] { (10, 501, 1), (10, 502, 2), (11, 501, 1) })
 				{
-					w.Write(group); w.Write(enemy); w.Write(1); w.Write(1); w.Write(1); w.Write(100);
+					w.Write(group); w.Write(enemy); w.Write(1); w.Write(1); w.Write(position); w.Write(100);
 				}
 			}));
-			QuestRank.LoadAllBinary(Rows(2, w =>
+			Jallalio.Master.QuestRank.LoadAllBinary(Rows(2, w =>
 			{
 				w.Write(201); w.Write(1); w.Write(900); w.Write(1);
 				w.Write(201); w.Write(2); w.Write(901); w.Write(1);
