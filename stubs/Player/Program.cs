@@ -14,14 +14,23 @@ namespace Player
 	{
 		const float FrameTime = 1f / 30;
 
-		// Per scene, the classes the code says sit in it: the Zenject context with the scene's installer (woken first),
-		// SceneInitializer, and the scene's SceneManagerBase subclass.
-		static readonly (string scene, string installer, string manager)[] Scenes =
+		// Per scene, the classes the code says sit in it: the CanvasManager (its canvases), the Zenject context with the scene's
+		// installer, the scene's own objects that nothing creates (their Instance is set in Awake), SceneInitializer, and the
+		// scene's SceneManagerBase subclass.
+		static readonly (string scene, string installer, string manager, string[] residents)[] Scenes =
 		{
-			("Title", "Jallalio.Title.TitleInstaller", "Jallalio.Title.TitleManager"),
-			("Download", "Jallalio.Download.DownloadInstaller", "Jallalio.Download.DownloadManager"),
-			("Home", "Jallalio.Home.HomeInstaller", "Jallalio.Home.HomeManager"),
-			("Quest", "Jallalio.Quest.QuestInstaller", "Jallalio.Quest.QuestManager"),
+			("Title", "Jallalio.Title.TitleInstaller", "Jallalio.Title.TitleManager", new string[0]),
+			("Download", "Jallalio.Download.DownloadInstaller", "Jallalio.Download.DownloadManager", new string[0]),
+			("Home", "Jallalio.Home.HomeInstaller", "Jallalio.Home.HomeManager", new[]
+			{
+				"Jallalio.Home.AccordionMenuPresenter", "Jallalio.Home.CommonHeaderPresenter", "Jallalio.CommonBackgroundPresenter",
+				"Jallalio.Home.BackgroundEffect", "Jallalio.PageTransitionLight",
+			}),
+			("Quest", "Jallalio.Quest.QuestInstaller", "Jallalio.Quest.QuestManager", new[]
+			{
+				"Jallalio.Quest.ActorManager", "Jallalio.Quest.QuestCameraManager", "Jallalio.Quest.QuestObjectPoolManager",
+				"Jallalio.Quest.SkillEffectManager", "Jallalio.Quest.QuestNodeManager", "Jallalio.Quest.UI.TimeLineManager",
+			}),
 		};
 
 		public static int Main(string[] args)
@@ -95,14 +104,22 @@ namespace Player
 			if (scene.scene == null)
 				return null;
 			var game = typeof(Jallalio.Environment).Assembly;
-			var context = new GameObject("SceneContext");
-			context.AddComponent<Zenject.SceneContext>();
-			context.AddComponent(game.GetType(scene.installer, true));
-			var initializer = new GameObject("SceneInitializer");
-			initializer.AddComponent(game.GetType("Jallalio.SceneInitializer", true));
-			var manager = new GameObject(name + "Manager");
-			manager.AddComponent(game.GetType(scene.manager, true));
-			return new[] { context, initializer, manager };
+			var objects = new System.Collections.Generic.List<GameObject>();
+			GameObject Add(string type)
+			{
+				var go = new GameObject(type.Substring(type.LastIndexOf('.') + 1));
+				go.AddComponent(game.GetType(type, true));
+				objects.Add(go);
+				return go;
+			}
+			Add("Jallalio.CanvasManager");
+			Add(scene.installer).name = "SceneContext";
+			objects[1].AddComponent<Zenject.SceneContext>();
+			foreach (var resident in scene.residents)
+				Add(resident);
+			Add("Jallalio.SceneInitializer");
+			Add(scene.manager);
+			return objects.ToArray();
 		}
 
 		// Runs frames of FrameTime, paced by the clock as the device's frame rate paces them.

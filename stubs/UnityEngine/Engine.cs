@@ -38,6 +38,8 @@ namespace UnityEngine
 			foreach (var g in made.Where(g => g.transform.parent == null || !made.Contains(g.transform.parent.gameObject))) Awaken(g);
 			return result;
 		}
+		// An asset for good: not an object of a scene being made (those are held asleep as assets until it is made).
+		internal static bool IsAsset(GameObject go) { return go.isAsset && (deferred == null || !deferred.Contains(go)); }
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToArray(); }
 
 		internal static MethodInfo Message(Type type, string name)

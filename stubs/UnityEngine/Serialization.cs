@@ -122,13 +122,36 @@ namespace UnityEngine
 			int depth = 0;
 			for (var t = owner.transform; t != null && t.gameObject.placeholder; t = t.parentT) depth++;
 			if (depth > 4) return;
-			foreach (var f in Serialization.Fields(owner.GetType()))
+			Fill(owner, owner, owner.transform, 0);
+		}
+
+		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
+		// the owner, or of an object named after the field of a [Serializable] class), arrays and lists are empty, and
+		// [Serializable] classes are made with their own fields filled the same way.
+		static void Fill(object target, Component owner, Transform parent, int level)
+		{
+			foreach (var f in Serialization.Fields(target.GetType()))
 			{
 				var type = f.FieldType;
-				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(owner) != null || !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)) continue;
-				var go = new GameObject(f.Name, owner.gameObject.isAsset) { placeholder = true };
-				go.transform.SetParent(owner.transform, false);
-				f.SetValue(owner, type == typeof(GameObject) ? go : (object)go.GetComponent(type));
+				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(target) != null) continue;
+				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+				{
+					var go = new GameObject(f.Name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+					go.transform.SetParent(parent, false);
+					f.SetValue(target, type == typeof(GameObject) ? go : (object)go.GetComponent(type));
+				}
+				else if (type.IsArray)
+					f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(target, Activator.CreateInstance(type));
+				else if (level < 3 && type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null)
+				{
+					var value = Activator.CreateInstance(type, true);
+					f.SetValue(target, value);
+					var group = new GameObject(f.Name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+					group.transform.SetParent(parent, false);
+					Fill(value, owner, group.transform, level + 1);
+				}
 			}
 		}
 	}

@@ -47,6 +47,7 @@ namespace Jallalio
                 case BGMType.Briefing:
                     return "";
                 case BGMType.DontChange:
+                case BGMType.None:
                     return "";
 
                 default: throw new System.NotImplementedException("対応していないBGMType " + bgmType.ToString());
