@@ -13,8 +13,8 @@ using Xunit;
 namespace Tests.Boot
 {
 	// API.cs requests run by RequestObject against the server stand-in: one at a time, each carrying the token of the answer
-	// before; a status the game must stop at reaching ResStatusHandler's popup; a server that does not answer in time reaching
-	// RequestExceptionHandler's retry popup, whose retry sends the request again.
+	// before; a status the game must stop at reaching ResStatusHandler's popup; a server that does not answer in time, or none at all,
+	// reaching RequestExceptionHandler's retry popup, whose retry sends the request again.
 	[Collection("Master rows")]
 	public class RequestTests : IDisposable
 	{
@@ -116,6 +116,30 @@ namespace Tests.Boot
 				Assert.Equal("Cid", renamed.Response.TUser.Name);
 				Assert.Equal(new[] { "user/change_name", "user/change_name" }, server.Requests.Select(r => r.Path));
 				MasterAndUserTests.Frames(() => TextScreen.Find(Popup) == null);
+			}
+		}
+
+		[Fact]
+		public void WithNoServerTheRequestOpensTheNotReachablePopupAndRetryReachesTheServerOnceItIsUp()
+		{
+			ServerData.Api(data, "user/change_name", "{\"tUser\":{\"name\":\"Dee\"}}");
+			int port;
+			using (var gone = new Server(data))
+			{
+				gone.UseForGame();
+				port = new Uri(gone.URLRoot).Port;
+			}
+			RequestObject<Spy.User.ResponseChangeName> renamed = null;
+			API.UserChangeName("Dee").Subscribe(r => renamed = r);
+			MasterAndUserTests.Frames(() => TextScreen.Find(Popup) != null);
+			Assert.Equal(new[] { "Cannot reach the server. Check your connection.", "Retry", "Back to title", "エラー" }, Texts());
+
+			using (var server = new Server(data, port))
+			{
+				Assert.True(TextScreen.Click(Popup + "/btnPositive"));
+				MasterAndUserTests.Frames(() => renamed != null);
+				Assert.Equal("Dee", renamed.Response.TUser.Name);
+				Assert.Equal("Dee", Spy.User.RequestChangeName.Parser.ParseFrom(server.Requests.Single().Body).Name);
 			}
 		}
 	}
