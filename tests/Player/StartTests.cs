@@ -1,12 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using GameServer;
-using Jallalio;
-using Jallalio.Networking;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests.Player
@@ -17,41 +11,20 @@ namespace Tests.Player
 	[Collection("Master rows")]
 	public class StartTests : IDisposable
 	{
-		public void Dispose()
-		{
-			SceneInitializer.Instance?.Reset();
-			RegistManager.Reset();
-			OtherAssetManager.Reset();
-			AssetBundleManagerEx.Reset();
-			MasterData.Reset();
-			LocalUser.Reset();
-			API.ClearRequestQueue();
-			SceneManager.SceneTable = null;
-			SceneManager.BuildScenes = new string[0];
-			typeof(SceneManager).GetField("sceneLoaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-				UnityEngine.Object.DestroyImmediate(t.gameObject);
-			typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			Debug.unityLogger.logEnabled = true;
-		}
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
 
 		[Fact]
 		public void ATapOnTheTitleBootsAgainstTheServerAndShowsTheHomeTop()
 		{
-			var data = Tests.Boot.ServerData.Copy();
-			using var server = new Server(data);
-			var output = new StringWriter();
-			var commands = "wait 2\nshow\nclick SceneContext/titleView/btnTitleImage\nwait 1\n" +
-				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopup(Clone)/btnPositive\nwait 3\nshow\nquit\n";
+			var screens = session.Play("wait 2\nshow\n" + PlayerSession.ToHome.Substring("wait 2\n".Length) + "show");
 
-			global::Player.Program.Run(server.URLRoot, null, Application.persistentDataPath, "Title", false, new StringReader(commands), output);
-
-			var screens = output.ToString();
 			Assert.Contains("txtUserId \"UserID : 100000001\"", screens);
 			Assert.Contains("txtAppVersion \"Ver : " + Application.version + "\"", screens);
-			var paths = server.Requests.Select(r => r.Path).ToList();
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
 			Assert.Equal(new[] { "regist/check", "regist/smartphone" }, paths.Take(2));
-			Assert.True(paths.IndexOf("load/split") < paths.IndexOf("mypage/index"), string.Join(" ", paths));
+			Assert.True(paths.IndexOf("load/split") < paths.IndexOf("mypage/index"));
 			var home = screens.Substring(screens.LastIndexOf("topView"));
 			Assert.Contains("txtGold \"1,000\"", home);
 			Assert.Contains("txtCrystal \"100\"", home);
