@@ -138,10 +138,21 @@ namespace UnityEngine
 			return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
 		}
 
+		static bool IsSerializableClass(Type type) => type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null;
+
+		static object MakeSerializable(string name, Type type, Component owner, Transform parent, int level)
+		{
+			var value = Activator.CreateInstance(type, true);
+			var group = new GameObject(name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+			group.transform.SetParent(parent, false);
+			Fill(value, owner, group.transform, level + 1);
+			return value;
+		}
+
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
-		// the owner, or of an object named after the field of a [Serializable] class), arrays of objects hold three of them as
-		// the prefab's arrays held some, other arrays and lists are empty, and [Serializable] classes are made with their own
-		// fields filled the same way.
+		// the owner, or of an object named after the field of a [Serializable] class), arrays of objects or of [Serializable]
+		// classes hold three of them as the prefab's arrays held some, other arrays and lists are empty, and [Serializable]
+		// classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -152,20 +163,17 @@ namespace UnityEngine
 					f.SetValue(target, Make(f.Name, type, owner, parent));
 				else if (type.IsArray)
 				{
-					var array = Array.CreateInstance(type.GetElementType(), IsObject(type.GetElementType()) ? ObjectArrayLength : 0);
-					for (var i = 0; i < array.Length; i++) array.SetValue(Make(f.Name, type.GetElementType(), owner, parent), i);
+					var element = type.GetElementType();
+					var serializable = level < 3 && IsSerializableClass(element);
+					var array = Array.CreateInstance(element, IsObject(element) || serializable ? ObjectArrayLength : 0);
+					for (var i = 0; i < array.Length; i++)
+						array.SetValue(serializable ? MakeSerializable(f.Name, element, owner, parent, level) : Make(f.Name, element, owner, parent), i);
 					f.SetValue(target, array);
 				}
 				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 					f.SetValue(target, Activator.CreateInstance(type));
-				else if (level < 3 && type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null)
-				{
-					var value = Activator.CreateInstance(type, true);
-					f.SetValue(target, value);
-					var group = new GameObject(f.Name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
-					group.transform.SetParent(parent, false);
-					Fill(value, owner, group.transform, level + 1);
-				}
+				else if (level < 3 && IsSerializableClass(type))
+					f.SetValue(target, MakeSerializable(f.Name, type, owner, parent, level));
 			}
 		}
 	}
