@@ -150,9 +150,9 @@ namespace UnityEngine
 		}
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
-		// the owner, or of an object named after the field of a [Serializable] class), arrays of objects or of [Serializable]
-		// classes hold three of them as the prefab's arrays held some, other arrays and lists are empty, and [Serializable]
-		// classes are made with their own fields filled the same way.
+		// the owner, or of an object named after the field of a [Serializable] class), arrays of objects or of the class's own
+		// nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held some, other arrays
+		// and lists are empty, and [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -164,7 +164,7 @@ namespace UnityEngine
 				else if (type.IsArray)
 				{
 					var element = type.GetElementType();
-					var serializable = level < 3 && IsSerializableClass(element);
+					var serializable = level < 3 && IsSerializableClass(element) && element.DeclaringType == f.DeclaringType;
 					var array = Array.CreateInstance(element, IsObject(element) || serializable ? ObjectArrayLength : 0);
 					for (var i = 0; i < array.Length; i++)
 						array.SetValue(serializable ? MakeSerializable(f.Name, element, owner, parent, level) : Make(f.Name, element, owner, parent), i);
