@@ -212,7 +212,7 @@ namespace Jallalio
 
             JallalioBillingManager.Create();
 
-            if (LevelManager.Instance.CurrentScene == LevelManager.SceneType.Opening)
+            if (LevelManager.Instance.CurrentScene == LevelManager.SceneType.Title)
             {
                 //起動シーンのみ決済データの復元
                 JallalioBillingManager.Instance.Restore();

@@ -201,7 +201,6 @@ namespace Jallalio
 			Download,
 			Home,
 			Quest,
-			Opening,
 		}
 	}
 }
