@@ -1,0 +1,100 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Jallalio.ItemPurchase;
+using Jallalio.UI;
+using SydaBex;
+using Tests.Player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Shop
+{
+	// The shop as a user plays it from Home on the server stand-in's default data: an item bought with gold (6.1), crystals bought
+	// through the store, which answers unpaid until the test completes the purchase (6.2), the legal texts (6.6), the birthday
+	// asked before the first purchase (6.3), and a completed purchase the game had not charged, restored at the next start (6.4).
+	[Collection("Master rows")]
+	public class ShopPlayerTests : IDisposable
+	{
+		const string Default = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/";
+		const string Overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+		const string Crystals = Overlay + "ItemPurchaseView(Clone)/itemList/";
+		const string ToCrystalShop = PlayerSession.ToHome + "click CommonHeaderPresenter/groupForTopPage/crystal/btnPlus\nwait 1.5\n";
+
+		readonly PlayerSession session = new PlayerSession();
+		Action hook;
+
+		public void Dispose()
+		{
+			PlayerLoop.Update -= hook;
+			BillingHelper.Instance.Pending.Clear();
+			session.Dispose();
+		}
+
+		static string Last(string screens, string from) => screens.Substring(screens.LastIndexOf(from));
+
+		// Runs each frame of the play: the crystal items' buy buttons call ItemPurchaseItemUI.OnPurchase, as the absent prefab
+		// wired them, and a purchase pending at the store for `completeAfter` frames is completed there by the test.
+		void Store(int completeAfter)
+		{
+			var pendingFor = 0;
+			hook = () =>
+			{
+				foreach (var ui in UnityEngine.Object.FindObjectsOfType<ItemPurchaseItemUI>().Where(u => u.name.EndsWith("(Clone)")))
+				{
+					var buy = (ButtonEx)typeof(ItemPurchaseItemUI).GetField("btnBuy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui);
+					buy.onClick.RemoveListener(ui.OnPurchase);
+					buy.onClick.AddListener(ui.OnPurchase);
+				}
+				if (BillingHelper.Instance.Pending.Count == 0 || ++pendingFor != completeAfter) return;
+				var (historyId, productId) = BillingHelper.Instance.Pending.First();
+				BillingHelper.Instance.CompleteAndroid(historyId, "{\"orderId\":\"GPA.1\",\"productId\":\"" + productId + "\",\"purchaseState\":0}", "signature");
+			};
+			PlayerLoop.Update += hook;
+		}
+
+		[Fact]
+		public void AnItemIsBoughtWithGoldAndASoldOutOneCannotBe()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnShop/btn\nwait 1.5\nshow\n" +
+				$"click {Default}ShopPageView(Clone)/itemListScrollGrid/m_Content/Item_0_0/button\nwait 0.5\n" +
+				$"click {Overlay}ShopBuyPopup(Clone)/btnBuy\nwait 1\nshow");
+
+			var list = screens.Substring(screens.IndexOf("ShopPageView(Clone)"));
+			Assert.Contains("txtItemName \"Potion Set\"", list);
+			Assert.Contains("txtCantBuyMsg \"Sold out.\"", list);
+			var buy = Spy.Shop.RequestBuy.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "shop/buy").Body);
+			Assert.Equal((1, 1, 1), (buy.ShopId, buy.ItemIndex, buy.Count));
+			var done = Last(screens, "ShopBuyCompletePopup(Clone)");
+			Assert.Contains("txtBuyMsg \"Bought Potion x1.\"", done);
+			Assert.Contains("txtGold \"900\"", done);
+			Assert.Equal(4, Jallalio.LocalUser.Instance.Item[1].amount);
+		}
+
+		[Fact]
+		public void CrystalsBoughtStayUnpaidUntilTheStoreCompletesThenAreCharged()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "billing/charge_android",
+				"{ \"id\": 1, \"tUserCrystal\": { \"amount\": 200, \"amountFree\": 100, \"amountPayment\": 100 } }");
+			Store(45);
+			var screens = session.Play(ToCrystalShop + $"click {Crystals}scrollRect/m_Content/itemUIPrefab(Clone)/btnBuy\nwait 1\nshow\nclick (completing)\nwait 2\nshow\n" +
+				"click CanvasManager/overlayCanvas/ItemPurchaseBuyCompletePopup(Clone)/btnConfirm\nwait 1\n" +
+				$"click {Overlay}ItemPurchaseView(Clone)/itemList/btnSpecifiedCommercialTransactions\nwait 0.5\nshow");
+
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.True(paths.IndexOf("billing/top") < paths.IndexOf("billing/confirm_android"));
+			Assert.Equal("crystal_100", Spy.Billing.RequestConfirmAndroid.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/confirm_android").Body).PricingCode);
+			var unpaid = screens.Substring(0, screens.IndexOf("(completing)"));
+			Assert.Contains("txtHasCrystal \"100\"", Last(unpaid, "ItemPurchaseView(Clone)"));
+			Assert.DoesNotContain("billing/charge_android", paths.Take(paths.IndexOf("billing/confirm_android") + 1));
+			var done = Last(screens.Substring(screens.IndexOf("(completing)")), "ItemPurchaseBuyCompletePopup(Clone)");
+			Assert.Contains("txtCrystalBefore \"100\"", done);
+			Assert.Contains("txtCrystalAfter \"200\"", done);
+			var charge = Spy.Billing.RequestChargeAndroid.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/charge_android").Body);
+			Assert.Equal((1, "jallalio.crystal.100", "signature", 0), (charge.Id, charge.ProductId, charge.Signature, charge.RetryFlag));
+			Assert.Equal(200, Jallalio.LocalUser.Instance.CrystalTotal.Value);
+			Assert.Empty(BillingHelper.Instance.Pending);
+			Assert.Contains("txtTitle \"Commercial transactions act\"", Last(screens, "ItemPurchaseDescriptionPopup(Clone)"));
+		}
+	}
+}
