@@ -28,6 +28,7 @@ namespace Tests.Shop
 		{
 			PlayerLoop.Update -= hook;
 			BillingHelper.Instance.Pending.Clear();
+			Jallalio.TimeEx.SetServerTime(0);
 			session.Dispose();
 		}
 
@@ -95,6 +96,36 @@ namespace Tests.Shop
 			Assert.Equal(200, Jallalio.LocalUser.Instance.CrystalTotal.Value);
 			Assert.Empty(BillingHelper.Instance.Pending);
 			Assert.Contains("txtTitle \"Commercial transactions act\"", Last(screens, "ItemPurchaseDescriptionPopup(Clone)"));
+		}
+
+		[Fact]
+		public void ABirthdayIsAskedBeforeTheFirstPurchaseAndRegistered()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "billing/top", "{ \"registeredBirthday\": 0 }");
+			Tests.Boot.ServerData.Api(session.Data, "billing/regist_birthday", "{}");
+			// The absent prefab wired the birthday field's edits and the register button; the game's clock, which nothing in the
+			// first commit sets from the server, is set to 2026-12-10 for the age rule.
+			ItemPurchaseAgeVerification wired = null;
+			hook = () =>
+			{
+				var age = UnityEngine.Object.FindObjectOfType<ItemPurchaseAgeVerification>();
+				if (age == null || age == wired) return;
+				wired = age;
+				Jallalio.TimeEx.SetServerTime(1796860800);
+				T Field<T>(string name) => (T)typeof(ItemPurchaseAgeVerification).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(age);
+				Field<UnityEngine.UI.InputField>("inputField").onValueChanged.AddListener(_ => age.OnInputFieldChanged());
+				Field<ButtonEx>("btnRegister").onClick.AddListener(age.OnRegisterButton);
+			};
+			PlayerLoop.Update += hook;
+			const string Age = Overlay + "ItemPurchaseAgeView(Clone)/";
+			var screens = session.Play(ToCrystalShop + $"show\ntype {Age}verification/inputField 209901\nwait 0.3\nshow\n" +
+				$"type {Age}verification/inputField 200004\nwait 0.3\nclick {Age}verification/btnRegister\nwait 0.5\nshow\n" +
+				$"click {Age}confirm/btnOk\nwait 1\nshow");
+
+			Assert.Contains("btnRegister [button disabled]", screens.Substring(screens.IndexOf("inputField [input \"209901\"]")));
+			Assert.Contains("txtMsg \"Born 2000/4. Is that right?\"", screens);
+			Assert.Contains("registerComplete", Last(screens, "ItemPurchaseAgeView(Clone)"));
+			Assert.Equal(200004, Spy.Billing.RequestRegistBirthday.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/regist_birthday").Body).Birthday);
 		}
 	}
 }
