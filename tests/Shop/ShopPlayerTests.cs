@@ -21,7 +21,7 @@ namespace Tests.Shop
 		const string Crystals = Overlay + "ItemPurchaseView(Clone)/itemList/";
 		const string ToCrystalShop = PlayerSession.ToHome + "click CommonHeaderPresenter/groupForTopPage/crystal/btnPlus\nwait 1.5\n";
 
-		readonly PlayerSession session = new PlayerSession();
+		PlayerSession session = new PlayerSession();
 		Action hook;
 
 		public void Dispose()
@@ -126,6 +126,30 @@ namespace Tests.Shop
 			Assert.Contains("txtMsg \"Born 2000/4. Is that right?\"", screens);
 			Assert.Contains("registerComplete", Last(screens, "ItemPurchaseAgeView(Clone)"));
 			Assert.Equal(200004, Spy.Billing.RequestRegistBirthday.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/regist_birthday").Body).Birthday);
+		}
+
+		[Fact]
+		public void APurchaseTheStoreCompletedButTheServerDidNotChargeIsRestoredAtTheNextStart()
+		{
+			// The server has no answer for the charge: the store's completed purchase stays unfinished.
+			Store(45);
+			var first = session.Play(ToCrystalShop + $"click {Crystals}scrollRect/m_Content/itemUIPrefab(Clone)/btnBuy\nwait 2.5\nshow");
+			Assert.Contains("ErrorPopup(Clone)", Last(first, "CanvasManager"));
+			Assert.True(BillingHelper.Instance.CheckTransaction());
+
+			// The next start of the game, with the store as it was left: the Title restores the purchase and charges it again.
+			session.Dispose();
+			session = new PlayerSession();
+			Tests.Boot.ServerData.Api(session.Data, "billing/charge_android",
+				"{ \"id\": 1, \"tUserCrystal\": { \"amount\": 200, \"amountFree\": 100, \"amountPayment\": 100 } }");
+			var screens = session.Play("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 5.5\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopup(Clone)/btnPositive\nwait 3\nshow");
+
+			var charge = Spy.Billing.RequestChargeAndroid.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/charge_android").Body);
+			Assert.Equal((1, "jallalio.crystal.100", 1), (charge.Id, charge.ProductId, charge.RetryFlag));
+			Assert.False(BillingHelper.Instance.CheckTransaction());
+			Assert.Contains("btnQuest [button]", Last(screens, "AccordionMenuPresenter"));
+			Assert.DoesNotContain("ErrorPopup", screens);
 		}
 	}
 }
