@@ -10,8 +10,8 @@ using Xunit;
 namespace Tests.Gacha
 {
 	// The gacha as a user plays it from the Home menu on the server stand-in's default data: the banners (5.1), their rates (5.4),
-	// the featured unit and the step-up details (5.5), a draw (5.2) with its effect and results (5.3), and a draw refused for want
-	// of crystals.
+	// the featured unit and the step-up details (5.5), a draw (5.2) with its effect and results (5.3), a draw refused for want
+	// of crystals, and the tutorial gacha after its story (13.2).
 	[Collection("Master rows")]
 	public class GachaPlayerTests : IDisposable
 	{
@@ -93,6 +93,38 @@ namespace Tests.Gacha
 
 			Assert.Contains("txtMessage \"Not enough crystals. Buy some?\"", Last(screens, "_rctOverlayUIArea"));
 			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "gacha/draw");
+		}
+
+		[Fact]
+		public void TheTutorialGachaComesAfterItsStoryAndDrawsOnceForFree()
+		{
+			// A user at the tutorial's gacha step, its story (a copy of the default data's scenario) and the tutorial gacha.
+			foreach (var api in new[] { "load/split", "mypage/index" })
+			{
+				var file = System.IO.Path.Combine(session.Data, "api", api + ".json");
+				System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 4"));
+			}
+			var bundles = System.IO.Path.Combine(session.Data, "assetbundles");
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(bundles, "adv/tutorial"));
+			System.IO.File.Copy(System.IO.Path.Combine(bundles, "adv/story/s_0001"), System.IO.Path.Combine(bundles, "adv/tutorial/t_005"));
+			var story = System.IO.File.ReadAllLines(System.IO.Path.Combine(bundles, "catalog.txt")).Single(l => l.StartsWith("adv/story/s_0001\t"));
+			System.IO.File.AppendAllText(System.IO.Path.Combine(bundles, "catalog.txt"), story.Replace("adv/story/s_0001", "adv/tutorial/t_005") + "\n");
+			Tests.Boot.ServerData.Api(session.Data, "tutorial/gacha_info", "{ \"mGacha\": { \"gachaId\": 1, \"gachaType\": 1, \"name\": \"Tutorial Gacha\", \"backgroundId\": 1 }, " +
+				"\"mGachaNormalDetail\": { \"gachaId\": 1, \"detailId\": 1, \"drawCount\": 1, \"resourceType\": 6, \"resourceId\": 3, \"executionLimit\": 1 } }");
+			Tests.Boot.ServerData.Api(session.Data, "tutorial/draw_gacha", "{ \"drawResultList\": [ { \"resourceType\": 3, \"resourceId\": 1, \"amount\": 1 } ], " +
+				"\"effect1\": 1, \"effect2\": 1, \"effect3List\": [ 1 ] }");
+			const string Adv = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/AdvView(Clone)/";
+			var taps = string.Concat(Enumerable.Repeat($"click {Adv}tapArea\nwait 0.3\n", 8)) + $"click {Adv}selectMsg/Choice/button\nwait 0.3\n" +
+				string.Concat(Enumerable.Repeat($"click {Adv}tapArea\nwait 0.3\n", 2));
+			var screens = session.Play("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 3\n" + taps +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/TutorialGacha(Clone)/gachaDetail/executeButtons/btn\nwait 0.5\nshow\n" +
+				$"click {Overlay}CommonPopup(Clone)/btnPositive\nwait 1.5");
+
+			Assert.Contains("txtExecuteLimit \"1 left\"", screens);
+			Assert.Contains("txtMessage \"Draw the gacha?\"", screens);
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.True(paths.IndexOf("tutorial/gacha_info") < paths.IndexOf("tutorial/draw_gacha"));
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<GachaEffectView>());
 		}
 	}
 }
