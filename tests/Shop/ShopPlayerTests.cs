@@ -12,7 +12,8 @@ namespace Tests.Shop
 {
 	// The shop as a user plays it from Home on the server stand-in's default data: an item bought with gold (6.1), crystals bought
 	// through the store, which answers unpaid until the test completes the purchase (6.2), the legal texts (6.6), the birthday
-	// asked before the first purchase (6.3), and a completed purchase the game had not charged, restored at the next start (6.4).
+	// asked before the first purchase (6.3), a completed purchase the game had not charged, restored at the next start (6.4), and
+	// a pass whose expiry the shop then shows (6.5).
 	[Collection("Master rows")]
 	public class ShopPlayerTests : IDisposable
 	{
@@ -150,6 +151,21 @@ namespace Tests.Shop
 			Assert.False(BillingHelper.Instance.CheckTransaction());
 			Assert.Contains("btnQuest [button]", Last(screens, "AccordionMenuPresenter"));
 			Assert.DoesNotContain("ErrorPopup", screens);
+		}
+
+		[Fact]
+		public void APassBoughtShowsItsExpiryOnTheShopsPassItem()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "billing/confirm_android", "{ \"id\": 2 }");
+			Tests.Boot.ServerData.Api(session.Data, "billing/charge_android",
+				"{ \"id\": 2, \"tUserSubscriptionList\": [ { \"subscriptionId\": 1, \"expirationAt\": \"2027-01-09 12:00:00\" } ] }");
+			Store(15);
+			var screens = session.Play(ToCrystalShop + $"click {Crystals}scrollRect/m_Content/itemUIPrefab(Clone)[2]/btnBuy\nwait 1.5\n" +
+				"click CanvasManager/overlayCanvas/ItemPurchaseBuyCompletePopup(Clone)/btnConfirm\nwait 1\nshow");
+
+			Assert.Equal("pass_30", Spy.Billing.RequestConfirmAndroid.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/confirm_android").Body).PricingCode);
+			Assert.Equal(1, Jallalio.LocalUser.Instance.UserSubscription.subscriptionId);
+			Assert.Contains("2027/1/9 12:00", Last(screens, "itemUIPrefab(Clone)[2]"));
 		}
 	}
 }
