@@ -104,8 +104,34 @@ namespace UnityEngine.UI
 		string value = "";
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public Graphic placeholder { get; set; }
-		public Text textComponent { get; set; }
+		Graphic hint;
+		Text textShown;
+		// The prefab's input field holds two Text children: the placeholder, shown while empty, and the text typed.
+		public Graphic placeholder
+		{
+			get
+			{
+				if (hint == null) { hint = Child("Placeholder"); hint.enabled = value.Length == 0; }
+				return hint;
+			}
+			set { hint = value; }
+		}
+		public Text textComponent
+		{
+			get
+			{
+				if (textShown == null) { textShown = Child("Text"); textShown.text = Shown(value); }
+				return textShown;
+			}
+			set { textShown = value; }
+		}
+		Text Child(string name)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(transform, false);
+			return go.AddComponent<Text>();
+		}
+		string Shown(string input) { return contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', input.Length) : input; }
 		public int characterLimit { get; set; }
 		public ContentType contentType { get; set; }
 		public LineType lineType { get; set; }
@@ -121,8 +147,8 @@ namespace UnityEngine.UI
 				if (characterLimit > 0 && input.Length > characterLimit) input = input.Substring(0, characterLimit);
 				if (this.value == input) return;
 				this.value = input;
-				if (textComponent != null) textComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', input.Length) : input;
-				if (placeholder != null) placeholder.enabled = input.Length == 0;
+				if (textShown != null) textShown.text = Shown(input);
+				if (hint != null) hint.enabled = input.Length == 0;
 				onValueChanged.Invoke(input);
 			}
 		}
