@@ -18,6 +18,7 @@ namespace Tests.Player
 			"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopup(Clone)/btnPositive\nwait 3\n";
 
 		public readonly string Data = Tests.Boot.ServerData.Copy();
+		public bool Log;
 		Server server;
 
 		public Server Server => server ??= new Server(Data);
@@ -26,7 +27,7 @@ namespace Tests.Player
 		public string Play(string commands)
 		{
 			var output = new StringWriter();
-			global::Player.Program.Run(Server.URLRoot, null, Application.persistentDataPath, "Title", false, new StringReader(commands + "\nquit\n"), output);
+			global::Player.Program.Run(Server.URLRoot, null, Application.persistentDataPath, "Title", Log, new StringReader(commands + "\nquit\n"), output);
 			return output.ToString();
 		}
 
@@ -43,7 +44,8 @@ namespace Tests.Player
 			SceneManager.SceneTable = null;
 			SceneManager.BuildScenes = new string[0];
 			typeof(SceneManager).GetField("sceneLoaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+			// API's object is made once, by its static constructor: it stays for the next session.
+			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.GetComponent<API>() == null))
 				UnityEngine.Object.DestroyImmediate(t.gameObject);
 			typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Debug.unityLogger.logEnabled = true;

@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Linq;
+using Tests.Boot;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Profile
+{
+	// The Title's menu as a user runs it: transfer and link an account, contact support, download everything through the
+	// Download scene, and clear the cache.
+	[Collection("Master rows")]
+	public class TitleMenuTests : IDisposable
+	{
+		const string Popups = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		static string Account(string button, string popup, string id, string password) =>
+			"wait 3\nclick SceneContext/titleView/" + button + "\nwait 0.3\n" +
+			"type " + Popups + popup + "/inputRelationId " + id + "\ntype " + Popups + popup + "/inputPassword " + password +
+			"\nwait 0.1\nclick " + Popups + popup + "/btnOK\nwait 0.5\nshow\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\n";
+
+		// 1.4: the transfer popup sends the id and password typed; the server's refusal shows the failure popup; a link that
+		// succeeds shows its popup and its OK restarts from the first scene (the start steps run again).
+		[Fact]
+		public void TransferAndLinkSendTheIdAndPasswordAndShowTheServersAnswer()
+		{
+			ServerData.Api(session.Data, "regist/transfer", "{}", "AccountTransferFailed wrong password");
+			var screens = session.Play(Account("btnTransfer", "AccountTransferPopup(Clone)", "ABC123", "pass1") +
+				Account("btnRelation", "AccountRelationPopup(Clone)", "XYZ789", "word2") + "wait 1");
+
+			Assert.Contains("txtMessage \"引き継ぎに失敗しました\"", screens);
+			Assert.Contains("txtMessage \"連係に成功しました\"", screens);
+			var transfer = Spy.Regist.RequestTransfer.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "regist/transfer").Body);
+			Assert.Equal(("ABC123", "pass1"), (transfer.AcountRelationId, transfer.Password));
+			var relation = Spy.Regist.RequestRelation.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "regist/relation").Body);
+			Assert.Equal(("XYZ789", "word2"), (relation.AcountRelationId, relation.Password));
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.True(paths.LastIndexOf("assetbundles/catalog.txt") > paths.IndexOf("regist/relation"));
+		}
+
+		// 1.7: the contact button opens the support page with the user's id.
+		[Fact]
+		public void ContactOpensTheSupportPageWithTheUserId()
+		{
+			var log = new StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(log);
+			session.Log = true;
+			try { session.Play("wait 3\nclick SceneContext/titleView/btnContact\nwait 0.1"); }
+			finally { Console.SetError(stderr); }
+
+			Assert.Contains("OpenURL: https://www.game.example/faq/?uid=100000001", log.ToString());
+		}
+
+		// 1.5/1.6: "download everything" lists the bundles and cue sheets not yet on the device, the Download scene fetches
+		// them with its progress and returns to the Title. The cache clear deletes the bundles, sounds and web images.
+		[Fact]
+		public void AllDownloadGoesThroughTheDownloadSceneBackToTheTitle()
+		{
+			var device = UnityEngine.Application.persistentDataPath;
+			var images = Path.Combine(device, "images");
+			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\nshow\n" +
+				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 4\nshow\n");
+
+			Assert.Contains("txtMessage \"Download all data (0.0 MB)?\"", screens);
+			Assert.Matches("txtMaxCount \"[1-9][0-9]*\"", screens);
+			Assert.Contains("titleView", screens.Substring(screens.LastIndexOf("txtPercent")));
+			Assert.DoesNotContain("ErrorPopup", screens);
+			Assert.True(File.Exists(Path.Combine(device, "assetbundles", "textureunitcard", "1")));
+			Assert.True(File.Exists(Path.Combine(device, "others", "Sounds", "Shop", "Shop.acb")));
+			Assert.Contains(session.Server.Requests, r => r.Path == "others/Sounds/Quest/Quest_Gimmick.acb");
+		}
+
+		[Fact]
+		public void TheCacheClearDeletesTheBundlesSoundsAndWebImages()
+		{
+			var device = UnityEngine.Application.persistentDataPath;
+			var images = Path.Combine(device, "images");
+			foreach (var file in new[] { Path.Combine(images, "a.png"), Path.Combine(device, "assetbundles", "texturebg", "1"), Path.Combine(device, "others", "Sounds", "Shop", "Shop.acb") })
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(file));
+				File.WriteAllText(file, "x");
+			}
+			session.Play("wait 3\nclick SceneContext/titleView/btnClearCache\nwait 0.3\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.5");
+
+			Assert.False(Directory.Exists(images));
+			Assert.False(File.Exists(Path.Combine(device, "assetbundles", "texturebg", "1")));
+			Assert.False(Directory.Exists(Path.Combine(device, "others", "Sounds")));
+		}
+	}
+}
