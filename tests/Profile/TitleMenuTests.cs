@@ -30,6 +30,7 @@ namespace Tests.Profile
 			ServerData.Api(session.Data, "regist/transfer", "{}", "AccountTransferFailed wrong password");
 			var screens = session.Play(Account("btnTransfer", "AccountTransferPopup(Clone)", "ABC123", "pass1") +
 				Account("btnRelation", "AccountRelationPopup(Clone)", "XYZ789", "word2") + "wait 1");
+			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtMessage \"引き継ぎに失敗しました\"", screens);
 			Assert.Contains("txtMessage \"連係に成功しました\"", screens);
@@ -64,6 +65,7 @@ namespace Tests.Profile
 			var images = Path.Combine(device, "images");
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\nshow\n" +
 				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 4\nshow\n");
+			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtMessage \"Download all data (0.0 MB)?\"", screens);
 			Assert.Matches("txtMaxCount \"[1-9][0-9]*\"", screens);

@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using Tests.Boot;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Profile
+{
+	// The profile and friends pages as a user runs them, from the Home top through the Option menu.
+	[Collection("Master rows")]
+	public class ProfileAndFriendsTests : IDisposable
+	{
+		const string Pages = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/";
+		const string Popups = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+		const string Profile = Pages + "MyProfileUI(Clone)/";
+		const string Friends = Pages + "FriendListView(Clone)/";
+		const string FirstFriend = Friends + "scrollGrid/m_Content/Item_0_0/";
+		const string NamePopup = Popups + "ChangeNamePopup(Clone)/";
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		static string Option(string button) =>
+			PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\nclick " + Pages + "OptionTopView(Clone)/" + button + "\nwait 1.2\n";
+
+		T Sent<T>(string path, Google.Protobuf.MessageParser<T> parser) where T : Google.Protobuf.IMessage<T> =>
+			parser.ParseFrom(session.Server.Requests.Last(r => r.Path == path).Body);
+
+		// 12.1: the comment typed is sent; a name with an NG word is refused before any request, a good one is confirmed,
+		// sent, and the answer's name shown.
+		[Fact]
+		public void TheCommentAndANameWithoutNgWordsAreSent()
+		{
+			var screens = session.Play(Option("btnProfile") + "type " + Profile + "inputFieldComment Hello there\nwait 0.5\n" +
+				"click " + Profile + "btnChangeUserName\nwait 0.3\ntype " + NamePopup + "inputField the運営team\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
+				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\ntype " + NamePopup + "inputField Bob\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
+				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.5\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Equal("Hello there", Sent("user/change_comment", Spy.User.RequestChangeComment.Parser).Comment);
+			Assert.Contains("txtComment \"Hello\"", screens);
+			Assert.Contains("txtMessage \"The text contains a word that cannot be used.\"", screens);
+			Assert.Contains("txtMessage \"Change your name to Bob?\"", screens);
+			Assert.Equal("Bob", Sent("user/change_name", Spy.User.RequestChangeName.Parser).Name);
+			Assert.Single(session.Server.Requests, r => r.Path == "user/change_name");
+			Assert.Contains("txtMessage \"Your name was changed.\"", screens);
+			Assert.Contains("userName \"Alice\"", screens.Substring(screens.LastIndexOf("MyProfileUI")));
+		}
+
+		// 12.2/12.3: choosing the friend unit and the home background sends them and goes back to the profile.
+		[Fact]
+		public void TheFriendUnitAndTheBackgroundChosenAreSent()
+		{
+			var screens = session.Play(Option("btnProfile") + "click " + Profile + "btnChangeFriend\nwait 1.2\n" +
+				"click " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
+				"click " + Profile + "btnChangeBG\nwait 1.2\nshow\nclick " + Pages + "MyProfileBGSelectUI(Clone)/ViewContentParent/BGContent(Clone)/btn\nwait 1.2\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Equal(1, Sent("user/change_friend_unit", Spy.User.RequestChangeFriendUnit.Parser).UnitId);
+			Assert.Contains("Name \"Guild Hall\"", screens);
+			Assert.Equal(1, Sent("user/change_home_bg", Spy.User.RequestChangeHomeBg.Parser).BackgroundId);
+			Assert.Contains("MyProfileUI(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
+		}
+
+		// 12.4/12.5: the friend list shows the friends; removing one and inviting a searched player go through their
+		// confirmations to the server; a refused approval shows the server's reason; the searched player's profile opens.
+		[Fact]
+		public void FriendsAreListedRemovedSearchedInvitedAndTheirProfileShown()
+		{
+			ServerData.Api(session.Data, "friend/ok_invite", "{}", "MyFriendCountLimit");
+			var screens = session.Play(Option("btnFriend") + "show\nclick " + FirstFriend + "removeButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\n" +
+				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\nclick " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + FirstFriend + "approvalButton\nwait 0.3\n" +
+				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
+				"click " + Friends + "searchButton\nwait 0.3\ntype " + Friends + "userSearchInputField 100000003\nclick " + Friends + "executeUserSearchButton\nwait 0.5\n" +
+				"click " + FirstFriend + "inviteButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\n" +
+				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\nclick " + FirstFriend + "userButton\nwait 1.2\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Contains("txtUserName \"Helper A\"", screens);
+			Assert.Equal(2, Sent("friend/delete", Spy.Friend.RequestDelete.Parser).TargetUserId);
+			Assert.Contains("txtMessage \"Friend removed.\"", screens);
+			Assert.Equal(4, Sent("friend/ok_invite", Spy.Friend.RequestOkInvite.Parser).TargetUserId);
+			Assert.Contains("txtMessage \"Your friend list is full.\"", screens);
+			Assert.Equal(100000003, Sent("friend/search", Spy.Friend.RequestSearch.Parser).ViewUserId);
+			Assert.Equal(3, Sent("friend/invite", Spy.Friend.RequestInvite.Parser).TargetUserId);
+			Assert.Contains("txtMessage \"Friend request sent.\"", screens);
+			var profile = screens.Substring(screens.LastIndexOf("FriendProfileUI"));
+			Assert.Contains("userId \"ID: 100000003\"", profile);
+			Assert.Contains("txtComment \"Looking for friends!\"", profile);
+		}
+	}
+}
