@@ -21,7 +21,7 @@ namespace Tests.Profile
 		public void Dispose() => session.Dispose();
 
 		static string Option(string button) =>
-			PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\nclick " + Pages + "OptionTopView(Clone)/" + button + "\nwait 1.2\n";
+			"wait 1\n" + PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\nclick " + Pages + "OptionTopView(Clone)/" + button + "\nwait 1.2\n";
 
 		T Sent<T>(string path, Google.Protobuf.MessageParser<T> parser) where T : Google.Protobuf.IMessage<T> =>
 			parser.ParseFrom(session.Server.Requests.Last(r => r.Path == path).Body);

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using Tests.Player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Profile
+{
+	// The Option menu's pages as a user runs them: credits, game settings, the transfer password and help.
+	[Collection("Master rows")]
+	public class OptionsTests : IDisposable
+	{
+		const string Pages = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/";
+		const string Popups = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+		const string Menu = Pages + "OptionTopView(Clone)/";
+		const string Back = "click CommonHeaderPresenter/back/btn\nwait 1.2\n";
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		// 12.6-12.9: the credits show the license texts; a setting chosen is saved to PlayerPrefs; the transfer password
+		// typed is checked and sent, then shown; help lists its categories and a category's entries.
+		[Fact]
+		public void CreditsSettingsTransferPasswordAndHelp()
+		{
+			var screens = session.Play("wait 1\n" + PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\n" +
+				"click " + Menu + "btnCredit\nwait 0.3\nshow\nclick " + Popups + "CreditPopup(Clone)/btnTitleClose\nwait 0.3\n" +
+				"click " + Menu + "btnSettings\nwait 1.2\nshow\nclick " + Pages + "SettingsView(Clone)/missionParent/SettingItemContentSwitchUI(Clone)/switches[3]/btn\nwait 0.1\n" + Back +
+				"click " + Menu + "btnTransfer\nwait 1.2\nclick " + Pages + "AccountTransferSettingUI(Clone)/btnChangePassword\nwait 0.3\n" +
+				"type " + Popups + "InputFieldPopup(Clone)/inputField ab\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.3\nshow\n" +
+				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\n" +
+				"type " + Popups + "InputFieldPopup(Clone)/inputField abcdef12\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.5\nshow\n" + Back +
+				"click " + Menu + "btnHelp\nwait 1.2\nclick " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/btn\nwait 0.3\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Contains("txtLicense1 \"Third-party software licenses (1)\\n\"", screens);
+			Assert.Contains("txtName \"Skill animation\"", screens);
+			Assert.Contains("\"Jallalio_UserSetting_SkillPerformance\":2", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
+			Assert.Contains("txtMessage \"The password needs at least 5 characters.\"", screens);
+			Assert.Single(session.Server.Requests, r => r.Path == "user/set_transfer_password");
+			Assert.Equal("abcdef12", Spy.User.RequestSetTransferPassword.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "user/set_transfer_password").Body).Password);
+			Assert.Contains("txtCurrentPassword \"abcdef12\"", screens);
+			var help = screens.Substring(screens.LastIndexOf("HelpUI"));
+			Assert.Contains("txtTitle \"Basics\"", help);
+			Assert.Contains("txtTitle \"Friends\"", help);
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Profile
+{
+	// The first-run tutorial as a new user runs it, from the Title tap, as far as the tutorial gacha (which the gacha pages run).
+	[Collection("Master rows")]
+	public class TutorialTests : IDisposable
+	{
+		const string Popups = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+		const string NamePopup = Popups + "ChangeNamePopupForTutorial(Clone)/";
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		// 13.1: a user at UserEntry agrees to the terms, an empty name can't be sent and one with an NG word is refused, the name is registered, the first scenario
+		// plays (ADV1), and its skip moves the tutorial on to the tutorial gacha on the Home scene.
+		[Fact]
+		public void ANewUserAgreesNamesThemselvesSeesTheFirstScenarioAndSkipsToTheGacha()
+		{
+			var split = Path.Combine(session.Data, "api", "load", "split.json");
+			File.WriteAllText(split, File.ReadAllText(split).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 1"));
+			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1.5\nshow\n" +
+				"click " + Popups + "TermsOfServiceChoicePopup(Clone)/btnAgree\nwait 0.3\nshow\ntype " + NamePopup + "inputField 運営\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
+				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\ntype " + NamePopup + "inputField Alice\nclick " + NamePopup + "btnPositive\nwait 0.3\n" +
+				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.5\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 1.5\nshow\n" +
+				"click " + Popups + "TutorialSkipButton(Clone)/btn\nwait 0.3\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 3\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Contains("TermsOfServiceChoicePopup(Clone)", screens);
+			Assert.Contains("btnPositive [button disabled]", screens);
+			Assert.Contains("txtMessage \"The text contains a word that cannot be used.\"", screens);
+			Assert.Equal("Alice", Spy.Tutorial.RequestRegisterName.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "tutorial/register_name").Body).UserName);
+			Assert.Contains("messageText \"ようこそ、ジャラリオの街へ。\"", screens);
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.True(paths.IndexOf("tutorial/register_name") < paths.IndexOf("tutorial/adv_start"));
+			Assert.Equal(30, Spy.Tutorial.RequestUpdateProgress.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "tutorial/update_progress").Body).Status);
+			Assert.Contains("tutorial/gacha_info", paths);
+			Assert.Contains("TutorialGacha(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
+		}
+	}
+}
