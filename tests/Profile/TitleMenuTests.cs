@@ -76,6 +76,21 @@ namespace Tests.Profile
 			Assert.Contains(session.Server.Requests, r => r.Path == "others/Sounds/Quest/Quest_Gimmick.acb");
 		}
 
+		// 1.6: a file the catalog lists but the server lacks stops the download with the error popup that leads to the Title.
+		[Fact]
+		public void AMissingFileStopsTheDownloadWithTheErrorPopup()
+		{
+			File.Delete(Path.Combine(session.Data, "others", "Sounds", "Shop", "Shop.acb"));
+			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\n" +
+				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 3\nshow\n");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Contains(session.Server.Requests, r => r.Path == "others/Sounds/Shop/Shop.acb");
+			var error = screens.Substring(screens.LastIndexOf("ErrorPopup(Clone)"));
+			Assert.Contains("txtMessage \"An error occurred. (code 2001)\"", error);
+			Assert.Contains("txtPositive \"Back to title\"", error);
+		}
+
 		[Fact]
 		public void TheCacheClearDeletesTheBundlesSoundsAndWebImages()
 		{
