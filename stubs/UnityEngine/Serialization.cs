@@ -126,23 +126,35 @@ namespace UnityEngine
 			finally { filling.Remove(owner.GetType()); }
 		}
 
+		const int ObjectArrayLength = 3;
+
+		static bool IsObject(Type type) => type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract;
+
+		static object Make(string name, Type type, Component owner, Transform parent)
+		{
+			var go = new GameObject(name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+			go.transform.SetParent(parent, false);
+			return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+		}
+
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
-		// the owner, or of an object named after the field of a [Serializable] class), arrays and lists are empty, and
-		// [Serializable] classes are made with their own fields filled the same way.
+		// the owner, or of an object named after the field of a [Serializable] class), arrays of objects hold three of them as
+		// the prefab's arrays held some, other arrays and lists are empty, and [Serializable] classes are made with their own
+		// fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
 			{
 				var type = f.FieldType;
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(SerializeField), false) || f.GetValue(target) != null) continue;
-				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-				{
-					var go = new GameObject(f.Name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
-					go.transform.SetParent(parent, false);
-					f.SetValue(target, type == typeof(GameObject) ? go : (object)go.GetComponent(type));
-				}
+				if (IsObject(type))
+					f.SetValue(target, Make(f.Name, type, owner, parent));
 				else if (type.IsArray)
-					f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+				{
+					var array = Array.CreateInstance(type.GetElementType(), IsObject(type.GetElementType()) ? ObjectArrayLength : 0);
+					for (var i = 0; i < array.Length; i++) array.SetValue(Make(f.Name, type.GetElementType(), owner, parent), i);
+					f.SetValue(target, array);
+				}
 				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 					f.SetValue(target, Activator.CreateInstance(type));
 				else if (level < 3 && type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null)
