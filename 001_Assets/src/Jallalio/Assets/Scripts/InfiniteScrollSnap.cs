@@ -1,5 +1,5 @@
 // A horizontal scroll list that lays out one copy of its item per entry, has them set up through the
-// IInfiniteScrollSetup beside it, and snaps the item nearest the centre into place after a drag.
+// IInfiniteScrollSetup beside it (or above it, where the list holding it is a parent), and snaps the item nearest the centre into place after a drag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +42,7 @@ namespace Jallalio.Home
             itemList.Clear();
             itemBase.gameObject.SetActive(false);
             var width = itemBase.rect.width;
-            var setups = GetComponents<IInfiniteScrollSetup>();
+            var setups = GetComponentsInParent<IInfiniteScrollSetup>(true);
             for (var i = 0; i < count; i++)
             {
                 var item = Instantiate(itemBase, scrollRect.content);
