@@ -1,6 +1,7 @@
 // The asset bundles: the catalog (MasterServerURLRoot + "assetbundles/catalog.txt", one bundle a line: its name, its size in bytes,
 // the MD5 of its file, and 1 when the game needs it before it starts, tab-separated), the files downloaded to
-// persistentDataPath/assetbundles/<name>, and loads by logical path "Folder/id" (the bundle is the path in lower case, the asset its last part); 4 downloads run at once, High priority first.
+// persistentDataPath/assetbundles/<name>, and loads by logical path "Folder/id" (the bundle is the path in lower case, the asset its last part;
+// a load at once opens a downloaded bundle that is not loaded yet); 4 downloads run at once, High priority first.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -163,7 +164,12 @@ namespace Jallalio
 
         public static T LoadAsset<T, U>(string path, GameObject reference) where T : Object
         {
-            return loaded[GetAssetBundleName(path)].LoadAsset<T>(Path.GetFileName(path));
+            var name = GetAssetBundleName(path);
+            if (!loaded.TryGetValue(name, out var bundle))
+            {
+                loaded[name] = bundle = AssetBundle.LoadFromFile(LocalPathRoot + name);
+            }
+            return bundle.LoadAsset<T>(Path.GetFileName(path));
         }
 
         public static IObservable<T> LoadAssetAsync<T>(string path, GameObject reference, LoadPriority priority) where T : Object
