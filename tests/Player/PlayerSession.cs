@@ -22,12 +22,25 @@ namespace Tests.Player
 
 		public Server Server => server ??= new Server(Data);
 
-		// Runs the commands (one a line, as the Player reads them) and gives what the Player printed.
-		public string Play(string commands)
+		// Runs the commands (one a line, as the Player reads them) and gives what the Player printed; as the Player reads a
+		// comment line ("# text"), `at` runs with its text (a test changing the server's data between two clicks).
+		public string Play(string commands, Action<string> at = null)
 		{
 			var output = new StringWriter();
-			global::Player.Program.Run(Server.URLRoot, null, Application.persistentDataPath, "Title", false, new StringReader(commands + "\nquit\n"), output);
+			global::Player.Program.Run(Server.URLRoot, null, Application.persistentDataPath, "Title", false, new Lines(commands + "\nquit\n", at), output);
 			return output.ToString();
+		}
+
+		class Lines : StringReader
+		{
+			readonly Action<string> at;
+			public Lines(string text, Action<string> at) : base(text) { this.at = at; }
+			public override string ReadLine()
+			{
+				var line = base.ReadLine();
+				if (line != null && line.StartsWith("#")) at?.Invoke(line.Substring(1).Trim());
+				return line;
+			}
 		}
 
 		public void Dispose()
@@ -39,6 +52,7 @@ namespace Tests.Player
 			AssetBundleManagerEx.Reset();
 			MasterData.Reset();
 			LocalUser.Reset();
+			Jallalio.Home.Campaign.CampaignManager.Reset();
 			API.ClearRequestQueue();
 			SceneManager.SceneTable = null;
 			SceneManager.BuildScenes = new string[0];

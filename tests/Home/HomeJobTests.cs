@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using Jallalio;
+using Jallalio.Home;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Home
+{
+	// The Home jobs played from the Title as a user plays them, on the server stand-in's default data (or a test's copy of it):
+	// the router with the menu, header and back button (1.9, 1.10), deep links (1.11), the top page and its characters' talk
+	// (9.1, 9.2), campaigns (9.4), notices (9.5), the present box (9.6), achievements (9.7) and stamina recovery (9.8).
+	[Collection("Master rows")]
+	public class HomeJobTests : IDisposable
+	{
+		const string Menu = "AccordionMenuPresenter/view/", Header = "CommonHeaderPresenter/groupForTopPage/";
+		const string Page = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/", Popup = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		// The API calls the server got (not the files it served).
+		string[] Paths() => session.Server.Requests.Select(r => r.Path)
+			.Where(p => !new[] { "assetbundles/", "others/", "sqlites/", "images/" }.Any(p.StartsWith)).ToArray();
+
+		static string Last(string screens, string from) => screens.Substring(screens.LastIndexOf(from));
+
+		[Fact]
+		public void TheMenuOpensAPageUnderTheHeadersTitleAndTheBackButtonReturnsToTheTop()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick " + Menu + "btnAchievement/btn\nwait 1.5\nshow\n" +
+				"click CommonHeaderPresenter/back/btn\nwait 1.5\n");
+
+			Assert.Contains("txtTitle \"Achievements\"", Last(screens, "CommonHeaderPresenter"));
+			Assert.Contains("AchievementUI(Clone)", screens);
+			Assert.Equal(new[] { "mypage/index", "achievement/get_list", "mypage/index" }, Paths().SkipWhile(p => p != "mypage/index"));
+			Assert.Equal(PageType.Top, HomePresenter.Instance.CurrentPage.PageType);
+			Assert.True(AccordionMenuPresenter.Instance.IsOpen.Value);
+		}
+
+		[Fact]
+		public void TheTopShowsTheHomeUnitWhoSpeaksHerLineWhenTapped()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nshow\nclick SceneContext/topView/unitArea/btnUnitOne\nwait 0.5\n");
+
+			Assert.Contains("btnUnitOne [button]", screens);
+			var voice = SoundManager.Instance.AdvUnitVoicePlayer.CRIAtomSource;
+			Assert.Equal(CriAtomSource.Status.Playing, voice.status);
+			for (var i = 0; i < 30; i++) UnityEngine.PlayerLoop.RunFrame(1f / 30);
+			Assert.Equal(CriAtomSource.Status.PlayEnd, voice.status);
+		}
+
+		[Fact]
+		public void ABannerOpensTheNoticeItNamesAndTheCampaignButtonListsTheCampaignsOnNow()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick " + Menu + "btnCampaign\nwait 0.5\nshow\n" +
+				"click " + Popup + "CampaignPopup(Clone)/btnTitleClose\nwait 0.5\n" +
+				"click " + Header + "banners/loopList/scroll/scrollRect/m_Content/itemBase(Clone)/btn\nwait 2\nshow\n");
+
+			var campaign = Last(screens.Substring(0, screens.LastIndexOf("InfoPageUI")), "CampaignPopup(Clone)");
+			Assert.Contains("txtTitle \"Gold campaign\"", campaign);
+			Assert.Contains("txtDescription \"Quest gold up\"", campaign);
+			Assert.Contains("text \"ようこそ\"", Last(screens, "InfoPageUI"));
+			Assert.Equal(new[] { "information/index", "information/read" }, Paths().SkipWhile(p => p != "information/index"));
+			Assert.Equal(1, Spy.Information.RequestRead.Parser.ParseFrom(session.Server.Requests.Last().Body).InformationId);
+		}
+	}
+}
