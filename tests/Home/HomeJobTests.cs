@@ -66,5 +66,59 @@ namespace Tests.Home
 			Assert.Equal(new[] { "information/index", "information/read" }, Paths().SkipWhile(p => p != "information/index"));
 			Assert.Equal(1, Spy.Information.RequestRead.Parser.ParseFrom(session.Server.Requests.Last().Body).InformationId);
 		}
+	
+
+		[Fact]
+		public void AReceivedPresentLeavesTheBoxAndItsGoldReachesTheUser()
+		{
+			var box = Page + "PresentBoxView(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick " + Header + "present/btn\nwait 1.5\nshow\n# received\n" +
+				"click " + box + "contentParent/PresentBoxContent(Clone)/btnReceive\nwait 1\nshow\n",
+				_ => Tests.Boot.ServerData.Api(session.Data, "present/get_list", "{}"));
+
+			Assert.Contains("txtResourceName \"Gold\"", screens.Substring(0, screens.IndexOf("ReceivePopup")));
+			var after = Last(screens, "CanvasManager");
+			Assert.Contains("txtName \"Gold\"", Last(after, "ReceivePopup(Clone)"));
+			Assert.DoesNotContain("PresentBoxContent(Clone)", after);
+			Assert.Contains("txtGold \"2,000\"", Last(after, "CommonHeaderPresenter"));
+			Assert.Equal(1, Spy.Present.RequestReceive.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "present/receive").Body).PresentBoxId);
+		}
+
+		[Fact]
+		public void AClearedAchievementsRewardIsReceivedAndItLeavesTheList()
+		{
+			var item = Page + "AchievementUI(Clone)/scrollGrid/m_Content/Item_0_0/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick " + Menu + "btnAchievement/btn\nwait 1.5\nshow\n" +
+				"click " + item + "btnReceive\nwait 1\nshow\nclick " + item + "btnConfirm\nwait 0.5\nshow\n");
+
+			var list = Last(screens.Substring(0, screens.IndexOf("btnConfirm")), "AchievementUI(Clone)");
+			Assert.Contains("txtDescription \"Clear 3 quests\"", list);
+			Assert.Contains("txtProgress \"3/3\"", list);
+			Assert.Contains("txtAmount \"x500\"", list);
+			Assert.Contains("txtGold \"1,500\"", Last(screens, "CommonHeaderPresenter"));
+			Assert.DoesNotContain("Item_0_0", Last(screens, "AchievementUI(Clone)").Split("SceneContext")[0]);
+			Assert.Equal(1, Spy.Achievement.RequestReceive.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "achievement/receive").Body).AchievementId);
+			Assert.False(AccordionMenuPresenter.Instance.AchievementExclamation.Value);
+		}
+
+		[Fact]
+		public void StaminaIsRecoveredWithCrystalsFromTheHeader()
+		{
+			File.WriteAllText(Path.Combine(session.Data, "api/load/split.json"),
+				File.ReadAllText(Path.Combine(session.Data, "api/load/split.json")).Replace("\"recoverEndTime\": 0", "\"recoverEndTime\": " + (TimeEx.NowUnixTime() + 1800)));
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nshow\nclick " + Header + "stamina/btnPlus\nwait 1\n" +
+				"click " + Popup + "StaminaRecoverPopup(Clone)/btnUseCrystal\nwait 0.5\nshow\n" +
+				"click " + Popup + "StaminaRecoverCrystalUsePopup(Clone)/btnOK\nwait 1\nshow\n");
+
+			Assert.Contains("txtStamina \"10/20\"", screens);
+			var confirm = Last(screens.Substring(0, screens.LastIndexOf("StaminaRecoverResultPopup")), "StaminaRecoverCrystalUsePopup(Clone)");
+			Assert.Contains("txtMsgNormal \"Use 5 crystals to recover stamina?\"", confirm);
+			Assert.Contains("txtAfterCrystal \"95\"", confirm);
+			var result = Last(screens, "StaminaRecoverResultPopup(Clone)");
+			Assert.Contains("txtAfterStamina \"30\"", result);
+			Assert.Contains("txtStamina \"30/20\"", result);
+			Assert.Contains("txtCrystal \"95\"", result);
+			Assert.Equal(new[] { "user/get_stamina_recover", "user/stamina_recover" }, Paths().SkipWhile(p => p != "user/get_stamina_recover"));
+		}
 	}
 }
