@@ -33,6 +33,12 @@ namespace Player
 			}),
 		};
 
+		// The serialized fields whose absent prefabs hold a subclass of the field's type (the code casts to it).
+		static readonly System.Collections.Generic.Dictionary<string, string> PrefabFieldTypes = new System.Collections.Generic.Dictionary<string, string>
+		{
+			{ "Jallalio.Home.LoginBonus.LoginBonusView.rewardUI", "Jallalio.Home.LoginBonus.LoginBonusRewardUI" },
+		};
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -58,6 +64,7 @@ namespace Player
 			else
 				Jallalio.Environment.GameServerURLRoot = Jallalio.Environment.MasterServerURLRoot = Jallalio.Environment.ImageServerURLRoot = server;
 
+			Resources.PrefabFieldTypes = PrefabFieldTypes.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

@@ -2,6 +2,7 @@
 // (a GameObject, or the asked-for asset type); a TextAsset is read from a file under a `Resources` folder of the game
 // (GameFolders: a setting, by default the 001_Assets and 002_iOS folders above the running program).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -10,6 +11,9 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static string[] GameFolders { get; set; } = DefaultGameFolders();
+
+		// A hook the Player sets: "Namespace.Class.field" -> the subclass that the absent prefabs hold in that serialized field.
+		public static Dictionary<string, Type> PrefabFieldTypes { get; set; } = new Dictionary<string, Type>();
 
 		static string[] DefaultGameFolders()
 		{

@@ -138,21 +138,23 @@ namespace UnityEngine
 		}
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
-		// the owner, or of an object named after the field of a [Serializable] class), arrays of objects hold three of them as
-		// the prefab's arrays held some, other arrays and lists are empty, and [Serializable] classes are made with their own
-		// fields filled the same way.
+		// the owner, or of an object named after the field of a [Serializable] class; of the subclass Resources.PrefabFieldTypes
+		// names for the field, if any), arrays of objects hold three of them as the prefab's arrays held some, other arrays and
+		// lists are empty, and [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
 			{
 				var type = f.FieldType;
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(SerializeField), false) || f.GetValue(target) != null) continue;
+				if (!Resources.PrefabFieldTypes.TryGetValue(target.GetType().FullName + "." + f.Name, out var held))
+					held = type.IsArray ? type.GetElementType() : type;
 				if (IsObject(type))
-					f.SetValue(target, Make(f.Name, type, owner, parent));
+					f.SetValue(target, Make(f.Name, held, owner, parent));
 				else if (type.IsArray)
 				{
 					var array = Array.CreateInstance(type.GetElementType(), IsObject(type.GetElementType()) ? ObjectArrayLength : 0);
-					for (var i = 0; i < array.Length; i++) array.SetValue(Make(f.Name, type.GetElementType(), owner, parent), i);
+					for (var i = 0; i < array.Length; i++) array.SetValue(Make(f.Name, held, owner, parent), i);
 					f.SetValue(target, array);
 				}
 				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
