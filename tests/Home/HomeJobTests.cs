@@ -9,8 +9,9 @@ using Xunit;
 namespace Tests.Home
 {
 	// The Home jobs played from the Title as a user plays them, on the server stand-in's default data (or a test's copy of it):
-	// the router with the menu, header and back button (1.9, 1.10), deep links (1.11), the top page and its characters' talk
-	// (9.1, 9.2), campaigns (9.4), notices (9.5), the present box (9.6), achievements (9.7) and stamina recovery (9.8).
+	// the top page and its unit's talk (9.1, 9.2) with the router, menu, header and back button (1.9, 1.10), a banner's deep
+	// link (1.11) to the notices (9.5), campaigns (9.4), the login bonus (9.3), the present box (9.6), achievements (9.7) and
+	// stamina recovery (9.8).
 	[Collection("Master rows")]
 	public class HomeJobTests : IDisposable
 	{
@@ -28,28 +29,20 @@ namespace Tests.Home
 		static string Last(string screens, string from) => screens.Substring(screens.LastIndexOf(from));
 
 		[Fact]
-		public void TheMenuOpensAPageUnderTheHeadersTitleAndTheBackButtonReturnsToTheTop()
+		public void TheTopsUnitSpeaksWhenTappedAndTheMenuOpensAPageUnderTheHeadersTitleThatBackLeavesForTheTop()
 		{
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick " + Menu + "btnAchievement/btn\nwait 1.5\nshow\n" +
-				"click CommonHeaderPresenter/back/btn\nwait 1.5\n");
+			var voices = new System.Collections.Generic.List<CriAtomSource.Status>();
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nshow\nclick SceneContext/topView/unitArea/btnUnitOne\nwait 0.5\n# talking\nwait 1\n# talked\n" +
+				"click " + Menu + "btnAchievement/btn\nwait 1.5\nshow\nclick CommonHeaderPresenter/back/btn\nwait 1.5\n",
+				_ => voices.Add(SoundManager.Instance.AdvUnitVoicePlayer.CRIAtomSource.status));
 
+			Assert.Contains("btnUnitOne [button]", screens);
+			Assert.Equal(new[] { CriAtomSource.Status.Playing, CriAtomSource.Status.PlayEnd }, voices);
 			Assert.Contains("txtTitle \"Achievements\"", Last(screens, "CommonHeaderPresenter"));
 			Assert.Contains("AchievementUI(Clone)", screens);
 			Assert.Equal(new[] { "mypage/index", "achievement/get_list", "mypage/index" }, Paths().SkipWhile(p => p != "mypage/index"));
 			Assert.Equal(PageType.Top, HomePresenter.Instance.CurrentPage.PageType);
 			Assert.True(AccordionMenuPresenter.Instance.IsOpen.Value);
-		}
-
-		[Fact]
-		public void TheTopShowsTheHomeUnitWhoSpeaksHerLineWhenTapped()
-		{
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nshow\nclick SceneContext/topView/unitArea/btnUnitOne\nwait 0.5\n");
-
-			Assert.Contains("btnUnitOne [button]", screens);
-			var voice = SoundManager.Instance.AdvUnitVoicePlayer.CRIAtomSource;
-			Assert.Equal(CriAtomSource.Status.Playing, voice.status);
-			for (var i = 0; i < 30; i++) UnityEngine.PlayerLoop.RunFrame(1f / 30);
-			Assert.Equal(CriAtomSource.Status.PlayEnd, voice.status);
 		}
 
 		[Fact]
