@@ -9,9 +9,9 @@ using Xunit;
 namespace Tests.Home
 {
 	// The Home jobs played from the Title as a user plays them, on the server stand-in's default data (or a test's copy of it):
-	// the top page and its unit's talk (9.1, 9.2) with the router, menu, header and back button (1.9, 1.10), a banner's deep
-	// link (1.11) to the notices (9.5), campaigns (9.4), the login bonus (9.3), the present box (9.6), achievements (9.7) and
-	// stamina recovery (9.8).
+	// the top page and its unit's talk (9.1, 9.2) with the router, menu, header and back button (1.9, 1.10), deep links
+	// from a banner and a mission (1.11) to the notices (9.5), campaigns (9.4), the login bonus (9.3), the present box (9.6),
+	// achievements (9.7) and stamina recovery (9.8).
 	[Collection("Master rows")]
 	public class HomeJobTests : IDisposable
 	{
@@ -136,6 +136,23 @@ namespace Tests.Home
 			Assert.Contains("nameText \"アリア\"", screens);
 			Assert.Null(UnityEngine.UI.TextScreen.Find(Page + "LoginBonusUI(Clone)"));
 			Assert.NotNull(UnityEngine.UI.TextScreen.Find("SceneContext/topView/unitArea/btnUnitOne"));
+		}
+	
+
+		[Fact]
+		public void AnUnclearedAchievementsGoButtonLeadsToThePageItsConditionNames()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "AchievementCondition", "condition_id=1|description=Read the news|transition_id=" + (int)TransitionType.Info);
+			Tests.Boot.ServerData.Api(session.Data, "achievement/get_list", "{ \"tUserAchievementList\": [ { \"achievementId\": 1, " +
+				"\"updatedAt\": \"2026-12-10 00:00:00\", \"baseCount\": 3, \"transitionValue\": 1 } ] }");
+			var item = Page + "AchievementUI(Clone)/scrollGrid/m_Content/Item_0_0/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick " + Menu + "btnAchievement/btn\nwait 1.5\nclick " + item + "btnDetail\nwait 0.5\nshow\n" +
+				"click " + Popup + "AchievementTransitionPopup(Clone)/btnPositive\nwait 2\nshow\n");
+
+			Assert.Contains("txtProgress \"0/3\"", screens);
+			Assert.Contains("txtMessage \"" + WordManager.GetWord("achieve_msg_to_info") + "\"", Last(screens, "AchievementTransitionPopup(Clone)"));
+			Assert.Contains("text \"ようこそ\"", Last(screens, "InfoPageUI"));
+			Assert.Equal(new[] { "achievement/get_list", "information/index", "information/read" }, Paths().SkipWhile(p => p != "achievement/get_list"));
 		}
 	}
 }
