@@ -116,15 +116,14 @@ namespace UnityEngine
 
 	static class Placeholders
 	{
-		static int nesting;
+		static readonly HashSet<Type> filling = new HashSet<Type>();
 
-		// A placeholder's own component fills its fields in turn, down to a few levels.
+		// A placeholder's own component fills its fields in turn, except one of a type that is being filled (a cycle).
 		internal static void Fill(Component owner)
 		{
-			if (nesting > 3) return;
-			nesting++;
+			if (!filling.Add(owner.GetType())) return;
 			try { Fill(owner, owner, owner.transform, 0); }
-			finally { nesting--; }
+			finally { filling.Remove(owner.GetType()); }
 		}
 
 		const int ObjectArrayLength = 3;
@@ -150,24 +149,27 @@ namespace UnityEngine
 		}
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
-		// the owner, or of an object named after the field of a [Serializable] class), arrays of objects or of the class's own
-		// nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held some, other arrays
-		// and lists are empty, and [Serializable] classes are made with their own fields filled the same way.
+		// the owner, or of an object named after the field of a [Serializable] class; of the subclass Resources.PrefabFieldTypes
+		// names for the field, if any), arrays of objects or of the class's own nested [Serializable] classes (its per-index
+		// tables) hold three of them as the prefab's arrays held some, other arrays and lists are empty, and [Serializable]
+		// classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
 			{
 				var type = f.FieldType;
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(SerializeField), false) || f.GetValue(target) != null) continue;
+				if (!Resources.PrefabFieldTypes.TryGetValue(target.GetType().FullName + "." + f.Name, out var held))
+					held = type.IsArray ? type.GetElementType() : type;
 				if (IsObject(type))
-					f.SetValue(target, Make(f.Name, type, owner, parent));
+					f.SetValue(target, Make(f.Name, held, owner, parent));
 				else if (type.IsArray)
 				{
 					var element = type.GetElementType();
 					var serializable = level < 3 && IsSerializableClass(element) && element.DeclaringType == f.DeclaringType;
 					var array = Array.CreateInstance(element, IsObject(element) || serializable ? ObjectArrayLength : 0);
 					for (var i = 0; i < array.Length; i++)
-						array.SetValue(serializable ? MakeSerializable(f.Name, element, owner, parent, level) : Make(f.Name, element, owner, parent), i);
+						array.SetValue(serializable ? MakeSerializable(f.Name, element, owner, parent, level) : Make(f.Name, held, owner, parent), i);
 					f.SetValue(target, array);
 				}
 				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
