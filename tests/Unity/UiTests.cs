@@ -105,6 +105,7 @@ namespace Tests.Unity
 			go.AddComponent<WordComponent>().m_key = "TITLE";
 			PlayerLoop.RunFrame(0.016f);
 			Resources.GameFolders = folders;
+			typeof(Jallalio.WordManager).GetField("data", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 			Assert.Contains("Label\n  txt \"Hello, world\"\n", TextScreen.Show());
 			Object.DestroyImmediate(go);
 		}
