@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Adv
+{
+	// The places that play a scenario, clicked from the Player with the default data: an entry of the scenario archive
+	// (Facility) and a story-only quest of the main quest list, each played on the text screen and ended back on its page.
+	[Collection("Master rows")]
+	public class JobTests : IDisposable
+	{
+		const string Page = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/";
+		const string Adv = "CanvasManager/uIAreaFitter/_rctFrontUIArea/AdvView(Clone)/";
+		const string Story = Page + "MainQuestQuestSelectPageUI(Clone)/questList/buttonParent/StoryQuestButton(Clone)/button\nwait 1\n";
+
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		static string[] Screens(string output) => output.Split("\nCanvasManager\n").Skip(1).ToArray();
+
+		[Fact]
+		public void AnArchiveEntryPlaysItsScenarioThroughTapsAChoiceAndTheBacklogThenIsMarkedRead()
+		{
+			var screens = Screens(session.Play("wait 1\n" + PlayerSession.ToHome +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 1\n" +
+				"click " + Page + "FacilityTopView(Clone)/btnScenarioArchive\nwait 2\n" +
+				"click " + Page + "ScenarioArchive(Clone)/tabMain/btn\nwait 0.1\n" +
+				"click " + Page + "ScenarioArchive(Clone)/mainView/parent/MainContent(Clone)/button\nwait 1.5\n" +
+				"click " + Story + "show\n" +
+				$"click {Adv}tapArea\nclick {Adv}tapArea\nwait 0.2\nclick {Adv}tapArea\nwait 0.2\nshow\n" +
+				$"click {Adv}selectMsg/Choice[2]/button\nwait 0.2\nclick {Adv}logButton\nshow\n" +
+				$"click {Adv}logWindow/closeButton\nclick {Adv}tapArea\nclick {Adv}tapArea\nclick {Adv}tapArea\nwait 0.5\nshow"));
+
+			Assert.Equal(4, screens.Length);
+			Assert.Contains("messageText \"ようこそ、ジャラリオの街へ。\"", screens[0]);
+			Assert.Contains("nameText \"アリア\"", screens[0]);
+			Assert.Contains("messageText \"一緒に来てくれる？\"", screens[1]);
+			Assert.Contains("\"また今度\"", screens[1]);
+			var log = screens[2].Substring(screens[2].IndexOf("logWindow"));
+			Assert.Contains("messageText \"そっか、残念。\"", log);
+			Assert.True(log.IndexOf("ようこそ、ジャラリオの街へ。") < log.IndexOf("一緒に来てくれる？"), log);
+			Assert.DoesNotContain("ありがとう！", screens[2]);
+			Assert.DoesNotContain("AdvView", screens[3]);
+			Assert.Contains("txtQuestName \"Prologue\"", screens[3]);
+
+			var read = session.Server.Requests.Single(r => r.Path == "archive/read");
+			Assert.Equal(2, Spy.Archive.RequestRead.Parser.ParseFrom(read.Body).QuestId);
+			Assert.DoesNotContain(session.Server.Requests, r => r.Path.StartsWith("quest/"));
+		}
+
+		[Fact]
+		public void AStoryQuestStartsItsScenarioAndClearsItWithTheStartTokenWhenSkippedAndLeavesTheList()
+		{
+			var screens = Screens(session.Play("wait 1\n" + PlayerSession.ToHome +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
+				"click " + Page + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 1.5\n" +
+				"click " + Page + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
+				"click " + Story + "show\n" +
+				$"click {Adv}skipButton\nwait 0.5\nshow"));
+
+			Assert.Contains("messageText \"ようこそ、ジャラリオの街へ。\"", screens[0]);
+			Assert.DoesNotContain("AdvView", screens[1]);
+			Assert.Contains("MainQuestQuestSelectPageUI(Clone)", screens[1]);
+			Assert.DoesNotContain("Prologue", screens[1]);
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.True(paths.IndexOf("quest/start_adv") >= 0 && paths.IndexOf("quest/start_adv") < paths.IndexOf("quest/clear_adv"), string.Join(" ", paths));
+			var clear = Spy.Quest.RequestClearAdv.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/clear_adv").Body);
+			Assert.Equal(2, clear.QuestId);
+			Assert.Equal("adv-token", clear.Token);
+		}
+	}
+}
