@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Tests.Player;
 using Xunit;
@@ -69,6 +70,26 @@ namespace Tests.Adv
 			var clear = Spy.Quest.RequestClearAdv.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/clear_adv").Body);
 			Assert.Equal(2, clear.QuestId);
 			Assert.Equal("adv-token", clear.Token);
+		}
+		[Fact]
+		public void TheTutorialsStoryStepPlaysTheScenarioItIsGivenWithoutTheMenuAndReportsItsEnd()
+		{
+			var split = Path.Combine(session.Data, "api", "load", "split.json");
+			File.WriteAllText(split, File.ReadAllText(split).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 2"));
+			Tests.Boot.ServerData.Api(session.Data, "tutorial/adv_start", "{ \"scriptFile\": \"Story/s_0001\" }");
+			Tests.Boot.ServerData.Api(session.Data, "tutorial/adv_clear", "{ \"tUser\": { \"userId\": 1, \"tutorialStatus\": 5 } }");
+			const string Tutorial = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/AdvView(Clone)/";
+			var screens = Screens(session.Play("wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
+				$"click {Tutorial}tapArea\nclick {Tutorial}tapArea\nwait 0.2\nclick {Tutorial}tapArea\nwait 0.2\n" +
+				$"click {Tutorial}selectMsg/Choice/button\nwait 0.2\nshow\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nwait 0.5\nshow"));
+
+			Assert.Contains("messageText \"ようこそ、ジャラリオの街へ。\"", screens[0]);
+			Assert.Contains("TutorialSkipButton(Clone)", screens[0]);
+			Assert.DoesNotContain("autoButton", screens[0]);
+			Assert.Contains("messageText \"ありがとう！\"", screens[1]);
+			Assert.DoesNotContain("AdvView", screens[2]);
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.True(paths.IndexOf("tutorial/adv_start") >= 0 && paths.IndexOf("tutorial/adv_start") < paths.IndexOf("tutorial/adv_clear"), string.Join(" ", paths));
 		}
 	}
 }
