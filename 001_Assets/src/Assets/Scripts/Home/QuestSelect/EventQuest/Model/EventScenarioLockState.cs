@@ -1,4 +1,4 @@
-// イベントシナリオの施錠状態
+// イベントシナリオの施錠状態 (前のシナリオを読んだ未解放のものは解放できる: UnRead = CanUnlock)
 namespace Jallalio.Home.ScenarioArchive
 {
     public enum EventScenarioLockState
@@ -6,6 +6,6 @@ namespace Jallalio.Home.ScenarioArchive
         UnLock,
         Lock,
         UnRead,
-        CanUnlock,
+        CanUnlock = UnRead,
     }
 }
