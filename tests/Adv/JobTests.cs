@@ -91,5 +91,29 @@ namespace Tests.Adv
 			var paths = session.Server.Requests.Select(r => r.Path).ToList();
 			Assert.True(paths.IndexOf("tutorial/adv_start") >= 0 && paths.IndexOf("tutorial/adv_start") < paths.IndexOf("tutorial/adv_clear"), string.Join(" ", paths));
 		}
+		[Fact]
+		public void AnEventArchiveEntryIsUnlockedWithAnItemThenPlaysAndIsMarkedRead()
+		{
+			const string Night = Page + "EventQuestQuestSelectPageUI(Clone)/questList/buttonParent/StoryQuestButton(Clone)[2]/";
+			var screens = Screens(session.Play("wait 1\n" + PlayerSession.ToHome +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 1\n" +
+				"click " + Page + "FacilityTopView(Clone)/btnScenarioArchive\nwait 2\n" +
+				"click " + Page + "ScenarioArchive(Clone)/eventView/parent/EventContent(Clone)/button\nwait 1.5\n" +
+				"click " + Night + "btnScenarioLockout\nwait 0.5\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ArchiveReleasePopup(Clone)/btnDecide\nwait 1\n" +
+				"click " + Night + "button\nwait 1\nshow\n" +
+				$"click {Adv}skipButton\nwait 0.5\nshow"));
+
+			Assert.Contains("txtMessage \"Use Potion to unlock Festival Night?\"", screens[0]);
+			Assert.Contains("txtBeforeItemValue \"3\"", screens[0]);
+			Assert.Contains("txtAfterItemValue \"2\"", screens[0]);
+			Assert.Contains("messageText \"ようこそ、ジャラリオの街へ。\"", screens[1]);
+			Assert.DoesNotContain("AdvView", screens[2]);
+			Assert.Contains("txtQuestName \"Festival Night\"", screens[2]);
+			Assert.Equal(4, Spy.Archive.RequestRelease.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "archive/release").Body).QuestId);
+			Assert.Equal(4, Spy.Archive.RequestRead.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "archive/read").Body).QuestId);
+			Assert.Equal(2, Jallalio.LocalUser.Instance.FindItem(1).amount);
+		}
+
 	}
 }
