@@ -24,7 +24,7 @@ namespace Tests.Adv
 		[Fact]
 		public void AnArchiveEntryPlaysItsScenarioThroughTapsAChoiceAndTheBacklogThenIsMarkedRead()
 		{
-			var screens = Screens(session.Play("wait 1\n" + PlayerSession.ToHome +
+			var screens = Screens(session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 1\n" +
 				"click " + Page + "FacilityTopView(Clone)/btnScenarioArchive\nwait 2\n" +
 				"click " + Page + "ScenarioArchive(Clone)/tabMain/btn\nwait 0.1\n" +
@@ -54,7 +54,7 @@ namespace Tests.Adv
 		[Fact]
 		public void AStoryQuestStartsItsScenarioAndClearsItWithTheStartTokenWhenSkippedAndLeavesTheList()
 		{
-			var screens = Screens(session.Play("wait 1\n" + PlayerSession.ToHome +
+			var screens = Screens(session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
 				"click " + Page + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 1.5\n" +
 				"click " + Page + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
@@ -79,7 +79,7 @@ namespace Tests.Adv
 			Tests.Boot.ServerData.Api(session.Data, "tutorial/adv_start", "{ \"scriptFile\": \"Story/s_0001\" }");
 			Tests.Boot.ServerData.Api(session.Data, "tutorial/adv_clear", "{ \"tUser\": { \"userId\": 1, \"tutorialStatus\": 5 } }");
 			const string Tutorial = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/AdvView(Clone)/";
-			var screens = Screens(session.Play("wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
+			var screens = Screens(session.Play("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
 				$"click {Tutorial}tapArea\nclick {Tutorial}tapArea\nwait 0.2\nclick {Tutorial}tapArea\nwait 0.2\n" +
 				$"click {Tutorial}selectMsg/Choice/button\nwait 0.2\nshow\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nwait 0.5\nshow"));
 
@@ -95,7 +95,7 @@ namespace Tests.Adv
 		public void AnEventArchiveEntryIsUnlockedWithAnItemThenPlaysAndIsMarkedRead()
 		{
 			const string Night = Page + "EventQuestQuestSelectPageUI(Clone)/questList/buttonParent/StoryQuestButton(Clone)[2]/";
-			var screens = Screens(session.Play("wait 1\n" + PlayerSession.ToHome +
+			var screens = Screens(session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 1\n" +
 				"click " + Page + "FacilityTopView(Clone)/btnScenarioArchive\nwait 2\n" +
 				"click " + Page + "ScenarioArchive(Clone)/eventView/parent/EventContent(Clone)/button\nwait 1.5\n" +
