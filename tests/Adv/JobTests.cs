@@ -6,8 +6,9 @@ using Xunit;
 
 namespace Tests.Adv
 {
-	// The places that play a scenario, clicked from the Player with the default data: an entry of the scenario archive
-	// (Facility) and a story-only quest of the main quest list, each played on the text screen and ended back on its page.
+	// The places that play a scenario, clicked from the Player with the default data: entries of the scenario archive (Facility;
+	// an event one unlocked with an item first), a story-only quest of the main quest list and the tutorial's story step, each
+	// played on the text screen and ended with the request its page makes.
 	[Collection("Master rows")]
 	public class JobTests : IDisposable
 	{
