@@ -33,6 +33,12 @@ namespace Player
 			}),
 		};
 
+		// The serialized arrays that the code reads at fixed positions, with the number of entries their absent prefabs hold.
+		static readonly System.Collections.Generic.Dictionary<string, int> PrefabArrays = new System.Collections.Generic.Dictionary<string, int>
+		{
+			{ "Jallalio.Home.QuestSelect.UI.MissionStars.stars", 3 },
+		};
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -58,6 +64,7 @@ namespace Player
 			else
 				Jallalio.Environment.GameServerURLRoot = Jallalio.Environment.MasterServerURLRoot = Jallalio.Environment.ImageServerURLRoot = server;
 
+			Resources.PrefabArrayLengths = PrefabArrays;
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

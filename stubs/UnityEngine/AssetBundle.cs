@@ -27,7 +27,7 @@ namespace UnityEngine
 			if (!Contains(name)) return null;
 			if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
-				var go = new GameObject(name, true) { placeholder = true };
+				var go = new GameObject(name, true) { placeholder = true, prefab = true };
 				return type.IsAssignableFrom(typeof(GameObject)) ? go : (Object)go.GetComponent(type);
 			}
 			var asset = Resources.Blank(type);

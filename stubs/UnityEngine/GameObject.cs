@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal bool activeSelfFlag = true;
 		internal bool isAsset;
 		internal bool placeholder;
+		internal bool prefab;
 		internal bool dontDestroyOnLoad;
 
 		public string tag = "Untagged";

@@ -2,6 +2,7 @@
 // (a GameObject, or the asked-for asset type); a TextAsset is read from a file under a `Resources` folder of the game
 // (GameFolders: a setting, by default the 001_Assets and 002_iOS folders above the running program).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -10,6 +11,9 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static string[] GameFolders { get; set; } = DefaultGameFolders();
+
+		// A hook the Player sets: "Namespace.Class.field" -> how many entries the absent prefabs hold in that serialized array.
+		public static Dictionary<string, int> PrefabArrayLengths { get; set; } = new Dictionary<string, int>();
 
 		static string[] DefaultGameFolders()
 		{
@@ -31,7 +35,7 @@ namespace UnityEngine
 			}
 			if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
-				var go = new GameObject(Path.GetFileName(path), true) { placeholder = true };
+				var go = new GameObject(Path.GetFileName(path), true) { placeholder = true, prefab = true };
 				return type.IsAssignableFrom(typeof(GameObject)) ? go : (Object)go.GetComponent(type);
 			}
 			var asset = Blank(type);

@@ -95,7 +95,7 @@ namespace UnityEngine
 
 		GameObject Make(GameObject from, Transform parent)
 		{
-			var go = new GameObject(from.name, true) { tag = from.tag, layer = from.layer, placeholder = from.placeholder };
+			var go = new GameObject(from.name, true) { tag = from.tag, layer = from.layer, placeholder = from.placeholder, prefab = from.prefab };
 			go.activeSelfFlag = from.activeSelfFlag;
 			made.Add(go);
 			map[from] = go;
@@ -120,13 +120,15 @@ namespace UnityEngine
 		{
 			if (owner.GetType().Assembly == typeof(Object).Assembly) return;
 			int depth = 0;
-			for (var t = owner.transform; t != null && t.gameObject.placeholder; t = t.parentT) depth++;
+			// placeholders nest at most 4 deep, counted from the loaded prefab they sit in
+			for (var t = owner.transform; t != null && t.gameObject.placeholder; t = t.gameObject.prefab ? null : t.parentT) depth++;
 			if (depth > 4) return;
 			Fill(owner, owner, owner.transform, 0);
 		}
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
-		// the owner, or of an object named after the field of a [Serializable] class), arrays and lists are empty, and
+		// the owner, or of an object named after the field of a [Serializable] class), arrays hold as many entries as
+		// Resources.PrefabArrayLengths says the absent prefab held (none by default), lists are empty, and
 		// [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
@@ -134,25 +136,40 @@ namespace UnityEngine
 			{
 				var type = f.FieldType;
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(target) != null) continue;
-				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+				if (type.IsArray)
 				{
-					var go = new GameObject(f.Name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
-					go.transform.SetParent(parent, false);
-					f.SetValue(target, type == typeof(GameObject) ? go : (object)go.GetComponent(type));
+					Resources.PrefabArrayLengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var length);
+					var array = Array.CreateInstance(type.GetElementType(), length);
+					for (var i = 0; i < length; i++) array.SetValue(Make(type.GetElementType(), f.Name, owner, parent, level), i);
+					f.SetValue(target, array);
 				}
-				else if (type.IsArray)
-					f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
 				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 					f.SetValue(target, Activator.CreateInstance(type));
-				else if (level < 3 && type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null)
+				else
 				{
-					var value = Activator.CreateInstance(type, true);
-					f.SetValue(target, value);
-					var group = new GameObject(f.Name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
-					group.transform.SetParent(parent, false);
-					Fill(value, owner, group.transform, level + 1);
+					var value = Make(type, f.Name, owner, parent, level);
+					if (value != null) f.SetValue(target, value);
 				}
 			}
+		}
+
+		static object Make(Type type, string name, Component owner, Transform parent, int level)
+		{
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				var go = new GameObject(name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+				go.transform.SetParent(parent, false);
+				return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+			}
+			if (level < 3 && type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null)
+			{
+				var value = Activator.CreateInstance(type, true);
+				var group = new GameObject(name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+				group.transform.SetParent(parent, false);
+				Fill(value, owner, group.transform, level + 1);
+				return value;
+			}
+			return null;
 		}
 	}
 }
