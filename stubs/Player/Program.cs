@@ -37,6 +37,12 @@ namespace Player
 		static readonly System.Collections.Generic.Dictionary<string, int> PrefabArrays = new System.Collections.Generic.Dictionary<string, int>
 		{
 			{ "Jallalio.Home.QuestSelect.UI.MissionStars.stars", 3 },
+			{ "Jallalio.Home.Deck.UI.DeckSelectViewBase.teamViews", 2 },
+			{ "Jallalio.Home.Deck.UI.DeckFoundationUI.unitTables", 6 },
+			{ "Jallalio.Home.Deck.UI.QuestItemsUI.itemImages", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemsUI.goItemBlockers", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.selectItemParents", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.goItemBlockers", 3 },
 		};
 
 		public static int Main(string[] args)

@@ -190,6 +190,8 @@ namespace Spine
 		Animation Find(string animationName)
 		{
 			var animation = Data.SkeletonData.FindAnimation(animationName);
+			// the art of a blank skeleton is absent: it plays the animation the code names, for no time
+			if (animation == null && Data.SkeletonData.blank) return new Animation(animationName, 0);
 			if (animation == null) throw new ArgumentException("Animation not found: " + animationName, nameof(animationName));
 			return animation;
 		}

@@ -13,6 +13,7 @@ namespace Spine
 		public ExposedList<Skin> Skins { get; } = new ExposedList<Skin>();
 		public ExposedList<EventData> Events { get; } = new ExposedList<EventData>();
 		public ExposedList<Animation> Animations { get; } = new ExposedList<Animation>();
+		internal bool blank;
 
 		public BoneData FindBone(string boneName) { return Bones.Find(b => b.Name == boneName); }
 		public Skin FindSkin(string skinName) { return Skins.Find(s => s.Name == skinName); }

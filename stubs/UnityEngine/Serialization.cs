@@ -78,6 +78,7 @@ namespace UnityEngine
 			var c = new Cloner();
 			c.root = c.Make(original, null);
 			c.root.name = original.name + "(Clone)";
+			c.root.prefab = true;
 			foreach (var pair in c.map.ToArray())
 				if (pair.Key is Component from) Serialization.CopyFields(from, pair.Value, c.Remap, 0);
 			foreach (var g in c.made) g.isAsset = false;
@@ -118,9 +119,17 @@ namespace UnityEngine
 	{
 		internal static void Fill(Component owner)
 		{
+			if (owner is UI.ScrollRect scroll && owner.gameObject.placeholder)
+			{
+				// as Unity's scroll view holds them: a Viewport holding the Content
+				scroll.viewport = (RectTransform)new GameObject("Viewport", Engine.IsAsset(owner.gameObject)) { placeholder = true }.transform;
+				scroll.viewport.SetParent(owner.transform, false);
+				scroll.content = (RectTransform)new GameObject("Content", Engine.IsAsset(owner.gameObject)) { placeholder = true }.transform;
+				scroll.content.SetParent(scroll.viewport, false);
+			}
 			if (owner.GetType().Assembly == typeof(Object).Assembly) return;
 			int depth = 0;
-			// placeholders nest at most 4 deep, counted from the loaded prefab they sit in
+			// placeholders nest at most 4 deep, counted from the loaded or instantiated prefab they sit in
 			for (var t = owner.transform; t != null && t.gameObject.placeholder; t = t.gameObject.prefab ? null : t.parentT) depth++;
 			if (depth > 4) return;
 			Fill(owner, owner, owner.transform, 0);
