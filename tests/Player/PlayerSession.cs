@@ -43,7 +43,8 @@ namespace Tests.Player
 			SceneManager.SceneTable = null;
 			SceneManager.BuildScenes = new string[0];
 			typeof(SceneManager).GetField("sceneLoaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+			// the API object, made once by API's static constructor, stays for the next session
+			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.GetComponent<API>() == null))
 				UnityEngine.Object.DestroyImmediate(t.gameObject);
 			typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Debug.unityLogger.logEnabled = true;
