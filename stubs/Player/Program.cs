@@ -39,6 +39,18 @@ namespace Player
 			{ "Jallalio.Home.LoginBonus.LoginBonusView.rewardUI", "Jallalio.Home.LoginBonus.LoginBonusRewardUI" },
 		};
 
+		// The serialized arrays that the code reads at fixed positions, with the number of entries their absent prefabs hold.
+		static readonly System.Collections.Generic.Dictionary<string, int> PrefabArrays = new System.Collections.Generic.Dictionary<string, int>
+		{
+			{ "Jallalio.Home.QuestSelect.UI.MissionStars.stars", 3 },
+			{ "Jallalio.Home.Deck.UI.DeckSelectViewBase.teamViews", 2 },
+			{ "Jallalio.Home.Deck.UI.DeckFoundationUI.unitTables", 6 },
+			{ "Jallalio.Home.Deck.UI.QuestItemsUI.itemImages", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemsUI.goItemBlockers", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.selectItemParents", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.goItemBlockers", 3 },
+		};
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -65,6 +77,7 @@ namespace Player
 				Jallalio.Environment.GameServerURLRoot = Jallalio.Environment.MasterServerURLRoot = Jallalio.Environment.ImageServerURLRoot = server;
 
 			Resources.PrefabFieldTypes = PrefabFieldTypes.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
+			Resources.PrefabArrayLengths = PrefabArrays;
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

@@ -14,6 +14,8 @@ namespace UnityEngine
 
 		// A hook the Player sets: "Namespace.Class.field" -> the subclass that the absent prefabs hold in that serialized field.
 		public static Dictionary<string, Type> PrefabFieldTypes { get; set; } = new Dictionary<string, Type>();
+		// A hook the Player sets: "Namespace.Class.field" -> how many entries the absent prefabs hold in that serialized array.
+		public static Dictionary<string, int> PrefabArrayLengths { get; set; } = new Dictionary<string, int>();
 
 		static string[] DefaultGameFolders()
 		{

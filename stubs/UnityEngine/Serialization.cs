@@ -150,8 +150,9 @@ namespace UnityEngine
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
 		// the owner, or of an object named after the field of a [Serializable] class; of the subclass Resources.PrefabFieldTypes
-		// names for the field, if any), arrays of objects or of the class's own nested [Serializable] classes (its per-index
-		// tables) hold three of them as the prefab's arrays held some, other arrays and lists are empty, and [Serializable]
+		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says, else arrays of objects or
+		// of the class's own nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held
+		// some, other arrays and lists are empty, and [Serializable]
 		// classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
@@ -167,7 +168,9 @@ namespace UnityEngine
 				{
 					var element = type.GetElementType();
 					var serializable = level < 3 && IsSerializableClass(element) && element.DeclaringType == f.DeclaringType;
-					var array = Array.CreateInstance(element, IsObject(element) || serializable ? ObjectArrayLength : 0);
+					if (!Resources.PrefabArrayLengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var length))
+						length = IsObject(element) || serializable ? ObjectArrayLength : 0;
+					var array = Array.CreateInstance(element, length);
 					for (var i = 0; i < array.Length; i++)
 						array.SetValue(serializable ? MakeSerializable(f.Name, element, owner, parent, level) : Make(f.Name, held, owner, parent), i);
 					f.SetValue(target, array);
