@@ -30,6 +30,7 @@ namespace Player
 			{
 				"Jallalio.Quest.ActorManager", "Jallalio.Quest.QuestCameraManager", "Jallalio.Quest.QuestObjectPoolManager",
 				"Jallalio.Quest.SkillEffectManager", "Jallalio.Quest.QuestNodeManager", "Jallalio.Quest.UI.TimeLineManager",
+				"Jallalio.Quest.SkillQueue", "Jallalio.Quest.OverlayEffectManager",
 			}),
 		};
 

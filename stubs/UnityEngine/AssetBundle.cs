@@ -1,7 +1,9 @@
 // Stands in for UnityEngine.AssetBundle: the stand-in's bundle file is a text list of the names of the assets it holds, one a line;
-// the art is absent, so an asset it holds loads as a blank placeholder named after it (a GameObject, or the asked-for type).
+// the art is absent, so an asset it holds loads as a blank placeholder named after it (a GameObject, or the asked-for type);
+// a name may be followed by a tab and the text the asset refers to (a Spine skeleton's JSON), set on its TextAsset field.
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -9,13 +11,14 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		string[] assetNames;
+		Dictionary<string, string> texts;
 		bool unloaded;
 
 		public static AssetBundle LoadFromFile(string path)
 		{
 			if (!File.Exists(path)) return null;
-			var names = File.ReadAllLines(path).Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
-			return new AssetBundle { assetNames = names, name = Path.GetFileName(path) };
+			var lines = File.ReadAllLines(path).Select(l => l.Trim().Split('\t', 2)).Where(l => l[0].Length > 0).ToArray();
+			return new AssetBundle { assetNames = lines.Select(l => l[0]).ToArray(), texts = lines.Where(l => l.Length > 1).ToDictionary(l => l[0], l => l[1]), name = Path.GetFileName(path) };
 		}
 
 		public bool Contains(string name) { return !unloaded && assetNames.Contains(name); }
@@ -32,6 +35,8 @@ namespace UnityEngine
 			}
 			var asset = Resources.Blank(type);
 			asset.name = name;
+			if (texts.TryGetValue(name, out var text))
+				type.GetFields().First(f => f.FieldType == typeof(TextAsset)).SetValue(asset, new TextAsset(text) { name = name });
 			return asset;
 		}
 

@@ -52,8 +52,15 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			var c = components.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
-			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = AddComponent(type);
+			if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && (type = Concrete(type)) != null) c = AddComponent(type);
 			return c;
+		}
+
+		// A missing prefab asked for by a base class held the subclass its name starts with ("MyBuddyPrefab" holds a MyBuddy).
+		Type Concrete(Type type)
+		{
+			return type.Assembly.GetTypes().Where(t => !t.IsAbstract && t != type && type.IsAssignableFrom(t) && name.StartsWith(t.Name))
+				.OrderByDescending(t => t.Name.Length).FirstOrDefault() ?? (type.IsAbstract ? null : type);
 		}
 		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() { return components.Where(x => !x.destroyed).OfType<T>().ToArray(); }

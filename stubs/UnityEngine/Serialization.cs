@@ -128,7 +128,7 @@ namespace UnityEngine
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
 		// the owner, or of an object named after the field of a [Serializable] class), arrays hold as many entries as
-		// Resources.PrefabArrayLengths says the absent prefab held (none by default), lists are empty, and
+		// Resources.PrefabArrayLengths says the absent prefab held (none by default), lists are empty, sprite atlases blank, and
 		// [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
@@ -161,6 +161,7 @@ namespace UnityEngine
 				go.transform.SetParent(parent, false);
 				return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
 			}
+			if (type == typeof(U2D.SpriteAtlas)) return new U2D.SpriteAtlas { name = name };
 			if (level < 3 && type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null)
 			{
 				var value = Activator.CreateInstance(type, true);
