@@ -19,6 +19,8 @@ namespace Jallalio.Quest
             var skill = EnemySkill.Get(battle.enemy_id);
             var lv = battle.lv + lvPenalty;
             actor.Enemy = enemy;
+            actor.UpdateSkeleton(AssetPath.GetEnemySkeletonDataPath(enemy.enemy_model_id.ToString()),
+                AssetPath.GetEnemyAnimatorPath(enemy.enemy_model_id.ToString()), buddy.gameObject);
             actor.Initialize(buddy, index, posIndex, enemy.name, enemy.style,
                 new Parameter(EnemyDetail.Get(battle.enemy_id, battle.enemy_detail_id), lv),
                 Skill.Get(skill.normal_attack_id), Skill.Get(skill.passive_skill_id), Skill.Get(skill.counter_skill_id), lv);

@@ -27,14 +27,17 @@ namespace Jallalio.Quest
         {
             var actor = (MyActor)Create("Quest/MyActorPrefab", parent);
             var skill = unit.UnitSkill;
-            var parameter = unit.BaseParameter + unit.EquipParameter + unit.BoardUnitParameter + unit.FriendlyParameter;
+            var parameter = unit.GetTotalParameter;
             actor.UnitModel = unit;
+            actor.UpdateSkeleton(AssetPath.GetUserSkeletonDataPath(unit.AvatarName, unit.EquipWeapon.weapon.category),
+                AssetPath.GetUserAnimatorPath(unit.AvatarName, unit.EquipWeapon.weapon.category), buddy.gameObject);
             actor.Initialize(buddy, index, posIndex, unit.UnitName, unit.Style, parameter,
                 unit.EquipWeapon.normalAttackSkill, Master.Skill.Get(skill.passive_skill_id), Master.Skill.Get(skill.counter_skill_id), unit.Level);
             actor.ActiveSkill = new QuestSkillModel(skill.active_skill_id, SkillCategory.ActiveSkill);
             actor.JallalioBurst = new QuestSkillModel(skill.GetSBSkillId(unit.JallalioBurstPowerupCount), SkillCategory.JallalioBurst);
             actor.FollowSkill = new QuestSkillModel(skill.follow_skill_id, SkillCategory.FollowSkill);
-            actor.WeaponSkillList.AddRange(unit.EquipWeapon.Skills.Select(s =>
+            if (!unit.EquipWeapon.Skills.IsNullOrNotAny())
+                actor.WeaponSkillList.AddRange(unit.EquipWeapon.Skills.Select(s =>
                 new PassiveSkillModel(s.skill_id, SkillCategory.EquipSkill, s.skill_value_1, s.skill_value_2, s.skill_value_3)));
             actor.UpdateSkeleton(unit.AvatarName, buddy.gameObject);
             return actor;

@@ -3,6 +3,7 @@ namespace Jallalio.Quest
 {
     public enum QuestState
     {
+        QuestStart,
         ToNextWave,
         WaveStart,
         SneakingStart,
