@@ -40,6 +40,12 @@ namespace Player
 			{ "Jallalio.Home.QuestSelect.UI.MissionStars.stars", 3 },
 		};
 
+		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.
+		static readonly System.Collections.Generic.Dictionary<string, Type> PrefabTargetGraphics = new System.Collections.Generic.Dictionary<string, Type>
+		{
+			{ "Jallalio.Quest.UI.UnitStatusUISkillButton.btnSkill", typeof(UnityEngine.UI.RawImage) },
+		};
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -66,6 +72,7 @@ namespace Player
 				Jallalio.Environment.GameServerURLRoot = Jallalio.Environment.MasterServerURLRoot = Jallalio.Environment.ImageServerURLRoot = server;
 
 			Resources.PrefabArrayLengths = PrefabArrays;
+			Resources.PrefabTargetGraphics = PrefabTargetGraphics;
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

@@ -15,6 +15,9 @@ namespace UnityEngine
 		// A hook the Player sets: "Namespace.Class.field" -> how many entries the absent prefabs hold in that serialized array.
 		public static Dictionary<string, int> PrefabArrayLengths { get; set; } = new Dictionary<string, int>();
 
+		// Another: "Namespace.Class.field" of a button -> the Graphic type its absent prefab gave the button as target graphic.
+		public static Dictionary<string, Type> PrefabTargetGraphics { get; set; } = new Dictionary<string, Type>();
+
 		static string[] DefaultGameFolders()
 		{
 			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)

@@ -149,6 +149,8 @@ namespace UnityEngine
 				{
 					var value = Make(type, f.Name, owner, parent, level);
 					if (value != null) f.SetValue(target, value);
+					if (value is UI.Selectable button && Resources.PrefabTargetGraphics.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var graphic))
+						button.targetGraphic = (UI.Graphic)button.gameObject.AddComponent(graphic);
 				}
 			}
 		}

@@ -200,7 +200,7 @@ namespace Jallalio.Quest
 
         public void IncreaseBattleGauge(float deltaTime)
         {
-            BattleGauge.Value += deltaTime * GetParamenter(ParameterType.Speed) / 1000f;
+            BattleGauge.Value += deltaTime * GetParamenter(ParameterType.Speed) / 100f;
         }
 
         public void ResetBattleGauge()

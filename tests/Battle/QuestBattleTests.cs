@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using Jallalio.Quest;
+using Xunit;
+
+namespace Tests.Battle
+{
+	// The Quest scene as a user reaches it: an interrupted quest is resumed from the Title, the Quest scene loads the team and
+	// the wave's enemies, and the battle runs its turns.
+	[Collection("Master rows")]
+	public class QuestBattleTests : IDisposable
+	{
+		const string Resume = "wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
+			"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopupNoCloseButton(Clone)/btnPositive\n";
+
+		readonly Tests.Player.PlayerSession session = new Tests.Player.PlayerSession();
+
+		public QuestBattleTests()
+		{
+			var split = File.ReadAllText(Path.Combine(session.Data, "api/load/split.json"));
+			Tests.Boot.ServerData.Api(session.Data, "load/split",
+				split.Insert(split.LastIndexOf('}'), ", \"tUserQuestStatus\": { \"questId\": 1, \"token\": \"quest-1\" }"));
+			Tests.Boot.ServerData.Api(session.Data, "quest/return", "{ \"deckNo\": 1 }");
+		}
+
+		public void Dispose() => session.Dispose();
+
+		[Fact]
+		public void AResumedQuestLoadsTheQuestSceneAndFightsItsFirstWave()
+		{
+			var screens = session.Play(Resume + "wait 7.5\nshow");
+
+			Assert.Contains("txtMessage \"A quest was interrupted. Resume it?\"", screens);
+			var resume = session.Server.Requests.Single(r => r.Path == "quest/return");
+			var body = Spy.Quest.RequestReturn.Parser.ParseFrom(resume.Body);
+			Assert.Equal((1, "quest-1"), (body.QuestId, body.Token));
+			var quest = screens.Substring(screens.LastIndexOf("headerUI"));
+			Assert.Contains("btnPause [button]", quest);
+			Assert.Contains("StatusUI(Clone)", quest);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			var alma = ActorManager.Instance.MyActors.Buddys[0];
+			Assert.Equal(("Alma", 1010), (alma.MainActor.Name, (int)alma.MaxHp.Value));
+			var slime = ActorManager.Instance.EnemyActors.Buddys.Values.Single();
+			Assert.Equal(("Slime", 500), (slime.MainActor.Name, (int)slime.MaxHp.Value));
+			Assert.True(slime.BattleGauge.Value > 0 && alma.BattleGauge.Value > 0);
+		}
+	}
+}
