@@ -22,6 +22,9 @@ namespace Tests.Player
 
 		public Server Server => server ??= new Server(Data);
 
+		// The word table another test may have read from its own folder is read again from the game's.
+		public PlayerSession() => typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+
 		// Runs the commands (one a line, as the Player reads them) and gives what the Player printed.
 		public string Play(string commands)
 		{
@@ -43,7 +46,7 @@ namespace Tests.Player
 			SceneManager.SceneTable = null;
 			SceneManager.BuildScenes = new string[0];
 			typeof(SceneManager).GetField("sceneLoaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.GetComponent<API>() == null))
 				UnityEngine.Object.DestroyImmediate(t.gameObject);
 			typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Debug.unityLogger.logEnabled = true;
