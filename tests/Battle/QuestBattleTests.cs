@@ -11,7 +11,7 @@ namespace Tests.Battle
 	[Collection("Master rows")]
 	public class QuestBattleTests : IDisposable
 	{
-		const string Resume = "wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
+		const string Resume = "wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
 			"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopupNoCloseButton(Clone)/btnPositive\n";
 
 		readonly Tests.Player.PlayerSession session = new Tests.Player.PlayerSession();
