@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.AssetBundle: the stand-in's bundle file is a text list of the names of the assets it holds, one a line;
 // the art is absent, so an asset it holds loads as a blank placeholder named after it (a GameObject, or the asked-for type);
-// a name may be followed by a tab and the text the asset refers to (a Spine skeleton's JSON), set on its TextAsset field.
+// a name may be followed by a tab and the text the asset refers to (a Spine skeleton's JSON), set on its TextAsset field, or,
+// for a prefab, the components it holds with their serialized values ("Type field=value ...; Type ...").
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -31,6 +32,7 @@ namespace UnityEngine
 			if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
 				var go = new GameObject(name, true) { placeholder = true, prefab = true };
+				if (texts.TryGetValue(name, out var components)) Compose(go, components);
 				return type.IsAssignableFrom(typeof(GameObject)) ? go : (Object)go.GetComponent(type);
 			}
 			var asset = Resources.Blank(type);
@@ -41,5 +43,19 @@ namespace UnityEngine
 		}
 
 		public void Unload(bool unloadAllLoadedObjects) { unloaded = true; }
+
+		static void Compose(GameObject go, string components)
+		{
+			foreach (var words in components.Split(';').Select(c => c.Trim().Split(' ')))
+			{
+				var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(words[0])).First(t => t != null);
+				var component = go.AddComponent(type);
+				foreach (var pair in words.Skip(1).Select(w => w.Split('=')))
+				{
+					var field = Serialization.Fields(type).First(f => f.Name == pair[0]);
+					field.SetValue(component, Convert.ChangeType(pair[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				}
+			}
+		}
 	}
 }

@@ -81,6 +81,8 @@ namespace Jallalio.Quest
             {
                 StatusAilment[type] = new BoolReactiveProperty();
             }
+            // An effect takes hold (its first application) as it reaches the unit.
+            StatusEffects.ObserveAdd().Subscribe(e => e.Value.Enter()).AddTo(this);
         }
 
         public virtual void Initialize(int index, Vector3Int posIndex)
