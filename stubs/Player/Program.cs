@@ -38,6 +38,8 @@ namespace Player
 		static readonly System.Collections.Generic.Dictionary<string, int> PrefabArrays = new System.Collections.Generic.Dictionary<string, int>
 		{
 			{ "Jallalio.Home.QuestSelect.UI.MissionStars.stars", 3 },
+			{ "Jallalio.Quest.Result.QuestResultViewFirst.unitParents", 3 }, { "Jallalio.Quest.Result.QuestResultViewFirst.unitSingles", 3 },
+			{ "Jallalio.Quest.Result.QuestResultViewFirst.unitPairs", 3 },
 		};
 
 		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.
