@@ -40,6 +40,12 @@ namespace Player
 			{ "Jallalio.Home.QuestSelect.UI.MissionStars.stars", 3 },
 			{ "Jallalio.Quest.Result.QuestResultViewFirst.unitParents", 3 }, { "Jallalio.Quest.Result.QuestResultViewFirst.unitSingles", 3 },
 			{ "Jallalio.Quest.Result.QuestResultViewFirst.unitPairs", 3 },
+			{ "Jallalio.Home.Deck.UI.DeckSelectViewBase.teamViews", 2 },
+			{ "Jallalio.Home.Deck.UI.DeckFoundationUI.unitTables", 6 },
+			{ "Jallalio.Home.Deck.UI.QuestItemsUI.itemImages", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemsUI.goItemBlockers", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.selectItemParents", 3 },
+			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.goItemBlockers", 3 },
 		};
 
 		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.

@@ -46,10 +46,13 @@ namespace Tests.Player
 			SceneManager.SceneTable = null;
 			SceneManager.BuildScenes = new string[0];
 			typeof(SceneManager).GetField("sceneLoaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			// the API object, made once by API's static constructor, stays for the next session
 			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.GetComponent<API>() == null))
 				UnityEngine.Object.DestroyImmediate(t.gameObject);
 			typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Debug.unityLogger.logEnabled = true;
+			// a scene change still running when the session ended would hold LevelManager's semaphore
+			typeof(LevelManager).GetNestedType("Semaphore", BindingFlags.NonPublic).GetMethod("Reset").Invoke(null, null);
 		}
 	}
 }
