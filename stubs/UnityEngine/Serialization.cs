@@ -149,7 +149,8 @@ namespace UnityEngine
 				{
 					Resources.PrefabArrayLengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var length);
 					var array = Array.CreateInstance(type.GetElementType(), length);
-					for (var i = 0; i < length; i++) array.SetValue(Make(type.GetElementType(), f.Name, owner, parent, level), i);
+					// the entries are (nested) prefabs: placeholder depth counts from them
+					for (var i = 0; i < length; i++) array.SetValue(Make(type.GetElementType(), f.Name, owner, parent, level, true), i);
 					f.SetValue(target, array);
 				}
 				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -164,11 +165,11 @@ namespace UnityEngine
 			}
 		}
 
-		static object Make(Type type, string name, Component owner, Transform parent, int level)
+		static object Make(Type type, string name, Component owner, Transform parent, int level, bool entry = false)
 		{
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 			{
-				var go = new GameObject(name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+				var go = new GameObject(name, Engine.IsAsset(owner.gameObject)) { placeholder = true, prefab = entry };
 				go.transform.SetParent(parent, false);
 				return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
 			}
