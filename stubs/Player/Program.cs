@@ -30,6 +30,7 @@ namespace Player
 			{
 				"Jallalio.Quest.ActorManager", "Jallalio.Quest.QuestCameraManager", "Jallalio.Quest.QuestObjectPoolManager",
 				"Jallalio.Quest.SkillEffectManager", "Jallalio.Quest.QuestNodeManager", "Jallalio.Quest.UI.TimeLineManager",
+				"Jallalio.Quest.SkillQueue", "Jallalio.Quest.OverlayEffectManager",
 			}),
 		};
 
@@ -43,12 +44,20 @@ namespace Player
 		static readonly System.Collections.Generic.Dictionary<string, int> PrefabArrays = new System.Collections.Generic.Dictionary<string, int>
 		{
 			{ "Jallalio.Home.QuestSelect.UI.MissionStars.stars", 3 },
+			{ "Jallalio.Quest.Result.QuestResultViewFirst.unitParents", 3 }, { "Jallalio.Quest.Result.QuestResultViewFirst.unitSingles", 3 },
+			{ "Jallalio.Quest.Result.QuestResultViewFirst.unitPairs", 3 },
 			{ "Jallalio.Home.Deck.UI.DeckSelectViewBase.teamViews", 2 },
 			{ "Jallalio.Home.Deck.UI.DeckFoundationUI.unitTables", 6 },
 			{ "Jallalio.Home.Deck.UI.QuestItemsUI.itemImages", 3 },
 			{ "Jallalio.Home.Deck.UI.QuestItemsUI.goItemBlockers", 3 },
 			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.selectItemParents", 3 },
 			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.goItemBlockers", 3 },
+		};
+
+		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.
+		static readonly System.Collections.Generic.Dictionary<string, Type> PrefabTargetGraphics = new System.Collections.Generic.Dictionary<string, Type>
+		{
+			{ "Jallalio.Quest.UI.UnitStatusUISkillButton.btnSkill", typeof(UnityEngine.UI.RawImage) },
 		};
 
 		public static int Main(string[] args)
@@ -78,6 +87,7 @@ namespace Player
 
 			Resources.PrefabFieldTypes = PrefabFieldTypes.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
 			Resources.PrefabArrayLengths = PrefabArrays;
+			Resources.PrefabTargetGraphics = PrefabTargetGraphics;
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

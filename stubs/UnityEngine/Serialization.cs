@@ -152,8 +152,8 @@ namespace UnityEngine
 		// the owner, or of an object named after the field of a [Serializable] class; of the subclass Resources.PrefabFieldTypes
 		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says, else arrays of objects or
 		// of the class's own nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held
-		// some, other arrays and lists are empty, and [Serializable]
-		// classes are made with their own fields filled the same way.
+		// some, other arrays and lists are empty, sprite atlases blank, buttons get the target graphic
+		// Resources.PrefabTargetGraphics names, and [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -163,7 +163,14 @@ namespace UnityEngine
 				if (!Resources.PrefabFieldTypes.TryGetValue(target.GetType().FullName + "." + f.Name, out var held))
 					held = type.IsArray ? type.GetElementType() : type;
 				if (IsObject(type))
-					f.SetValue(target, Make(f.Name, held, owner, parent));
+				{
+					var value = Make(f.Name, held, owner, parent);
+					f.SetValue(target, value);
+					if (value is UI.Selectable button && Resources.PrefabTargetGraphics.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var graphic))
+						button.targetGraphic = (UI.Graphic)button.gameObject.AddComponent(graphic);
+				}
+				else if (type == typeof(U2D.SpriteAtlas))
+					f.SetValue(target, new U2D.SpriteAtlas { name = f.Name });
 				else if (type.IsArray)
 				{
 					var element = type.GetElementType();

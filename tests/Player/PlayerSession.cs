@@ -23,6 +23,9 @@ namespace Tests.Player
 
 		public Server Server => server ??= new Server(Data);
 
+		// The word table another test may have read from its own folder is read again from the game's.
+		public PlayerSession() => typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+
 		// Runs the commands (one a line, as the Player reads them) and gives what the Player printed; as the Player reads a
 		// comment line ("# text"), `at` runs with its text (a test changing the server's data between two clicks).
 		public string Play(string commands, Action<string> at = null)
