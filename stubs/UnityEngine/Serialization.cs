@@ -116,13 +116,15 @@ namespace UnityEngine
 
 	static class Placeholders
 	{
+		static int nesting;
+
+		// A placeholder's own component fills its fields in turn, down to a few levels.
 		internal static void Fill(Component owner)
 		{
-			if (owner.GetType().Assembly == typeof(Object).Assembly) return;
-			int depth = 0;
-			for (var t = owner.transform; t != null && t.gameObject.placeholder; t = t.parentT) depth++;
-			if (depth > 4) return;
-			Fill(owner, owner, owner.transform, 0);
+			if (nesting > 3) return;
+			nesting++;
+			try { Fill(owner, owner, owner.transform, 0); }
+			finally { nesting--; }
 		}
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
@@ -133,7 +135,7 @@ namespace UnityEngine
 			foreach (var f in Serialization.Fields(target.GetType()))
 			{
 				var type = f.FieldType;
-				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(target) != null) continue;
+				if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(SerializeField), false) || f.GetValue(target) != null) continue;
 				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 				{
 					var go = new GameObject(f.Name, Engine.IsAsset(owner.gameObject)) { placeholder = true };

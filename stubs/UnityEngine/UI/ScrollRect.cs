@@ -10,8 +10,9 @@ namespace UnityEngine.UI
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 
-		public RectTransform content { get; set; }
-		public RectTransform viewport { get; set; }
+		[SerializeField] RectTransform m_Content, m_Viewport;
+		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
 		public MovementType movementType { get; set; } = MovementType.Elastic;
