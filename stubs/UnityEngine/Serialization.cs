@@ -116,15 +116,14 @@ namespace UnityEngine
 
 	static class Placeholders
 	{
-		static int nesting;
+		static readonly HashSet<Type> filling = new HashSet<Type>();
 
-		// A placeholder's own component fills its fields in turn, down to a few levels.
+		// A placeholder's own component fills its fields in turn, except one of a type that is being filled (a cycle).
 		internal static void Fill(Component owner)
 		{
-			if (nesting > 3) return;
-			nesting++;
+			if (!filling.Add(owner.GetType())) return;
 			try { Fill(owner, owner, owner.transform, 0); }
-			finally { nesting--; }
+			finally { filling.Remove(owner.GetType()); }
 		}
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
