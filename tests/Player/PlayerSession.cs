@@ -11,7 +11,8 @@ using UnityEngine.SceneManagement;
 namespace Tests.Player
 {
 	// The Player run as a user runs it, against a server stand-in on a copy of the default data (which a test may change
-	// with Tests.Boot.ServerData before it plays), and the game's statics put back afterwards.
+	// with Tests.Boot.ServerData before it plays), and the game's statics put back afterwards (every scene object, active or not, is destroyed but the one
+	// that runs the API queue, which the API class makes once).
 	public class PlayerSession : IDisposable
 	{
 		public const string ToHome = "wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 1\n" +
@@ -43,8 +44,9 @@ namespace Tests.Player
 			SceneManager.SceneTable = null;
 			SceneManager.BuildScenes = new string[0];
 			typeof(SceneManager).GetField("sceneLoaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-				UnityEngine.Object.DestroyImmediate(t.gameObject);
+			var sceneObjects = typeof(UnityEngine.Object).Assembly.GetType("UnityEngine.Engine").GetMethod("SceneObjects", BindingFlags.Static | BindingFlags.NonPublic);
+			foreach (var go in ((System.Collections.Generic.IEnumerable<GameObject>)sceneObjects.Invoke(null, null)).Where(g => g.transform.parent == null && g.GetComponent<API>() == null))
+				UnityEngine.Object.DestroyImmediate(go);
 			typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Debug.unityLogger.logEnabled = true;
 		}
