@@ -1,0 +1,48 @@
+using System;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Units
+{
+	// The unit jobs played from the Player with the default data: the menu's unit list (7.1) and a unit's detail with its
+	// status, skills and equipped weapon (7.2).
+	[Collection("Master rows")]
+	public class UnitJobTests : IDisposable
+	{
+		const string Menu = "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\nclick AccordionMenuPresenter/view/btnUnit/btn\nwait 2\n";
+		const string List = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitListView(Clone)/";
+		const string Detail = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitDetailParentView(Clone)/detailView/";
+
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		static string After(string screens, string mark) => screens.Substring(screens.LastIndexOf(mark + "\n"));
+
+		[Fact]
+		public void TheUnitListLeadsToTheUnitsDetailWithItsStatusSkillsAndWeapon()
+		{
+			var screens = session.Play(PlayerSession.ToHome + Menu + "show\n" +
+				"click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 2\nshow\n" +
+				"click " + Detail + "btnSkill\nwait 0.1\nshow\nclick " + Detail + "btnEquip\nwait 0.1\nshow");
+
+			var list = After(screens, "UnitListView(Clone)");
+			Assert.Contains("txtSort \"Lv\"", list);
+			Assert.Contains("txtLvValue \"1\"", list);
+			Assert.DoesNotContain("nothing to click", screens);
+			var status = screens.Substring(screens.IndexOf("UnitDetailParentView(Clone)\n"));
+			Assert.Contains("txtName \"Alma\"", status);
+			Assert.Contains("txtLevel \"Lv.1/20\"", status);
+			Assert.Contains("txtRemainExpValue \"100\"", status);
+			Assert.Contains("txtTitle \"Unit details\"", status);
+			var skills = status.Substring(status.IndexOf("skillView\n"));
+			Assert.Contains("txtSkillName \"Rising Blade\"", skills);
+			Assert.Contains("txtSkillName \"Jallalio Burst\"", skills);
+			var equip = After(screens, "equipmentView");
+			Assert.Contains("txtEquipName \"Bronze Sword\"", equip);
+			Assert.Contains("txtAttackName \"Slash\"", equip);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			Assert.DoesNotContain("nothing to click", screens);
+		}
+	}
+}
