@@ -17,7 +17,15 @@ namespace Spine
 		public BoneData FindBone(string boneName) { return Bones.Find(b => b.Name == boneName); }
 		public Skin FindSkin(string skinName) { return Skins.Find(s => s.Name == skinName); }
 		public EventData FindEvent(string eventDataName) { return Events.Find(e => e.Name == eventDataName); }
-		public Animation FindAnimation(string animationName) { return Animations.Find(a => a.Name == animationName); }
+		internal bool blank;
+
+		// A blank skeleton (absent art) holds, as the real one does, each animation the code asks for: an empty one.
+		public Animation FindAnimation(string animationName)
+		{
+			var found = Animations.Find(a => a.Name == animationName);
+			if (found == null && blank) Animations.Add(found = new Animation(animationName, 0f));
+			return found;
+		}
 	}
 
 	public class BoneData

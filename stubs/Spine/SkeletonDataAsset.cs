@@ -1,5 +1,5 @@
 // Stands in for spine-unity's SkeletonDataAsset: the skeleton data read from its JSON export (skeletonJSON), kept once read;
-// a blank asset (absent art, no JSON) gives an empty skeleton.
+// a blank asset (absent art, no JSON) gives a blank skeleton, with an empty animation for each name asked.
 using System.IO;
 using UnityEngine;
 
@@ -17,7 +17,7 @@ namespace Spine.Unity
 		{
 			if (skeletonData == null)
 			{
-				skeletonData = skeletonJSON == null ? new SkeletonData() : new SkeletonJson { Scale = scale }.ReadSkeletonData(new StringReader(skeletonJSON.text));
+				skeletonData = skeletonJSON == null ? new SkeletonData { blank = true } : new SkeletonJson { Scale = scale }.ReadSkeletonData(new StringReader(skeletonJSON.text));
 				stateData = new AnimationStateData(skeletonData);
 			}
 			return skeletonData;
