@@ -6,8 +6,8 @@ namespace Jallalio.Home.Expedition
     public enum PlayingState
     {
         Nothing,
-        Idle,
-        Empty,
+        Idle = Nothing,
+        Empty = Nothing,
         During,
         WaitReceive,
     }
