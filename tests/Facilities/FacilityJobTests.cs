@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Facilities
+{
+	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
+	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start.
+	[Collection("Master rows")]
+	public class FacilityJobTests : IDisposable
+	{
+		const string Area = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/";
+
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		[Fact]
+		public void TheFacilityHubLeadsToAnExpeditionSentWithTwoUnits()
+		{
+			const string units = Area + "ExpeditionUnitListView(Clone)/scrollGrid/m_Content/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nshow\n" +
+				"click " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n" +
+				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/btnSelect\nwait 2\nshow\n" +
+				"click " + Area + "ExpeditionSelectView(Clone)/contentParent/OfferContent(Clone)/btnStart\nwait 2\n" +
+				"click " + units + "Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 0.3\n" +
+				"click " + units + "Item_0_1/unitIconParent/UnitIcon(Clone)/button\nwait 1\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ExpeditionStartPopup(Clone)/btnStart\nwait 2\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			Assert.Contains("btnScenarioArchive [button]", screens);
+			var top = screens.Substring(screens.IndexOf("ExpeditionTopView(Clone)\n"));
+			Assert.Contains("txtLock \"Needs a subscription.\"", top);
+			Assert.Contains("txtAvailableCount \"<color=#FF3C64>3</color>/3\"", top);
+			var offer = screens.Substring(screens.IndexOf("ExpeditionSelectView(Clone)\n"));
+			Assert.Contains("txtMissionName \"Forest Patrol\"", offer);
+			Assert.Contains("txtTime \"01:00:00\"", offer);
+			var popup = screens.Substring(screens.IndexOf("ExpeditionStartPopup(Clone)\n"));
+			Assert.Contains("txtExp \"+100\"", popup);
+			var start = Spy.Spy.RequestStart.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/start").Body);
+			Assert.Equal((1, 1, 2), (start.UserSpyId, start.UnitId, start.SubUnitId));
+			Assert.Contains("ExpeditionTopView(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
+		}
+	}
+}
