@@ -6,10 +6,15 @@ using Xunit;
 namespace Tests.Facilities
 {
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
-	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold.
+	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
+	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold (11.5).
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
 	{
+		const string PossessionList = PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			"click AccordionMenuPresenter/view/btnOption/btn\nwait 2\n" +
+			"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/OptionTopView(Clone)/btnPossessionList\nwait 2\n";
+
 		readonly PlayerSession session = new PlayerSession();
 
 		public void Dispose() => session.Dispose();
@@ -19,10 +24,7 @@ namespace Tests.Facilities
 		{
 			const string list = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/missionListView/scrollGrid/m_Content/Item_0_0/button";
 			const string overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
-				"click AccordionMenuPresenter/view/btnOption/btn\nwait 2\n" +
-				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/OptionTopView(Clone)/btnPossessionList\nwait 2\nshow\n" +
-				"click " + list + "\nwait 1\nshow\nclick " + overlay + "ItemDetailPopup(Clone)/btnSell\nwait 1\n" +
+			var screens = session.Play(PossessionList + "show\nclick " + list + "\nwait 1\nshow\nclick " + overlay + "ItemDetailPopup(Clone)/btnSell\nwait 1\n" +
 				"click " + overlay + "ItemSellPopup(Clone)/btnPlus\nwait 0.3\nshow\n" +
 				"click " + overlay + "ItemSellPopup(Clone)/btnDecide\nwait 1\nshow\nclick " + overlay + "ItemSellResultPopup(Clone)/btnConfirm\nwait 1\nshow");
 
@@ -42,6 +44,44 @@ namespace Tests.Facilities
 			Assert.Contains("txtAmount \"x3\"", last);
 			Assert.Contains("txtGold \"1,030\"", last);
 			Assert.DoesNotContain("ItemSellResultPopup", last);
+		}
+
+		const string Weapon = PossessionList + "click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/tabEquipment/btn\nwait 1\n" +
+			"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 1\nshow\n";
+		const string Detail = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/WeaponDetailPopup(Clone)/";
+
+		[Fact]
+		public void AWeaponNoUnitHoldsIsSoldFromItsDetail()
+		{
+			var screens = session.Play(Weapon + "click " + Detail + "btnSell\nwait 1\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/WeaponSellPopup(Clone)/btnYes\nwait 1\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var detail = screens.Substring(screens.IndexOf("WeaponDetailPopup(Clone)\n"));
+			Assert.Contains("txtEquipName \"Iron Sword\"", detail);
+			Assert.Contains("txtSellAmount \"300\"", detail);
+			var confirm = screens.Substring(screens.IndexOf("WeaponSellPopup(Clone)\n"));
+			Assert.Contains("txtAfterGold \"1,300\"", confirm);
+			var sold = Spy.Weapon.RequestSell.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/sell").Body);
+			Assert.Equal(2, sold.WeaponList.Single().UserWeaponId);
+			var last = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n"));
+			Assert.Contains("txtPossessionCount \"0\"", last);
+			Assert.Contains("txtGold \"1,300\"", last);
+		}
+
+		[Fact]
+		public void ALockedWeaponCanNoLongerBeSold()
+		{
+			var screens = session.Play(Weapon + "click " + Detail + "btnLock\nwait 1\nshow\nclick " + Detail + "btnSell\nwait 0.5\nshow");
+
+			Assert.Contains("txtLockButton \"Lock\"", screens.Substring(screens.IndexOf("WeaponDetailPopup(Clone)\n")));
+			var locked = Spy.Weapon.RequestLock.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/lock").Body);
+			Assert.Equal((2, 1), (locked.WeaponList.Single().UserWeaponId, locked.Flag));
+			var last = screens.Substring(screens.LastIndexOf("WeaponDetailPopup(Clone)\n"));
+			Assert.Contains("txtLockButton \"Unlock\"", last);
+			Assert.Contains("btnSell [button disabled]", last);
+			Assert.DoesNotContain("WeaponSellPopup", screens);
+			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "weapon/sell");
 		}
 	}
 }
