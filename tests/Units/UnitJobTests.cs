@@ -1,11 +1,12 @@
 using System;
+using System.Linq;
 using Tests.Player;
 using Xunit;
 
 namespace Tests.Units
 {
-	// The unit jobs played from the Player with the default data: the menu's unit list (7.1) and a unit's detail with its
-	// status, skills and equipped weapon (7.2).
+	// The unit jobs played from the Player with the default data: the menu's unit list (7.1), a unit's detail with its
+	// status, skills and equipped weapon (7.2), and another weapon equipped from it (7.6).
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
@@ -43,6 +44,25 @@ namespace Tests.Units
 			Assert.Contains("txtAttackName \"Slash\"", equip);
 			Assert.DoesNotContain("ErrorPopup", screens);
 			Assert.DoesNotContain("nothing to click", screens);
+		}
+
+		[Fact]
+		public void AnotherWeaponIsEquippedFromTheUnitsDetailWithItsStatusDifference()
+		{
+			const string change = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitEquipChangeView(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + Menu +
+				"click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 2\n" +
+				"click " + Detail + "btnEquip\nwait 0.3\nclick " + Detail + "equipmentView/btnChangeEquip\nwait 2\n" +
+				"click " + change + "weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 0.5\nshow\nclick " + change + "btnDecide\nwait 2\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var chosen = screens.Substring(screens.IndexOf("UnitEquipChangeView(Clone)\n"));
+			Assert.Contains("txtEquipName \"Iron Sword\"", chosen);
+			Assert.Contains("txtAttack \"+15\"", chosen);
+			Assert.Contains("txtHp \"+10\"", chosen);
+			var equip = Spy.Weapon.RequestEquip.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/equip").Body);
+			Assert.Equal((1, 2), (equip.UnitId, equip.UserWeaponId));
+			Assert.Contains("txtEquipName \"Iron Sword\"", After(screens, "equipmentView"));
 		}
 	}
 }
