@@ -6,7 +6,8 @@ using Xunit;
 namespace Tests.Units
 {
 	// The unit jobs played from the Player with the default data: the menu's unit list (7.1), a unit's detail with its
-	// status, skills and equipped weapon (7.2), and another weapon equipped from it (7.6).
+	// status, skills and equipped weapon (7.2), another weapon equipped from it (7.6), and the facility's friendship page with
+	// its characters by division and a character's bond bonus (7.9).
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
@@ -63,6 +64,25 @@ namespace Tests.Units
 			var equip = Spy.Weapon.RequestEquip.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/equip").Body);
 			Assert.Equal((1, 2), (equip.UnitId, equip.UserWeaponId));
 			Assert.Contains("txtEquipName \"Iron Sword\"", After(screens, "equipmentView"));
+		}
+
+		[Fact]
+		public void TheFriendshipPageListsTheCharactersByDivisionAndShowsOnesBondBonus()
+		{
+			const string list = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/FriendshipView(Clone)/characterListView/parent/SelectDivision(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/FacilityTopView(Clone)/btnFriendship\nwait 2\nshow\n" +
+				"click " + list + "characterParent/SelectCharacter(Clone)/btn\nwait 2\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			var divisions = screens.Substring(screens.IndexOf("FriendshipView(Clone)\n"));
+			Assert.Contains("txtDivisionName \"Guild\"", divisions);
+			Assert.Contains("txtName \"Alma\"", divisions);
+			var detail = screens.Substring(screens.IndexOf("FriendshipDetailView(Clone)\n"));
+			Assert.Contains("txtName \"Alma\"", detail);
+			Assert.Contains("txtBonusStatusTitle \"Bond bonus\"", detail);
 		}
 	}
 }
