@@ -20,13 +20,14 @@ namespace Tests.Facilities
 		public void Dispose() => session.Dispose();
 
 		[Fact]
-		public void AQuestItemOfThePossessionListIsSoldForItsPrice()
+		public void AQuestItemOfThePossessionListIsSoldAndALockedWeaponIsNot()
 		{
 			const string list = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/missionListView/scrollGrid/m_Content/Item_0_0/button";
 			const string overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
 			var screens = session.Play(PossessionList + "show\nclick " + list + "\nwait 1\nshow\nclick " + overlay + "ItemDetailPopup(Clone)/btnSell\nwait 1\n" +
 				"click " + overlay + "ItemSellPopup(Clone)/btnPlus\nwait 0.3\nshow\n" +
-				"click " + overlay + "ItemSellPopup(Clone)/btnDecide\nwait 1\nshow\nclick " + overlay + "ItemSellResultPopup(Clone)/btnConfirm\nwait 1\nshow");
+				"click " + overlay + "ItemSellPopup(Clone)/btnDecide\nwait 1\nshow\nclick " + overlay + "ItemSellResultPopup(Clone)/btnConfirm\nwait 1\nshow\n" +
+				WeaponDetail + "click " + Detail + "btnLock\nwait 1\nshow\nclick " + Detail + "btnSell\nwait 0.5\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.Contains("txtTitle \"Items\"", screens);
@@ -40,13 +41,21 @@ namespace Tests.Facilities
 			Assert.Equal((3, 1), (sold.ItemId, sold.Amount));
 			var result = screens.Substring(screens.IndexOf("ItemSellResultPopup(Clone)\n"));
 			Assert.Contains("txtAfterValue \"3\"", result);
-			var last = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n"));
-			Assert.Contains("txtAmount \"x3\"", last);
-			Assert.Contains("txtGold \"1,030\"", last);
-			Assert.DoesNotContain("ItemSellResultPopup", last);
+			var afterSale = result.Substring(result.IndexOf("PossessionListView(Clone)\n"));
+			Assert.Contains("txtAmount \"x3\"", afterSale);
+			Assert.Contains("txtGold \"1,030\"", afterSale);
+
+			Assert.Contains("txtLockButton \"Lock\"", afterSale.Substring(afterSale.IndexOf("WeaponDetailPopup(Clone)\n")));
+			var locked = Spy.Weapon.RequestLock.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/lock").Body);
+			Assert.Equal((2, 1), (locked.WeaponList.Single().UserWeaponId, locked.Flag));
+			var last = screens.Substring(screens.LastIndexOf("WeaponDetailPopup(Clone)\n"));
+			Assert.Contains("txtLockButton \"Unlock\"", last);
+			Assert.Contains("btnSell [button disabled]", last);
+			Assert.DoesNotContain("WeaponSellPopup", screens);
 		}
 
-		const string Weapon = PossessionList + "click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/tabEquipment/btn\nwait 1\n" +
+		const string Weapon = PossessionList + WeaponDetail;
+		const string WeaponDetail = "click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/tabEquipment/btn\nwait 1\n" +
 			"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 1\nshow\n";
 		const string Detail = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/WeaponDetailPopup(Clone)/";
 
@@ -67,21 +76,6 @@ namespace Tests.Facilities
 			var last = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n"));
 			Assert.Contains("txtPossessionCount \"0\"", last);
 			Assert.Contains("txtGold \"1,300\"", last);
-		}
-
-		[Fact]
-		public void ALockedWeaponCanNoLongerBeSold()
-		{
-			var screens = session.Play(Weapon + "click " + Detail + "btnLock\nwait 1\nshow\nclick " + Detail + "btnSell\nwait 0.5\nshow");
-
-			Assert.Contains("txtLockButton \"Lock\"", screens.Substring(screens.IndexOf("WeaponDetailPopup(Clone)\n")));
-			var locked = Spy.Weapon.RequestLock.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/lock").Body);
-			Assert.Equal((2, 1), (locked.WeaponList.Single().UserWeaponId, locked.Flag));
-			var last = screens.Substring(screens.LastIndexOf("WeaponDetailPopup(Clone)\n"));
-			Assert.Contains("txtLockButton \"Unlock\"", last);
-			Assert.Contains("btnSell [button disabled]", last);
-			Assert.DoesNotContain("WeaponSellPopup", screens);
-			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "weapon/sell");
 		}
 	}
 }

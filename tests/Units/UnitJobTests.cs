@@ -19,19 +19,21 @@ namespace Tests.Units
 
 		public void Dispose() => session.Dispose();
 
-		static string After(string screens, string mark) => screens.Substring(screens.LastIndexOf(mark + "\n"));
-
 		[Fact]
-		public void TheUnitListLeadsToTheUnitsDetailWithItsStatusSkillsAndWeapon()
+		public void TheUnitListLeadsToTheUnitsDetailWhereAnotherWeaponIsEquipped()
 		{
+			const string change = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitEquipChangeView(Clone)/";
 			var screens = session.Play(PlayerSession.ToHome + Menu + "show\n" +
 				"click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 2\nshow\n" +
-				"click " + Detail + "btnSkill\nwait 0.1\nshow\nclick " + Detail + "btnEquip\nwait 0.1\nshow");
+				"click " + Detail + "btnSkill\nwait 0.1\nshow\nclick " + Detail + "btnEquip\nwait 0.1\nshow\n" +
+				"click " + Detail + "equipmentView/btnChangeEquip\nwait 2\n" +
+				"click " + change + "weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 0.5\nshow\nclick " + change + "btnDecide\nwait 2\nshow");
 
-			var list = After(screens, "UnitListView(Clone)");
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			var list = screens.Substring(screens.IndexOf("UnitListView(Clone)\n"));
 			Assert.Contains("txtSort \"Lv\"", list);
 			Assert.Contains("txtLvValue \"1\"", list);
-			Assert.DoesNotContain("nothing to click", screens);
 			var status = screens.Substring(screens.IndexOf("UnitDetailParentView(Clone)\n"));
 			Assert.Contains("txtName \"Alma\"", status);
 			Assert.Contains("txtLevel \"Lv.1/20\"", status);
@@ -40,30 +42,17 @@ namespace Tests.Units
 			var skills = status.Substring(status.IndexOf("skillView\n"));
 			Assert.Contains("txtSkillName \"Rising Blade\"", skills);
 			Assert.Contains("txtSkillName \"Jallalio Burst\"", skills);
-			var equip = After(screens, "equipmentView");
+			var equip = skills.Substring(skills.IndexOf("equipmentView\n"));
 			Assert.Contains("txtEquipName \"Bronze Sword\"", equip);
 			Assert.Contains("txtAttackName \"Slash\"", equip);
-			Assert.DoesNotContain("ErrorPopup", screens);
-			Assert.DoesNotContain("nothing to click", screens);
-		}
 
-		[Fact]
-		public void AnotherWeaponIsEquippedFromTheUnitsDetailWithItsStatusDifference()
-		{
-			const string change = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitEquipChangeView(Clone)/";
-			var screens = session.Play(PlayerSession.ToHome + Menu +
-				"click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 2\n" +
-				"click " + Detail + "btnEquip\nwait 0.3\nclick " + Detail + "equipmentView/btnChangeEquip\nwait 2\n" +
-				"click " + change + "weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 0.5\nshow\nclick " + change + "btnDecide\nwait 2\nshow");
-
-			Assert.DoesNotContain("nothing to click", screens);
 			var chosen = screens.Substring(screens.IndexOf("UnitEquipChangeView(Clone)\n"));
 			Assert.Contains("txtEquipName \"Iron Sword\"", chosen);
 			Assert.Contains("txtAttack \"+15\"", chosen);
 			Assert.Contains("txtHp \"+10\"", chosen);
-			var equip = Spy.Weapon.RequestEquip.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/equip").Body);
-			Assert.Equal((1, 2), (equip.UnitId, equip.UserWeaponId));
-			Assert.Contains("txtEquipName \"Iron Sword\"", After(screens, "equipmentView"));
+			var equipped = Spy.Weapon.RequestEquip.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/equip").Body);
+			Assert.Equal((1, 2), (equipped.UnitId, equipped.UserWeaponId));
+			Assert.Contains("txtEquipName \"Iron Sword\"", screens.Substring(screens.LastIndexOf("equipmentView\n")));
 		}
 
 		[Fact]
