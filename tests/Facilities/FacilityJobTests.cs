@@ -6,7 +6,8 @@ using Xunit;
 namespace Tests.Facilities
 {
 	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
-	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start.
+	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; and an item made in
+	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result.
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -43,6 +44,29 @@ namespace Tests.Facilities
 			var start = Spy.Spy.RequestStart.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/start").Body);
 			Assert.Equal((1, 1, 2), (start.UserSpyId, start.UnitId, start.SubUnitId));
 			Assert.Contains("ExpeditionTopView(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
+		}
+
+		[Fact]
+		public void TheAtelierMakesAnItemFromARecipeForItsGold()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnItem\nwait 2\nshow\n" +
+				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeItemContent(Clone)/btn\nwait 2\nshow\n" +
+				"click " + Area + "AtelierConfirmView(Clone)/btnExecute\nwait 3\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			var recipes = screens.Substring(screens.IndexOf("AtelierTopView(Clone)\n"));
+			Assert.Contains("txtItemName \"Exp Crystal\"", recipes);
+			Assert.Contains("txtCoin \"100\"", recipes);
+			var confirm = screens.Substring(screens.IndexOf("AtelierConfirmView(Clone)\n"));
+			Assert.Contains("txtBeforeGold \"1,000\"", confirm);
+			Assert.Contains("txtAfterGold \"900\"", confirm);
+			var made = Spy.Recipe.RequestCreate.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "recipe/create").Body);
+			Assert.Equal((1, 0, false), (made.RecipeId, made.BoostItemId, made.IsExchangeCrystal));
+			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
+			Assert.Contains("txtAmount \"1\"", result);
+			Assert.Contains("txtGold \"900\"", result);
 		}
 	}
 }
