@@ -7,7 +7,8 @@ namespace Tests.Facilities
 {
 	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
 	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; and an item made in
-	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result.
+	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result; and an
+	// expedition under way in the first slot collected (10.4): its units and timer, spy/clear and the result.
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -67,6 +68,26 @@ namespace Tests.Facilities
 			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
 			Assert.Contains("txtAmount \"1\"", result);
 			Assert.Contains("txtGold \"900\"", result);
+		}
+
+		[Fact]
+		public void AnExpeditionUnderWayIsCollectedFromItsSlot()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "spy/get_list", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000}]," +
+				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":2,\"maxCount\":3}}");
+			Tests.Boot.ServerData.Api(session.Data, "spy/clear", "{\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}]," +
+				"\"spyRewardList\":[{\"resourceType\":4,\"amount\":150}],\"updateResourceResult\":{\"tUser\":{\"userId\":1,\"gold\":1150,\"tutorialStatus\":5}}}");
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n" +
+				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/btnClear\nwait 3\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var slot = screens.Substring(screens.IndexOf("SpyContent(Clone)\n"));
+			Assert.Contains("txtMissionName \"Forest Patrol\"", slot.Substring(0, slot.IndexOf("SpyContent(Clone)[2]")));
+			Assert.Contains("unitParent2", slot);
+			var cleared = Spy.Spy.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/clear").Body);
+			Assert.Equal(1, cleared.UserSpyId);
+			Assert.Contains("ExpeditionResultOverlayView(Clone)\n", screens);
 		}
 	}
 }
