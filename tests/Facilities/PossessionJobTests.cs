@@ -12,8 +12,8 @@ namespace Tests.Facilities
 	public class PossessionJobTests : IDisposable
 	{
 		const string PossessionList = PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
-			"click AccordionMenuPresenter/view/btnOption/btn\nwait 2\n" +
-			"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/OptionTopView(Clone)/btnPossessionList\nwait 2\n";
+			"click AccordionMenuPresenter/view/btnOption/btn\nwait 1\n" +
+			"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/OptionTopView(Clone)/btnPossessionList\nwait 1\n";
 
 		readonly PlayerSession session = new PlayerSession();
 

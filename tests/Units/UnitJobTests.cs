@@ -11,7 +11,7 @@ namespace Tests.Units
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
-		const string Menu = "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\nclick AccordionMenuPresenter/view/btnUnit/btn\nwait 2\n";
+		const string Menu = "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\nclick AccordionMenuPresenter/view/btnUnit/btn\nwait 1\n";
 		const string List = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitListView(Clone)/";
 		const string Detail = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitDetailParentView(Clone)/detailView/";
 
@@ -24,10 +24,10 @@ namespace Tests.Units
 		{
 			const string change = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitEquipChangeView(Clone)/";
 			var screens = session.Play(PlayerSession.ToHome + Menu + "show\n" +
-				"click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 2\nshow\n" +
+				"click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1\nshow\n" +
 				"click " + Detail + "btnSkill\nwait 0.1\nshow\nclick " + Detail + "btnEquip\nwait 0.1\nshow\n" +
-				"click " + Detail + "equipmentView/btnChangeEquip\nwait 2\n" +
-				"click " + change + "weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 0.5\nshow\nclick " + change + "btnDecide\nwait 2\nshow");
+				"click " + Detail + "equipmentView/btnChangeEquip\nwait 1\n" +
+				"click " + change + "weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 0.5\nshow\nclick " + change + "btnDecide\nwait 1\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.DoesNotContain("ErrorPopup", screens);
@@ -62,7 +62,7 @@ namespace Tests.Units
 			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 2\n" +
 				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/FacilityTopView(Clone)/btnFriendship\nwait 2\nshow\n" +
-				"click " + list + "characterParent/SelectCharacter(Clone)/btn\nwait 2\nshow");
+				"click " + list + "characterParent/SelectCharacter(Clone)/btn\nwait 1\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.DoesNotContain("ErrorPopup", screens);
