@@ -98,17 +98,12 @@ namespace Tests.Gacha
 		[Fact]
 		public void TheTutorialGachaComesAfterItsStoryAndDrawsOnceForFree()
 		{
-			// A user at the tutorial's gacha step, its story (a copy of the default data's scenario) and the tutorial gacha.
+			// A user at the tutorial's gacha step, its story (adv/tutorial/t_005 of the default data) and the tutorial gacha.
 			foreach (var api in new[] { "load/split", "mypage/index" })
 			{
 				var file = System.IO.Path.Combine(session.Data, "api", api + ".json");
 				System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 4"));
 			}
-			var bundles = System.IO.Path.Combine(session.Data, "assetbundles");
-			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(bundles, "adv/tutorial"));
-			System.IO.File.Copy(System.IO.Path.Combine(bundles, "adv/story/s_0001"), System.IO.Path.Combine(bundles, "adv/tutorial/t_005"));
-			var story = System.IO.File.ReadAllLines(System.IO.Path.Combine(bundles, "catalog.txt")).Single(l => l.StartsWith("adv/story/s_0001\t"));
-			System.IO.File.AppendAllText(System.IO.Path.Combine(bundles, "catalog.txt"), story.Replace("adv/story/s_0001", "adv/tutorial/t_005") + "\n");
 			Tests.Boot.ServerData.Api(session.Data, "tutorial/gacha_info", "{ \"mGacha\": { \"gachaId\": 1, \"gachaType\": 1, \"name\": \"Tutorial Gacha\", \"backgroundId\": 1 }, " +
 				"\"mGachaNormalDetail\": { \"gachaId\": 1, \"detailId\": 1, \"drawCount\": 1, \"resourceType\": 6, \"resourceId\": 3, \"executionLimit\": 1 } }");
 			Tests.Boot.ServerData.Api(session.Data, "tutorial/draw_gacha", "{ \"drawResultList\": [ { \"resourceType\": 3, \"resourceId\": 1, \"amount\": 1 } ], " +

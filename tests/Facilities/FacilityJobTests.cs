@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using Tests.Player;
+using Xunit;
+
+namespace Tests.Facilities
+{
+	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
+	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; and an item made in
+	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result; and an
+	// expedition under way in the first slot collected (10.4): its units and timer, spy/clear and the result.
+	[Collection("Master rows")]
+	public class FacilityJobTests : IDisposable
+	{
+		const string Area = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/";
+
+		readonly PlayerSession session = new PlayerSession();
+
+		public void Dispose() => session.Dispose();
+
+		[Fact]
+		public void TheFacilityHubLeadsToAnExpeditionSentWithTwoUnits()
+		{
+			const string units = Area + "ExpeditionUnitListView(Clone)/scrollGrid/m_Content/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nshow\n" +
+				"click " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n" +
+				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/btnSelect\nwait 2\nshow\n" +
+				"click " + Area + "ExpeditionSelectView(Clone)/contentParent/OfferContent(Clone)/btnStart\nwait 2\n" +
+				"click " + units + "Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 0.3\n" +
+				"click " + units + "Item_0_1/unitIconParent/UnitIcon(Clone)/button\nwait 1\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ExpeditionStartPopup(Clone)/btnStart\nwait 2\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			Assert.Contains("btnScenarioArchive [button]", screens);
+			var top = screens.Substring(screens.IndexOf("ExpeditionTopView(Clone)\n"));
+			Assert.Contains("txtLock \"Needs a subscription.\"", top);
+			Assert.Contains("txtAvailableCount \"<color=#FF3C64>3</color>/3\"", top);
+			var offer = screens.Substring(screens.IndexOf("ExpeditionSelectView(Clone)\n"));
+			Assert.Contains("txtMissionName \"Forest Patrol\"", offer);
+			Assert.Contains("txtTime \"01:00:00\"", offer);
+			var popup = screens.Substring(screens.IndexOf("ExpeditionStartPopup(Clone)\n"));
+			Assert.Contains("txtExp \"+100\"", popup);
+			var start = Spy.Spy.RequestStart.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/start").Body);
+			Assert.Equal((1, 1, 2), (start.UserSpyId, start.UnitId, start.SubUnitId));
+			Assert.Contains("ExpeditionTopView(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
+		}
+
+		[Fact]
+		public void TheAtelierMakesAnItemFromARecipeForItsGold()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnItem\nwait 2\nshow\n" +
+				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeItemContent(Clone)/btn\nwait 2\nshow\n" +
+				"click " + Area + "AtelierConfirmView(Clone)/btnExecute\nwait 3\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			var recipes = screens.Substring(screens.IndexOf("AtelierTopView(Clone)\n"));
+			Assert.Contains("txtItemName \"Exp Crystal\"", recipes);
+			Assert.Contains("txtCoin \"100\"", recipes);
+			var confirm = screens.Substring(screens.IndexOf("AtelierConfirmView(Clone)\n"));
+			Assert.Contains("txtBeforeGold \"1,000\"", confirm);
+			Assert.Contains("txtAfterGold \"900\"", confirm);
+			var made = Spy.Recipe.RequestCreate.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "recipe/create").Body);
+			Assert.Equal((1, 0, false), (made.RecipeId, made.BoostItemId, made.IsExchangeCrystal));
+			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
+			Assert.Contains("txtAmount \"1\"", result);
+			Assert.Contains("txtGold \"900\"", result);
+		}
+
+		[Fact]
+		public void AnExpeditionUnderWayIsCollectedFromItsSlot()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "spy/get_list", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000}]," +
+				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":2,\"maxCount\":3}}");
+			Tests.Boot.ServerData.Api(session.Data, "spy/clear", "{\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}]," +
+				"\"spyRewardList\":[{\"resourceType\":4,\"amount\":150}],\"updateResourceResult\":{\"tUser\":{\"userId\":1,\"gold\":1150,\"tutorialStatus\":5}}}");
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n" +
+				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/btnClear\nwait 3\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var slot = screens.Substring(screens.IndexOf("SpyContent(Clone)\n"));
+			Assert.Contains("txtMissionName \"Forest Patrol\"", slot.Substring(0, slot.IndexOf("SpyContent(Clone)[2]")));
+			Assert.Contains("unitParent2", slot);
+			var cleared = Spy.Spy.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/clear").Body);
+			Assert.Equal(1, cleared.UserSpyId);
+			Assert.Contains("ExpeditionResultOverlayView(Clone)\n", screens);
+		}
+	}
+}
