@@ -18,6 +18,12 @@ namespace Tests.Profile
 		[Fact]
 		public void TheHowToPlayPopupOpensOnceAndIsSavedAsRead()
 		{
+			// the team page's how-to-play (9903) not read yet
+			var split = System.IO.Path.Combine(session.Data, "api", "load", "split.json");
+			var user = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(split));
+			var read = user["tUserTutorialHowToPlayList"].AsArray();
+			read.Remove(read.First(r => (int)r["tutorialType"] == 9903));
+			System.IO.File.WriteAllText(split, user.ToJsonString());
 			var screens = session.Play("wait 1\n" + PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnTeamOrganaization\nwait 1.2\nshow\n" +
 				"click " + Popup + "/btnTitleClose\nwait 0.3\nshow");
 			Assert.DoesNotContain("nothing to", screens);

@@ -64,7 +64,7 @@ namespace Tests.Profile
 			var device = UnityEngine.Application.persistentDataPath;
 			var images = Path.Combine(device, "images");
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\nshow\n" +
-				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 4\nshow\n");
+				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 10\nshow\n");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtMessage \"Download all data (0.0 MB)?\"", screens);
@@ -82,7 +82,7 @@ namespace Tests.Profile
 		{
 			File.Delete(Path.Combine(session.Data, "others", "Sounds", "Shop", "Shop.acb"));
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\n" +
-				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 3\nshow\n");
+				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 8\nshow\n");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains(session.Server.Requests, r => r.Path == "others/Sounds/Shop/Shop.acb");

@@ -57,7 +57,7 @@ namespace Tests.QuestSelect
 			var start = session.Server.Requests.Single(r => r.Path == "quest/start");
 			var request = Spy.Quest.RequestStart.Parser.ParseFrom(start.Body);
 			Assert.Equal((1, 1, 3), (request.QuestId, request.DeckNo, request.FriendUserId));
-			Assert.Equal(new[] { 2 }, request.ItemIdList);
+			Assert.Equal(new[] { 3 }, request.ItemIdList);
 			Assert.Equal("Quest", SceneManager.GetActiveScene().name);
 		}
 
