@@ -44,7 +44,7 @@ namespace Tests.Units
 			Assert.Contains("txtSkillName \"Jallalio Burst\"", skills);
 			var equip = skills.Substring(skills.IndexOf("equipmentView\n"));
 			Assert.Contains("txtEquipName \"Bronze Sword\"", equip);
-			Assert.Contains("txtAttackName \"Slash\"", equip);
+			Assert.Contains("txtAttackName \"Attack\"", equip);
 
 			var chosen = screens.Substring(screens.IndexOf("UnitEquipChangeView(Clone)\n"));
 			Assert.Contains("txtEquipName \"Iron Sword\"", chosen);
