@@ -60,6 +60,14 @@ namespace Player
 			{ "Jallalio.Quest.UI.UnitStatusUISkillButton.btnSkill", typeof(UnityEngine.UI.RawImage) },
 		};
 
+		// The persistent calls the absent prefabs wired: "Class.field.event" -> the method of the field's owner that it calls.
+		static readonly System.Collections.Generic.Dictionary<string, string> PrefabCalls = new System.Collections.Generic.Dictionary<string, string>
+		{
+			{ "Jallalio.ItemPurchase.ItemPurchaseItemUI.btnBuy.onClick", "OnPurchase" },
+			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.inputField.onValueChanged", "OnInputFieldChanged" },
+			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.btnRegister.onClick", "OnRegisterButton" },
+		};
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -88,6 +96,7 @@ namespace Player
 			Resources.PrefabFieldTypes = PrefabFieldTypes.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
 			Resources.PrefabArrayLengths = PrefabArrays;
 			Resources.PrefabTargetGraphics = PrefabTargetGraphics;
+			Resources.PrefabCalls = PrefabCalls;
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

@@ -20,6 +20,10 @@ namespace UnityEngine
 		// Another: "Namespace.Class.field" of a button -> the Graphic type its absent prefab gave the button as target graphic.
 		public static Dictionary<string, Type> PrefabTargetGraphics { get; set; } = new Dictionary<string, Type>();
 
+		// Another: "Namespace.Class.field.event" of a button, toggle or input field -> the method of the field's owner that its
+		// absent prefab called from that event (a persistent call; given the event's argument if it takes one).
+		public static Dictionary<string, string> PrefabCalls { get; set; } = new Dictionary<string, string>();
+
 		static string[] DefaultGameFolders()
 		{
 			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)

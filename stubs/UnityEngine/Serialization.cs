@@ -55,7 +55,7 @@ namespace UnityEngine
 			}
 			var type = value.GetType();
 			if (type.IsPrimitive || type.IsEnum || depth > 10) return value;
-			if (value is Events.UnityEventBase) return Activator.CreateInstance(type);
+			if (value is Events.UnityEventBase unityEvent) return unityEvent.CopyFor(remap);
 			var copy = type.IsValueType ? value : type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
 			CopyFields(value, copy, remap, depth + 1);
 			return copy;
@@ -153,7 +153,7 @@ namespace UnityEngine
 		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says, else arrays of objects or
 		// of the class's own nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held
 		// some, other arrays and lists are empty, sprite atlases blank, buttons get the target graphic
-		// Resources.PrefabTargetGraphics names, and [Serializable] classes are made with their own fields filled the same way.
+		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names, and [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -168,6 +168,11 @@ namespace UnityEngine
 					f.SetValue(target, value);
 					if (value is UI.Selectable button && Resources.PrefabTargetGraphics.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var graphic))
 						button.targetGraphic = (UI.Graphic)button.gameObject.AddComponent(graphic);
+					foreach (var call in Resources.PrefabCalls.Where(c => c.Key.StartsWith(f.DeclaringType.FullName + "." + f.Name + ".")))
+					{
+						var unityEvent = (Events.UnityEventBase)value.GetType().GetProperty(call.Key.Substring(call.Key.LastIndexOf('.') + 1)).GetValue(value);
+						unityEvent.AddPersistentCall(owner, owner.GetType().GetMethod(call.Value, Engine.InstanceFlags));
+					}
 				}
 				else if (type == typeof(U2D.SpriteAtlas))
 					f.SetValue(target, new U2D.SpriteAtlas { name = f.Name });

@@ -35,19 +35,12 @@ namespace Tests.Shop
 
 		static string Last(string screens, string from) => screens.Substring(screens.LastIndexOf(from));
 
-		// Runs each frame of the play: the crystal items' buy buttons call ItemPurchaseItemUI.OnPurchase, as the absent prefab
-		// wired them, and a purchase pending at the store for `completeAfter` frames is completed there by the test.
+		// Runs each frame of the play: a purchase pending at the store for `completeAfter` frames is completed there by the test.
 		void Store(int completeAfter)
 		{
 			var pendingFor = 0;
 			hook = () =>
 			{
-				foreach (var ui in UnityEngine.Object.FindObjectsOfType<ItemPurchaseItemUI>().Where(u => u.name.EndsWith("(Clone)")))
-				{
-					var buy = (ButtonEx)typeof(ItemPurchaseItemUI).GetField("btnBuy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui);
-					buy.onClick.RemoveListener(ui.OnPurchase);
-					buy.onClick.AddListener(ui.OnPurchase);
-				}
 				if (BillingHelper.Instance.Pending.Count == 0 || ++pendingFor != completeAfter) return;
 				var (historyId, productId) = BillingHelper.Instance.Pending.First();
 				BillingHelper.Instance.CompleteAndroid(historyId, "{\"orderId\":\"GPA.1\",\"productId\":\"" + productId + "\",\"purchaseState\":0}", "signature");
@@ -104,8 +97,7 @@ namespace Tests.Shop
 		{
 			Tests.Boot.ServerData.Api(session.Data, "billing/top", "{ \"registeredBirthday\": 0 }");
 			Tests.Boot.ServerData.Api(session.Data, "billing/regist_birthday", "{}");
-			// The absent prefab wired the birthday field's edits and the register button; the game's clock, which nothing in the
-			// first commit sets from the server, is set to 2026-12-10 for the age rule.
+			// The game's clock, which nothing in the first commit sets from the server, is set to 2026-12-10 for the age rule.
 			ItemPurchaseAgeVerification wired = null;
 			hook = () =>
 			{
@@ -113,9 +105,6 @@ namespace Tests.Shop
 				if (age == null || age == wired) return;
 				wired = age;
 				Jallalio.TimeEx.SetServerTime(1796860800);
-				T Field<T>(string name) => (T)typeof(ItemPurchaseAgeVerification).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(age);
-				Field<UnityEngine.UI.InputField>("inputField").onValueChanged.AddListener(_ => age.OnInputFieldChanged());
-				Field<ButtonEx>("btnRegister").onClick.AddListener(age.OnRegisterButton);
 			};
 			PlayerLoop.Update += hook;
 			const string Age = Overlay + "ItemPurchaseAgeView(Clone)/";
