@@ -64,6 +64,7 @@ namespace Player
 		static readonly System.Collections.Generic.Dictionary<string, string> PrefabCalls = new System.Collections.Generic.Dictionary<string, string>
 		{
 			{ "Jallalio.ItemPurchase.ItemPurchaseItemUI.btnBuy.onClick", "OnPurchase" },
+			{ "Jallalio.ItemPurchase.ItemPurchaseItemUI.subscriptionUI.onClick", "OnSubscriptionInfoButton" },
 			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.inputField.onValueChanged", "OnInputFieldChanged" },
 			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.btnRegister.onClick", "OnRegisterButton" },
 		};

@@ -137,6 +137,17 @@ namespace UnityEngine
 			return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
 		}
 
+		// A GameObject's call is on a button it holds; an array's, on its first entry.
+		static void Wire(FieldInfo f, object value, Component owner)
+		{
+			foreach (var call in Resources.PrefabCalls.Where(c => c.Key.StartsWith(f.DeclaringType.FullName + "." + f.Name + ".")))
+			{
+				var holder = value is GameObject go ? go.GetComponent<UI.Button>() : value;
+				var unityEvent = (Events.UnityEventBase)holder.GetType().GetProperty(call.Key.Substring(call.Key.LastIndexOf('.') + 1)).GetValue(holder);
+				unityEvent.AddPersistentCall(owner, owner.GetType().GetMethod(call.Value, Engine.InstanceFlags));
+			}
+		}
+
 		static bool IsSerializableClass(Type type) => type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Engine.InstanceFlags, null, Type.EmptyTypes, null) != null;
 
 		static object MakeSerializable(string name, Type type, Component owner, Transform parent, int level)
@@ -153,7 +164,7 @@ namespace UnityEngine
 		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says, else arrays of objects or
 		// of the class's own nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held
 		// some, other arrays and lists are empty, sprite atlases blank, buttons get the target graphic
-		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names, and [Serializable] classes are made with their own fields filled the same way.
+		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names (a GameObject's on a button it holds), and [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -168,11 +179,7 @@ namespace UnityEngine
 					f.SetValue(target, value);
 					if (value is UI.Selectable button && Resources.PrefabTargetGraphics.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var graphic))
 						button.targetGraphic = (UI.Graphic)button.gameObject.AddComponent(graphic);
-					foreach (var call in Resources.PrefabCalls.Where(c => c.Key.StartsWith(f.DeclaringType.FullName + "." + f.Name + ".")))
-					{
-						var unityEvent = (Events.UnityEventBase)value.GetType().GetProperty(call.Key.Substring(call.Key.LastIndexOf('.') + 1)).GetValue(value);
-						unityEvent.AddPersistentCall(owner, owner.GetType().GetMethod(call.Value, Engine.InstanceFlags));
-					}
+					Wire(f, value, owner);
 				}
 				else if (type == typeof(U2D.SpriteAtlas))
 					f.SetValue(target, new U2D.SpriteAtlas { name = f.Name });
@@ -186,6 +193,7 @@ namespace UnityEngine
 					for (var i = 0; i < array.Length; i++)
 						array.SetValue(serializable ? MakeSerializable(f.Name, element, owner, parent, level) : Make(f.Name, held, owner, parent), i);
 					f.SetValue(target, array);
+					if (IsObject(element) && length > 0) Wire(f, array.GetValue(0), owner);
 				}
 				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 					f.SetValue(target, Activator.CreateInstance(type));

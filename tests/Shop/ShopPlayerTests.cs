@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using Jallalio.ItemPurchase;
-using Jallalio.UI;
 using SydaBex;
 using Tests.Player;
 using UnityEngine;
@@ -13,7 +10,7 @@ namespace Tests.Shop
 	// The shop as a user plays it from Home on the server stand-in's default data: an item bought with gold (6.1), crystals bought
 	// through the store, which answers unpaid until the test completes the purchase (6.2), the legal texts (6.6), the birthday
 	// asked before the first purchase (6.3), a completed purchase the game had not charged, restored at the next start (6.4), and
-	// a pass whose expiry the shop then shows (6.5).
+	// a pass whose expiry the shop then shows, with its description (6.5).
 	[Collection("Master rows")]
 	public class ShopPlayerTests : IDisposable
 	{
@@ -29,7 +26,6 @@ namespace Tests.Shop
 		{
 			PlayerLoop.Update -= hook;
 			BillingHelper.Instance.Pending.Clear();
-			Jallalio.TimeEx.SetServerTime(0);
 			session.Dispose();
 		}
 
@@ -97,25 +93,16 @@ namespace Tests.Shop
 		{
 			Tests.Boot.ServerData.Api(session.Data, "billing/top", "{ \"registeredBirthday\": 0 }");
 			Tests.Boot.ServerData.Api(session.Data, "billing/regist_birthday", "{}");
-			// The game's clock, which nothing in the first commit sets from the server, is set to 2026-12-10 for the age rule.
-			ItemPurchaseAgeVerification wired = null;
-			hook = () =>
-			{
-				var age = UnityEngine.Object.FindObjectOfType<ItemPurchaseAgeVerification>();
-				if (age == null || age == wired) return;
-				wired = age;
-				Jallalio.TimeEx.SetServerTime(1796860800);
-			};
-			PlayerLoop.Update += hook;
+			// The game's clock, which nothing in the first commit sets from the server, starts at 1970: a birthday in 1960.
 			const string Age = Overlay + "ItemPurchaseAgeView(Clone)/";
 			var screens = session.Play(ToCrystalShop + $"show\ntype {Age}verification/inputField 209901\nwait 0.3\nshow\n" +
-				$"type {Age}verification/inputField 200004\nwait 0.3\nclick {Age}verification/btnRegister\nwait 0.5\nshow\n" +
+				$"type {Age}verification/inputField 196004\nwait 0.3\nclick {Age}verification/btnRegister\nwait 0.5\nshow\n" +
 				$"click {Age}confirm/btnOk\nwait 1\nshow");
 
 			Assert.Contains("btnRegister [button disabled]", screens.Substring(screens.IndexOf("inputField [input \"209901\"]")));
-			Assert.Contains("txtMsg \"Born 2000/4. Is that right?\"", screens);
+			Assert.Contains("txtMsg \"Born 1960/4. Is that right?\"", screens);
 			Assert.Contains("registerComplete", Last(screens, "ItemPurchaseAgeView(Clone)"));
-			Assert.Equal(200004, Spy.Billing.RequestRegistBirthday.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/regist_birthday").Body).Birthday);
+			Assert.Equal(196004, Spy.Billing.RequestRegistBirthday.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/regist_birthday").Body).Birthday);
 		}
 
 		[Fact]
@@ -150,11 +137,13 @@ namespace Tests.Shop
 				"{ \"id\": 2, \"tUserSubscriptionList\": [ { \"subscriptionId\": 1, \"expirationAt\": \"2027-01-09 12:00:00\" } ] }");
 			Store(15);
 			var screens = session.Play(ToCrystalShop + $"click {Crystals}scrollRect/m_Content/itemUIPrefab(Clone)[2]/btnBuy\nwait 1.5\n" +
-				"click CanvasManager/overlayCanvas/ItemPurchaseBuyCompletePopup(Clone)/btnConfirm\nwait 1\nshow");
+				"click CanvasManager/overlayCanvas/ItemPurchaseBuyCompletePopup(Clone)/btnConfirm\nwait 1\nshow\n" +
+				$"click {Crystals}scrollRect/m_Content/itemUIPrefab(Clone)[2]/subscriptionUI\nwait 0.5\nshow");
 
 			Assert.Equal("pass_30", Spy.Billing.RequestConfirmAndroid.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/confirm_android").Body).PricingCode);
 			Assert.Equal(1, Jallalio.LocalUser.Instance.UserSubscription.subscriptionId);
 			Assert.Contains("2027/1/9 12:00", Last(screens, "itemUIPrefab(Clone)[2]"));
+			Assert.Contains("txtTitle \"30-day Pass\"", Last(screens, "ItemPurchaseDescriptionPopup(Clone)"));
 		}
 	}
 }
