@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Profile
 {
-	// The Option menu's pages as a user runs them: credits, game settings, the transfer password and help.
+	// The Option menu's pages as a user runs them: credits, game settings, the transfer and link passwords and help.
 	[Collection("Master rows")]
 	public class OptionsTests : IDisposable
 	{
@@ -19,28 +19,35 @@ namespace Tests.Profile
 
 		public void Dispose() => session.Dispose();
 
-		// 12.6-12.9: the credits show the license texts; a setting chosen is saved to PlayerPrefs; the transfer password
-		// typed is checked and sent, then shown; help lists its categories and a category's entries.
+		// 12.6-12.9: the credits show the license texts; a setting chosen and a volume lowered are saved to PlayerPrefs; the
+		// transfer password typed is checked and sent, then shown, and the link password sent; help lists its categories and a
+		// category's entries.
 		[Fact]
-		public void CreditsSettingsTransferPasswordAndHelp()
+		public void CreditsSettingsPasswordsAndHelp()
 		{
 			var screens = session.Play("wait 1\n" + PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\n" +
 				"click " + Menu + "btnCredit\nwait 0.3\nshow\nclick " + Popups + "CreditPopup(Clone)/btnTitleClose\nwait 0.3\n" +
-				"click " + Menu + "btnSettings\nwait 1.2\nshow\nclick " + Pages + "SettingsView(Clone)/missionParent/SettingItemContentSwitchUI(Clone)/switches[3]/btn\nwait 0.1\n" + Back +
+				"click " + Menu + "btnSettings\nwait 1.2\nshow\nclick " + Pages + "SettingsView(Clone)/missionParent/SettingItemContentSwitchUI(Clone)/switches[3]/btn\nwait 0.1\n" +
+				"click " + Pages + "SettingsView(Clone)/tabSound/btn\nwait 0.1\nclick " + Pages + "SettingsView(Clone)/soundParent/SettingItemContentSliderUI(Clone)/btnMinusSlider\nwait 0.1\n" + Back +
 				"click " + Menu + "btnTransfer\nwait 1.2\nclick " + Pages + "AccountTransferSettingUI(Clone)/btnChangePassword\nwait 0.3\n" +
 				"type " + Popups + "InputFieldPopup(Clone)/inputField ab\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\n" +
 				"type " + Popups + "InputFieldPopup(Clone)/inputField abcdef12\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.5\nshow\n" + Back +
+				"click " + Menu + "btnRelation\nwait 1.2\nclick " + Pages + "AccountRelationSettingUI(Clone)/btnChangePassword\nwait 0.3\n" +
+				"type " + Popups + "InputFieldPopup(Clone)/inputField link5678\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.5\n" + Back +
 				"click " + Menu + "btnHelp\nwait 1.2\nclick " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/btn\nwait 0.3\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtLicense1 \"Third-party software licenses (1)\\n\"", screens);
 			Assert.Contains("txtName \"Skill animation\"", screens);
-			Assert.Contains("\"Jallalio_UserSetting_SkillPerformance\":2", File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
+			var prefs = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"));
+			Assert.Contains("\"Jallalio_UserSetting_SkillPerformance\":2", prefs);
+			Assert.Contains("\"Jallalio_UserSetting_VolumeBGM\":0.6", prefs);
 			Assert.Contains("txtMessage \"The password needs at least 5 characters.\"", screens);
 			Assert.Single(session.Server.Requests, r => r.Path == "user/set_transfer_password");
 			Assert.Equal("abcdef12", Spy.User.RequestSetTransferPassword.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "user/set_transfer_password").Body).Password);
 			Assert.Contains("txtCurrentPassword \"abcdef12\"", screens);
+			Assert.Equal("link5678", Spy.User.RequestSetRelationPassword.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "user/set_relation_password").Body).Password);
 			var help = screens.Substring(screens.LastIndexOf("HelpUI"));
 			Assert.Contains("txtTitle \"Basics\"", help);
 			Assert.Contains("txtTitle \"Friends\"", help);

@@ -47,16 +47,21 @@ namespace Tests.Profile
 			Assert.Contains("userName \"Alice\"", screens.Substring(screens.LastIndexOf("MyProfileUI")));
 		}
 
-		// 12.2/12.3: choosing the friend unit and the home background sends them and goes back to the profile.
+		// 12.2/12.3: choosing the friend unit, the first home unit, no second home unit and the home background sends them and goes
+		// back to the profile.
 		[Fact]
-		public void TheFriendUnitAndTheBackgroundChosenAreSent()
+		public void TheHomeAndFriendUnitsAndTheBackgroundChosenAreSent()
 		{
 			var screens = session.Play(Option("btnProfile") + "click " + Profile + "btnChangeFriend\nwait 1.2\n" +
 				"click " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
+				"click " + Profile + "btnHomeUnitOne\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_1/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
+				"click " + Profile + "btnHomeUnitTwo\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/removeIconParent/UnitRemoveIcon(Clone)/btn\nwait 1.2\n" +
 				"click " + Profile + "btnChangeBG\nwait 1.2\nshow\nclick " + Pages + "MyProfileBGSelectUI(Clone)/ViewContentParent/BGContent(Clone)/btn\nwait 1.2\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Equal(1, Sent("user/change_friend_unit", Spy.User.RequestChangeFriendUnit.Parser).UnitId);
+			Assert.Equal(2, Sent("user/change_home_unit_main", Spy.User.RequestChangeHomeUnitMain.Parser).UnitId);
+			Assert.Equal(0, Sent("user/change_home_unit_sub", Spy.User.RequestChangeHomeUnitSub.Parser).UnitId);
 			Assert.Contains("Name \"Guild Hall\"", screens);
 			Assert.Equal(1, Sent("user/change_home_bg", Spy.User.RequestChangeHomeBg.Parser).BackgroundId);
 			Assert.Contains("MyProfileUI(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
@@ -87,6 +92,26 @@ namespace Tests.Profile
 			var profile = screens.Substring(screens.LastIndexOf("FriendProfileUI"));
 			Assert.Contains("userId \"ID: 100000003\"", profile);
 			Assert.Contains("txtComment \"Looking for friends!\"", profile);
+		}
+
+		// 12.4: a friend request received is declined, and a request sent (to a searched player) is cancelled from the sent
+		// requests, each through its confirmation to the server.
+		[Fact]
+		public void ARequestReceivedIsDeclinedAndOneSentIsCancelled()
+		{
+			var screens = session.Play(Option("btnFriend") + "click " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + FirstFriend + "ngButton\nwait 0.3\n" +
+				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
+				"click " + Friends + "searchButton\nwait 0.3\ntype " + Friends + "userSearchInputField 100000003\nclick " + Friends + "executeUserSearchButton\nwait 0.5\n" +
+				"click " + FirstFriend + "inviteButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
+				"click " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + Friends + "applyingListButton\nwait 0.5\nshow\n" +
+				"click " + FirstFriend + "cancelButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Equal(4, Sent("friend/ng_invite", Spy.Friend.RequestNgInvite.Parser).TargetUserId);
+			Assert.Contains("txtMessage \"Friend request declined.\"", screens);
+			Assert.Contains("txtTitle \"Sent requests\"", screens);
+			Assert.Equal(3, Sent("friend/cancel_invite", Spy.Friend.RequestCancelInvite.Parser).TargetUserId);
+			Assert.Contains("txtMessage \"Friend request cancelled.\"", screens);
 		}
 	}
 }

@@ -42,18 +42,29 @@ namespace Tests.Profile
 			Assert.True(paths.LastIndexOf("assetbundles/catalog.txt") > paths.IndexOf("regist/relation"));
 		}
 
-		// 1.7: the contact button opens the support page with the user's id.
+		// 1.7: the contact button opens the support page with the user's id; the notice button shows the news page over the
+		// Title, and the header's back button closes it.
 		[Fact]
-		public void ContactOpensTheSupportPageWithTheUserId()
+		public void ContactOpensTheSupportPageWithTheUserIdAndNoticesShowTheNews()
 		{
 			var log = new StringWriter();
 			var stderr = Console.Error;
 			Console.SetError(log);
 			session.Log = true;
-			try { session.Play("wait 3\nclick SceneContext/titleView/btnContact\nwait 0.1"); }
+			string screens;
+			try
+			{
+				screens = session.Play("wait 3\nclick SceneContext/titleView/btnContact\nwait 0.1\nclick SceneContext/titleView/btnNotice\nwait 1.5\nshow\n" +
+					"click " + Popups + "OverlayHeader(Clone)/btnBack\nwait 0.1\nshow");
+			}
 			finally { Console.SetError(stderr); }
 
 			Assert.Contains("OpenURL: https://www.game.example/faq/?uid=100000001", log.ToString());
+			Assert.DoesNotContain("nothing to", screens);
+			var news = screens.Substring(screens.IndexOf("InfoPageUI(Clone)"));
+			Assert.Contains("txtTitle \"News\"", news);
+			Assert.Contains("text \"Jallalio へようこそ。\\n\"", news);
+			Assert.DoesNotContain("InfoPageUI", screens.Substring(screens.LastIndexOf("CanvasManager\n")));
 		}
 
 		// 1.5/1.6: "download everything" lists the bundles and cue sheets not yet on the device, the Download scene fetches

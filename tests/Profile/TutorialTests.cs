@@ -6,7 +6,8 @@ using Xunit;
 
 namespace Tests.Profile
 {
-	// The first-run tutorial as a new user runs it, from the Title tap, as far as the tutorial gacha (which the gacha pages run).
+	// The first-run tutorial as a new user runs it, from the Title tap, as far as the tutorial battle and the tutorial gacha (which the
+	// battle and gacha pages run).
 	[Collection("Master rows")]
 	public class TutorialTests : IDisposable
 	{
@@ -16,21 +17,24 @@ namespace Tests.Profile
 
 		public void Dispose() => session.Dispose();
 
-		// 13.1: a user at UserEntry agrees to the terms, an empty name can't be sent and one with an NG word is refused, the name is registered, the first scenario
-		// plays (ADV1), and its skip moves the tutorial on to the tutorial gacha on the Home scene.
+		// 13.1: a user at UserEntry reads the terms and agrees to them, an empty name can't be sent and one with an NG word is refused, the name is registered, the first scenario
+		// plays (ADV1), and its skip (declined once) moves the tutorial on to the tutorial gacha on the Home scene.
 		[Fact]
 		public void ANewUserAgreesNamesThemselvesSeesTheFirstScenarioAndSkipsToTheGacha()
 		{
 			var split = Path.Combine(session.Data, "api", "load", "split.json");
 			File.WriteAllText(split, File.ReadAllText(split).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 1"));
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1.5\nshow\n" +
+				"click " + Popups + "TermsOfServiceChoicePopup(Clone)/btnRead\nwait 0.3\nshow\nclick " + Popups + "TermsOfServicePopup(Clone)/btnClose\nwait 0.3\n" +
 				"click " + Popups + "TermsOfServiceChoicePopup(Clone)/btnAgree\nwait 0.3\nshow\ntype " + NamePopup + "inputField 運営\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\ntype " + NamePopup + "inputField Alice\nclick " + NamePopup + "btnPositive\nwait 0.3\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.5\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 1.5\nshow\n" +
+				"click " + Popups + "TutorialSkipButton(Clone)/btn\nwait 0.3\nclick " + Popups + "CommonPopup(Clone)/btnNegative\nwait 0.3\n" +
 				"click " + Popups + "TutorialSkipButton(Clone)/btn\nwait 0.3\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 3\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("TermsOfServiceChoicePopup(Clone)", screens);
+			Assert.Contains("TermsOfServicePopup(Clone)", screens);
 			Assert.Contains("btnPositive [button disabled]", screens);
 			Assert.Contains("txtMessage \"The text contains a word that cannot be used.\"", screens);
 			Assert.Equal("Alice", Spy.Tutorial.RequestRegisterName.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "tutorial/register_name").Body).UserName);
@@ -40,6 +44,28 @@ namespace Tests.Profile
 			Assert.Equal(30, Spy.Tutorial.RequestUpdateProgress.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "tutorial/update_progress").Body).Status);
 			Assert.Contains("tutorial/gacha_info", paths);
 			Assert.Contains("TutorialGacha(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
+		}
+
+		// 13.1: a user resuming at ADV1 plays the first scenario through (its choice taken) to its end, which is cleared on the
+		// server, and the tutorial moves on to its battle in the Quest scene.
+		[Fact]
+		public void TheFirstScenarioPlayedThroughLeadsToTheTutorialBattle()
+		{
+			var split = Path.Combine(session.Data, "api", "load", "split.json");
+			File.WriteAllText(split, File.ReadAllText(split).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 2"));
+			const string Adv = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/AdvView(Clone)/";
+			var tap = "click " + Adv + "tapArea\nwait 0.3\n";
+			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1.5\n" + tap + tap + tap + tap + "show\n" +
+				"click " + Adv + "selectMsg/Choice/button\nwait 0.3\n" + tap + tap + "show\n" + tap + "wait 1");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Contains("label \"もちろん\"", screens);
+			Assert.Contains("messageText \"アリアは去っていった。\"", screens);
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.True(paths.IndexOf("tutorial/adv_start") < paths.IndexOf("tutorial/adv_clear"));
+			Assert.DoesNotContain("tutorial/update_progress", paths);
+			Assert.Equal(Jallalio.Tutorial.TutorialStatus.Quest1, Jallalio.LocalUser.Instance.UserTutorial.TutorialStatus.Value);
+			Assert.Equal(Jallalio.LevelManager.SceneType.Quest, Jallalio.LevelManager.Instance.CurrentScene);
 		}
 	}
 }
