@@ -17,14 +17,16 @@ namespace Tests.Profile
 
 		public void Dispose() => session.Dispose();
 
-		// 13.1: a user at UserEntry reads the terms and agrees to them, an empty name can't be sent and one with an NG word is refused, the name is registered, the first scenario
-		// plays (ADV1), and its skip (declined once) moves the tutorial on to the tutorial gacha on the Home scene.
+		// 13.1: a user at UserEntry who disagrees to the terms stays at the Title; tapping it again, they read the terms and
+		// agree, an empty name can't be sent and one with an NG word is refused, the name is registered, the first scenario plays (ADV1),
+		// and its skip (declined once) moves the tutorial on to the tutorial gacha on the Home scene.
 		[Fact]
 		public void ANewUserAgreesNamesThemselvesSeesTheFirstScenarioAndSkipsToTheGacha()
 		{
 			var split = Path.Combine(session.Data, "api", "load", "split.json");
 			File.WriteAllText(split, File.ReadAllText(split).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 1"));
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1.5\nshow\n" +
+				"click " + Popups + "TermsOfServiceChoicePopup(Clone)/btnDisagree\nwait 0.3\nshow\nclick SceneContext/titleView/btnTitleImage\nwait 1.5\nshow\n" +
 				"click " + Popups + "TermsOfServiceChoicePopup(Clone)/btnRead\nwait 0.3\nshow\nclick " + Popups + "TermsOfServicePopup(Clone)/btnClose\nwait 0.3\n" +
 				"click " + Popups + "TermsOfServiceChoicePopup(Clone)/btnAgree\nwait 0.3\nshow\ntype " + NamePopup + "inputField 運営\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\ntype " + NamePopup + "inputField Alice\nclick " + NamePopup + "btnPositive\nwait 0.3\n" +
@@ -33,7 +35,8 @@ namespace Tests.Profile
 				"click " + Popups + "TutorialSkipButton(Clone)/btn\nwait 0.3\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 3\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
-			Assert.Contains("TermsOfServiceChoicePopup(Clone)", screens);
+			// shown at the first tap, closed by the disagreement, shown again at the second tap
+			Assert.Equal(2, screens.Split("TermsOfServiceChoicePopup(Clone)\n").Length - 1);
 			Assert.Contains("TermsOfServicePopup(Clone)", screens);
 			Assert.Contains("btnPositive [button disabled]", screens);
 			Assert.Contains("txtMessage \"The text contains a word that cannot be used.\"", screens);
