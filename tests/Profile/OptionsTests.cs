@@ -19,14 +19,15 @@ namespace Tests.Profile
 
 		public void Dispose() => session.Dispose();
 
-		// 12.6-12.9: the credits show the license texts; a setting chosen and a volume lowered are saved to PlayerPrefs; the
-		// transfer password typed is checked and sent, then shown, and the link password sent; help lists its categories and a
-		// category's entries.
+		// 12.6-12.9: the credits show the license texts, the terms open; a setting chosen and a volume lowered are saved to
+		// PlayerPrefs; the transfer password typed is checked and sent, then shown, and the link password sent; help lists its
+		// categories, a category's entries and an entry's text.
 		[Fact]
 		public void CreditsSettingsPasswordsAndHelp()
 		{
 			var screens = session.Play("wait 1\n" + PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\n" +
 				"click " + Menu + "btnCredit\nwait 0.3\nshow\nclick " + Popups + "CreditPopup(Clone)/btnTitleClose\nwait 0.3\n" +
+				"click " + Menu + "btnTermsOfService\nwait 0.3\nshow\nclick " + Popups + "TermsOfServicePopup(Clone)/btnClose\nwait 0.3\n" +
 				"click " + Menu + "btnSettings\nwait 1.2\nshow\nclick " + Pages + "SettingsView(Clone)/missionParent/SettingItemContentSwitchUI(Clone)/switches[3]/btn\nwait 0.1\n" +
 				"click " + Pages + "SettingsView(Clone)/tabSound/btn\nwait 0.1\nclick " + Pages + "SettingsView(Clone)/soundParent/SettingItemContentSliderUI(Clone)/btnMinusSlider\nwait 0.1\n" + Back +
 				"click " + Menu + "btnTransfer\nwait 1.2\nclick " + Pages + "AccountTransferSettingUI(Clone)/btnChangePassword\nwait 0.3\n" +
@@ -35,10 +36,12 @@ namespace Tests.Profile
 				"type " + Popups + "InputFieldPopup(Clone)/inputField abcdef12\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.5\nshow\n" + Back +
 				"click " + Menu + "btnRelation\nwait 1.2\nclick " + Pages + "AccountRelationSettingUI(Clone)/btnChangePassword\nwait 0.3\n" +
 				"type " + Popups + "InputFieldPopup(Clone)/inputField link5678\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.5\n" + Back +
-				"click " + Menu + "btnHelp\nwait 1.2\nclick " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/btn\nwait 0.3\nshow");
+				"click " + Menu + "btnHelp\nwait 1.2\nclick " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/btn\nwait 0.3\n" +
+				"click " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/elementParent/HelpElement(Clone)/btn\nwait 0.3\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtLicense1 \"Third-party software licenses (1)\\n\"", screens);
+			Assert.Contains("TermsOfServicePopup(Clone)", screens);
 			Assert.Contains("txtName \"Skill animation\"", screens);
 			var prefs = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"));
 			Assert.Contains("\"Jallalio_UserSetting_SkillPerformance\":2", prefs);
@@ -51,6 +54,7 @@ namespace Tests.Profile
 			var help = screens.Substring(screens.LastIndexOf("HelpUI"));
 			Assert.Contains("txtTitle \"Basics\"", help);
 			Assert.Contains("txtTitle \"Friends\"", help);
+			Assert.Contains("text \"Take a friend's unit along on a quest.\\n\"", help);
 		}
 	}
 }
