@@ -26,20 +26,22 @@ namespace Tests.Profile
 		T Sent<T>(string path, Google.Protobuf.MessageParser<T> parser) where T : Google.Protobuf.IMessage<T> =>
 			parser.ParseFrom(session.Server.Requests.Last(r => r.Path == path).Body);
 
-		// 12.1: the comment typed is sent; a name with an NG word is refused before any request, a good one is confirmed,
-		// sent, and the answer's name shown.
+		// 12.1: a comment with an NG word is refused, a good one is sent; a name with an NG word is refused before any request,
+		// a good one is confirmed, sent, and the answer's name shown.
 		[Fact]
-		public void TheCommentAndANameWithoutNgWordsAreSent()
+		public void ACommentAndANameWithoutNgWordsAreSent()
 		{
-			var screens = session.Play(Option("btnProfile") + "type " + Profile + "inputFieldComment Hello there\nwait 0.5\n" +
+			var screens = session.Play(Option("btnProfile") + "type " + Profile + "inputFieldComment 運営です\nwait 0.3\nshow\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\n" +
+				"type " + Profile + "inputFieldComment Hello there\nwait 0.5\n" +
 				"click " + Profile + "btnChangeUserName\nwait 0.3\ntype " + NamePopup + "inputField the運営team\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\ntype " + NamePopup + "inputField Bob\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.5\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Equal("Hello there", Sent("user/change_comment", Spy.User.RequestChangeComment.Parser).Comment);
+			Assert.Single(session.Server.Requests, r => r.Path == "user/change_comment");
 			Assert.Contains("txtComment \"Hello\"", screens);
-			Assert.Contains("txtMessage \"The text contains a word that cannot be used.\"", screens);
+			Assert.Equal(3, screens.Split("txtMessage \"The text contains a word that cannot be used.\"").Length); // the comment's and the name's
 			Assert.Contains("txtMessage \"Change your name to Bob?\"", screens);
 			Assert.Equal("Bob", Sent("user/change_name", Spy.User.RequestChangeName.Parser).Name);
 			Assert.Single(session.Server.Requests, r => r.Path == "user/change_name");
