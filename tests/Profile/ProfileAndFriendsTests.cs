@@ -96,23 +96,24 @@ namespace Tests.Profile
 			Assert.Contains("txtComment \"Looking for friends!\"", profile);
 		}
 
-		// 12.4: a friend request received is declined, and a request sent (to a searched player) is cancelled from the sent
-		// requests, each through its confirmation to the server.
+		// 12.4: a friend request received is declined, and one sent is cancelled from the sent requests, each through its
+		// confirmation to the server.
 		[Fact]
 		public void ARequestReceivedIsDeclinedAndOneSentIsCancelled()
 		{
+			// one request received (Helper C) and one sent (Helper D)
+			const string Rest = ", \"lastLogin\": \"2026-12-10 07:00:00\", \"friendUnitId\": 1, \"friendUnitRarity\": 3 } ]";
+			ServerData.Api(session.Data, "friend/top", "{ \"tUserFriendInvitedList\": [ { \"userId\": 4, \"viewUserId\": 100000004, \"name\": \"Helper C\"" + Rest +
+				", \"tUserFriendInviteList\": [ { \"userId\": 5, \"viewUserId\": 100000005, \"name\": \"Helper D\"" + Rest + " }");
 			var screens = session.Play(Option("btnFriend") + "click " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + FirstFriend + "ngButton\nwait 0.3\n" +
 				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
-				"click " + Friends + "searchButton\nwait 0.3\ntype " + Friends + "userSearchInputField 100000003\nclick " + Friends + "executeUserSearchButton\nwait 0.5\n" +
-				"click " + FirstFriend + "inviteButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
-				"click " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + Friends + "applyingListButton\nwait 0.5\nshow\n" +
-				"click " + FirstFriend + "cancelButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow");
+				"click " + Friends + "applyingListButton\nwait 0.5\nshow\nclick " + FirstFriend + "cancelButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Equal(4, Sent("friend/ng_invite", Spy.Friend.RequestNgInvite.Parser).TargetUserId);
 			Assert.Contains("txtMessage \"Friend request declined.\"", screens);
-			Assert.Contains("txtTitle \"Sent requests\"", screens);
-			Assert.Equal(3, Sent("friend/cancel_invite", Spy.Friend.RequestCancelInvite.Parser).TargetUserId);
+			Assert.Contains("txtUserName \"Helper D\"", screens);
+			Assert.Equal(5, Sent("friend/cancel_invite", Spy.Friend.RequestCancelInvite.Parser).TargetUserId);
 			Assert.Contains("txtMessage \"Friend request cancelled.\"", screens);
 		}
 	}
