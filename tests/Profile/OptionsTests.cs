@@ -21,7 +21,7 @@ namespace Tests.Profile
 
 		// 12.6-12.9: the credits show the license texts, the terms open; a setting chosen and a volume lowered are saved to
 		// PlayerPrefs; the transfer password typed is checked and sent, then shown, and the link password sent; help lists its
-		// categories, a category's entries and an entry's text.
+		// categories, a category's entries and an entry's text; "back to title" goes back to the Title scene.
 		[Fact]
 		public void CreditsSettingsPasswordsAndHelp()
 		{
@@ -37,7 +37,8 @@ namespace Tests.Profile
 				"click " + Menu + "btnRelation\nwait 1.2\nclick " + Pages + "AccountRelationSettingUI(Clone)/btnChangePassword\nwait 0.3\n" +
 				"type " + Popups + "InputFieldPopup(Clone)/inputField link5678\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.5\n" + Back +
 				"click " + Menu + "btnHelp\nwait 1.2\nclick " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/btn\nwait 0.3\n" +
-				"click " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/elementParent/HelpElement(Clone)/btn\nwait 0.3\nshow");
+				"click " + Pages + "HelpUI(Clone)/categoryParent/HelpCategory(Clone)[2]/elementParent/HelpElement(Clone)/btn\nwait 0.3\nshow\n" + Back +
+				"click " + Menu + "btnTitle\nwait 2");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtLicense1 \"Third-party software licenses (1)\\n\"", screens);
@@ -55,6 +56,7 @@ namespace Tests.Profile
 			Assert.Contains("txtTitle \"Basics\"", help);
 			Assert.Contains("txtTitle \"Friends\"", help);
 			Assert.Contains("text \"Take a friend's unit along on a quest.\\n\"", help);
+			Assert.Equal(Jallalio.LevelManager.SceneType.Title, Jallalio.LevelManager.Instance.CurrentScene);
 		}
 	}
 }
