@@ -26,20 +26,22 @@ namespace Tests.Profile
 		T Sent<T>(string path, Google.Protobuf.MessageParser<T> parser) where T : Google.Protobuf.IMessage<T> =>
 			parser.ParseFrom(session.Server.Requests.Last(r => r.Path == path).Body);
 
-		// 12.1: the comment typed is sent; a name with an NG word is refused before any request, a good one is confirmed,
-		// sent, and the answer's name shown.
+		// 12.1: a comment with an NG word is refused, a good one is sent; a name with an NG word is refused before any request,
+		// a good one is confirmed, sent, and the answer's name shown.
 		[Fact]
-		public void TheCommentAndANameWithoutNgWordsAreSent()
+		public void ACommentAndANameWithoutNgWordsAreSent()
 		{
-			var screens = session.Play(Option("btnProfile") + "type " + Profile + "inputFieldComment Hello there\nwait 0.5\n" +
+			var screens = session.Play(Option("btnProfile") + "type " + Profile + "inputFieldComment 運営です\nwait 0.3\nshow\nclick " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\n" +
+				"type " + Profile + "inputFieldComment Hello there\nwait 0.5\n" +
 				"click " + Profile + "btnChangeUserName\nwait 0.3\ntype " + NamePopup + "inputField the運営team\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\ntype " + NamePopup + "inputField Bob\nclick " + NamePopup + "btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.5\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Equal("Hello there", Sent("user/change_comment", Spy.User.RequestChangeComment.Parser).Comment);
+			Assert.Single(session.Server.Requests, r => r.Path == "user/change_comment");
 			Assert.Contains("txtComment \"Hello\"", screens);
-			Assert.Contains("txtMessage \"The text contains a word that cannot be used.\"", screens);
+			Assert.Equal(3, screens.Split("txtMessage \"The text contains a word that cannot be used.\"").Length); // the comment's and the name's
 			Assert.Contains("txtMessage \"Change your name to Bob?\"", screens);
 			Assert.Equal("Bob", Sent("user/change_name", Spy.User.RequestChangeName.Parser).Name);
 			Assert.Single(session.Server.Requests, r => r.Path == "user/change_name");
@@ -47,16 +49,21 @@ namespace Tests.Profile
 			Assert.Contains("userName \"Alice\"", screens.Substring(screens.LastIndexOf("MyProfileUI")));
 		}
 
-		// 12.2/12.3: choosing the friend unit and the home background sends them and goes back to the profile.
+		// 12.2/12.3: choosing the friend unit, the first home unit, no second home unit and the home background sends them and goes
+		// back to the profile.
 		[Fact]
-		public void TheFriendUnitAndTheBackgroundChosenAreSent()
+		public void TheHomeAndFriendUnitsAndTheBackgroundChosenAreSent()
 		{
 			var screens = session.Play(Option("btnProfile") + "click " + Profile + "btnChangeFriend\nwait 1.2\n" +
 				"click " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
+				"click " + Profile + "btnHomeUnitOne\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_1/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
+				"click " + Profile + "btnHomeUnitTwo\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/removeIconParent/UnitRemoveIcon(Clone)/btn\nwait 1.2\n" +
 				"click " + Profile + "btnChangeBG\nwait 1.2\nshow\nclick " + Pages + "MyProfileBGSelectUI(Clone)/ViewContentParent/BGContent(Clone)/btn\nwait 1.2\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Equal(1, Sent("user/change_friend_unit", Spy.User.RequestChangeFriendUnit.Parser).UnitId);
+			Assert.Equal(2, Sent("user/change_home_unit_main", Spy.User.RequestChangeHomeUnitMain.Parser).UnitId);
+			Assert.Equal(0, Sent("user/change_home_unit_sub", Spy.User.RequestChangeHomeUnitSub.Parser).UnitId);
 			Assert.Contains("Name \"Guild Hall\"", screens);
 			Assert.Equal(1, Sent("user/change_home_bg", Spy.User.RequestChangeHomeBg.Parser).BackgroundId);
 			Assert.Contains("MyProfileUI(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
@@ -87,6 +94,27 @@ namespace Tests.Profile
 			var profile = screens.Substring(screens.LastIndexOf("FriendProfileUI"));
 			Assert.Contains("userId \"ID: 100000003\"", profile);
 			Assert.Contains("txtComment \"Looking for friends!\"", profile);
+		}
+
+		// 12.4: a friend request received is declined, and one sent is cancelled from the sent requests, each through its
+		// confirmation to the server.
+		[Fact]
+		public void ARequestReceivedIsDeclinedAndOneSentIsCancelled()
+		{
+			// one request received (Helper C) and one sent (Helper D)
+			const string Rest = ", \"lastLogin\": \"2026-12-10 07:00:00\", \"friendUnitId\": 1, \"friendUnitRarity\": 3 } ]";
+			ServerData.Api(session.Data, "friend/top", "{ \"tUserFriendInvitedList\": [ { \"userId\": 4, \"viewUserId\": 100000004, \"name\": \"Helper C\"" + Rest +
+				", \"tUserFriendInviteList\": [ { \"userId\": 5, \"viewUserId\": 100000005, \"name\": \"Helper D\"" + Rest + " }");
+			var screens = session.Play(Option("btnFriend") + "click " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + FirstFriend + "ngButton\nwait 0.3\n" +
+				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
+				"click " + Friends + "applyingListButton\nwait 0.5\nshow\nclick " + FirstFriend + "cancelButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Equal(4, Sent("friend/ng_invite", Spy.Friend.RequestNgInvite.Parser).TargetUserId);
+			Assert.Contains("txtMessage \"Friend request declined.\"", screens);
+			Assert.Contains("txtUserName \"Helper D\"", screens);
+			Assert.Equal(5, Sent("friend/cancel_invite", Spy.Friend.RequestCancelInvite.Parser).TargetUserId);
+			Assert.Contains("txtMessage \"Friend request cancelled.\"", screens);
 		}
 	}
 }
