@@ -8,7 +8,8 @@ namespace Tests.Facilities
 	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
 	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; and an item made in
 	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result; and an
-	// expedition under way in the first slot collected (10.4): its units and timer, spy/clear and the result.
+	// expedition under way in the first slot (10.4) finished for its crystals (spy/force_clear) and collected (spy/clear, the result), or stopped
+	// (spy/stop).
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -70,24 +71,64 @@ namespace Tests.Facilities
 			Assert.Contains("txtGold \"900\"", result);
 		}
 
+		const string UnderWay = "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":START}]," +
+			"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":2,\"maxCount\":3}}";
+		const string ToExpedition = PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			"click AccordionMenuPresenter/view/btnFacility\nwait 2\n# under way\nclick " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n";
+		const string Slot = Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/";
+		const string Overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+
+		// the expedition started ten minutes before the game's clock: 50 minutes left cost two steps of 30 crystals
+		void StartedTenMinutesAgo(string _) =>
+			Tests.Boot.ServerData.Api(session.Data, "spy/get_list", UnderWay.Replace("START", (Jallalio.TimeEx.NowUnixTime() - 600).ToString()));
+
 		[Fact]
-		public void AnExpeditionUnderWayIsCollectedFromItsSlot()
+		public void AnExpeditionUnderWayIsFinishedForCrystalsAndCollected()
 		{
-			Tests.Boot.ServerData.Api(session.Data, "spy/get_list", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000}]," +
-				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":2,\"maxCount\":3}}");
+			Tests.Boot.ServerData.Api(session.Data, "spy/force_clear", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000,\"isForceClear\":1}]," +
+				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"tUserCrystal\":{\"amount\":40,\"amountFree\":40}}");
 			Tests.Boot.ServerData.Api(session.Data, "spy/clear", "{\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}]," +
 				"\"spyRewardList\":[{\"resourceType\":4,\"amount\":150}],\"updateResourceResult\":{\"tUser\":{\"userId\":1,\"gold\":1150,\"tutorialStatus\":5}}}");
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
-				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n" +
-				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/btnClear\nwait 3\nshow");
+			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\n" +
+				"click " + Overlay + "ConfirmConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
+				"click " + Overlay + "ResultConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
+				"click " + Slot + "btnClear\nwait 3\nshow", StartedTenMinutesAgo);
 
 			Assert.DoesNotContain("nothing to click", screens);
 			var slot = screens.Substring(screens.IndexOf("SpyContent(Clone)\n"));
 			Assert.Contains("txtMissionName \"Forest Patrol\"", slot.Substring(0, slot.IndexOf("SpyContent(Clone)[2]")));
 			Assert.Contains("unitParent2", slot);
+			var confirm = screens.Substring(screens.IndexOf("ConfirmConsumeCurrencyPopup(Clone)\n"));
+			Assert.Contains("txtMessage1 \"Use 60 crystals to finish now?\"", confirm);
+			Assert.Contains("txtAfterCount \"40\"", confirm);
+			Assert.Equal(1, Spy.Spy.RequestForceClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/force_clear").Body).UserSpyId);
+			var finished = screens.Substring(screens.IndexOf("ResultConsumeCurrencyPopup(Clone)\n"));
+			Assert.Contains("txtAfterCount \"40\"", finished);
+			Assert.Contains("txtTimer \"00:00:00\"", finished);
+			Assert.Contains("txtCrystal \"40\"", finished);
 			var cleared = Spy.Spy.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/clear").Body);
 			Assert.Equal(1, cleared.UserSpyId);
 			Assert.Contains("ExpeditionResultOverlayView(Clone)\n", screens);
+		}
+
+		[Fact]
+		public void AnExpeditionUnderWayIsStopped()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "spy/stop", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1}]," +
+				"\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":3,\"maxCount\":3}}");
+			var screens = session.Play(ToExpedition + "click " + Slot + "btnStop\nwait 1\nshow\n" +
+				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnPositive\nwait 1\nshow\n" +
+				"click " + Overlay + "CommonPopup(Clone)/btnPositive\nwait 1\nshow", StartedTenMinutesAgo);
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.Contains("txtAvailableCount \"<color=#FF3C64>2</color>/3\"", screens);
+			Assert.Contains("txtMsg1 \"Stop this expedition?\"", screens.Substring(screens.IndexOf("ExpeditionConfirmStopPopup(Clone)\n")));
+			Assert.Equal(1, Spy.Spy.RequestStop.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/stop").Body).UserSpyId);
+			var stopped = screens.Substring(screens.IndexOf("CommonPopup(Clone)\n", screens.IndexOf("ExpeditionConfirmStopPopup")));
+			Assert.Contains("txtMessage \"The expedition was stopped.\"", stopped);
+			var last = screens.Substring(screens.LastIndexOf("ExpeditionTopView(Clone)\n"));
+			Assert.Contains("txtAvailableCount \"<color=#FF3C64>3</color>/3\"", last);
+			Assert.DoesNotContain("CommonPopup", last.Substring(0, last.IndexOf("SceneContext")));
 		}
 	}
 }
