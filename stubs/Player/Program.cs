@@ -68,6 +68,16 @@ namespace Player
 			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.btnRegister.onClick", "OnRegisterButton" },
 		};
 
+		// The GameObject arrays of a field's component that the absent prefabs filled with the object of another field of the class.
+		static readonly System.Collections.Generic.Dictionary<string, string> PrefabObjects = new System.Collections.Generic.Dictionary<string, string>
+		{
+			{ "Jallalio.Home.PossessionList.UI.PossessionListView.tabMission.onObjects", "missionListView" },
+			{ "Jallalio.Home.PossessionList.UI.PossessionListView.tabEquipment.onObjects", "weaponListView" },
+			{ "Jallalio.Home.PossessionList.UI.PossessionListView.tabMaterial.onObjects", "materialListView" },
+			{ "Jallalio.Home.PossessionList.UI.PossessionListView.tabRecipe.onObjects", "recipeListView" },
+			{ "Jallalio.Home.PossessionList.UI.PossessionListView.tabOther.onObjects", "otherListView" },
+		};
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -97,6 +107,7 @@ namespace Player
 			Resources.PrefabArrayLengths = PrefabArrays;
 			Resources.PrefabTargetGraphics = PrefabTargetGraphics;
 			Resources.PrefabCalls = PrefabCalls;
+			Resources.PrefabObjects = PrefabObjects;
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

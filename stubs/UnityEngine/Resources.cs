@@ -24,6 +24,10 @@ namespace UnityEngine
 		// absent prefab called from that event (a persistent call; given the event's argument if it takes one).
 		public static Dictionary<string, string> PrefabCalls { get; set; } = new Dictionary<string, string>();
 
+		// Another: "Namespace.Class.field.array" -> the field of the same class whose object the absent prefab put in that
+		// GameObject array of the field's component (a tab's objects switched on with it).
+		public static Dictionary<string, string> PrefabObjects { get; set; } = new Dictionary<string, string>();
+
 		static string[] DefaultGameFolders()
 		{
 			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)

@@ -153,7 +153,8 @@ namespace UnityEngine
 		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says, else arrays of objects or
 		// of the class's own nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held
 		// some, other arrays and lists are empty, sprite atlases blank, buttons get the target graphic
-		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names, and [Serializable] classes are made with their own fields filled the same way.
+		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names, and [Serializable] classes are made with their own fields filled the same way;
+		// the GameObject arrays Resources.PrefabObjects names hold the object of another field.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -191,6 +192,13 @@ namespace UnityEngine
 					f.SetValue(target, Activator.CreateInstance(type));
 				else if (level < 3 && IsSerializableClass(type))
 					f.SetValue(target, MakeSerializable(f.Name, type, owner, parent, level));
+			}
+			foreach (var objects in Resources.PrefabObjects.Where(o => o.Key.StartsWith(target.GetType().FullName + ".")))
+			{
+				var path = objects.Key.Substring(target.GetType().FullName.Length + 1).Split('.');
+				var holder = target.GetType().GetField(path[0], Engine.InstanceFlags).GetValue(target);
+				var held = (Component)target.GetType().GetField(objects.Value, Engine.InstanceFlags).GetValue(target);
+				holder.GetType().GetField(path[1], Engine.InstanceFlags).SetValue(holder, new[] { held.gameObject });
 			}
 		}
 	}

@@ -7,7 +7,8 @@ namespace Tests.Facilities
 {
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
 	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
-	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold (11.5).
+	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold (11.5); a
+	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after.
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
 	{
@@ -30,6 +31,7 @@ namespace Tests.Facilities
 				WeaponDetail + "click " + Detail + "btnLock\nwait 1\nshow\nclick " + Detail + "btnSell\nwait 0.5\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
 			Assert.Contains("txtTitle \"Items\"", screens);
 			var detail = screens.Substring(screens.IndexOf("ItemDetailPopup(Clone)\n"));
 			Assert.Contains("txtName \"Smoke Bomb\"", detail);
@@ -52,6 +54,32 @@ namespace Tests.Facilities
 			Assert.Contains("txtLockButton \"Unlock\"", last);
 			Assert.Contains("btnSell [button disabled]", last);
 			Assert.DoesNotContain("WeaponSellPopup", screens);
+		}
+
+		[Fact]
+		public void AStaminaItemOfTheOtherTabIsUsed()
+		{
+			const string overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"recoverEndTime\": 0", "\"recoverEndTime\": " + (Jallalio.TimeEx.NowUnixTime() + 1800)));
+			Tests.Boot.ServerData.Api(session.Data, "item/stamina_recover", "{\"tUserWorker\":{\"workerType\":1,\"maxWorker\":10},\"tUserItemList\":[{\"userId\":1,\"itemId\":20,\"amount\":1}]}");
+			var screens = session.Play(PossessionList + "click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/tabOther/btn\nwait 1\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/otherListView/scrollGrid/m_Content/Item_0_0/button\nwait 1\nshow\n" +
+				"click " + overlay + "ItemDetailPopup(Clone)/btnUse\nwait 1\nshow\nclick " + overlay + "ItemUsePopup(Clone)/btnYes\nwait 1\nshow\n" +
+				"click " + overlay + "ItemUseResultPopup(Clone)/btnConfirm\nwait 0.5\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			Assert.Contains("txtName \"Stamina Drink\"", screens.Substring(screens.IndexOf("ItemDetailPopup(Clone)\n")));
+			var use = screens.Substring(screens.IndexOf("ItemUsePopup(Clone)\n"));
+			Assert.Contains("txtBeforeStamina \"10\"", use);
+			Assert.Contains("txtAfterStamina \"<color=#009664>20</color>\"", use);
+			Assert.Equal(20, Spy.Item.RequestStaminaRecover.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "item/stamina_recover").Body).ItemId);
+			var result = screens.Substring(screens.IndexOf("ItemUseResultPopup(Clone)\n"));
+			Assert.Contains("txtAfterValue \"1\"", result);
+			var last = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n"));
+			Assert.Contains("txtAmount \"x1\"", last);
+			Assert.Contains("txtStamina \"20/20\"", last);
 		}
 
 		const string Weapon = PossessionList + WeaponDetail;
