@@ -8,7 +8,7 @@ namespace Tests.Facilities
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
 	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
 	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold (11.5); a
-	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after.
+	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two weapons sold together from the weapon list's sell page (11.4).
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
 	{
@@ -80,6 +80,34 @@ namespace Tests.Facilities
 			var last = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n"));
 			Assert.Contains("txtAmount \"x1\"", last);
 			Assert.Contains("txtStamina \"20/20\"", last);
+		}
+
+		[Fact]
+		public void TwoWeaponsAreSoldTogetherFromTheWeaponList()
+		{
+			const string sell = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/WeaponSellView(Clone)/";
+			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"obtainedTime\": 1765324900\n    }",
+				"\"obtainedTime\": 1765324900\n    },\n    { \"userWeaponId\": 3, \"userId\": 1, \"weaponId\": 2, \"obtainedTime\": 1765325000 }"));
+			Tests.Boot.ServerData.Api(session.Data, "weapon/sell", "{\"tUser\":{\"userId\":1,\"gold\":1600,\"tutorialStatus\":5}," +
+				"\"tUserWeaponList\":[{\"userWeaponId\":2,\"userId\":1,\"weaponId\":2},{\"userWeaponId\":3,\"userId\":1,\"weaponId\":2}]}");
+			var screens = session.Play(PossessionList + "click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/tabEquipment/btn\nwait 1\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/weaponListView/btnToSell\nwait 1\n" +
+				"click " + sell + "weaponListView/scrollGrid/m_Content/Item_0_0/button\nwait 0.3\nclick " + sell + "weaponListView/scrollGrid/m_Content/Item_1_0/button\nwait 0.3\nshow\n" +
+				"click " + sell + "btnDecide\nwait 1\nshow\nclick CanvasManager/uIAreaFitter/_rctOverlayUIArea/WeaponSellPopup(Clone)/btnYes\nwait 1\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var chosen = screens.Substring(screens.IndexOf("WeaponSellView(Clone)\n"));
+			Assert.Contains("txtTotalSellCoin \"600\"", chosen);
+			var confirm = screens.Substring(screens.IndexOf("WeaponSellPopup(Clone)\n"));
+			Assert.Contains("txtMessage1 \"Sell <color=#FF3C64>2</color> weapons?\"", confirm);
+			Assert.Contains("txtAfterGold \"1,600\"", confirm);
+			var sold = Spy.Weapon.RequestSell.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/sell").Body);
+			Assert.Equal(new[] { 2, 3 }, sold.WeaponList.Select(w => w.UserWeaponId).OrderBy(i => i));
+			var last = screens.Substring(screens.LastIndexOf("WeaponSellView(Clone)\n"));
+			Assert.Contains("txtPossessionCount \"0\"", last);
+			Assert.Contains("txtMessage \"Sold.\"", last);
+			Assert.Contains("txtGold \"1,600\"", last);
 		}
 
 		const string Weapon = PossessionList + WeaponDetail;
