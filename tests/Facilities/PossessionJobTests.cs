@@ -8,7 +8,8 @@ namespace Tests.Facilities
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
 	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
 	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold (11.5); a
-	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two weapons sold together from the weapon list's sell page (11.4).
+	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two weapons sold together from the weapon list's sell page (11.4);
+	// a recipe's detail from the recipe tab and a quest drop's resource detail from the quest's info (11.6).
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
 	{
@@ -108,6 +109,27 @@ namespace Tests.Facilities
 			Assert.Contains("txtPossessionCount \"0\"", last);
 			Assert.Contains("txtMessage \"Sold.\"", last);
 			Assert.Contains("txtGold \"1,600\"", last);
+		}
+
+		[Fact]
+		public void ARecipeOfThePossessionListAndAQuestsDropShowTheirDetails()
+		{
+			const string area = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/";
+			var screens = session.Play(PossessionList + "click " + area + "PossessionListView(Clone)/tabRecipe/btn\nwait 1\n" +
+				"click " + area + "PossessionListView(Clone)/recipeListView/contentParent/RecipeIcon(Clone)/btn\nwait 1\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/RecipeDetailPopup(Clone)/btnConfirm\nwait 0.5\n" +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 3\nclick " + area + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 2\n" +
+				"click " + area + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
+				"click " + area + "MainQuestQuestSelectPageUI(Clone)/questList/buttonParent/BattleQuestButton(Clone)/button\nwait 1.5\n" +
+				"click " + area + "QuestInfoView(Clone)/questBookArea/layoutParent/QuestBookElementDrop(Clone)/btn\nwait 1\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var recipe = screens.Substring(screens.IndexOf("RecipeDetailPopup(Clone)\n"));
+			Assert.Contains("txtName \"Exp Crystal\"", recipe);
+			Assert.Contains("txtDescription \"Brew an exp crystal from a smoke bomb.\"", recipe);
+			var drop = screens.Substring(screens.IndexOf("ResourceDetailPopup(Clone)\n"));
+			Assert.Contains("txtName \"Potion\"", drop);
+			Assert.Contains("txtDescription \"Restores stamina.\"", drop);
 		}
 
 		const string Weapon = PossessionList + WeaponDetail;
