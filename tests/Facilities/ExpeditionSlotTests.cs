@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Jallalio;
 using Jallalio.Home.Expedition;
 using Jallalio.Model;
@@ -47,6 +48,13 @@ namespace Tests.Facilities
 			slot.Dispose();
 			over.Dispose();
 			forced.Dispose();
+		}
+
+		// Finishing at once costs 30 crystals for each begun half hour left.
+		[Fact]
+		public void FinishingAtOnceCostsThirtyCrystalsAHalfHourBegun()
+		{
+			Assert.Equal(new[] { 0, 30, 30, 60, 60, 90 }, new[] { 0, 1, 1800, 1801, 3600, 3601 }.Select(ExpeditionUtility.UseCrystal));
 		}
 	}
 }

@@ -8,8 +8,8 @@ namespace Tests.Facilities
 	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
 	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; and an item made in
 	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result; and an
-	// expedition under way in the first slot (10.4) finished for its crystals (spy/force_clear) and collected (spy/clear, the result), or stopped
-	// (spy/stop).
+	// expedition under way in the first slot (10.4) finished for its crystals (spy/force_clear) and collected (spy/clear, the result), or, with
+	// fewer crystals than it costs, refused (the popup offering crystals) and stopped (spy/stop).
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -112,16 +112,25 @@ namespace Tests.Facilities
 		}
 
 		[Fact]
-		public void AnExpeditionUnderWayIsStopped()
+		public void AnExpeditionUnderWayIsNotFinishedWithoutTheCrystalsButStopped()
 		{
+			foreach (var user in new[] { "api/load/split.json", "api/mypage/index.json" })
+			{
+				var file = System.IO.Path.Combine(session.Data, user);
+				System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"amount\": 100,\n    \"amountFree\": 100", "\"amount\": 50,\n    \"amountFree\": 50"));
+			}
 			Tests.Boot.ServerData.Api(session.Data, "spy/stop", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1}]," +
 				"\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":3,\"maxCount\":3}}");
-			var screens = session.Play(ToExpedition + "click " + Slot + "btnStop\nwait 1\nshow\n" +
+			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\nclick " + Overlay + "CommonPopup(Clone)/btnNegative\nwait 0.5\n" +
+				"click " + Slot + "btnStop\nwait 1\nshow\n" +
 				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnPositive\nwait 1\nshow\n" +
 				"click " + Overlay + "CommonPopup(Clone)/btnPositive\nwait 1\nshow", StartedTenMinutesAgo);
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.Contains("txtAvailableCount \"<color=#FF3C64>2</color>/3\"", screens);
+			Assert.Contains("txtMessage \"Not enough crystals. Buy some?\"", screens);
+			Assert.DoesNotContain("ConfirmConsumeCurrencyPopup", screens);
+			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "spy/force_clear");
 			Assert.Contains("txtMsg1 \"Stop this expedition?\"", screens.Substring(screens.IndexOf("ExpeditionConfirmStopPopup(Clone)\n")));
 			Assert.Equal(1, Spy.Spy.RequestStop.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/stop").Body).UserSpyId);
 			var stopped = screens.Substring(screens.IndexOf("CommonPopup(Clone)\n", screens.IndexOf("ExpeditionConfirmStopPopup")));
