@@ -7,7 +7,7 @@ namespace Tests.Facilities
 {
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
 	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
-	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold (11.5); a
+	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold and unlocked (11.5); a
 	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two weapons sold together from the weapon list's sell page (11.4);
 	// a recipe's detail from the recipe tab and a quest drop's resource detail from the quest's info (11.6).
 	[Collection("Master rows")]
@@ -29,7 +29,8 @@ namespace Tests.Facilities
 			var screens = session.Play(PossessionList + "show\nclick " + list + "\nwait 1\nshow\nclick " + overlay + "ItemDetailPopup(Clone)/btnSell\nwait 1\n" +
 				"click " + overlay + "ItemSellPopup(Clone)/btnPlus\nwait 0.3\nshow\n" +
 				"click " + overlay + "ItemSellPopup(Clone)/btnDecide\nwait 1\nshow\nclick " + overlay + "ItemSellResultPopup(Clone)/btnConfirm\nwait 1\nshow\n" +
-				WeaponDetail + "click " + Detail + "btnLock\nwait 1\nshow\nclick " + Detail + "btnSell\nwait 0.5\nshow");
+				WeaponDetail + "click " + Detail + "btnLock\nwait 1\nshow\nclick " + Detail + "btnSell\nwait 0.5\nshow\n# unlocked\n" +
+				"click " + Detail + "btnLock\nwait 1\nshow", _ => Tests.Boot.ServerData.Api(session.Data, "weapon/lock", "{\"tUserWeaponList\":[{\"userWeaponId\":2,\"userId\":1,\"weaponId\":2}]}"));
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.DoesNotContain("ErrorPopup", screens);
@@ -49,12 +50,15 @@ namespace Tests.Facilities
 			Assert.Contains("txtGold \"1,030\"", afterSale);
 
 			Assert.Contains("txtLockButton \"Lock\"", afterSale.Substring(afterSale.IndexOf("WeaponDetailPopup(Clone)\n")));
-			var locked = Spy.Weapon.RequestLock.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/lock").Body);
-			Assert.Equal((2, 1), (locked.WeaponList.Single().UserWeaponId, locked.Flag));
-			var last = screens.Substring(screens.LastIndexOf("WeaponDetailPopup(Clone)\n"));
-			Assert.Contains("txtLockButton \"Unlock\"", last);
-			Assert.Contains("btnSell [button disabled]", last);
+			var locks = session.Server.Requests.Where(r => r.Path == "weapon/lock").Select(r => Spy.Weapon.RequestLock.Parser.ParseFrom(r.Body)).ToArray();
+			Assert.Equal(new[] { (2, 1), (2, 2) }, locks.Select(l => (l.WeaponList.Single().UserWeaponId, l.Flag)));
+			var locked = screens.Substring(screens.LastIndexOf("WeaponDetailPopup(Clone)\n", screens.LastIndexOf("WeaponDetailPopup(Clone)\n") - 1));
+			Assert.Contains("txtLockButton \"Unlock\"", locked);
+			Assert.Contains("btnSell [button disabled]", locked);
 			Assert.DoesNotContain("WeaponSellPopup", screens);
+			var unlocked = screens.Substring(screens.LastIndexOf("WeaponDetailPopup(Clone)\n"));
+			Assert.Contains("txtLockButton \"Lock\"", unlocked);
+			Assert.Contains("btnSell [button]", unlocked);
 		}
 
 		[Fact]
