@@ -8,7 +8,8 @@ namespace Tests.Facilities
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
 	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
 	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold and unlocked (11.5); a
-	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two weapons sold together from the weapon list's sell page (11.4);
+	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two weapons sold together from the weapon list's sell page, to which a
+	// weapon present leads while the storage is full (11.4);
 	// a recipe's detail from the recipe tab and a quest drop's resource detail from the quest's info (11.6).
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
@@ -113,6 +114,25 @@ namespace Tests.Facilities
 			Assert.Contains("txtPossessionCount \"0\"", last);
 			Assert.Contains("txtMessage \"Sold.\"", last);
 			Assert.Contains("txtGold \"1,600\"", last);
+		}
+
+		[Fact]
+		public void AWeaponPresentIsRefusedWhileTheStorageIsFullAndLeadsToTheSellPage()
+		{
+			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"obtainedTime\": 1765324900\n    }", "\"obtainedTime\": 1765324900\n    }" +
+				string.Concat(Enumerable.Range(3, 99).Select(i => ",{\"userWeaponId\":" + i + ",\"userId\":1,\"weaponId\":2}"))));
+			Tests.Boot.ServerData.Api(session.Data, "present/get_list", "{\"tUserPresentBoxList\":[{\"presentBoxId\":1,\"userId\":1,\"messageId\":1,\"resourceType\":2,\"resourceId\":2,\"amount\":1,\"limitedAt\":\"2037-12-31 23:59:59\"}]}");
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick CommonHeaderPresenter/groupForTopPage/present/btn\nwait 1.5\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PresentBoxView(Clone)/contentParent/PresentBoxContent(Clone)/btnReceive\nwait 1\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopup(Clone)/btnNegative\nwait 1.5\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.Contains("txtMessage \"You hold too many weapons.\"", screens);
+			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "present/receive");
+			var sell = screens.Substring(screens.LastIndexOf("WeaponSellView(Clone)\n"));
+			Assert.Contains("txtPossessionCount \"100\"", sell);
+			Assert.Contains("txtMaxCount \"100\"", sell);
 		}
 
 		[Fact]
