@@ -7,9 +7,9 @@ namespace Tests.Facilities
 {
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
 	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
-	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold and unlocked (11.5); a
-	// stamina item of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two weapons sold together from the weapon list's sell page, to which a
-	// weapon present leads while the storage is full (11.4);
+	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold and unlocked (11.5); a stamina item
+	// of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two
+	// weapons sold together from the weapon list's sell page, to which a weapon present leads while the storage is full (11.4);
 	// a recipe's detail from the recipe tab and a quest drop's resource detail from the quest's info (11.6).
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
