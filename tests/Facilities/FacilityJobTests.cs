@@ -6,10 +6,11 @@ using Xunit;
 namespace Tests.Facilities
 {
 	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
-	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; and an item made in
-	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result; and an
-	// expedition under way in the first slot (10.4) finished for its crystals (spy/force_clear) and collected (spy/clear, the result), or, with
-	// fewer crystals than it costs, refused (the popup offering crystals) and stopped (spy/stop).
+	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; an item made in the
+	// atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result, and a sword
+	// forged in the weapon atelier; an expedition under way in the first slot (10.4) finished for its crystals
+	// (spy/force_clear) and collected (spy/clear, the result), or, with fewer crystals than it costs, refused (the popup
+	// offering crystals) and stopped (spy/stop).
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -69,6 +70,32 @@ namespace Tests.Facilities
 			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
 			Assert.Contains("txtAmount \"1\"", result);
 			Assert.Contains("txtGold \"900\"", result);
+		}
+
+		[Fact]
+		public void TheAtelierForgesASwordFromARecipe()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "recipe/create", "{\"updateResourceResult\":{\"tUserItemList\":[{\"userId\":1,\"itemId\":7,\"amount\":2}]," +
+				"\"tUserWeaponList\":[{\"userWeaponId\":3,\"userId\":1,\"weaponId\":2}],\"tUser\":{\"userId\":1,\"gold\":800,\"tutorialStatus\":5}}}");
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnWeapon\nwait 2\n" +
+				"click " + Area + "AtelierTopView(Clone)/entranceView/btnSword\nwait 2\nshow\n" +
+				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeWeaponContent(Clone)/btn\nwait 2\nshow\n" +
+				"click " + Area + "AtelierConfirmView(Clone)/btnExecute\nwait 3\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			var recipes = screens.Substring(screens.IndexOf("RecipeWeaponContent(Clone)\n"));
+			Assert.Contains("txtItemName \"Iron Sword\"", recipes);
+			Assert.Contains("txtCoin \"200\"", recipes);
+			var confirm = screens.Substring(screens.IndexOf("AtelierConfirmView(Clone)\n"));
+			Assert.Contains("possession \"4\"", confirm);
+			Assert.Contains("need \"2\"", confirm);
+			Assert.Contains("txtAfterGold \"800\"", confirm);
+			Assert.Equal(2, Spy.Recipe.RequestCreate.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "recipe/create").Body).RecipeId);
+			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
+			Assert.Contains("txtItemName \"Iron Sword\"", result);
+			Assert.Contains("txtGold \"800\"", result);
 		}
 
 		const string UnderWay = "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":START}]," +
