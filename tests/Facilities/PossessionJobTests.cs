@@ -8,9 +8,10 @@ namespace Tests.Facilities
 	// The inventory jobs played from the Player with the default data: the possession list's quest items (11.1), an item's
 	// detail (11.6) and one sold (11.2): the sell popup's count and gold, item/sell, the result and the header's gold; a weapon
 	// of the equipment tab (the one no unit holds) sold, or locked so that it can't be sold and unlocked (11.5); a stamina item
-	// of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after; two
-	// weapons sold together from the weapon list's sell page, to which a weapon present leads while the storage is full (11.4);
-	// a recipe's detail from the recipe tab and a quest drop's resource detail from the quest's info (11.6).
+	// of the other tab used (11.3): its popup's stamina before and after, item/stamina_recover, the count and header after, and
+	// the next refused at full stamina; two weapons sold together from the weapon list's sell page, to which a weapon present
+	// leads while the storage is full (11.4); a recipe's detail from the recipe tab and a quest drop's resource detail from the
+	// quest's info (11.6).
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
 	{
@@ -72,7 +73,9 @@ namespace Tests.Facilities
 			var screens = session.Play(PossessionList + "click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/tabOther/btn\nwait 1\n" +
 				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/otherListView/scrollGrid/m_Content/Item_0_0/button\nwait 1\nshow\n" +
 				"click " + overlay + "ItemDetailPopup(Clone)/btnUse\nwait 1\nshow\nclick " + overlay + "ItemUsePopup(Clone)/btnYes\nwait 1\nshow\n" +
-				"click " + overlay + "ItemUseResultPopup(Clone)/btnConfirm\nwait 0.5\nshow");
+				"click " + overlay + "ItemUseResultPopup(Clone)/btnConfirm\nwait 0.5\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/otherListView/scrollGrid/m_Content/Item_0_0/button\nwait 0.5\n" +
+				"click " + overlay + "ItemDetailPopup(Clone)/btnUse\nwait 0.5\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.DoesNotContain("ErrorPopup", screens);
@@ -83,9 +86,11 @@ namespace Tests.Facilities
 			Assert.Equal(20, Spy.Item.RequestStaminaRecover.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "item/stamina_recover").Body).ItemId);
 			var result = screens.Substring(screens.IndexOf("ItemUseResultPopup(Clone)\n"));
 			Assert.Contains("txtAfterValue \"1\"", result);
-			var last = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n"));
-			Assert.Contains("txtAmount \"x1\"", last);
-			Assert.Contains("txtStamina \"20/20\"", last);
+			var after = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n", screens.LastIndexOf("PossessionListView(Clone)\n") - 1));
+			Assert.Contains("txtAmount \"x1\"", after);
+			Assert.Contains("txtStamina \"20/20\"", after);
+			Assert.Contains("txtMessage \"Stamina is already full.\"", screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n")));
+			Assert.Single(session.Server.Requests, r => r.Path == "item/stamina_recover");
 		}
 
 		[Fact]
