@@ -6,9 +6,11 @@ using Xunit;
 namespace Tests.Facilities
 {
 	// The facility jobs played from the Player with the default data: the menu's facility hub (10.1) and an expedition sent from
-	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; and an item made in
-	// the atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result; and an
-	// expedition under way in the first slot collected (10.4): its units and timer, spy/clear and the result.
+	// its top page (10.3): the offer of the free slot, two units chosen, the start popup and spy/start; an item made in the
+	// atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result, and a sword
+	// forged in the weapon atelier; an expedition under way in the first slot (10.4) finished for its crystals
+	// (spy/force_clear) and collected (spy/clear, the result), or, with fewer crystals than it costs, refused (the popup
+	// offering crystals) and stopped (spy/stop).
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -71,23 +73,98 @@ namespace Tests.Facilities
 		}
 
 		[Fact]
-		public void AnExpeditionUnderWayIsCollectedFromItsSlot()
+		public void TheAtelierForgesASwordFromARecipe()
 		{
-			Tests.Boot.ServerData.Api(session.Data, "spy/get_list", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000}]," +
-				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":2,\"maxCount\":3}}");
+			Tests.Boot.ServerData.Api(session.Data, "recipe/create", "{\"updateResourceResult\":{\"tUserItemList\":[{\"userId\":1,\"itemId\":7,\"amount\":2}]," +
+				"\"tUserWeaponList\":[{\"userWeaponId\":3,\"userId\":1,\"weaponId\":2}],\"tUser\":{\"userId\":1,\"gold\":800,\"tutorialStatus\":5}}}");
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnWeapon\nwait 2\n" +
+				"click " + Area + "AtelierTopView(Clone)/entranceView/btnSword\nwait 2\nshow\n" +
+				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeWeaponContent(Clone)/btn\nwait 2\nshow\n" +
+				"click " + Area + "AtelierConfirmView(Clone)/btnExecute\nwait 3\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			var recipes = screens.Substring(screens.IndexOf("RecipeWeaponContent(Clone)\n"));
+			Assert.Contains("txtItemName \"Iron Sword\"", recipes);
+			Assert.Contains("txtCoin \"200\"", recipes);
+			var confirm = screens.Substring(screens.IndexOf("AtelierConfirmView(Clone)\n"));
+			Assert.Contains("possession \"4\"", confirm);
+			Assert.Contains("need \"2\"", confirm);
+			Assert.Contains("txtAfterGold \"800\"", confirm);
+			Assert.Equal(2, Spy.Recipe.RequestCreate.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "recipe/create").Body).RecipeId);
+			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
+			Assert.Contains("txtItemName \"Iron Sword\"", result);
+			Assert.Contains("txtGold \"800\"", result);
+		}
+
+		const string UnderWay = "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":START}]," +
+			"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":2,\"maxCount\":3}}";
+		const string ToExpedition = PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			"click AccordionMenuPresenter/view/btnFacility\nwait 2\n# under way\nclick " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n";
+		const string Slot = Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/";
+		const string Overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
+
+		// the expedition started ten minutes before the game's clock: 50 minutes left cost two steps of 30 crystals
+		void StartedTenMinutesAgo(string _) =>
+			Tests.Boot.ServerData.Api(session.Data, "spy/get_list", UnderWay.Replace("START", (Jallalio.TimeEx.NowUnixTime() - 600).ToString()));
+
+		[Fact]
+		public void AnExpeditionUnderWayIsFinishedForCrystalsAndCollected()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "spy/force_clear", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000,\"isForceClear\":1}]," +
+				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"tUserCrystal\":{\"amount\":40,\"amountFree\":40}}");
 			Tests.Boot.ServerData.Api(session.Data, "spy/clear", "{\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}]," +
 				"\"spyRewardList\":[{\"resourceType\":4,\"amount\":150}],\"updateResourceResult\":{\"tUser\":{\"userId\":1,\"gold\":1150,\"tutorialStatus\":5}}}");
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
-				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n" +
-				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/btnClear\nwait 3\nshow");
+			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\n" +
+				"click " + Overlay + "ConfirmConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
+				"click " + Overlay + "ResultConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
+				"click " + Slot + "btnClear\nwait 3\nshow", StartedTenMinutesAgo);
 
 			Assert.DoesNotContain("nothing to click", screens);
 			var slot = screens.Substring(screens.IndexOf("SpyContent(Clone)\n"));
 			Assert.Contains("txtMissionName \"Forest Patrol\"", slot.Substring(0, slot.IndexOf("SpyContent(Clone)[2]")));
 			Assert.Contains("unitParent2", slot);
+			var confirm = screens.Substring(screens.IndexOf("ConfirmConsumeCurrencyPopup(Clone)\n"));
+			Assert.Contains("txtMessage1 \"Use 60 crystals to finish now?\"", confirm);
+			Assert.Contains("txtAfterCount \"40\"", confirm);
+			Assert.Equal(1, Spy.Spy.RequestForceClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/force_clear").Body).UserSpyId);
+			var finished = screens.Substring(screens.IndexOf("ResultConsumeCurrencyPopup(Clone)\n"));
+			Assert.Contains("txtAfterCount \"40\"", finished);
+			Assert.Contains("txtTimer \"00:00:00\"", finished);
+			Assert.Contains("txtCrystal \"40\"", finished);
 			var cleared = Spy.Spy.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/clear").Body);
 			Assert.Equal(1, cleared.UserSpyId);
 			Assert.Contains("ExpeditionResultOverlayView(Clone)\n", screens);
+		}
+
+		[Fact]
+		public void AnExpeditionUnderWayIsNotFinishedWithoutTheCrystalsButStopped()
+		{
+			foreach (var user in new[] { "api/load/split.json", "api/mypage/index.json" })
+			{
+				var file = System.IO.Path.Combine(session.Data, user);
+				System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"amount\": 100,\n    \"amountFree\": 100", "\"amount\": 50,\n    \"amountFree\": 50"));
+			}
+			Tests.Boot.ServerData.Api(session.Data, "spy/stop", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1}]," +
+				"\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":3,\"maxCount\":3}}");
+			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\nclick " + Overlay + "CommonPopup(Clone)/btnNegative\nwait 0.5\n" +
+				"click " + Slot + "btnStop\nwait 1\nshow\n" +
+				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnPositive\nwait 1\nshow\n" +
+				"click " + Overlay + "CommonPopup(Clone)/btnPositive\nwait 1\nshow", StartedTenMinutesAgo);
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.Contains("txtAvailableCount \"<color=#FF3C64>2</color>/3\"", screens);
+			Assert.Contains("txtMessage \"Not enough crystals. Buy some?\"", screens);
+			Assert.DoesNotContain("ConfirmConsumeCurrencyPopup", screens);
+			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "spy/force_clear");
+			Assert.Contains("txtMsg1 \"Stop this expedition?\"", screens.Substring(screens.IndexOf("ExpeditionConfirmStopPopup(Clone)\n")));
+			Assert.Equal(1, Spy.Spy.RequestStop.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/stop").Body).UserSpyId);
+			var stopped = screens.Substring(screens.IndexOf("CommonPopup(Clone)\n", screens.IndexOf("ExpeditionConfirmStopPopup")));
+			Assert.Contains("txtMessage \"The expedition was stopped.\"", stopped);
+			var last = screens.Substring(screens.LastIndexOf("ExpeditionTopView(Clone)\n"));
+			Assert.Contains("txtAvailableCount \"<color=#FF3C64>3</color>/3\"", last);
+			Assert.DoesNotContain("CommonPopup", last.Substring(0, last.IndexOf("SceneContext")));
 		}
 	}
 }
