@@ -52,6 +52,8 @@ namespace Player
 			{ "Jallalio.Home.Deck.UI.QuestItemsUI.goItemBlockers", 3 },
 			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.selectItemParents", 3 },
 			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.goItemBlockers", 3 },
+			{ "Jallalio.Home.UnitSettings.UnitLvupSelectMaterialView.selectMaterialParents", 10 },
+			{ "Jallalio.UI.ConfirmLvupPopup.iconParents", 10 },
 		};
 
 		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.
