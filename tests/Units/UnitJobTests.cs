@@ -6,8 +6,9 @@ using Xunit;
 namespace Tests.Units
 {
 	// The unit jobs played from the Player with the default data: the menu's unit list (7.1), a unit's detail with its
-	// status, skills and equipped weapon (7.2), another weapon equipped from it (7.6), and the facility's friendship page with
-	// its characters by division and a character's bond bonus (7.9).
+	// status, skills and equipped weapon (7.2), another weapon equipped from it (7.6), a level up with exp items (7.3), the
+	// evolution of a unit at its max level (7.4), and the facility's friendship page with its characters by division and a
+	// character's bond bonus (7.9).
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
@@ -53,6 +54,56 @@ namespace Tests.Units
 			var equipped = Spy.Weapon.RequestEquip.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "weapon/equip").Body);
 			Assert.Equal((1, 2), (equipped.UnitId, equipped.UserWeaponId));
 			Assert.Contains("txtEquipName \"Iron Sword\"", screens.Substring(screens.LastIndexOf("equipmentView\n")));
+		}
+
+		[Fact]
+		public void TwoExpItemsLevelTheUnitUpForTheirGold()
+		{
+			const string page = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitLvupSelectMaterialView(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + Menu + "click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1\n" +
+				"click " + Detail + "statusView/btnLevelup\nwait 1\n" +
+				"click " + page + "scrollView/m_Content/ItemIcon(Clone)/button\nwait 0.3\nclick " + page + "scrollView/m_Content/ItemIcon(Clone)/button\nwait 0.3\n" +
+				"click " + page + "btnDecide\nwait 0.5\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmLvupPopup(Clone)/btnPositive\nwait 2\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitLvupResultView(Clone)/btnConfirm\nwait 1\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var chosen = screens.Substring(screens.IndexOf("UnitLvupSelectMaterialView(Clone)\n"));
+			Assert.Contains("txtLevel \"2\"", chosen);
+			Assert.Contains("txtRemainExpValue \"138\"", chosen);
+			Assert.Contains("txtNeedGold \"200\"", chosen);
+			Assert.Contains("txtAmount \"x3\"", chosen);
+			Assert.Contains("txtAfter \"800\"", chosen.Substring(chosen.IndexOf("ConfirmLvupPopup(Clone)\n")));
+			var request = Spy.Unit.RequestLevelup.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "unit/levelup").Body);
+			Assert.Equal((1, 2, 2), (request.UnitId, request.UseItemList.Single().ItemId, request.UseItemList.Single().Amount));
+			var result = screens.Substring(screens.IndexOf("UnitLvupResultView(Clone)\n"));
+			Assert.Contains("txtLevel \"2\"", result);
+			Assert.Contains("txtAfterValue \"1041\"", result);
+			Assert.Contains("txtGold \"800\"", screens.Substring(screens.LastIndexOf("UnitLvupSelectMaterialView(Clone)\n")));
+		}
+
+		[Fact]
+		public void AUnitAtItsMaxLevelEvolvesWithItsMaterialAndGold()
+		{
+			var split = System.IO.Path.Combine(session.Data, "api", "load", "split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace(
+				"\"unitId\": 1,\n      \"rarity\": 3,\n      \"lv\": 1,\n      \"maxLv\": 20,\n      \"exp\": 0,",
+				"\"unitId\": 1,\n      \"rarity\": 3,\n      \"lv\": 20,\n      \"maxLv\": 20,\n      \"exp\": 72645,"));
+			var screens = session.Play(PlayerSession.ToHome + Menu + "click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1\n" +
+				"click " + Detail + "statusView/btnLevelup\nwait 1\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitEvolveSelectMaterialView(Clone)/btnDecide\nwait 0.5\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmEvolvePopup(Clone)/btnPositive\nwait 2\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var page = screens.Substring(screens.IndexOf("UnitEvolveSelectMaterialView(Clone)\n"));
+			Assert.Contains("txtLvAfter \"Lv 40\"", page);
+			Assert.Contains("txtNeedGold \"1,000\"", page);
+			Assert.Contains("txtAfter \"0\"", page.Substring(page.IndexOf("ConfirmEvolvePopup(Clone)\n")));
+			Assert.Equal(1, Spy.Unit.RequestEvolve.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "unit/evolve").Body).UnitId);
+			var result = screens.Substring(screens.IndexOf("UnitEvolveResultView(Clone)\n"));
+			Assert.Contains("txtBeforeLevel \"20\"", result);
+			Assert.Contains("txtAfterLevel \"40\"", result);
+			Assert.Equal((4, 40), (Jallalio.LocalUser.Instance.FindUnit(1).CurrentRarity, Jallalio.LocalUser.Instance.FindUnit(1).MaxLevel));
 		}
 
 		[Fact]
