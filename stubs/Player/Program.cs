@@ -54,6 +54,7 @@ namespace Player
 			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.goItemBlockers", 3 },
 			{ "Jallalio.Home.UnitSettings.UnitLvupSelectMaterialView.selectMaterialParents", 10 },
 			{ "Jallalio.UI.ConfirmLvupPopup.iconParents", 10 },
+			{ "Jallalio.Home.Board.BoardInformation.positions", 10 },
 		};
 
 		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.

@@ -49,6 +49,7 @@ namespace UnityEngine
 			}
 			var asset = Blank(type);
 			asset.name = Path.GetFileName(path);
+			Placeholders.FillArrays(asset);
 			return asset;
 		}
 

@@ -126,6 +126,14 @@ namespace UnityEngine
 			finally { filling.Remove(owner.GetType()); }
 		}
 
+		// A blank asset's serialized arrays that Resources.PrefabArrayLengths names hold that many blank entries, as the absent asset held some.
+		internal static void FillArrays(Object asset)
+		{
+			foreach (var f in Serialization.Fields(asset.GetType()))
+				if (f.FieldType.IsArray && f.GetValue(asset) == null && Resources.PrefabArrayLengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var length))
+					f.SetValue(asset, Array.CreateInstance(f.FieldType.GetElementType(), length));
+		}
+
 		const int ObjectArrayLength = 3;
 
 		static bool IsObject(Type type) => type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract;
