@@ -7,8 +7,9 @@ namespace Tests.Units
 {
 	// The unit jobs played from the Player with the default data: the menu's unit list (7.1), a unit's detail with its
 	// status, skills and equipped weapon (7.2), another weapon equipped from it (7.6), a level up with exp items (7.3), the
-	// evolution of a unit at its max level (7.4), and the facility's friendship page with its characters by division and a
-	// character's bond bonus (7.9).
+	// evolution of a unit at its max level (7.4), a skill-board square released for gold while one waits for the unit's
+	// level (7.7), another unit put into the team and saved (7.8), and the facility's friendship page with its characters by
+	// division and a character's bond bonus (7.9).
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
@@ -104,6 +105,50 @@ namespace Tests.Units
 			Assert.Contains("txtBeforeLevel \"20\"", result);
 			Assert.Contains("txtAfterLevel \"40\"", result);
 			Assert.Equal((4, 40), (Jallalio.LocalUser.Instance.FindUnit(1).CurrentRarity, Jallalio.LocalUser.Instance.FindUnit(1).MaxLevel));
+		}
+
+		[Fact]
+		public void ABoardSquareIsReleasedForGoldAndAnotherWaitsForTheUnitsLevel()
+		{
+			const string board = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/BoardView(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + Menu + "click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1\n" +
+				"click " + Detail + "statusView/btnBoard\nwait 1\nclick " + board + "squareParent/2/btn\nwait 0.5\nshow\n" +
+				"click " + board + "squareParent/1/btn\nwait 0.5\nclick " + board + "detailView/materialContents/btn\nwait 0.2\nshow\n" +
+				"click " + board + "detailView/btn\nwait 0.5\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmReleaseBoardPopup(Clone)/btnPositive\nwait 1\n" +
+				"click " + board + "btnStatus\nwait 0.5\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			var locked = screens.Substring(screens.IndexOf("BoardView(Clone)\n"));
+			Assert.Contains("txtName \"Attack +20\"", locked);
+			Assert.Contains("txtCondition \"Unit Lv 10\"\n          btn [button disabled]", locked);
+			var chosen = locked.Substring(locked.IndexOf("txtName \"HP +100\""));
+			Assert.Contains("txtCondition \"No condition\"\n          btn [button]", chosen);
+			Assert.Contains("txtNeed \"100\"", chosen);
+			var request = Spy.Board.RequestRelease.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "board/release").Body);
+			Assert.Equal((1, 1, 1), (request.UnitId, request.SquareId, request.BoxId));
+			var status = screens.Substring(screens.LastIndexOf("BoardView(Clone)\n"));
+			Assert.Contains("txtValueHp \"+100\"", status);
+			Assert.Contains("txtGold \"900\"", status);
+		}
+
+		[Fact]
+		public void AnotherUnitTakesTheTeamsFirstPlaceAndTheTeamIsSaved()
+		{
+			const string team = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/DeckOrganaizeView(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnTeamOrganaization\nwait 1.5\nshow\n" +
+				"click " + team + "teamViews/foundationUI/unitTables/btnOrganaize\nwait 1\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/TeamSelectUnitView(Clone)/scrollGrid/m_Content/Item_1_1/unitIconParent/UnitIcon(Clone)/button\nwait 2\nshow\n" +
+				"click CommonHeaderPresenter/back/btn\nwait 1");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.Contains("txtTotalPower \"1265\"", screens.Substring(screens.IndexOf("DeckOrganaizeView(Clone)\n")));
+			var select = screens.Substring(screens.IndexOf("TeamSelectUnitView(Clone)\n"));
+			Assert.Contains("UnitRemoveIcon(Clone)", select);
+			Assert.Contains("txtTotalPower \"1175\"", select.Substring(select.IndexOf("DeckOrganaizeView(Clone)\n")));
+			var saved = Spy.Deck.RequestSave.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "deck/save").Body).TUserDeck;
+			Assert.Equal((1, 2, 0), (saved.DeckNo, saved.UnitId1, saved.UnitId2));
 		}
 
 		[Fact]
