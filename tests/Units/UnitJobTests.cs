@@ -6,10 +6,10 @@ using Xunit;
 namespace Tests.Units
 {
 	// The unit jobs played from the Player with the default data: the menu's unit list (7.1), a unit's detail with its
-	// status, skills and equipped weapon (7.2), another weapon equipped from it (7.6), a level up with exp items (7.3), the
-	// evolution of a unit at its max level (7.4), a skill-board square released for gold while one waits for the unit's
-	// level (7.7), another unit put into the team and saved (7.8), and the facility's friendship page with its characters by
-	// division and a character's bond bonus (7.9).
+	// status, skills and equipped weapon (7.2), another weapon equipped from it (7.6), a level up with exp items (7.3; gold
+	// short is made up with crystals), the evolution of a unit at its max level (7.4), a skill-board square released for
+	// gold while another waits for the unit's level (7.7), a team renamed and saved with another unit in it (7.8), and the
+	// facility's friendship page with its characters by division and a character's bond bonus (7.9).
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
@@ -84,6 +84,27 @@ namespace Tests.Units
 		}
 
 		[Fact]
+		public void GoldShortForALevelUpIsMadeUpWithCrystals()
+		{
+			const string page = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitLvupSelectMaterialView(Clone)/";
+			var split = System.IO.Path.Combine(session.Data, "api", "load", "split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"gold\": 1000,", "\"gold\": 100,"));
+			var screens = session.Play(PlayerSession.ToHome + Menu + "click " + List + "scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1\n" +
+				"click " + Detail + "statusView/btnLevelup\nwait 1\n" +
+				"click " + page + "scrollView/m_Content/ItemIcon(Clone)/button\nwait 0.3\nclick " + page + "scrollView/m_Content/ItemIcon(Clone)/button\nwait 0.3\n" +
+				"click " + page + "btnDecide\nwait 0.5\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmFillDeficitPopup(Clone)/btnPositive\nwait 1");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ConfirmLvupPopup", screens);
+			var deficit = screens.Substring(screens.IndexOf("ConfirmFillDeficitPopup(Clone)\n"));
+			Assert.Contains("txtNotEnoughCount \"<color=red>100</color> gold short\"", deficit);
+			Assert.Contains("txtPositive \"Use 1 crystals\"", deficit);
+			Assert.Contains("txtAfterCount \"99\"", deficit);
+			Assert.True(Spy.Unit.RequestLevelup.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "unit/levelup").Body).IsExchangeCrystal);
+		}
+
+		[Fact]
 		public void AUnitAtItsMaxLevelEvolvesWithItsMaterialAndGold()
 		{
 			var split = System.IO.Path.Combine(session.Data, "api", "load", "split.json");
@@ -133,11 +154,13 @@ namespace Tests.Units
 		}
 
 		[Fact]
-		public void AnotherUnitTakesTheTeamsFirstPlaceAndTheTeamIsSaved()
+		public void TheTeamIsRenamedAndSavedWithAnotherUnitInItsFirstPlace()
 		{
 			const string team = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/DeckOrganaizeView(Clone)/";
+			const string Popup = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/InputFieldPopup(Clone)/";
 			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
 				"click AccordionMenuPresenter/view/btnTeamOrganaization\nwait 1.5\nshow\n" +
+				"click " + team + "teamNameUI/btnTeamNameEdit\nwait 0.5\ntype " + Popup + "inputField Strikers\nclick " + Popup + "btnPositive\nwait 0.5\n" +
 				"click " + team + "teamViews/foundationUI/unitTables/btnOrganaize\nwait 1\nshow\n" +
 				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/TeamSelectUnitView(Clone)/scrollGrid/m_Content/Item_1_1/unitIconParent/UnitIcon(Clone)/button\nwait 2\nshow\n" +
 				"click CommonHeaderPresenter/back/btn\nwait 1");
@@ -147,6 +170,9 @@ namespace Tests.Units
 			var select = screens.Substring(screens.IndexOf("TeamSelectUnitView(Clone)\n"));
 			Assert.Contains("UnitRemoveIcon(Clone)", select);
 			Assert.Contains("txtTotalPower \"1175\"", select.Substring(select.IndexOf("DeckOrganaizeView(Clone)\n")));
+			var renamed = Spy.Deck.RequestChangeName.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "deck/change_name").Body);
+			Assert.Equal((1, "Strikers"), (renamed.DeckNo, renamed.Name));
+			Assert.Contains("txtTeamName \"Strikers\"", select.Substring(select.IndexOf("DeckOrganaizeView(Clone)\n")));
 			var saved = Spy.Deck.RequestSave.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "deck/save").Body).TUserDeck;
 			Assert.Equal((1, 2, 0), (saved.DeckNo, saved.UnitId1, saved.UnitId2));
 		}
