@@ -8,7 +8,8 @@ using Xunit;
 
 namespace Tests.Units
 {
-	// The growth rules the level-up page rests on (7.3), over the default data's unit 1 (Lv 1 of 20, growth type 1) and its exp
+	// The growth rules the level-up page rests on (7.3): the exp table of growth type 1 (exp 150 from 100 to 100000), the level
+	// of a total and the gold a material costs by level; over the default data's unit 1 (Lv 1 of 20, growth type 1) and its exp
 	// items: Calculator's exp of an item by the unit's style, SimulateLvup's simulated level, gold and exp cap as materials are
 	// chosen, and SimulateUseExpItem's count of the items owned and used.
 	[Collection("Master rows")]
@@ -19,6 +20,23 @@ namespace Tests.Units
 			MasterData.Reset();
 			LocalUser.Reset();
 			API.ClearRequestQueue();
+		}
+
+		[Fact]
+		public void TheExpTableGivesEachTotalItsLevelAndTheGoldCurveRoundsUpToHundreds()
+		{
+			var sections = Calculator.CalcTotalExpSections(100, 100000, 150);
+			Assert.Equal(100, sections.Length);
+			Assert.Equal(new[] { 0, 100, 438, 1057 }, sections.Take(4));
+			Assert.Equal(100000, sections.Last() - sections[98]);
+			Assert.Equal((1, 100), (Calculator.LevelExpInfo(0, sections).Item1, Calculator.LevelExpInfo(0, sections).Item2));
+			Assert.Equal((2, 138), (Calculator.LevelExpInfo(300, sections).Item1, Calculator.LevelExpInfo(300, sections).Item2));
+			Assert.Equal((2, 338), (Calculator.LevelExpInfo(100, sections).Item1, Calculator.LevelExpInfo(100, sections).Item2));
+			var top = sections.Take(20).ToArray();
+			Assert.Equal((20, 0, 1f), Calculator.LevelExpInfo(72645, top).ToValueTuple());
+			Assert.Equal(72645, top.Last());
+			Assert.Equal(138, Calculator.GetExpToNextLevel(2, 300, sections));
+			Assert.Equal(new[] { 100, 100, 1000, 2000, 10000 }, new[] { 1, 2, 10, 20, 100 }.Select(lv => Calculator.CalcGold(lv, 100, 10000, 100)));
 		}
 
 		[Fact]
