@@ -53,6 +53,7 @@ namespace UnityEngine
 			}
 			var asset = Blank(type);
 			asset.name = Path.GetFileName(path);
+			Placeholders.FillArrays(asset);
 			return asset;
 		}
 
