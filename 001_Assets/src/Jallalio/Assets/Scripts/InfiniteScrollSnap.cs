@@ -1,5 +1,6 @@
 // A horizontal scroll list that lays out one copy of its item per entry, has them set up through the
-// IInfiniteScrollSetup beside it (or above it, where the list holding it is a parent), and snaps the item nearest the centre into place after a drag.
+// IInfiniteScrollSetup beside it (or above it, where the list holding it is a parent), and snaps the item nearest the centre into place after a drag or when set up (animated, so the lists
+// subscribe to the snap after Init).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,7 +73,7 @@ namespace Jallalio.Home
         {
             if (itemList.Count > 0)
             {
-                SnapToImmediate(CenterItem);
+                SnapTo(CenterItem);
             }
         }
 
