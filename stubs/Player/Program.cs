@@ -52,6 +52,7 @@ namespace Player
 			{ "Jallalio.Home.Deck.UI.QuestItemsUI.goItemBlockers", 3 },
 			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.selectItemParents", 3 },
 			{ "Jallalio.Home.Deck.UI.QuestItemSettingView.goItemBlockers", 3 },
+			{ "Jallalio.Home.QuestSelect.EventQuest.UI.EventQuestMapBG.splits", 4 },
 		};
 
 		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.

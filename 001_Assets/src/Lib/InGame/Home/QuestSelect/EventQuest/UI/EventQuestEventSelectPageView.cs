@@ -89,7 +89,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.UI
         public IObservable<Unit> SetUnit(int unitId)
         {
             if(standingUnit == null)
-                standingUnit = StandingUnit.Create(unitParent, 0);
+                standingUnit = StandingUnit.Create(unitParent, 0f);
             return standingUnit.SetUnitAsync(unitId);
         }
 
