@@ -89,7 +89,7 @@ namespace Jallalio.Home.QuestSelect.EventQuest.UI
         public IObservable<Unit> SetUnit(int unitId)
         {
             if(standingUnit == null)
-                standingUnit = StandingUnit.Create(unitParent, 0f);
+                standingUnit = StandingUnit.Create(unitParent, 0);
             return standingUnit.SetUnitAsync(unitId);
         }
 
