@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Tests.Player;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -24,6 +25,12 @@ namespace Tests.QuestSelect
 		[Fact]
 		public void AMainQuestIsInspectedAndDepartsWithTheTeamFriendAndItemChosen()
 		{
+			var split = Path.Combine(session.Data, "api", "load", "split.json");
+			var user = JsonNode.Parse(File.ReadAllText(split));
+			var quests = user["tUserQuestList"].AsArray();
+			foreach (var quest in quests.Where(q => (int)q["questId"] == 1 || (int)q["questId"] == 10100018).ToArray())
+				quests.Remove(quest);
+			File.WriteAllText(split, user.ToJsonString());
 			var screens = session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/EventQuestButton/button\nwait 0.5\nshow\n" +
@@ -61,41 +68,109 @@ namespace Tests.QuestSelect
 			Assert.Equal("Quest", SceneManager.GetActiveScene().name);
 		}
 
-		// Job 4.5, day-of-week quests: once quest 10100018 is cleared the Event page opens; its day-of-week tab lists the daily
-		// event held on every weekday and in period, not the one held on no day, and the event's page lists its quest.
+		// Job 4.3: the sub-story list snaps its centre story; tapping it opens its chapters, and the chapter its quests.
 		[Fact]
-		public void ClearingTheUnlockQuestOpensTheEventsWhoseDayOfWeekQuestsAreListed()
+		public void TheCentreSubStoryOpensItsChapterAndItsQuests()
 		{
-			Tests.Boot.ServerData.Table(session.Data, "Event", "event_id=1|event_type=1|title=Daily Training|order=1",
-				"event_id=2|event_type=1|title=Never|order=2");
-			Tests.Boot.ServerData.Table(session.Data, "EventDaily", "event_id=1|day_of_week=0,1,2,3,4,5,6|description=Every day",
-				"event_id=2|day_of_week=|description=No day");
-			Tests.Boot.ServerData.Table(session.Data, "EventDailyMission", "event_id=1|quest_id=2|title=Training Grounds|quest_num=1|difficulty=2|order=1");
-			Tests.Boot.ServerData.Table(session.Data, "Quest", "quest_id=1|quest_category=1|quest_type=1|stamina=5",
-				"quest_id=2|quest_category=4|quest_type=1|stamina=8", "quest_id=10100018|quest_category=1|quest_type=1|stamina=5");
-			var split = Path.Combine(session.Data, "api", "load", "split.json");
-			var user = File.ReadAllText(split).TrimEnd();
-			File.WriteAllText(split, user.Substring(0, user.Length - 1) + ", \"tUserQuestList\": [ { \"questId\": 10100018, \"clearCount\": 1 } ] }");
-			// the event page's standing unit asks for unit 0's skeleton
-			var bundles = Path.Combine(session.Data, "assetbundles");
-			Directory.CreateDirectory(Path.Combine(bundles, "advunit", "0"));
-			File.WriteAllText(Path.Combine(bundles, "advunit", "0", "0_skeletondata"), "0_SkeletonData");
-			File.AppendAllText(Path.Combine(bundles, "catalog.txt"), "advunit/0/0_skeletondata\t14\t" +
-				Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("0_SkeletonData"))).ToLowerInvariant() + "\t0\n");
+			const string Stories = Area + "SubQuestStorySelectPageUI(Clone)/list/scroll/scrollRect/m_Content/";
+			var screens = session.Play(PlayerSession.ToHome +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click " + Area + "QuestSelectTopUI(Clone)/SubQuestButton/button\nwait 2\n" +
+				"click " + Stories + "itemBase(Clone)[8]/btn\nwait 1.5\nshow\n" +
+				"click " + Area + "SubQuestChapterSelectPageUI(Clone)/buttonParent/SubQuestChapterButton(Clone)/button\nwait 1.5\nshow");
+
+			Assert.Contains("txtDescription \"A lost cat in town.\"", Page(screens, "SubQuestChapterSelectPageUI(Clone)"));
+			var quests = Page(screens, "SubQuestQuestSelectPageUI(Clone)");
+			Assert.Contains("txtAmount \"3\"", quests);
+		}
+
+		// Job 4.4: the character list filtered by division, the centre character's units, and the unit's quests.
+		[Fact]
+		public void ACharacterFilteredByDivisionOpensHerUnitsQuests()
+		{
+			const string Characters = Area + "CharacterQuestCharacterSelectPageUI(Clone)/";
+			const string Filter = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/FilterPopup(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click " + Area + "QuestSelectTopUI(Clone)/CharacterQuestButton/button\nwait 2\n" +
+				"click " + Characters + "filterButton/btn\nwait 0.5\n" +
+				"click " + Filter + "buttonParent/FilterElement(Clone)[2]/btn\nclick " + Filter + "btnOk\nwait 1\nshow\n" +
+				"click " + Characters + "characterList/scroll/scrollRect/m_Content/itemBase(Clone)[8]/button\nwait 1.5\n" +
+				"click " + Area + "CharacterQuestUnitSelectPageUI(Clone)/buttonParent/CharacterQuestUnitButton(Clone)/btn\nwait 2\nshow");
+
+			var characters = Page(screens, "CharacterQuestCharacterSelectPageUI(Clone)");
+			Assert.Contains("txtDivision \"Guild\"", characters);
+			Assert.Contains("txtNickName \"ALMA\"", characters);
+			Assert.Contains("txtTitle \"Alma's Story\"", Page(screens, "CharacterQuestUnitSelectPageUI(Clone)"));
+			Assert.Contains("txtAmount \"3\"", Page(screens, "CharacterQuestQuestSelectPageUI(Clone)"));
+		}
+
+		// Job 4.5: the event map's place behind an item is opened with it (eventmap/use_item) and then lists its quests.
+		[Fact]
+		public void AnEventMapPlaceLockedByAnItemIsOpenedWithItAndListsItsQuests()
+		{
+			const string Map = Area + "EventQuestMapPageUI(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click " + Area + "QuestSelectTopUI(Clone)/EventQuestButton/button\nwait 2\n" +
+				"click " + Area + "EventQuestEventSelectPageUI(Clone)/listParent/EventSelectMapButton(Clone)/btn\nwait 2\n" +
+				"click " + Map + "map/parent/Square2/button\nwait 0.5\n" +
+				"click " + Map + "placeDetailWindow/btnItemRelease\nwait 0.5\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmReleasePlacePopup(Clone)/btnPositive\nwait 2\nshow");
+
+			Assert.Contains("txtMessage \"Use 1 Iron Ore to open Orchard?\"", screens);
+			Assert.Equal(new[] { "eventmap/get", "eventmap/use_item" }, session.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("eventmap/")));
+			var use = Spy.Eventmap.RequestUseItem.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "eventmap/use_item").Body);
+			Assert.Equal((10, 2, 7), (use.EventId, use.PlaceId, use.ItemId));
+			var quests = Page(screens, "EventQuestQuestSelectPageUI(Clone)");
+			Assert.Contains("txtDifficulty \"2\"", quests);
+			Assert.Contains("txtAmount \"4\"", quests);
+		}
+
+		// Job 4.5, mini-event and day-of-week quests: the mini-event lists its quest; the day-of-week tab lists the daily event
+		// held on every weekday, not the one held on no day, and its page lists its quest.
+		[Fact]
+		public void TheMiniEventAndTheDailyEventHeldTodayListTheirQuests()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "Event", "event_id=11|event_type=3|banner_img=event_11|title=Moonlit Trial|order=3",
+				"event_id=12|event_type=1|banner_img=event_12|title=Daily Training|order=4", "event_id=13|event_type=1|title=Never|order=5");
+			Tests.Boot.ServerData.Table(session.Data, "EventDaily", "event_id=12|day_of_week=0,1,2,3,4,5,6|description=Open every day",
+				"event_id=13|day_of_week=|description=No day");
 
 			const string Events = Area + "EventQuestEventSelectPageUI(Clone)/";
 			var screens = session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/EventQuestButton/button\nwait 2\n" +
-				"click " + Events + "tabDayOfWeek/btn\nwait 0.5\nshow\n" +
+				"click " + Events + "listParent/EventSelectMapButton(Clone)/btn\nwait 2\nshow\n" +
+				"click CommonHeaderPresenter/back/btn\nwait 2\n" +
+				"click " + Events + "tabDayOfWeek/btn\nwait 0.5\n" +
 				"click " + Events + "listParent/EventSelectDayOfWeekButton(Clone)/btn\nwait 2\nshow");
 
+			Assert.Contains("txtAmount \"4\"", Page(screens, "MiniEventQuestSelectPageUI(Clone)"));
 			var list = Page(screens, "EventQuestEventSelectPageUI(Clone)");
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(list, "EventSelectDayOfWeekButton"));
-			Assert.Contains("txtDescription \"Every day\"", list);
+			Assert.Contains("txtDescription \"Open every day\"", list);
 			var quests = Page(screens, "DayOfWeekQuestSelectPageUI(Clone)");
 			Assert.Contains("txtDifficulty \"2\"", quests);
 			Assert.Contains("txtAmount \"8\"", quests);
+		}
+
+		// Job 4.9: the atelier's route popup lists the cleared quest where the recipe's material drops, and leads to its info.
+		[Fact]
+		public void TheRouteOfARecipeMaterialLeadsToTheQuestWhereItDrops()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnItem\nwait 2\n" +
+				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeItemContent(Clone)/btn\nwait 2\n" +
+				"click " + Area + "AtelierConfirmView(Clone)/btnRoute\nwait 1\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/RoutePopup(Clone)/contentParent/RoutePopupContent(Clone)/btn\nwait 1.5\nshow");
+
+			var route = Page(screens, "RoutePopup(Clone)");
+			Assert.Contains("txtSelectedItemName \"Iron Ore\"", route);
+			Assert.Contains("txtTitle2 \"Chapter 1 - 2\"", route);
+			var info = Page(screens, "QuestInfoView(Clone)");
+			Assert.Contains("txtName \"Iron Ore\"", info);
+			Assert.Contains("txtTitle \"Main story - Chapter 1 - 2\"", screens.Substring(screens.LastIndexOf("CommonHeaderPresenter")));
 		}
 	}
 }
