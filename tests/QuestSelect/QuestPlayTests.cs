@@ -74,11 +74,12 @@ namespace Tests.QuestSelect
 		{
 			const string Stories = Area + "SubQuestStorySelectPageUI(Clone)/list/scroll/scrollRect/m_Content/";
 			var screens = session.Play(PlayerSession.ToHome +
-				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/SubQuestButton/button\nwait 2\n" +
 				"click " + Stories + "itemBase(Clone)[8]/btn\nwait 1.5\nshow\n" +
 				"click " + Area + "SubQuestChapterSelectPageUI(Clone)/buttonParent/SubQuestChapterButton(Clone)/button\nwait 1.5\nshow");
 
+			Assert.DoesNotContain("nothing to click", screens);
 			Assert.Contains("txtDescription \"A lost cat in town.\"", Page(screens, "SubQuestChapterSelectPageUI(Clone)"));
 			var quests = Page(screens, "SubQuestQuestSelectPageUI(Clone)");
 			Assert.Contains("txtAmount \"3\"", quests);
@@ -91,13 +92,14 @@ namespace Tests.QuestSelect
 			const string Characters = Area + "CharacterQuestCharacterSelectPageUI(Clone)/";
 			const string Filter = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/FilterPopup(Clone)/";
 			var screens = session.Play(PlayerSession.ToHome +
-				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/CharacterQuestButton/button\nwait 2\n" +
 				"click " + Characters + "filterButton/btn\nwait 0.5\n" +
 				"click " + Filter + "buttonParent/FilterElement(Clone)[2]/btn\nclick " + Filter + "btnOk\nwait 1\nshow\n" +
 				"click " + Characters + "characterList/scroll/scrollRect/m_Content/itemBase(Clone)[8]/button\nwait 1.5\n" +
 				"click " + Area + "CharacterQuestUnitSelectPageUI(Clone)/buttonParent/CharacterQuestUnitButton(Clone)/btn\nwait 2\nshow");
 
+			Assert.DoesNotContain("nothing to click", screens);
 			var characters = Page(screens, "CharacterQuestCharacterSelectPageUI(Clone)");
 			Assert.Contains("txtDivision \"Guild\"", characters);
 			Assert.Contains("txtNickName \"ALMA\"", characters);
@@ -105,26 +107,34 @@ namespace Tests.QuestSelect
 			Assert.Contains("txtAmount \"3\"", Page(screens, "CharacterQuestQuestSelectPageUI(Clone)"));
 		}
 
-		// Job 4.5: the event map's place behind an item is opened with it (eventmap/use_item) and then lists its quests.
+		// Job 4.5: the event map's place behind an item is opened with it (eventmap/use_item) and then lists its quests; the
+		// map's story page plays the event's story quest (quest/start_adv, quest/clear_adv).
 		[Fact]
-		public void AnEventMapPlaceLockedByAnItemIsOpenedWithItAndListsItsQuests()
+		public void AnEventMapPlaceLockedByAnItemIsOpenedWithItAndTheEventsStoryIsPlayed()
 		{
 			const string Map = Area + "EventQuestMapPageUI(Clone)/";
 			var screens = session.Play(PlayerSession.ToHome +
-				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/EventQuestButton/button\nwait 2\n" +
 				"click " + Area + "EventQuestEventSelectPageUI(Clone)/listParent/EventSelectMapButton(Clone)/btn\nwait 2\n" +
 				"click " + Map + "map/parent/Square2/button\nwait 0.5\n" +
 				"click " + Map + "placeDetailWindow/btnItemRelease\nwait 0.5\nshow\n" +
-				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmReleasePlacePopup(Clone)/btnPositive\nwait 2\nshow");
+				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmReleasePlacePopup(Clone)/btnPositive\nwait 2\nshow\n" +
+				"click CommonHeaderPresenter/back/btn\nwait 2\nclick " + Map + "btnStory/btn\nwait 2\nshow\n" +
+				"click " + Area + "EventQuestQuestSelectPageUI(Clone)[2]/questList/buttonParent/StoryQuestButton(Clone)/button\nwait 1\n" +
+				"click CanvasManager/uIAreaFitter/_rctFrontUIArea/AdvView(Clone)/skipButton\nwait 1");
 
+			Assert.DoesNotContain("nothing to click", screens);
 			Assert.Contains("txtMessage \"Use 1 Iron Ore to open Orchard?\"", screens);
-			Assert.Equal(new[] { "eventmap/get", "eventmap/use_item" }, session.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("eventmap/")));
+			Assert.Equal(new[] { "eventmap/get", "eventmap/use_item" }, session.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("eventmap/")).Take(2));
 			var use = Spy.Eventmap.RequestUseItem.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "eventmap/use_item").Body);
 			Assert.Equal((10, 2, 7), (use.EventId, use.PlaceId, use.ItemId));
-			var quests = Page(screens, "EventQuestQuestSelectPageUI(Clone)");
-			Assert.Contains("txtDifficulty \"2\"", quests);
-			Assert.Contains("txtAmount \"4\"", quests);
+			var place = screens.Substring(screens.IndexOf("EventQuestQuestSelectPageUI(Clone)"));
+			Assert.Contains("txtDifficulty \"2\"", place);
+			Assert.Contains("txtAmount \"4\"", place);
+			Assert.Contains("txtQuestName \"Eve of the Fair\"", Page(screens, "EventQuestQuestSelectPageUI(Clone)"));
+			var clear = Spy.Quest.RequestClearAdv.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/clear_adv").Body);
+			Assert.Equal(405, clear.QuestId);
 		}
 
 		// Job 4.5, mini-event and day-of-week quests: the mini-event lists its quest; the day-of-week tab lists the daily event
@@ -139,13 +149,14 @@ namespace Tests.QuestSelect
 
 			const string Events = Area + "EventQuestEventSelectPageUI(Clone)/";
 			var screens = session.Play(PlayerSession.ToHome +
-				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/EventQuestButton/button\nwait 2\n" +
 				"click " + Events + "listParent/EventSelectMapButton(Clone)/btn\nwait 2\nshow\n" +
 				"click CommonHeaderPresenter/back/btn\nwait 2\n" +
 				"click " + Events + "tabDayOfWeek/btn\nwait 0.5\n" +
 				"click " + Events + "listParent/EventSelectDayOfWeekButton(Clone)/btn\nwait 2\nshow");
 
+			Assert.DoesNotContain("nothing to click", screens);
 			Assert.Contains("txtAmount \"4\"", Page(screens, "MiniEventQuestSelectPageUI(Clone)"));
 			var list = Page(screens, "EventQuestEventSelectPageUI(Clone)");
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(list, "EventSelectDayOfWeekButton"));
@@ -165,6 +176,7 @@ namespace Tests.QuestSelect
 				"click " + Area + "AtelierConfirmView(Clone)/btnRoute\nwait 1\nshow\n" +
 				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/RoutePopup(Clone)/contentParent/RoutePopupContent(Clone)/btn\nwait 1.5\nshow");
 
+			Assert.DoesNotContain("nothing to click", screens);
 			var route = Page(screens, "RoutePopup(Clone)");
 			Assert.Contains("txtSelectedItemName \"Iron Ore\"", route);
 			Assert.Contains("txtTitle2 \"Chapter 1 - 2\"", route);
