@@ -55,6 +55,7 @@ namespace Player
 			{ "Jallalio.Home.UnitSettings.UnitLvupSelectMaterialView.selectMaterialParents", 10 },
 			{ "Jallalio.UI.ConfirmLvupPopup.iconParents", 10 },
 			{ "Jallalio.Home.Board.BoardInformation.positions", 10 },
+			{ "Jallalio.Home.QuestSelect.EventQuest.UI.EventQuestMapBG.splits", 4 },
 		};
 
 		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.
