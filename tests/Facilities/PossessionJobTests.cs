@@ -157,8 +157,8 @@ namespace Tests.Facilities
 			Assert.Contains("txtName \"Exp Crystal\"", recipe);
 			Assert.Contains("txtDescription \"Brew an exp crystal from a smoke bomb.\"", recipe);
 			var drop = screens.Substring(screens.IndexOf("ResourceDetailPopup(Clone)\n"));
-			Assert.Contains("txtName \"Potion\"", drop);
-			Assert.Contains("txtDescription \"Restores stamina.\"", drop);
+			Assert.Contains("txtName \"Iron Ore\"", drop);
+			Assert.Contains("txtDescription \"A material for the atelier.\"", drop);
 		}
 
 		const string Weapon = PossessionList + WeaponDetail;
