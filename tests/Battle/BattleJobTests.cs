@@ -13,6 +13,7 @@ namespace Tests.Battle
 		const string Resume = "wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1\n" +
 			"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopupNoCloseButton(Clone)/btnPositive\nwait 7.5\n";
 		const string Status = "QuestNodeManager/unitStatusUIParent/StatusUI(Clone)/";
+		const string Retry = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/QuestRetryPopup(Clone)/";
 		const string Pause = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/QuestPauseView(Clone)/";
 
 		readonly Tests.Player.PlayerSession session = new Tests.Player.PlayerSession();
@@ -67,6 +68,33 @@ namespace Tests.Battle
 			Assert.Equal(1, retire.QuestId);
 			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			Assert.DoesNotContain("quest/clear", session.Server.Requests.Select(r => r.Path));
+		}
+	
+		// Job 3.10: in this copy the Slime's normal attack (Counter's effect) deals 5000: Alma falls, the retry popup offers a
+		// continue for quest/get_continue_crystal's 50 of the user's 100 crystals; yes continues (quest/continue) with Alma's HP
+		// and SP full; at the next wipe no ends the quest (quest/fail with the failed wave) and returns to Home.
+		[Fact]
+		public void AWipedTeamContinuesForCrystalsThenFailsToHome()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "EnemySkill", "enemy_id=1|passive_skill_id=0|normal_attack_id=2|counter_skill_id=1");
+			const string Row = "|success_per=100|active_time=0|active_interval=0|damage_type=1|damage_base=1|damage_value=";
+			Tests.Boot.ServerData.Table(session.Data, "EffectDamage", "effect_damage_id=1" + Row + "100", "effect_damage_id=2" + Row + "5000",
+				"effect_damage_id=3" + Row + "500");
+
+			var screens = session.Play(Resume + "wait 7.5\nshow\nclick " + Retry + "btnYes\nwait 0.5\nshow\n" +
+				"wait 6\nshow\nclick " + Retry + "btnNo\nwait 3\nshow");
+
+			var retry = screens.Substring(screens.IndexOf("QuestRetryPopup(Clone)"));
+			Assert.Contains("txtMessage1 \"Use 50 Crystal to retry?\"", retry);
+			Assert.Contains("txtBefore \"100\"", retry);
+			Assert.Contains("lblHp \"1010\"", retry.Substring(0, retry.IndexOf("QuestRetryPopup(Clone)", 1)));
+			var paths = session.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("quest/")).ToArray();
+			Assert.Equal(new[] { "quest/return", "quest/get_continue_crystal", "quest/continue", "quest/get_continue_crystal", "quest/fail" }, paths);
+			var again = screens.Substring(screens.LastIndexOf("QuestRetryPopup(Clone)"));
+			Assert.Contains("txtBefore \"50\"", again);
+			var fail = Spy.Quest.RequestFail.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/fail").Body);
+			Assert.Equal((1, "quest-1", 1, 0), (fail.QuestId, fail.Token, fail.WaveList.Single().WaveId, fail.WaveList.Single().IsSuccess));
+			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		}
 	}
 }
