@@ -68,6 +68,15 @@ namespace Player
 			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.btnRegister.onClick", "OnRegisterButton" },
 		};
 
+		// The state behaviours the absent Animator controllers hold: "Class.field" of an Animator -> the behaviour's class.
+		static readonly System.Collections.Generic.Dictionary<string, string> PrefabStateBehaviours = new System.Collections.Generic.Dictionary<string, string>
+		{
+			{ "Jallalio.Quest.SkillCutIn.animator", "Jallalio.Quest.SkillCutInBehaviour" },
+		};
+
+		// The GameObject fields the absent prefabs set to their own object.
+		static readonly string[] PrefabSelfFields = { "Jallalio.Quest.OverlayEffectBase.root" };
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -97,6 +106,8 @@ namespace Player
 			Resources.PrefabArrayLengths = PrefabArrays;
 			Resources.PrefabTargetGraphics = PrefabTargetGraphics;
 			Resources.PrefabCalls = PrefabCalls;
+			Resources.PrefabStateBehaviours = PrefabStateBehaviours.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
+			Resources.PrefabSelfFields = PrefabSelfFields.ToHashSet();
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.Animator and its state info, StateMachineBehaviour, AnimationCurve and Keyframe.
-// The controllers are absent: the Animator keeps its parameters and the state it was told to play, whose
+// The controllers are absent (an Animator holds a blank one, without clips): the Animator keeps its parameters and the state it was told to play, whose
 // normalized time runs one unit per second of (speed-scaled) play, so a state lasts 1 / speed seconds.
+// An Animator given state behaviours enters a state when enabled, and their OnStateExit runs as it ends.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,10 +23,12 @@ namespace UnityEngine
 		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
 		readonly HashSet<int> triggers = new HashSet<int>();
 		[System.NonSerialized] AnimatorStateInfo state;
-		[System.NonSerialized] bool subscribed;
+		[System.NonSerialized] bool subscribed, inState;
+		// the behaviours the absent controller holds on its state (the Player's table names them for a prefab's Animator)
+		internal List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
 
 		public static int StringToHash(string name)
 		{
@@ -66,7 +69,22 @@ namespace UnityEngine
 			if (isActiveAndEnabled) Update(Time.deltaTime);
 		}
 
-		public void Update(float deltaTime) { state.normalizedTime += deltaTime * speed; }
+		// An Animator with behaviours enters its state as it is enabled; the state's exit runs their OnStateExit.
+		internal void Enter()
+		{
+			if (behaviours.Count == 0) return;
+			state = new AnimatorStateInfo();
+			inState = true;
+			if (!subscribed) { subscribed = true; PlayerLoop.Update += Advance; }
+		}
+
+		public void Update(float deltaTime)
+		{
+			state.normalizedTime += deltaTime * speed;
+			if (!inState || state.normalizedTime < 1f) return;
+			inState = false;
+			foreach (var behaviour in behaviours) behaviour.OnStateExit(this, state, 0);
+		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

@@ -53,7 +53,8 @@ namespace UnityEngine
 				foreach (var pair in words.Skip(1).Select(w => w.Split('=')))
 				{
 					var field = Serialization.Fields(type).First(f => f.Name == pair[0]);
-					field.SetValue(component, Convert.ChangeType(pair[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+					field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, pair[1])
+						: Convert.ChangeType(pair[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 		}

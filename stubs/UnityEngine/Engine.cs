@@ -92,6 +92,7 @@ namespace UnityEngine
 			{
 				b.enableCalled = true;
 				if (b is MonoBehaviour mb) Send(mb, "OnEnable");
+				else if (b is Animator animator) animator.Enter();
 			}
 		}
 

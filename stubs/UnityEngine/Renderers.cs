@@ -1,12 +1,12 @@
 // Stands in for Unity's renderer components (Renderer, MeshRenderer, SpriteRenderer, MeshFilter, ParticleSystem),
-// Camera, Canvas and CanvasGroup: nothing is drawn, they keep their settings; Camera maps screen and world points.
+// Camera, Canvas and CanvasGroup: nothing is drawn, they keep their settings (a renderer's material, absent art, is blank); Camera maps screen and world points.
 using System.Linq;
 
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		Material[] mats = new Material[1];
+		Material[] mats = { new Material((Shader)null) };
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";

@@ -24,6 +24,12 @@ namespace UnityEngine
 		// absent prefab called from that event (a persistent call; given the event's argument if it takes one).
 		public static Dictionary<string, string> PrefabCalls { get; set; } = new Dictionary<string, string>();
 
+		// Another: "Namespace.Class.field" of an Animator -> the StateMachineBehaviour its absent controller holds on its state.
+		public static Dictionary<string, Type> PrefabStateBehaviours { get; set; } = new Dictionary<string, Type>();
+
+		// Another: "Namespace.Class.field" of a GameObject that the absent prefab set to the owner's own object.
+		public static HashSet<string> PrefabSelfFields { get; set; } = new HashSet<string>();
+
 		static string[] DefaultGameFolders()
 		{
 			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)

@@ -152,8 +152,9 @@ namespace UnityEngine
 		// the owner, or of an object named after the field of a [Serializable] class; of the subclass Resources.PrefabFieldTypes
 		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says, else arrays of objects or
 		// of the class's own nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held
-		// some, other arrays and lists are empty, sprite atlases blank, buttons get the target graphic
-		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names, and [Serializable] classes are made with their own fields filled the same way.
+		// some, other arrays and lists are empty, strings empty, sprite atlases blank, buttons get the target graphic
+		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names, Animators the state behaviours
+		// Resources.PrefabStateBehaviours names, fields Resources.PrefabSelfFields names hold the owner's own object, and [Serializable] classes are made with their own fields filled the same way.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -162,10 +163,14 @@ namespace UnityEngine
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(SerializeField), false) || f.GetValue(target) != null) continue;
 				if (!Resources.PrefabFieldTypes.TryGetValue(target.GetType().FullName + "." + f.Name, out var held))
 					held = type.IsArray ? type.GetElementType() : type;
-				if (IsObject(type))
+				if (type == typeof(GameObject) && Resources.PrefabSelfFields.Contains(f.DeclaringType.FullName + "." + f.Name))
+					f.SetValue(target, owner.gameObject);
+				else if (IsObject(type))
 				{
 					var value = Make(f.Name, held, owner, parent);
 					f.SetValue(target, value);
+					if (value is Animator animator && Resources.PrefabStateBehaviours.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var behaviour))
+						animator.behaviours.Add((StateMachineBehaviour)Activator.CreateInstance(behaviour, true));
 					if (value is UI.Selectable button && Resources.PrefabTargetGraphics.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var graphic))
 						button.targetGraphic = (UI.Graphic)button.gameObject.AddComponent(graphic);
 					foreach (var call in Resources.PrefabCalls.Where(c => c.Key.StartsWith(f.DeclaringType.FullName + "." + f.Name + ".")))
@@ -174,6 +179,8 @@ namespace UnityEngine
 						unityEvent.AddPersistentCall(owner, owner.GetType().GetMethod(call.Value, Engine.InstanceFlags));
 					}
 				}
+				else if (type == typeof(string))
+					f.SetValue(target, "");
 				else if (type == typeof(U2D.SpriteAtlas))
 					f.SetValue(target, new U2D.SpriteAtlas { name = f.Name });
 				else if (type.IsArray)
