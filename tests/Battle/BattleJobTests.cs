@@ -28,12 +28,14 @@ namespace Tests.Battle
 
 		public void Dispose() => session.Dispose();
 
+		static Buddy Alma => ActorManager.Instance.MyActors.Buddys[0];
 		static Buddy Slime => ActorManager.Instance.EnemyActors.Buddys.Values.Single();
 
-		// Job 3.4: Alma's active skill, its SP cost none in this copy, is chosen by a click: Rising Blade strikes the Slime
-		// with its effect's 200% of a normal attack's damage, and its name shows.
+		// Job 3.4: Alma's Jallalio Burst and active skill, their SP cost none in this copy, are chosen by clicks: the
+		// Burst's cut-in and performance play (its name shown, the header hidden) and its 500 damage strikes the Slime
+		// (700 HP here); then Rising Blade's 200 fells it, its name showing, and the quest is cleared.
 		[Fact]
-		public void AnActiveSkillChosenByClickStrikesTheEnemy()
+		public void TheBurstAndAnActiveSkillChosenByClickFellTheEnemy()
 		{
 			const string Row = "|skill_trigger_id=0|recast_time=0|is_always_hit=0|";
 			Tests.Boot.ServerData.Table(session.Data, "Skill",
@@ -42,14 +44,39 @@ namespace Tests.Battle
 				"skill_id=101|name=Guild Pride|description=|sp=0|skill_effect_id=0" + Row + "is_jallalio_burst=0|icon_id=1|performance_id=0",
 				"skill_id=102|name=Rising Blade|description=|sp=0|skill_effect_id=2" + Row + "is_jallalio_burst=0|icon_id=2|performance_id=3",
 				"skill_id=103|name=Follow Slash|description=|sp=0|skill_effect_id=1" + Row + "is_jallalio_burst=0|icon_id=3|performance_id=1",
-				"skill_id=104|name=Jallalio Burst|description=|sp=100|skill_effect_id=3" + Row + "is_jallalio_burst=1|icon_id=4|performance_id=4",
+				"skill_id=104|name=Jallalio Burst|description=|sp=0|skill_effect_id=3" + Row + "is_jallalio_burst=1|icon_id=4|performance_id=4",
 				"skill_id=105|name=Friendly Cheer|description=|sp=0|skill_effect_id=0" + Row + "is_jallalio_burst=0|icon_id=5|performance_id=0");
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=700|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=700|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			var afterBurst = 0;
 
-			var screens = session.Play(Resume + "click " + Status + "btnActiveSkill/btnSkill\nwait 0.5\nshow");
+			var screens = session.Play(Resume + "click " + Status + "btnJallalioBurst/btnSkill\nwait 1.5\nshow\nwait 3.5\n# burst\n" +
+				"click " + Status + "btnActiveSkill/btnSkill\nwait 0.5\nshow\nwait 3", at => afterBurst = Slime.CurrentHp.Value);
 
-			Assert.Contains("txtSkillName \"Rising Blade\"", screens.Substring(screens.LastIndexOf("SceneContext")));
-			Assert.Equal(500 - 200, (int)Slime.CurrentHp.Value);
+			var shows = screens.Split("SceneContext\n  view\n");
+			Assert.DoesNotContain("headerUI", shows[^2]);
+			Assert.Contains("txtSkillName \"Jallalio Burst\"", shows[^2]);
+			Assert.Equal(700 - 500, afterBurst);
+			Assert.Contains("txtSkillName \"Rising Blade\"", shows[^1]);
+			Assert.Equal(0, (int)Slime.CurrentHp.Value);
+			Assert.Contains("quest/clear", session.Server.Requests.Select(r => r.Path));
 			Assert.DoesNotContain("ErrorPopup", screens);
+		}
+
+		// Job 3.8: the Herb brought into the quest (quest/return's item) is used from the item menu once the Slime has hit Alma
+		// for 100: its skill heals her 300, up to her full 1010 HP.
+		[Fact]
+		public void ABattleItemFromTheMenuHealsTheUnit()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "quest/return", "{ \"deckNo\": 1, \"itemIdList\": [ 6 ] }");
+			int hit = 0, healed = 0;
+
+			var screens = session.Play(Resume + "wait 4\n# hit\nclick SceneContext/view/itemUI/questMenu/btnOpen\nwait 0.3\nshow\n" +
+				"click SceneContext/view/itemUI/questMenu/tfBgMenu/ItemButton(Clone)/btnItem\nwait 1.5\n# healed",
+				at => { if (at == "hit") hit = Alma.CurrentHp.Value; else healed = Alma.CurrentHp.Value; });
+
+			Assert.Contains("ItemButton(Clone)", screens.Substring(screens.LastIndexOf("questMenu")));
+			Assert.Equal((1010 - 100, 1010), (hit, healed));
 		}
 
 		// Job 3.9: the pause button stops the battle on the pause view (the team's HP and SP, the quest's missions); its retire
@@ -95,6 +122,71 @@ namespace Tests.Battle
 			var fail = Spy.Quest.RequestFail.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/fail").Body);
 			Assert.Equal((1, "quest-1", 1, 0), (fail.QuestId, fail.Token, fail.WaveList.Single().WaveId, fail.WaveList.Single().IsSuccess));
 			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		}
+	
+		// Job 3.11: once the Slime (100 HP in this copy) falls and the quest is cleared, the result's first page (the team, the
+		// player's exp) leads on to the second (time, missions, drops, gold) and that to Home.
+		[Fact]
+		public void TheClearedQuestsResultPagesLeadHome()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+
+			var screens = session.Play(Resume + "wait 7.5\nclick SceneContext/view/resultView/firstView/btnNext\nwait 2\nshow\n" +
+				"click SceneContext/view/resultView/secondView/btnNext\nwait 3");
+
+			var second = screens.Substring(screens.LastIndexOf("secondView"));
+			Assert.Contains("txtAddGold \"+100\"", second);
+			Assert.Contains("txtCurrentGold \"1,100\"", second);
+			Assert.Contains("txtDescription1 \"Clear with no unit down\"", second);
+			Assert.Contains("txtAdd \"+10\"", screens.Substring(screens.LastIndexOf("playerUI")));
+			Assert.Equal(new[] { "quest/return", "quest/clear" }, session.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("quest/")));
+			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		}
+	
+		// Job 3.13: a story insert (QuestAdv, in this copy) at the start of wave 1's battle: its scenario plays over the quest,
+		// the battle held, its messages advancing by taps up to the choice; skipped, the battle goes on (the header back, the
+		// Slime attacking).
+		[Fact]
+		public void AStoryInsertPlaysAtTheBattleStartThenTheBattleGoesOn()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "QuestAdv",
+				"quest_id=1|situation_type=2|priority=0|situation_val_1=1|situation_val_2=0|situation_val_3=0|script_file=Story/s_0001");
+			const string Adv = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/AdvView(Clone)/";
+			int held = 0;
+
+			var screens = session.Play(Resume + "show\n# held\nclick " + Adv + "tapArea\nclick " + Adv + "tapArea\nwait 0.2\n" +
+				"click " + Adv + "tapArea\nwait 0.2\nshow\nclick " + Adv + "skipButton\nwait 4.5\nshow",
+				at => held = (int)(Alma.BattleGauge.Value * 100));
+
+			var adv = screens.Substring(screens.IndexOf("AdvView(Clone)"));
+			Assert.StartsWith("messageText \"ようこそ、ジャラリオの街へ。\"", adv.Substring(adv.IndexOf("messageText")));
+			Assert.Contains("Choice[2]", adv);
+			Assert.Equal(0, held);
+			Assert.DoesNotContain("AdvView", screens.Substring(screens.LastIndexOf("SceneContext")));
+			Assert.Contains("headerUI", screens.Substring(screens.LastIndexOf("SceneContext")));
+			Assert.Equal(1010 - 100, (int)Alma.CurrentHp.Value);
+		}
+	
+		// Job 3.6: in this copy quest 1 opens with a branch wave (no search needed, up leads to wave 2, else wave 3): the branch
+		// arrows show, a click on down takes the route to wave 3, whose Slime (100 HP here) falls, and the clear lists that route.
+		[Fact]
+		public void ABranchChosenByClickLeadsToItsWave()
+		{
+			const string Wave = "|action_id=0|floor_id=0|floor_detail_id=0|background_id=1|cue_sheet=|cue_name=";
+			Tests.Boot.ServerData.Table(session.Data, "QuestWave",
+				"quest_id=1|wave_id=1|next_wave_id=3|wave_type=3|value_id_1=0|value_id_2=2|value_id_3=1" + Wave,
+				"quest_id=1|wave_id=2|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave,
+				"quest_id=1|wave_id=3|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave);
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+
+			var screens = session.Play(Resume.Replace("wait 7.5", "wait 6") + "show\nclick SceneContext/view/branchUI/btnDown\nwait 10");
+
+			Assert.Contains("btnDown [button]", screens.Substring(screens.LastIndexOf("branchUI")));
+			var clear = Spy.Quest.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/clear").Body);
+			Assert.Contains(3, clear.WaveList.Select(w => w.WaveId));
+			Assert.DoesNotContain(2, clear.WaveList.Select(w => w.WaveId));
 		}
 	}
 }
