@@ -188,5 +188,37 @@ namespace Tests.Battle
 			Assert.Contains(3, clear.WaveList.Select(w => w.WaveId));
 			Assert.DoesNotContain(2, clear.WaveList.Select(w => w.WaveId));
 		}
+	
+		// Job 3.5: in this copy quest 1 opens with a sneaking wave (gimmick 1, a locked door its 20 s to open, the Smoke Bomb its
+		// item); the gimmick menu's item opens it at once: the wave succeeds (its 10 SP bonus), one Smoke Bomb of the four is
+		// spent, and wave 2's battle starts.
+		[Fact]
+		public void ASneakingWaveOpenedByItsItemLeadsToTheBattle()
+		{
+			const string Wave = "|action_id=0|floor_id=0|floor_detail_id=0|background_id=1|cue_sheet=|cue_name=";
+			Tests.Boot.ServerData.Table(session.Data, "QuestWave",
+				"quest_id=1|wave_id=1|next_wave_id=2|wave_type=1|value_id_1=1|value_id_2=1|value_id_3=0" + Wave,
+				"quest_id=1|wave_id=2|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave);
+			Tests.Boot.ServerData.Table(session.Data, "QuestGimmick", "gimmick_id=1|item_id=3|gimmick_name=Locked Door|release_motion_id=1|need_gimmick_value_type=1");
+			Tests.Boot.ServerData.Table(session.Data, "QuestGimmickDetail", "gimmick_id=1|gimmick_detail_id=1|need_gimmick_value=10|" +
+				"success_warning_value_bonus=0|success_sp_bonus=10|success_drop_rate=0|success_drop_num=0|failed_warning_value_penalty=0|" +
+				"failed_sp_penalty=0|effect_value_1=0|effect_value_2=0|effect_value_3=0|gimmick_success_second=30");
+			Tests.Boot.ServerData.Table(session.Data, "QuestGimmickNeedValue", "quest_gimmick_need_value_id=0|start_value=-1000|end_value=1000|second=20");
+			Directory.CreateDirectory(Path.Combine(session.Data, "assetbundles/quest/gimmick/1"));
+			File.WriteAllText(Path.Combine(session.Data, "assetbundles/quest/gimmick/1/gimmickprefab"), "GimmickPrefab");
+			File.AppendAllText(Path.Combine(session.Data, "assetbundles/catalog.txt"), "quest/gimmick/1/gimmickprefab\t13\t" +
+				Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("GimmickPrefab"))) + "\t0\n");
+			const string Menu = "SceneContext/view/itemUI/gimmickMenu/";
+			float before = 0, after = 0;
+
+			var screens = session.Play(Resume.Replace("wait 7.5", "wait 7") + "click " + Menu + "btnOpen\nwait 0.3\nshow\n# before\n" +
+				"click " + Menu + "tfBgMenu/ItemButton(Clone)/btnItem\nwait 1\n# opened\nwait 7",
+				at => { if (at == "before") before = Alma.CurrentSp.Value; else if (at == "opened") after = Alma.CurrentSp.Value; });
+
+			Assert.Contains("txtItemCount \"x4\"", screens.Substring(screens.LastIndexOf("gimmickMenu")));
+			Assert.InRange(after - before, 10f, 11.5f);
+			Assert.Equal(3, Jallalio.LocalUser.Instance.FindItem(3).amount);
+			Assert.Equal(("Slime", 500), (Slime.MainActor.Name, (int)Slime.MaxHp.Value));
+		}
 	}
 }
