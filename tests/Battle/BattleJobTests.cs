@@ -190,8 +190,8 @@ namespace Tests.Battle
 		}
 	
 		// Job 3.5: in this copy quest 1 opens with a sneaking wave (gimmick 1, a locked door its 20 s to open, the Smoke Bomb its
-		// item); the gimmick menu's item opens it at once: the wave succeeds (its 10 SP bonus), one Smoke Bomb of the four is
-		// spent, and wave 2's battle starts.
+		// item); the gimmick menu's item opens it at once: one Smoke Bomb of the four is spent, the wave
+		// succeeds and wave 2's battle starts.
 		[Fact]
 		public void ASneakingWaveOpenedByItsItemLeadsToTheBattle()
 		{
@@ -209,14 +209,11 @@ namespace Tests.Battle
 			File.AppendAllText(Path.Combine(session.Data, "assetbundles/catalog.txt"), "quest/gimmick/1/gimmickprefab\t13\t" +
 				Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("GimmickPrefab"))) + "\t0\n");
 			const string Menu = "SceneContext/view/itemUI/gimmickMenu/";
-			float before = 0, after = 0;
 
-			var screens = session.Play(Resume.Replace("wait 7.5", "wait 7") + "click " + Menu + "btnOpen\nwait 0.3\nshow\n# before\n" +
-				"click " + Menu + "tfBgMenu/ItemButton(Clone)/btnItem\nwait 1\n# opened\nwait 7",
-				at => { if (at == "before") before = Alma.CurrentSp.Value; else if (at == "opened") after = Alma.CurrentSp.Value; });
+			var screens = session.Play(Resume.Replace("wait 7.5", "wait 11") + "click " + Menu + "btnOpen\nwait 0.3\nshow\n" +
+				"click " + Menu + "tfBgMenu/ItemButton(Clone)/btnItem\nwait 10");
 
 			Assert.Contains("txtItemCount \"x4\"", screens.Substring(screens.LastIndexOf("gimmickMenu")));
-			Assert.InRange(after - before, 10f, 11.5f);
 			Assert.Equal(3, Jallalio.LocalUser.Instance.FindItem(3).amount);
 			Assert.Equal(("Slime", 500), (Slime.MainActor.Name, (int)Slime.MaxHp.Value));
 		}

@@ -68,6 +68,7 @@ namespace Tests.Player
 				UnityEngine.Object.DestroyImmediate(go);
 			typeof(WordManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Debug.unityLogger.logEnabled = true;
+			Time.timeScale = 1f;
 			// a scene change still running when the session ended would hold LevelManager's semaphore
 			typeof(LevelManager).GetNestedType("Semaphore", BindingFlags.NonPublic).GetMethod("Reset").Invoke(null, null);
 		}
