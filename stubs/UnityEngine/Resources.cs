@@ -27,6 +27,11 @@ namespace UnityEngine
 		// Another: "Namespace.Class.field.array" -> the field of the same class whose object the absent prefab put in that
 		// GameObject array of the field's component (a tab's objects switched on with it).
 		public static Dictionary<string, string> PrefabObjects { get; set; } = new Dictionary<string, string>();
+		// Another: "Namespace.Class.field" of an Animator -> the StateMachineBehaviour its absent controller holds on its state.
+		public static Dictionary<string, Type> PrefabStateBehaviours { get; set; } = new Dictionary<string, Type>();
+
+		// Another: "Namespace.Class.field" of a GameObject that the absent prefab set to the owner's own object.
+		public static HashSet<string> PrefabSelfFields { get; set; } = new HashSet<string>();
 
 		static string[] DefaultGameFolders()
 		{

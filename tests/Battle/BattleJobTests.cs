@@ -1,0 +1,221 @@
+using System;
+using System.IO;
+using System.Linq;
+using Jallalio.Quest;
+using Xunit;
+
+namespace Tests.Battle
+{
+	// The battle jobs as a user plays them in a quest resumed from the Title (the Slime of quest 1 against Alma).
+	[Collection("Master rows")]
+	public class BattleJobTests : IDisposable
+	{
+		const string Resume = "wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 1\n" +
+			"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/CommonPopupNoCloseButton(Clone)/btnPositive\nwait 7.5\n";
+		const string Status = "QuestNodeManager/unitStatusUIParent/StatusUI(Clone)/";
+		const string Retry = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/QuestRetryPopup(Clone)/";
+		const string Pause = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/QuestPauseView(Clone)/";
+
+		readonly Tests.Player.PlayerSession session = new Tests.Player.PlayerSession();
+
+		public BattleJobTests()
+		{
+			var split = File.ReadAllText(Path.Combine(session.Data, "api/load/split.json"));
+			Tests.Boot.ServerData.Api(session.Data, "load/split",
+				split.Insert(split.LastIndexOf('}'), ", \"tUserQuestStatus\": { \"questId\": 1, \"token\": \"quest-1\" }"));
+			Tests.Boot.ServerData.Api(session.Data, "quest/return", "{ \"deckNo\": 1 }");
+		}
+
+		public void Dispose() => session.Dispose();
+
+		static Buddy Alma => ActorManager.Instance.MyActors.Buddys[0];
+		static Buddy Slime => ActorManager.Instance.EnemyActors.Buddys.Values.Single();
+
+		// Job 3.4: Alma's Jallalio Burst and active skill, their SP cost none in this copy, are chosen by clicks: the
+		// Burst's cut-in and performance play (its name shown, the header hidden) and its 500 damage strikes the Slime
+		// (700 HP here); then Rising Blade's 200 fells it, its name showing, and the quest is cleared.
+		[Fact]
+		public void TheBurstAndAnActiveSkillChosenByClickFellTheEnemy()
+		{
+			const string Row = "|skill_trigger_id=0|recast_time=0|is_always_hit=0|";
+			Tests.Boot.ServerData.Table(session.Data, "Skill",
+				"skill_id=1|name=Attack|description=|sp=0|skill_effect_id=1" + Row + "is_jallalio_burst=0|icon_id=1|performance_id=1",
+				"skill_id=2|name=Counter|description=|sp=0|skill_effect_id=1" + Row + "is_jallalio_burst=0|icon_id=1|performance_id=1",
+				"skill_id=101|name=Guild Pride|description=|sp=0|skill_effect_id=0" + Row + "is_jallalio_burst=0|icon_id=1|performance_id=0",
+				"skill_id=102|name=Rising Blade|description=|sp=0|skill_effect_id=2" + Row + "is_jallalio_burst=0|icon_id=2|performance_id=3",
+				"skill_id=103|name=Follow Slash|description=|sp=0|skill_effect_id=1" + Row + "is_jallalio_burst=0|icon_id=3|performance_id=1",
+				"skill_id=104|name=Jallalio Burst|description=|sp=0|skill_effect_id=3" + Row + "is_jallalio_burst=1|icon_id=4|performance_id=4",
+				"skill_id=105|name=Friendly Cheer|description=|sp=0|skill_effect_id=0" + Row + "is_jallalio_burst=0|icon_id=5|performance_id=0");
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=700|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=700|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			var afterBurst = 0;
+
+			var screens = session.Play(Resume + "click " + Status + "btnJallalioBurst/btnSkill\nwait 1.5\nshow\nwait 3.5\n# burst\n" +
+				"click " + Status + "btnActiveSkill/btnSkill\nwait 0.5\nshow\nwait 3", at => afterBurst = Slime.CurrentHp.Value);
+
+			var shows = screens.Split("SceneContext\n  view\n");
+			Assert.DoesNotContain("headerUI", shows[^2]);
+			Assert.Contains("txtSkillName \"Jallalio Burst\"", shows[^2]);
+			Assert.Equal(700 - 500, afterBurst);
+			Assert.Contains("txtSkillName \"Rising Blade\"", shows[^1]);
+			Assert.Equal(0, (int)Slime.CurrentHp.Value);
+			Assert.Contains("quest/clear", session.Server.Requests.Select(r => r.Path));
+			Assert.DoesNotContain("ErrorPopup", screens);
+		}
+
+		// Job 3.8: the Herb brought into the quest (quest/return's item) is used from the item menu once the Slime has hit Alma
+		// for 100: its skill heals her 300, up to her full 1010 HP.
+		[Fact]
+		public void ABattleItemFromTheMenuHealsTheUnit()
+		{
+			Tests.Boot.ServerData.Api(session.Data, "quest/return", "{ \"deckNo\": 1, \"itemIdList\": [ 6 ] }");
+			int hit = 0, healed = 0;
+
+			var screens = session.Play(Resume + "wait 4\n# hit\nclick SceneContext/view/itemUI/questMenu/btnOpen\nwait 0.3\nshow\n" +
+				"click SceneContext/view/itemUI/questMenu/tfBgMenu/ItemButton(Clone)/btnItem\nwait 1.5\n# healed",
+				at => { if (at == "hit") hit = Alma.CurrentHp.Value; else healed = Alma.CurrentHp.Value; });
+
+			Assert.Contains("ItemButton(Clone)", screens.Substring(screens.LastIndexOf("questMenu")));
+			Assert.Equal((1010 - 100, 1010), (hit, healed));
+		}
+
+		// Job 3.9: the pause button stops the battle on the pause view (the team's HP and SP, the quest's missions); its retire
+		// tab's button gives the quest up (quest/retire) and returns to Home.
+		[Fact]
+		public void PausingShowsTheTeamAndRetiringReturnsHome()
+		{
+			var screens = session.Play(Resume + "click SceneContext/view/headerUI/btnPause\nwait 0.5\nshow\n" +
+				"click " + Pause + "tabRetire/btn\nwait 0.3\nclick " + Pause + "retireView/btn\nwait 3\nshow");
+
+			var pause = screens.Substring(screens.IndexOf("QuestPauseView(Clone)"));
+			Assert.Contains("txtName \"Alma\"", pause);
+			Assert.Contains("txtDescription1 \"Clear with no unit down\"", pause);
+			Assert.Contains("txtMax \"1010\"", pause);
+			var retire = Spy.Quest.RequestRetire.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/retire").Body);
+			Assert.Equal(1, retire.QuestId);
+			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Assert.DoesNotContain("quest/clear", session.Server.Requests.Select(r => r.Path));
+		}
+	
+		// Job 3.10: in this copy the Slime's normal attack (Counter's effect) deals 5000: Alma falls, the retry popup offers a
+		// continue for quest/get_continue_crystal's 50 of the user's 100 crystals; yes continues (quest/continue) with Alma's HP
+		// and SP full; at the next wipe no ends the quest (quest/fail with the failed wave) and returns to Home.
+		[Fact]
+		public void AWipedTeamContinuesForCrystalsThenFailsToHome()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "EnemySkill", "enemy_id=1|passive_skill_id=0|normal_attack_id=2|counter_skill_id=1");
+			const string Row = "|success_per=100|active_time=0|active_interval=0|damage_type=1|damage_base=1|damage_value=";
+			Tests.Boot.ServerData.Table(session.Data, "EffectDamage", "effect_damage_id=1" + Row + "100", "effect_damage_id=2" + Row + "5000",
+				"effect_damage_id=3" + Row + "500");
+
+			var screens = session.Play(Resume + "wait 7.5\nshow\nclick " + Retry + "btnYes\nwait 0.5\nshow\n" +
+				"wait 6\nshow\nclick " + Retry + "btnNo\nwait 3\nshow");
+
+			var retry = screens.Substring(screens.IndexOf("QuestRetryPopup(Clone)"));
+			Assert.Contains("txtMessage1 \"Use 50 Crystal to retry?\"", retry);
+			Assert.Contains("txtBefore \"100\"", retry);
+			Assert.Contains("lblHp \"1010\"", retry.Substring(0, retry.IndexOf("QuestRetryPopup(Clone)", 1)));
+			var paths = session.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("quest/")).ToArray();
+			Assert.Equal(new[] { "quest/return", "quest/get_continue_crystal", "quest/continue", "quest/get_continue_crystal", "quest/fail" }, paths);
+			var again = screens.Substring(screens.LastIndexOf("QuestRetryPopup(Clone)"));
+			Assert.Contains("txtBefore \"50\"", again);
+			var fail = Spy.Quest.RequestFail.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/fail").Body);
+			Assert.Equal((1, "quest-1", 1, 0), (fail.QuestId, fail.Token, fail.WaveList.Single().WaveId, fail.WaveList.Single().IsSuccess));
+			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		}
+	
+		// Job 3.11: once the Slime (100 HP in this copy) falls and the quest is cleared, the result's first page (the team, the
+		// player's exp) leads on to the second (time, missions, drops, gold) and that to Home.
+		[Fact]
+		public void TheClearedQuestsResultPagesLeadHome()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+
+			var screens = session.Play(Resume + "wait 7.5\nclick SceneContext/view/resultView/firstView/btnNext\nwait 2\nshow\n" +
+				"click SceneContext/view/resultView/secondView/btnNext\nwait 3");
+
+			var second = screens.Substring(screens.LastIndexOf("secondView"));
+			Assert.Contains("txtAddGold \"+100\"", second);
+			Assert.Contains("txtCurrentGold \"1,100\"", second);
+			Assert.Contains("txtDescription1 \"Clear with no unit down\"", second);
+			Assert.Contains("txtAdd \"+10\"", screens.Substring(screens.LastIndexOf("playerUI")));
+			Assert.Equal(new[] { "quest/return", "quest/clear" }, session.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("quest/")));
+			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		}
+	
+		// Job 3.13: a story insert (QuestAdv, in this copy) at the start of wave 1's battle: its scenario plays over the quest,
+		// the battle held, its messages advancing by taps up to the choice; skipped, the battle goes on (the header back, the
+		// Slime attacking).
+		[Fact]
+		public void AStoryInsertPlaysAtTheBattleStartThenTheBattleGoesOn()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "QuestAdv",
+				"quest_id=1|situation_type=2|priority=0|situation_val_1=1|situation_val_2=0|situation_val_3=0|script_file=Story/s_0001");
+			const string Adv = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/AdvView(Clone)/";
+			int held = 0;
+
+			var screens = session.Play(Resume + "show\n# held\nclick " + Adv + "tapArea\nclick " + Adv + "tapArea\nwait 0.2\n" +
+				"click " + Adv + "tapArea\nwait 0.2\nshow\nclick " + Adv + "skipButton\nwait 4.5\nshow",
+				at => held = (int)(Alma.BattleGauge.Value * 100));
+
+			var adv = screens.Substring(screens.IndexOf("AdvView(Clone)"));
+			Assert.StartsWith("messageText \"ようこそ、ジャラリオの街へ。\"", adv.Substring(adv.IndexOf("messageText")));
+			Assert.Contains("Choice[2]", adv);
+			Assert.Equal(0, held);
+			Assert.DoesNotContain("AdvView", screens.Substring(screens.LastIndexOf("SceneContext")));
+			Assert.Contains("headerUI", screens.Substring(screens.LastIndexOf("SceneContext")));
+			Assert.Equal(1010 - 100, (int)Alma.CurrentHp.Value);
+		}
+	
+		// Job 3.6: in this copy quest 1 opens with a branch wave (no search needed, up leads to wave 2, else wave 3): the branch
+		// arrows show, a click on down takes the route to wave 3, whose Slime (100 HP here) falls, and the clear lists that route.
+		[Fact]
+		public void ABranchChosenByClickLeadsToItsWave()
+		{
+			const string Wave = "|action_id=0|floor_id=0|floor_detail_id=0|background_id=1|cue_sheet=|cue_name=";
+			Tests.Boot.ServerData.Table(session.Data, "QuestWave",
+				"quest_id=1|wave_id=1|next_wave_id=3|wave_type=3|value_id_1=0|value_id_2=2|value_id_3=1" + Wave,
+				"quest_id=1|wave_id=2|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave,
+				"quest_id=1|wave_id=3|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave);
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+
+			var screens = session.Play(Resume.Replace("wait 7.5", "wait 6") + "show\nclick SceneContext/view/branchUI/btnDown\nwait 10");
+
+			Assert.Contains("btnDown [button]", screens.Substring(screens.LastIndexOf("branchUI")));
+			var clear = Spy.Quest.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/clear").Body);
+			Assert.Contains(3, clear.WaveList.Select(w => w.WaveId));
+			Assert.DoesNotContain(2, clear.WaveList.Select(w => w.WaveId));
+		}
+	
+		// Job 3.5: in this copy quest 1 opens with a sneaking wave (gimmick 1, a locked door its 20 s to open, the Smoke Bomb its
+		// item); the gimmick menu's item opens it at once: one Smoke Bomb of the four is spent, the wave
+		// succeeds and wave 2's battle starts.
+		[Fact]
+		public void ASneakingWaveOpenedByItsItemLeadsToTheBattle()
+		{
+			const string Wave = "|action_id=0|floor_id=0|floor_detail_id=0|background_id=1|cue_sheet=|cue_name=";
+			Tests.Boot.ServerData.Table(session.Data, "QuestWave",
+				"quest_id=1|wave_id=1|next_wave_id=2|wave_type=1|value_id_1=1|value_id_2=1|value_id_3=0" + Wave,
+				"quest_id=1|wave_id=2|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave);
+			Tests.Boot.ServerData.Table(session.Data, "QuestGimmick", "gimmick_id=1|item_id=3|gimmick_name=Locked Door|release_motion_id=1|need_gimmick_value_type=1");
+			Tests.Boot.ServerData.Table(session.Data, "QuestGimmickDetail", "gimmick_id=1|gimmick_detail_id=1|need_gimmick_value=10|" +
+				"success_warning_value_bonus=0|success_sp_bonus=10|success_drop_rate=0|success_drop_num=0|failed_warning_value_penalty=0|" +
+				"failed_sp_penalty=0|effect_value_1=0|effect_value_2=0|effect_value_3=0|gimmick_success_second=30");
+			Tests.Boot.ServerData.Table(session.Data, "QuestGimmickNeedValue", "quest_gimmick_need_value_id=0|start_value=-1000|end_value=1000|second=20");
+			Directory.CreateDirectory(Path.Combine(session.Data, "assetbundles/quest/gimmick/1"));
+			File.WriteAllText(Path.Combine(session.Data, "assetbundles/quest/gimmick/1/gimmickprefab"), "GimmickPrefab");
+			File.AppendAllText(Path.Combine(session.Data, "assetbundles/catalog.txt"), "quest/gimmick/1/gimmickprefab\t13\t" +
+				Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("GimmickPrefab"))) + "\t0\n");
+			const string Menu = "SceneContext/view/itemUI/gimmickMenu/";
+
+			var screens = session.Play(Resume.Replace("wait 7.5", "wait 11") + "click " + Menu + "btnOpen\nwait 0.3\nshow\n" +
+				"click " + Menu + "tfBgMenu/ItemButton(Clone)/btnItem\nwait 10");
+
+			Assert.Contains("txtItemCount \"x4\"", screens.Substring(screens.LastIndexOf("gimmickMenu")));
+			Assert.Equal(3, Jallalio.LocalUser.Instance.FindItem(3).amount);
+			Assert.Equal(("Slime", 500), (Slime.MainActor.Name, (int)Slime.MaxHp.Value));
+		}
+	}
+}
