@@ -85,9 +85,13 @@ namespace Player
 
 		// The state behaviours the absent Animator controllers hold: "Class.field" of an Animator -> the behaviour's class.
 		static readonly System.Collections.Generic.Dictionary<string, string> PrefabStateBehaviours = new System.Collections.Generic.Dictionary<string, string>
+		{
 			{ "Jallalio.Quest.SkillCutIn.animator", "Jallalio.Quest.SkillCutInBehaviour" },
+		};
+
 		// The GameObject fields the absent prefabs set to their own object.
 		static readonly string[] PrefabSelfFields = { "Jallalio.Quest.OverlayEffectBase.root" };
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)

@@ -27,6 +27,7 @@ namespace UnityEngine
 		// Another: "Namespace.Class.field.array" -> the field of the same class whose object the absent prefab put in that
 		// GameObject array of the field's component (a tab's objects switched on with it).
 		public static Dictionary<string, string> PrefabObjects { get; set; } = new Dictionary<string, string>();
+
 		// Another: "Namespace.Class.field" of an Animator -> the StateMachineBehaviour its absent controller holds on its state.
 		public static Dictionary<string, Type> PrefabStateBehaviours { get; set; } = new Dictionary<string, Type>();
 
