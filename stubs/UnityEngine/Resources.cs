@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.Resources: art and prefabs are absent, so a load gives a blank placeholder named after the path
-// (a GameObject, or the asked-for asset type); a TextAsset is read from a file under a `Resources` folder of the game
+// (a GameObject, or the asked-for asset type); a TextAsset is read from a file under a `Resources` folder of the game, and a
+// ScriptableObject from a JSON file of its serialized fields there
 // (GameFolders: a setting, by default the 001_Assets and 002_iOS folders above the running program).
 using System;
 using System.Collections.Generic;
@@ -57,7 +58,8 @@ namespace UnityEngine
 				var go = new GameObject(Path.GetFileName(path), true) { placeholder = true };
 				return type.IsAssignableFrom(typeof(GameObject)) ? go : (Object)go.GetComponent(type);
 			}
-			var asset = Blank(type);
+			var data = type.IsSubclassOf(typeof(ScriptableObject)) ? FindFile(path) : null;
+			var asset = data != null && data.EndsWith(".json") ? (Object)JsonUtility.FromJson(File.ReadAllText(data), type) : Blank(type);
 			asset.name = Path.GetFileName(path);
 			Placeholders.FillArrays(asset);
 			return asset;

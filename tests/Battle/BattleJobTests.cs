@@ -31,11 +31,8 @@ namespace Tests.Battle
 		static Buddy Alma => ActorManager.Instance.MyActors.Buddys[0];
 		static Buddy Slime => ActorManager.Instance.EnemyActors.Buddys.Values.Single();
 
-		// Job 3.4: Alma's Jallalio Burst and active skill, their SP cost none in this copy, are chosen by clicks: the
-		// Burst's cut-in and performance play (its name shown, the header hidden) and its 500 damage strikes the Slime
-		// (700 HP here); then Rising Blade's 200 fells it, its name showing, and the quest is cleared.
-		[Fact]
-		public void TheBurstAndAnActiveSkillChosenByClickFellTheEnemy()
+		// Alma's skills as the default data has them, their SP cost none.
+		void FreeSkills()
 		{
 			const string Row = "|skill_trigger_id=0|recast_time=0|is_always_hit=0|";
 			Tests.Boot.ServerData.Table(session.Data, "Skill",
@@ -46,6 +43,15 @@ namespace Tests.Battle
 				"skill_id=103|name=Follow Slash|description=|sp=0|skill_effect_id=1" + Row + "is_jallalio_burst=0|icon_id=3|performance_id=1",
 				"skill_id=104|name=Jallalio Burst|description=|sp=0|skill_effect_id=3" + Row + "is_jallalio_burst=1|icon_id=4|performance_id=4",
 				"skill_id=105|name=Friendly Cheer|description=|sp=0|skill_effect_id=0" + Row + "is_jallalio_burst=0|icon_id=5|performance_id=0");
+		}
+
+		// Job 3.4: Alma's Jallalio Burst and active skill, their SP cost none in this copy, are chosen by clicks: the
+		// Burst's cut-in and performance play (its name shown, the header hidden) and its 500 damage strikes the Slime
+		// (700 HP here); then Rising Blade's 200 fells it, its name showing, and the quest is cleared.
+		[Fact]
+		public void TheBurstAndAnActiveSkillChosenByClickFellTheEnemy()
+		{
+			FreeSkills();
 			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=700|sp=0|attack=50|defense=20|" +
 				"speed=30|critical_per=5|max_hp=700|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
 			var afterBurst = 0;
@@ -144,6 +150,37 @@ namespace Tests.Battle
 			Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		}
 	
+		// Job 3.7 and the score: in this copy quest 1 has warning table 7 (its first level's gauge filled by the walk, its second
+		// raising the enemies 10 levels) and score table 1 (warning level 2 at the clear: 6000; a clear within 999 s: 4000): the
+		// walk raises the warning to level 2, the Slime meets the team at level 11, and the clear sends the score of 10000 that
+		// the result's score popup shows.
+		[Fact]
+		public void TheWarningRaisedByTheWalkStrengthensTheEnemyAndCountsInTheScore()
+		{
+			Tests.Boot.ServerData.Table(session.Data, "Quest", "quest_id=1|quest_category=1|quest_type=1|stamina=5|gold=100|user_exp=10|" +
+				"unit_exp=10|quest_mission_id_1=1|quest_mission_id_2=2|quest_mission_id_3=3|quest_warning_id=7|quest_score_id=1|initial_warning_lv=1");
+			const string Warning = "gimmick_penalty=0|increase_value_battle=0|increase_value_gimmick=0|quest_warning_id=7|rank=";
+			Tests.Boot.ServerData.Table(session.Data, "QuestWarning", Warning + "1|enemy_lv_penalty=0|increase_value_move=100000",
+				Warning + "2|enemy_lv_penalty=10|increase_value_move=0");
+			Tests.Boot.ServerData.Table(session.Data, "QuestScore", "quest_score_id=1|order=1|score_category=2|score=6000|val_1=2",
+				"quest_score_id=1|order=2|score_category=1|score=4000|val_1=0|val_2=999");
+			Tests.Boot.ServerData.Table(session.Data, "QuestScoreDescription", "score_category=1|description=Clear within <%val_2%> s",
+				"score_category=2|description=Warning level <%val_1%> at the clear");
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			var slimeLv = 0;
+
+			var screens = session.Play(Resume + "wait 3\n# battle\nwait 4.5\nclick SceneContext/view/resultView/firstView/btnNext\nwait 2\n" +
+				"click SceneContext/view/resultView/secondView/btnScore\nwait 0.5\nshow", at => slimeLv = Slime.MainActor.Lv);
+
+			Assert.Equal(11, slimeLv);
+			Assert.Equal(10000, Spy.Quest.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/clear").Body).Score);
+			var popup = screens.Substring(screens.LastIndexOf("ScorePopup(Clone)"));
+			Assert.Contains("txtValue \"10000\"", popup);
+			Assert.Contains("txtDescription \"Warning level 2 at the clear\"", popup);
+			Assert.Contains("txtDescription \"Clear within 999 s\"", popup);
+		}
+
 		// Job 3.13: a story insert (QuestAdv, in this copy) at the start of wave 1's battle: its scenario plays over the quest,
 		// the battle held, its messages advancing by taps up to the choice; skipped, the battle goes on (the header back, the
 		// Slime attacking).
@@ -189,11 +226,9 @@ namespace Tests.Battle
 			Assert.DoesNotContain(2, clear.WaveList.Select(w => w.WaveId));
 		}
 	
-		// Job 3.5: in this copy quest 1 opens with a sneaking wave (gimmick 1, a locked door its 20 s to open, the Smoke Bomb its
-		// item); the gimmick menu's item opens it at once: one Smoke Bomb of the four is spent, the wave
-		// succeeds and wave 2's battle starts.
-		[Fact]
-		public void ASneakingWaveOpenedByItsItemLeadsToTheBattle()
+		// Quest 1 opening with a sneaking wave (gimmick 1, a locked door its 20 s to open, the Smoke Bomb its item), then wave 2's
+		// battle; the gimmick detail's failure and time are the test's.
+		void SneakingWave(string detail)
 		{
 			const string Wave = "|action_id=0|floor_id=0|floor_detail_id=0|background_id=1|cue_sheet=|cue_name=";
 			Tests.Boot.ServerData.Table(session.Data, "QuestWave",
@@ -201,13 +236,21 @@ namespace Tests.Battle
 				"quest_id=1|wave_id=2|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave);
 			Tests.Boot.ServerData.Table(session.Data, "QuestGimmick", "gimmick_id=1|item_id=3|gimmick_name=Locked Door|release_motion_id=1|need_gimmick_value_type=1");
 			Tests.Boot.ServerData.Table(session.Data, "QuestGimmickDetail", "gimmick_id=1|gimmick_detail_id=1|need_gimmick_value=10|" +
-				"success_warning_value_bonus=0|success_sp_bonus=10|success_drop_rate=0|success_drop_num=0|failed_warning_value_penalty=0|" +
-				"failed_sp_penalty=0|effect_value_1=0|effect_value_2=0|effect_value_3=0|gimmick_success_second=30");
+				"success_warning_value_bonus=0|success_sp_bonus=10|success_drop_rate=0|success_drop_num=0|failed_sp_penalty=0|effect_value_3=0|" + detail);
 			Tests.Boot.ServerData.Table(session.Data, "QuestGimmickNeedValue", "quest_gimmick_need_value_id=0|start_value=-1000|end_value=1000|second=20");
 			Directory.CreateDirectory(Path.Combine(session.Data, "assetbundles/quest/gimmick/1"));
 			File.WriteAllText(Path.Combine(session.Data, "assetbundles/quest/gimmick/1/gimmickprefab"), "GimmickPrefab");
 			File.AppendAllText(Path.Combine(session.Data, "assetbundles/catalog.txt"), "quest/gimmick/1/gimmickprefab\t13\t" +
 				Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes("GimmickPrefab"))) + "\t0\n");
+		}
+
+		// Job 3.5: in this copy quest 1 opens with a sneaking wave (gimmick 1, a locked door its 20 s to open, the Smoke Bomb its
+		// item); the gimmick menu's item opens it at once: one Smoke Bomb of the four is spent, the wave
+		// succeeds and wave 2's battle starts.
+		[Fact]
+		public void ASneakingWaveOpenedByItsItemLeadsToTheBattle()
+		{
+			SneakingWave("failed_warning_value_penalty=0|effect_value_1=0|effect_value_2=0|gimmick_success_second=30");
 			const string Menu = "SceneContext/view/itemUI/gimmickMenu/";
 
 			var screens = session.Play(Resume.Replace("wait 7.5", "wait 11") + "click " + Menu + "btnOpen\nwait 0.3\nshow\n" +
@@ -216,6 +259,45 @@ namespace Tests.Battle
 			Assert.Contains("txtItemCount \"x4\"", screens.Substring(screens.LastIndexOf("gimmickMenu")));
 			Assert.Equal(3, Jallalio.LocalUser.Instance.FindItem(3).amount);
 			Assert.Equal(("Slime", 500), (Slime.MainActor.Name, (int)Slime.MaxHp.Value));
+		}
+
+		// Job 3.7: the locked door of this copy's sneaking wave gives the team 3 s, not its 20: without its item the gimmick fails,
+		// the warning gauge takes its 5000 penalty (half of its only level) and the failure's guards (enemy group 1, the Slime)
+		// attack: the battle starts, and the wave goes to the clear as failed.
+		[Fact]
+		public void AFailedSneakingWaveRaisesTheWarningAndLeadsToTheGuardsBattle()
+		{
+			SneakingWave("failed_warning_value_penalty=5000|effect_value_1=1|effect_value_2=1|gimmick_success_second=3");
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			float gauge = 0;
+
+			session.Play(Resume.Replace("wait 7.5", "wait 12") + "# failed\nwait 16", at => gauge = ((Jallalio.Quest.Model.QuestModel)typeof(QuestManager).GetField("model",
+				System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(QuestManager.Instance)).WarningModel.WarningGauge.Value);
+
+			Assert.InRange(gauge, 50f, 51f);
+			Assert.Equal("Slime", Slime.MainActor.Name);
+			var clear = Spy.Quest.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/clear").Body);
+			Assert.Equal(0, clear.WaveList.Single(w => w.WaveId == 1).IsSuccess);
+		}
+
+		// Job 3.4's status effects: in this copy Rising Blade (no SP) lowers the Slime's defense by 50% for 3 s: clicked, the
+		// Slime's defense falls by half, and comes back once the debuff's time is over.
+		[Fact]
+		public void AnActiveSkillsDebuffLowersTheDefenseUntilItsTimeIsOver()
+		{
+			FreeSkills();
+			Tests.Boot.ServerData.Table(session.Data, "SkillEffect", "skill_effect_id=1|skill_no=1|target=3|target_type=1|target_type_value=1|effect_type=1|effect_id=1",
+				"skill_effect_id=102|skill_no=1|target=3|target_type=1|target_type_value=1|effect_type=11|effect_id=1");
+			Tests.Boot.ServerData.Table(session.Data, "EffectDebuff", "effect_debuff_id=1|active_time=3|buff_type=1|buff_status=0|buff_value=50|debuff_target=102");
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=9000|sp=0|attack=50|defense=20|" +
+				"speed=30|critical_per=5|max_hp=9000|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			var defense = new System.Collections.Generic.List<int>();
+
+			session.Play(Resume + "# before\nclick " + Status + "btnActiveSkill/btnSkill\nwait 1.5\n# lowered\nwait 4\n# over",
+				at => defense.Add(Slime.GetParamenter(ParameterType.Defense)));
+
+			Assert.Equal(new[] { 20, 10, 20 }, defense);
 		}
 	}
 }

@@ -26,6 +26,24 @@ namespace Tests.Gacha
 
 		static string Last(string screens, string from) => screens.Substring(screens.LastIndexOf(from));
 
+		// The effect's animator controller is art of the absent prefab: once the effect has shown a second, the test enters the
+		// controller's last state ("End") as the controller would.
+		string PlayToTheEffectsEnd(string commands)
+		{
+			var frames = 0;
+			Action end = () =>
+			{
+				if (UnityEngine.Object.FindObjectOfType<GachaEffectView>() == null || ++frames != 30) return;
+				var animator = new GameObject("controller").AddComponent<Animator>();
+				animator.Play("End");
+				var page = typeof(HomePresenter).GetField("gachaEffectPage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(HomePresenter.Instance);
+				((GachaEffectPage)page).EnterState(animator.GetCurrentAnimatorStateInfo(0));
+			};
+			PlayerLoop.Update += end;
+			try { return session.Play(commands); }
+			finally { PlayerLoop.Update -= end; }
+		}
+
 		[Fact]
 		public void TheListShowsTheBannersWithTheirRatesFeaturedUnitAndStepUpDetails()
 		{
@@ -56,25 +74,8 @@ namespace Tests.Gacha
 		[Fact]
 		public void ADrawSpendsTheCrystalsTheServerSaysAndItsEffectEndsOnTheResults()
 		{
-			// The effect's animator controller is art of the absent prefab: once the effect has shown a second, the test enters
-			// the controller's last state ("End") as the controller would.
-			var frames = 0;
-			Action end = () =>
-			{
-				if (UnityEngine.Object.FindObjectOfType<GachaEffectView>() == null || ++frames != 30) return;
-				var animator = new GameObject("controller").AddComponent<Animator>();
-				animator.Play("End");
-				var page = typeof(HomePresenter).GetField("gachaEffectPage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(HomePresenter.Instance);
-				((GachaEffectPage)page).EnterState(animator.GetCurrentAnimatorStateInfo(0));
-			};
-			PlayerLoop.Update += end;
-			string screens;
-			try
-			{
-				screens = session.Play(ToGacha + $"click {Normal}/gachaDetail/executeButtons/btn\nwait 0.5\nshow\n" +
-					$"click {Overlay}CommonPopup(Clone)/btnPositive\nwait 4\nshow");
-			}
-			finally { PlayerLoop.Update -= end; }
+			var screens = PlayToTheEffectsEnd(ToGacha + $"click {Normal}/gachaDetail/executeButtons/btn\nwait 0.5\nshow\n" +
+				$"click {Overlay}CommonPopup(Clone)/btnPositive\nwait 4\nshow");
 
 			Assert.Contains("txtMessage \"Use 50 Crystal to draw Normal Gacha 1 times? (you have 100", screens);
 			var draw = Spy.Gacha.RequestDraw.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "gacha/draw").Body);
@@ -95,10 +96,12 @@ namespace Tests.Gacha
 			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "gacha/draw");
 		}
 
+		// 13.1, 13.2: a user at the tutorial's gacha step sees its story (adv/tutorial/t_005 of the default data), draws the
+		// tutorial gacha once for free; once its effect ends (entered by the test, see above) the results' "tutorial end" button
+		// leads to the Home top with the tutorial over.
 		[Fact]
-		public void TheTutorialGachaComesAfterItsStoryAndDrawsOnceForFree()
+		public void TheTutorialGachaComesAfterItsStoryDrawsOnceForFreeAndEndsTheTutorial()
 		{
-			// A user at the tutorial's gacha step, its story (adv/tutorial/t_005 of the default data) and the tutorial gacha.
 			foreach (var api in new[] { "load/split", "mypage/index" })
 			{
 				var file = System.IO.Path.Combine(session.Data, "api", api + ".json");
@@ -106,20 +109,20 @@ namespace Tests.Gacha
 			}
 			Tests.Boot.ServerData.Api(session.Data, "tutorial/gacha_info", "{ \"mGacha\": { \"gachaId\": 1, \"gachaType\": 1, \"name\": \"Tutorial Gacha\", \"backgroundId\": 1 }, " +
 				"\"mGachaNormalDetail\": { \"gachaId\": 1, \"detailId\": 1, \"drawCount\": 1, \"resourceType\": 6, \"resourceId\": 3, \"executionLimit\": 1 } }");
-			Tests.Boot.ServerData.Api(session.Data, "tutorial/draw_gacha", "{ \"drawResultList\": [ { \"resourceType\": 3, \"resourceId\": 1, \"amount\": 1 } ], " +
-				"\"effect1\": 1, \"effect2\": 1, \"effect3List\": [ 1 ] }");
 			const string Adv = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/AdvView(Clone)/";
 			var taps = string.Concat(Enumerable.Repeat($"click {Adv}tapArea\nwait 0.3\n", 8)) + $"click {Adv}selectMsg/Choice/button\nwait 0.3\n" +
 				string.Concat(Enumerable.Repeat($"click {Adv}tapArea\nwait 0.3\n", 2));
-			var screens = session.Play("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 3\n" + taps +
+			var screens = PlayToTheEffectsEnd("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 3\n" + taps +
 				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/TutorialGacha(Clone)/gachaDetail/executeButtons/btn\nwait 0.5\nshow\n" +
-				$"click {Overlay}CommonPopup(Clone)/btnPositive\nwait 1.5");
+				$"click {Overlay}CommonPopup(Clone)/btnPositive\nwait 4\nshow\nclick CanvasManager/uIAreaFitter/_rctDefaultUIArea/GachaResultPageUI(Clone)/btnToGacha\nwait 2\nshow");
 
 			Assert.Contains("txtExecuteLimit \"1 left\"", screens);
 			Assert.Contains("txtMessage \"Draw the gacha?\"", screens);
 			var paths = session.Server.Requests.Select(r => r.Path).ToList();
 			Assert.True(paths.IndexOf("tutorial/gacha_info") < paths.IndexOf("tutorial/draw_gacha"));
-			Assert.NotNull(UnityEngine.Object.FindObjectOfType<GachaEffectView>());
+			Assert.Contains("txtToGacha \"チュートリアル終了\"", Last(screens, "GachaResultPageUI(Clone)"));
+			Assert.Equal(Jallalio.Tutorial.TutorialStatus.End, Jallalio.LocalUser.Instance.UserTutorial.TutorialStatus.Value);
+			Assert.Contains("btnUnitOne", Last(screens, "SceneContext"));
 		}
 	}
 }

@@ -93,7 +93,7 @@ namespace Tests.Profile
 		{
 			File.Delete(Path.Combine(session.Data, "others", "Sounds", "Shop", "Shop.acb"));
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\n" +
-				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 8\nshow\n");
+				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 15\nshow\n");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains(session.Server.Requests, r => r.Path == "others/Sounds/Shop/Shop.acb");

@@ -70,5 +70,26 @@ namespace Tests.Profile
 			Assert.Equal(Jallalio.Tutorial.TutorialStatus.Quest1, Jallalio.LocalUser.Instance.UserTutorial.TutorialStatus.Value);
 			Assert.Equal(Jallalio.LevelManager.SceneType.Quest, Jallalio.LevelManager.Instance.CurrentScene);
 		}
+
+		// 13.1 and 3.12: a user resuming at Quest1 fights the tutorial battle with the team of the tutorial data (ScriptableObjects/
+		// TutorialQuestData): its how-to-play popup opens at the wave's start; once closed, the battle is won, its clear moves the
+		// tutorial on (update_progress, no quest/clear) to the tutorial gacha on the Home scene.
+		[Fact]
+		public void TheTutorialBattleWonLeadsToTheTutorialGacha()
+		{
+			var split = Path.Combine(session.Data, "api", "load", "split.json");
+			File.WriteAllText(split, File.ReadAllText(split).Replace("\"tutorialStatus\": 5", "\"tutorialStatus\": 3"));
+			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnTitleImage\nwait 8\nshow\n" +
+				"click " + Popups + "EventHowToPlayPopup(Clone)/btnTitleClose\nwait 15\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			var battle = screens.Split("AccordionMenuPresenter")[0];
+			Assert.Contains("EventHowToPlayPopup(Clone)", battle);
+			Assert.Contains("StatusUI(Clone)[3]", battle);
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.DoesNotContain("quest/clear", paths);
+			Assert.Equal(30, Spy.Tutorial.RequestUpdateProgress.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "tutorial/update_progress").Body).Status);
+			Assert.Contains("TutorialGacha(Clone)", screens.Substring(screens.LastIndexOf("_rctDefaultUIArea")));
+		}
 	}
 }

@@ -216,10 +216,11 @@ namespace Jallalio.Quest
             {
                 effect.Update(deltaTime, inBattleAction);
             }
-            // Effects that finished (ApplyStatusEffect lists them here) leave the unit.
+            // Effects that finished (ApplyStatusEffect lists them here) leave the unit, ending (a buff or ailment undone).
             foreach (var effect in RemoveStatusEffects)
             {
                 StatusEffects.Remove(effect);
+                effect.Exit();
                 effect.Dispose();
             }
             RemoveStatusEffects.Clear();
