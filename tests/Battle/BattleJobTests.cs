@@ -31,6 +31,10 @@ namespace Tests.Battle
 		static Buddy Alma => ActorManager.Instance.MyActors.Buddys[0];
 		static Buddy Slime => ActorManager.Instance.EnemyActors.Buddys.Values.Single();
 
+		// The Slime of this copy with the given HP.
+		void SlimeHp(int hp) => Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", $"enemy_id=1|enemy_detail_id=1|hp={hp}|sp=0|attack=50|" +
+			$"defense=20|speed=30|critical_per=5|max_hp={hp}|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+
 		// Alma's skills as the default data has them, their SP cost none.
 		void FreeSkills()
 		{
@@ -52,8 +56,7 @@ namespace Tests.Battle
 		public void TheBurstAndAnActiveSkillChosenByClickFellTheEnemy()
 		{
 			FreeSkills();
-			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=700|sp=0|attack=50|defense=20|" +
-				"speed=30|critical_per=5|max_hp=700|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			SlimeHp(700);
 			var afterBurst = 0;
 
 			var screens = session.Play(Resume + "click " + Status + "btnJallalioBurst/btnSkill\nwait 1.5\nshow\nwait 3.5\n# burst\n" +
@@ -135,8 +138,7 @@ namespace Tests.Battle
 		[Fact]
 		public void TheClearedQuestsResultPagesLeadHome()
 		{
-			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
-				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			SlimeHp(100);
 
 			var screens = session.Play(Resume + "wait 7.5\nclick SceneContext/view/resultView/firstView/btnNext\nwait 2\nshow\n" +
 				"click SceneContext/view/resultView/secondView/btnNext\nwait 3");
@@ -166,8 +168,7 @@ namespace Tests.Battle
 				"quest_score_id=1|order=2|score_category=1|score=4000|val_1=0|val_2=999");
 			Tests.Boot.ServerData.Table(session.Data, "QuestScoreDescription", "score_category=1|description=Clear within <%val_2%> s",
 				"score_category=2|description=Warning level <%val_1%> at the clear");
-			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
-				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			SlimeHp(100);
 			var slimeLv = 0;
 
 			var screens = session.Play(Resume + "wait 3\n# battle\nwait 4.5\nclick SceneContext/view/resultView/firstView/btnNext\nwait 2\n" +
@@ -215,8 +216,7 @@ namespace Tests.Battle
 				"quest_id=1|wave_id=1|next_wave_id=3|wave_type=3|value_id_1=0|value_id_2=2|value_id_3=1" + Wave,
 				"quest_id=1|wave_id=2|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave,
 				"quest_id=1|wave_id=3|next_wave_id=0|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave);
-			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
-				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			SlimeHp(100);
 
 			var screens = session.Play(Resume.Replace("wait 7.5", "wait 6") + "show\nclick SceneContext/view/branchUI/btnDown\nwait 10");
 
@@ -268,8 +268,7 @@ namespace Tests.Battle
 		public void AFailedSneakingWaveRaisesTheWarningAndLeadsToTheGuardsBattle()
 		{
 			SneakingWave("failed_warning_value_penalty=5000|effect_value_1=1|effect_value_2=1|gimmick_success_second=3");
-			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
-				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			SlimeHp(100);
 			float gauge = 0;
 
 			session.Play(Resume.Replace("wait 7.5", "wait 12") + "# failed\nwait 16", at => gauge = ((Jallalio.Quest.Model.QuestModel)typeof(QuestManager).GetField("model",
@@ -290,8 +289,7 @@ namespace Tests.Battle
 			Tests.Boot.ServerData.Table(session.Data, "SkillEffect", "skill_effect_id=1|skill_no=1|target=3|target_type=1|target_type_value=1|effect_type=1|effect_id=1",
 				"skill_effect_id=102|skill_no=1|target=3|target_type=1|target_type_value=1|effect_type=11|effect_id=1");
 			Tests.Boot.ServerData.Table(session.Data, "EffectDebuff", "effect_debuff_id=1|active_time=3|buff_type=1|buff_status=0|buff_value=50|debuff_target=102");
-			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=9000|sp=0|attack=50|defense=20|" +
-				"speed=30|critical_per=5|max_hp=9000|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
+			SlimeHp(9000);
 			var defense = new System.Collections.Generic.List<int>();
 
 			session.Play(Resume + "# before\nclick " + Status + "btnActiveSkill/btnSkill\nwait 1.5\n# lowered\nwait 4\n# over",
