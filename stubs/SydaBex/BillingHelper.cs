@@ -1,5 +1,6 @@
-// Stands in for the SydaBex billing plug-in's BillingHelper (the store on iOS and Android). It answers unpaid:
-// a purchase that the game starts stays pending until a test's own call completes, cancels or fails it.
+// Stands in for the SydaBex billing plug-in's BillingHelper (the store on iOS and Android). It answers unpaid: a purchase that
+// the game starts is cancelled at once, as by a user who closed the payment sheet, unless a test's own call asked to hold it
+// pending; a held purchase stays pending until the test's call completes, cancels or fails it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,7 @@ namespace SydaBex
 		Action<string, string, string> onCompleteAndroid;
 		Action<string> onError;
 		Action<string> onCancel;
+		bool holdNext;
 
 		public void Init() => Initialized = true;
 		public void SetOnCompleteIOS(Action<string, string, string, string> action) => onCompleteIOS = action;
@@ -27,7 +29,19 @@ namespace SydaBex
 		public void SetOnError(Action<string> action) => onError = action;
 		public void SetOnCancel(Action<string> action) => onCancel = action;
 
-		public void StartBuy(string productId, string historyId) => Pending[historyId] = productId;
+		public void StartBuy(string productId, string historyId)
+		{
+			if (!holdNext)
+			{
+				onCancel(historyId);
+				return;
+			}
+			holdNext = false;
+			Pending[historyId] = productId;
+		}
+
+		// A test's call: the next purchase started stays pending, as a payment sheet left open, until the test ends it.
+		public void HoldNextPurchase() => holdNext = true;
 		public bool CheckTransaction() => unfinished.Count > 0;
 		public void ClearTransaction(string historyId) => unfinished.Remove(historyId);
 

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.Shop
 {
 	// The shop as a user plays it from Home on the server stand-in's default data: an item bought with gold (6.1), crystals bought
-	// through the store, which answers unpaid until the test completes the purchase (6.2), the legal texts (6.6), the birthday
+	// through the store, which answers unpaid (the purchase is cancelled) unless the test holds it and completes it (6.2), the legal texts (6.6), the birthday
 	// asked before the first purchase (6.3), a completed purchase the game had not charged, restored at the next start (6.4), and
 	// a pass whose expiry the shop then shows, with its description (6.5).
 	[Collection("Master rows")]
@@ -31,9 +31,10 @@ namespace Tests.Shop
 
 		static string Last(string screens, string from) => screens.Substring(screens.LastIndexOf(from));
 
-		// Runs each frame of the play: a purchase pending at the store for `completeAfter` frames is completed there by the test.
+		// Runs each frame of the play: the next purchase is held at the store and, pending for `completeAfter` frames, completed there by the test.
 		void Store(int completeAfter)
 		{
+			BillingHelper.Instance.HoldNextPurchase();
 			var pendingFor = 0;
 			hook = () =>
 			{
@@ -60,6 +61,21 @@ namespace Tests.Shop
 			Assert.Contains("txtBuyMsg \"Bought Potion x1.\"", done);
 			Assert.Contains("txtGold \"900\"", done);
 			Assert.Equal(4, Jallalio.LocalUser.Instance.Item[1].amount);
+		}
+
+		[Fact]
+		public void ACrystalPurchaseTheStoreLeavesUnpaidIsCancelledAndTheShopGoesOn()
+		{
+			const string Buy = "click " + Crystals + "scrollRect/m_Content/itemUIPrefab(Clone)/btnBuy\nwait 1\n";
+			var screens = session.Play(ToCrystalShop + Buy + "show\nclick CanvasManager/overlayCanvas/CommonPopup(Clone)/btnPositive\nwait 1\nshow\n" + Buy);
+
+			var paths = session.Server.Requests.Select(r => r.Path).ToList();
+			Assert.Equal(2, paths.Count(p => p == "billing/confirm_android"));
+			Assert.Equal(2, paths.Count(p => p == "billing/cancel_android"));
+			Assert.DoesNotContain("billing/charge_android", paths);
+			Assert.Contains("txtMessage \"The purchase was cancelled.\"", screens);
+			Assert.Contains("txtHasCrystal \"100\"", Last(screens, "ItemPurchaseView(Clone)"));
+			Assert.Equal(100, Jallalio.LocalUser.Instance.CrystalTotal.Value);
 		}
 
 		[Fact]
