@@ -102,6 +102,21 @@ namespace Tests.Profile
 			Assert.Contains("txtPositive \"Back to title\"", error);
 		}
 
+		// 1.6: a bundle the game must download before it starts, listed in the catalog but missing on the server, stops the
+		// Download scene with the error popup, whose button returns to the Title.
+		[Fact]
+		public void AMissingMustDownloadBundleShowsTheErrorPopupThatReturnsToTheTitle()
+		{
+			File.AppendAllText(Path.Combine(session.Data, "assetbundles", "catalog.txt"), "texturebg/999\t10\t0123456789abcdef0123456789abcdef\t1\n");
+			var screens = session.Play("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 3\n" +
+				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 5\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctErrorPopupUIArea/ErrorPopup(Clone)/btnPositive\nwait 2\nshow");
+			Assert.DoesNotContain("nothing to", screens);
+
+			Assert.Contains("txtMessage \"An error occurred. (code 2000)\"", screens.Substring(screens.IndexOf("ErrorPopup(Clone)")));
+			Assert.StartsWith("\nSceneContext\n  titleView", screens.Substring(screens.LastIndexOf("\nSceneContext\n")));
+		}
+
 		[Fact]
 		public void TheCacheClearDeletesTheBundlesSoundsAndWebImages()
 		{

@@ -128,10 +128,33 @@ namespace Jallalio
                 File.Delete(LocalPathRoot + assetBundleName);
         }
 
-        // 進捗はダウンロード済みの数 (途中のファイルは割合)
+        // 進捗はダウンロード済みの数 (途中のファイルは割合)。失敗はサウンドのダウンロードと同じくエラーポップアップからタイトルへ (通信の失敗は再試行も選べる)
         public static IObservable<float> DownloadAssetBundles(string[] assetBundleNames)
         {
-            return Observable.Return(0f).Concat(assetBundleNames.Select((name, i) => Download(name, LoadPriority.Normal).Select(p => i + p)).ToArray());
+            return Observable.Return(0f).Concat(assetBundleNames.Select((name, i) =>
+            {
+                IObservable<float> stream = null;
+                stream = Download(name, LoadPriority.Normal)
+                    .Catch<float, NotFoundException>(e =>
+                    {
+                        Debug.LogException(e);
+                        // アセットバンドルが見つかりませんでした、タイトルに戻ります
+                        return ErrorHandler.WaitInputStreamToTitle<float>(ErrorCode.AssetBundleNotFound);
+                    })
+                    .Catch<float, TimeoutException>(e =>
+                    {
+                        Debug.LogException(e);
+                        // サーバーに接続できなかったのでタイトルに戻る or 再試行
+                        return ErrorHandler.WaitSelectionStreamToTitleOrRetry<float>(ErrorCode.ConnectionTimeout, stream);
+                    })
+                    .Catch<float, CanNotReachableException>(e =>
+                    {
+                        Debug.LogException(e);
+                        // インターネットに繋がっていません
+                        return ErrorHandler.WaitSelectionStreamToTitleOrRetry<float>(ErrorCode.ConnectionNotReachable, stream);
+                    });
+                return stream.Select(p => i + p);
+            }).ToArray());
         }
 
         private static IObservable<float> Download(string assetBundleName, LoadPriority priority)
