@@ -1,7 +1,7 @@
 // Stands in for the game's servers on 127.0.0.1: POST <group>/<action> answers Spy.<Group>.Response<Action> read from
 // <data>/api/<group>/<action>.json (protobuf JSON; status and error message from an optional <action>.status: "CODE message"),
-// in the envelope and encryption that RequestObject reads; GET serves any other file under the data folder (assets, images), and a
-// master data file from its text tables beside it (<file>.txt, encoded by MasterFile).
+// in the envelope (with the server's Unix time) and encryption that RequestObject reads; GET serves any other file under the data
+// folder (assets, images), and a master data file from its text tables beside it (<file>.txt, encoded by MasterFile).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,7 +108,8 @@ namespace GameServer
 			var descriptor = (MessageDescriptor)type.GetProperty("Descriptor").GetValue(null);
 			var message = JsonParser.Default.Parse(File.ReadAllText(file), descriptor);
 
-			var header = new ResponseHeader { Token = Guid.NewGuid().ToString("N"), SqliteVersion = SqliteVersion() };
+			var header = new ResponseHeader { Token = Guid.NewGuid().ToString("N"), SqliteVersion = SqliteVersion(),
+				ServerTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
 			var statusFile = Path.ChangeExtension(file, ".status");
 			if (File.Exists(statusFile))
 			{

@@ -1,6 +1,7 @@
 // The request runner behind API.cs: subscribing queues it on API; run, it POSTs the body with the common headers, reads the
 // envelope (Proto.Api.Response.Response, decrypted with API.Decrypt when Environment.UseAPIEncrypt), keeps the next token and the
-// master version, parses the body, and hands the status to ResStatusHandler; network errors go to RequestExceptionHandler's popups.
+// master version, sets TimeEx's clock to the server's time, parses the body, and hands the status to ResStatusHandler; network
+// errors go to RequestExceptionHandler's popups.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -99,6 +100,7 @@ namespace Jallalio.Networking
             var header = envelope.Header ?? new ResponseHeader();
             API.LatestResponseToken = header.Token;
             API.LatestSQLiteVersion = header.SqliteVersion;
+            TimeEx.SetServerTime(header.ServerTime);
             ResponseStatusCode = (ResStatusCode)header.Status;
             errorMsg = header.ErrorMsg;
 

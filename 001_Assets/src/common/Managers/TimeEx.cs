@@ -50,7 +50,7 @@ namespace Jallalio
             var realtimeSinceStartup = paused ? realtimeSinceStartupOnPause : TimeExMainThreadSingleton.Instance.realtimeSinceStartup;
 
             var elapsedTime = realtimeSinceStartup - realtimeSinceStartupOnInit;
-            return serverUnixTime + elapsedTime;
+            return serverUnixTime + (double)elapsedTime;
         }
 
         public static DateTime NowDateTime()
