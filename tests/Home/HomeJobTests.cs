@@ -98,7 +98,7 @@ namespace Tests.Home
 		public void StaminaIsRecoveredWithCrystalsFromTheHeader()
 		{
 			File.WriteAllText(Path.Combine(session.Data, "api/load/split.json"),
-				File.ReadAllText(Path.Combine(session.Data, "api/load/split.json")).Replace("\"recoverEndTime\": 0", "\"recoverEndTime\": " + (TimeEx.NowUnixTime() + 1800)));
+				File.ReadAllText(Path.Combine(session.Data, "api/load/split.json")).Replace("\"recoverEndTime\": 0", "\"recoverEndTime\": " + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1800)));
 			var screens = session.Play(PlayerSession.ToHome + "wait 1\nshow\nclick " + Header + "stamina/btnPlus\nwait 1\n" +
 				"click " + Popup + "StaminaRecoverPopup(Clone)/btnUseCrystal\nwait 0.5\nshow\n" +
 				"click " + Popup + "StaminaRecoverCrystalUsePopup(Clone)/btnOK\nwait 1\nshow\n");

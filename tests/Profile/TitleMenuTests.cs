@@ -67,6 +67,20 @@ namespace Tests.Profile
 			Assert.DoesNotContain("InfoPageUI", screens.Substring(screens.LastIndexOf("CanvasManager\n")));
 		}
 
+		// 9.5 on the server's clock: a notice that ended last year is no longer listed, the current one is.
+		[Fact]
+		public void ANoticeThatEndedLastYearIsNotListed()
+		{
+			static string Notice(int id, string contents, string end) => $"{{ \"informationId\": {id}, \"tabId\": 1, \"order\": {id}, \"title\": \"{contents}\", " +
+				$"\"contents\": \"{contents}\", \"viewAndroid\": 1, \"startAt\": \"2025-01-01 00:00:00\", \"endAt\": \"{end}\" }}";
+			ServerData.Api(session.Data, "information/index", "{ \"mInformationList\": [ " + Notice(1, "Ended", "2025-12-31 23:59:59") + ", " +
+				Notice(2, "Current", "2037-12-31 23:59:59") + " ], \"mInformationTabList\": [ { \"tabId\": 1, \"name\": \"News\", \"order\": 1 } ] }");
+			var news = session.Play("wait 3\nclick SceneContext/titleView/btnNotice\nwait 1.5\nshow");
+
+			Assert.Contains("\"Current\\n\"", news);
+			Assert.DoesNotContain("Ended", news);
+		}
+
 		// 1.5/1.6: "download everything" lists the bundles and cue sheets not yet on the device, the Download scene fetches
 		// them with its progress and returns to the Title. The cache clear deletes the bundles, sounds and web images.
 		[Fact]

@@ -93,16 +93,15 @@ namespace Tests.Shop
 		{
 			Tests.Boot.ServerData.Api(session.Data, "billing/top", "{ \"registeredBirthday\": 0 }");
 			Tests.Boot.ServerData.Api(session.Data, "billing/regist_birthday", "{}");
-			// The game's clock, which nothing in the first commit sets from the server, starts at 1970: a birthday in 1960.
 			const string Age = Overlay + "ItemPurchaseAgeView(Clone)/";
 			var screens = session.Play(ToCrystalShop + $"show\ntype {Age}verification/inputField 209901\nwait 0.3\nshow\n" +
-				$"type {Age}verification/inputField 196004\nwait 0.3\nclick {Age}verification/btnRegister\nwait 0.5\nshow\n" +
+				$"type {Age}verification/inputField 199505\nwait 0.3\nclick {Age}verification/btnRegister\nwait 0.5\nshow\n" +
 				$"click {Age}confirm/btnOk\nwait 1\nshow");
 
 			Assert.Contains("btnRegister [button disabled]", screens.Substring(screens.IndexOf("inputField [input \"209901\"]")));
-			Assert.Contains("txtMsg \"Born 1960/4. Is that right?\"", screens);
+			Assert.Contains("txtMsg \"Born 1995/5. Is that right?\"", screens);
 			Assert.Contains("registerComplete", Last(screens, "ItemPurchaseAgeView(Clone)"));
-			Assert.Equal(196004, Spy.Billing.RequestRegistBirthday.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/regist_birthday").Body).Birthday);
+			Assert.Equal(199505, Spy.Billing.RequestRegistBirthday.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/regist_birthday").Body).Birthday);
 		}
 
 		[Fact]
@@ -134,7 +133,7 @@ namespace Tests.Shop
 		{
 			Tests.Boot.ServerData.Api(session.Data, "billing/confirm_android", "{ \"id\": 2 }");
 			Tests.Boot.ServerData.Api(session.Data, "billing/charge_android",
-				"{ \"id\": 2, \"tUserSubscriptionList\": [ { \"subscriptionId\": 1, \"expirationAt\": \"2027-01-09 12:00:00\" } ] }");
+				"{ \"id\": 2, \"tUserSubscriptionList\": [ { \"subscriptionId\": 1, \"expirationAt\": \"2031-01-09 12:00:00\" } ] }");
 			Store(15);
 			var screens = session.Play(ToCrystalShop + $"click {Crystals}scrollRect/m_Content/itemUIPrefab(Clone)[2]/btnBuy\nwait 1.5\n" +
 				"click CanvasManager/overlayCanvas/ItemPurchaseBuyCompletePopup(Clone)/btnConfirm\nwait 1\nshow\n" +
@@ -142,7 +141,7 @@ namespace Tests.Shop
 
 			Assert.Equal("pass_30", Spy.Billing.RequestConfirmAndroid.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "billing/confirm_android").Body).PricingCode);
 			Assert.Equal(1, Jallalio.LocalUser.Instance.UserSubscription.subscriptionId);
-			Assert.Contains("2027/1/9 12:00", Last(screens, "itemUIPrefab(Clone)[2]"));
+			Assert.Contains("2031/1/9 12:00", Last(screens, "itemUIPrefab(Clone)[2]"));
 			Assert.Contains("txtTitle \"30-day Pass\"", Last(screens, "ItemPurchaseDescriptionPopup(Clone)"));
 		}
 	}

@@ -19,8 +19,7 @@ namespace Tests.Shop
 		[Fact]
 		public void APassCountsDownToItsExpiryAndThenHasNoEffect()
 		{
-			// a small server time: TimeEx adds its float seconds to the int server time, exact only while that stays small
-			TimeEx.SetServerTime(1_000_000);
+			TimeEx.SetServerTime((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 			var now = TimeEx.NowDateTime();
 
 			var pass = new UserSubscription();
