@@ -18,7 +18,7 @@ namespace Tests.Facilities
 		[Fact]
 		public void ASlotCountsDownToWaitReceiveAndOtherSlotsTakeTheirStateAtOnce()
 		{
-			TimeEx.SetServerTime(1_000_000);
+			TimeEx.SetServerTime((int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 			var now = TimeEx.NowUnixTime();
 
 			var slot = new UserSpyPlayingModel(new TUserSpyPlaying { Idx = 1, UserSpyId = 7 });
