@@ -115,6 +115,19 @@ namespace Tests.Home
 		}
 	
 
+		// 1.13: a ban whose period holds the server's today is warned of on the Home top.
+		[Fact]
+		public void ABanWhosePeriodHoldsTodayIsWarnedOfOnTheTop()
+		{
+			var file = Path.Combine(session.Data, "api", "mypage", "index.json");
+			var now = DateTime.UtcNow.AddHours(9);
+			File.WriteAllText(file, File.ReadAllText(file).Replace("\"presentCount\"", "\"tUserBan\": { \"id\": 1, \"noticeMessage\": \"You are warned.\", " +
+				$"\"startAt\": \"{now.AddDays(-1):yyyy-MM-dd HH:mm:ss}\", \"endAt\": \"{now.AddDays(30):yyyy-MM-dd HH:mm:ss}\" }}, \"presentCount\""));
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nshow");
+
+			Assert.Contains("txtMessage \"You are warned.\"", Last(screens, "CommonPopup(Clone)"));
+		}
+
 		[Fact]
 		public void TheLoginBonusWalksToTheDaysRewardAndTheCharacterSpeaksBeforeTheTop()
 		{
