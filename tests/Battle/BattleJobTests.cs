@@ -23,7 +23,6 @@ namespace Tests.Battle
 			var split = File.ReadAllText(Path.Combine(session.Data, "api/load/split.json"));
 			Tests.Boot.ServerData.Api(session.Data, "load/split",
 				split.Insert(split.LastIndexOf('}'), ", \"tUserQuestStatus\": { \"questId\": 1, \"token\": \"quest-1\" }"));
-			Tests.Boot.ServerData.Api(session.Data, "quest/return", "{ \"deckNo\": 1 }");
 		}
 
 		public void Dispose() => session.Dispose();

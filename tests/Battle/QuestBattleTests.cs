@@ -21,7 +21,6 @@ namespace Tests.Battle
 			var split = File.ReadAllText(Path.Combine(session.Data, "api/load/split.json"));
 			Tests.Boot.ServerData.Api(session.Data, "load/split",
 				split.Insert(split.LastIndexOf('}'), ", \"tUserQuestStatus\": { \"questId\": 1, \"token\": \"quest-1\" }"));
-			Tests.Boot.ServerData.Api(session.Data, "quest/return", "{ \"deckNo\": 1 }");
 			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|sp=0|attack=50|defense=20|" +
 				"speed=30|critical_per=5|max_hp=100|max_sp=0|max_attack=50|max_defense=20|max_speed=30");
 		}

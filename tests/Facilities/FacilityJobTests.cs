@@ -112,10 +112,6 @@ namespace Tests.Facilities
 		[Fact]
 		public void AnExpeditionUnderWayIsFinishedForCrystalsAndCollected()
 		{
-			Tests.Boot.ServerData.Api(session.Data, "spy/force_clear", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000,\"isForceClear\":1}]," +
-				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"tUserCrystal\":{\"amount\":40,\"amountFree\":40}}");
-			Tests.Boot.ServerData.Api(session.Data, "spy/clear", "{\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}]," +
-				"\"spyRewardList\":[{\"resourceType\":4,\"amount\":150}],\"updateResourceResult\":{\"tUser\":{\"userId\":1,\"gold\":1150,\"tutorialStatus\":5}}}");
 			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\n" +
 				"click " + Overlay + "ConfirmConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
 				"click " + Overlay + "ResultConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
@@ -146,8 +142,6 @@ namespace Tests.Facilities
 				var file = System.IO.Path.Combine(session.Data, user);
 				System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"amount\": 100,\n    \"amountFree\": 100", "\"amount\": 50,\n    \"amountFree\": 50"));
 			}
-			Tests.Boot.ServerData.Api(session.Data, "spy/stop", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1}]," +
-				"\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":3,\"maxCount\":3}}");
 			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\nclick " + Overlay + "CommonPopup(Clone)/btnNegative\nwait 0.5\n" +
 				"click " + Slot + "btnStop\nwait 1\nshow\n" +
 				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnPositive\nwait 1\nshow\n" +

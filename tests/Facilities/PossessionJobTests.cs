@@ -69,7 +69,6 @@ namespace Tests.Facilities
 			const string overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
 			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
 			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"recoverEndTime\": 0", "\"recoverEndTime\": " + (Jallalio.TimeEx.NowUnixTime() + 1800)));
-			Tests.Boot.ServerData.Api(session.Data, "item/stamina_recover", "{\"tUserWorker\":{\"workerType\":1,\"maxWorker\":10},\"tUserItemList\":[{\"userId\":1,\"itemId\":20,\"amount\":1}]}");
 			var screens = session.Play(PossessionList + "click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/tabOther/btn\nwait 1\n" +
 				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/PossessionListView(Clone)/otherListView/scrollGrid/m_Content/Item_0_0/button\nwait 1\nshow\n" +
 				"click " + overlay + "ItemDetailPopup(Clone)/btnUse\nwait 1\nshow\nclick " + overlay + "ItemUsePopup(Clone)/btnYes\nwait 1\nshow\n" +

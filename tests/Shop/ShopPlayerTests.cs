@@ -92,7 +92,6 @@ namespace Tests.Shop
 		public void ABirthdayIsAskedBeforeTheFirstPurchaseAndRegistered()
 		{
 			Tests.Boot.ServerData.Api(session.Data, "billing/top", "{ \"registeredBirthday\": 0 }");
-			Tests.Boot.ServerData.Api(session.Data, "billing/regist_birthday", "{}");
 			// The game's clock, which nothing in the first commit sets from the server, starts at 1970: a birthday in 1960.
 			const string Age = Overlay + "ItemPurchaseAgeView(Clone)/";
 			var screens = session.Play(ToCrystalShop + $"show\ntype {Age}verification/inputField 209901\nwait 0.3\nshow\n" +
