@@ -8,7 +8,7 @@ namespace Tests.Adv
 {
 	// The places that play a scenario, clicked from the Player with the default data: entries of the scenario archive (Facility;
 	// an event one unlocked with an item first), a story-only quest of the main quest list and the tutorial's story step, each
-	// played on the text screen and ended with the request its page makes.
+	// played on the text screen and ended with the request its page makes; and the archive's save of the tips a quest showed.
 	[Collection("Master rows")]
 	public class JobTests : IDisposable
 	{
@@ -116,5 +116,23 @@ namespace Tests.Adv
 			Assert.Equal(2, Jallalio.LocalUser.Instance.FindItem(1).amount);
 		}
 
+		// The archive opened after a quest (departed, then retired) saves the tips that the quest's loading screen showed.
+		[Fact]
+		public void TheArchiveOpenedAfterAQuestSavesTheTipsItsLoadingShowed()
+		{
+			const string Pause = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/QuestPauseView(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
+				"click " + Page + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 2\n" +
+				"click " + Page + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
+				"click " + Page + "MainQuestQuestSelectPageUI(Clone)/questList/buttonParent/BattleQuestButton(Clone)/button\nwait 1.5\n" +
+				"click " + Page + "QuestInfoView(Clone)/btnNext\nwait 1.5\nclick " + Page + "DeckSelectForQuestView(Clone)/btnQuestStart\nwait 9\n" +
+				"click SceneContext/view/headerUI/btnPause\nwait 0.5\nclick " + Pause + "tabRetire/btn\nwait 0.3\nclick " + Pause + "retireView/btn\nwait 4\n" +
+				"click AccordionMenuPresenter/view/btnOpen/btn\nwait 1\nclick AccordionMenuPresenter/view/btnFacility\nwait 2\n" +
+				"click " + Page + "FacilityTopView(Clone)/btnScenarioArchive\nwait 2\nshow");
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			Assert.Equal(new[] { 1 }, Spy.Tips.RequestSave.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "tips/save").Body).TipsIdList);
+		}
 	}
 }
