@@ -21,7 +21,8 @@ namespace Tests.QuestSelect
 
 		// Jobs 4.1, 4.2, 4.7 and 4.8: Quest menu → Event is refused while quest 10100018 is not cleared; Main → chapter 1 → its
 		// battle quest (the next one waits for it), whose info lists the mission reward, the drop and the enemy; then the team
-		// page, a helper friend and a battle item, and departing sends them to quest/start.
+		// page, a helper friend and a battle item, and departing sends them to quest/start and the Quest scene loads them
+		// without an error.
 		[Fact]
 		public void AMainQuestIsInspectedAndDepartsWithTheTeamFriendAndItemChosen()
 		{
@@ -45,7 +46,7 @@ namespace Tests.QuestSelect
 				"click " + Area + "DeckSelectForQuestView(Clone)/questItems/btnItem\nwait 1.5\n" +
 				"click " + Area + "QuestItemSettingView(Clone)/iconParent/ItemIcon(Clone)/button\nwait 0.2\n" +
 				"click " + Area + "QuestItemSettingView(Clone)/btnDecide\nwait 1.5\nshow\n" +
-				"click " + Area + "DeckSelectForQuestView(Clone)/btnQuestStart\nwait 1");
+				"click " + Area + "DeckSelectForQuestView(Clone)/btnQuestStart\nwait 3\nshow");
 
 			Assert.Contains("txtMessage2 \"Clear Main story - Chapter 1 - 2 to unlock.\"", screens);
 			Assert.Contains("txtChapterName \"Chapter 1\"", screens);
@@ -66,6 +67,7 @@ namespace Tests.QuestSelect
 			Assert.Equal((1, 1, 3), (request.QuestId, request.DeckNo, request.FriendUserId));
 			Assert.Equal(new[] { 3 }, request.ItemIdList);
 			Assert.Equal("Quest", SceneManager.GetActiveScene().name);
+			Assert.DoesNotContain("ErrorPopup", screens);
 		}
 
 		// Job 4.3: the sub-story list snaps its centre story; tapping it opens its chapters, and the chapter its quests.
