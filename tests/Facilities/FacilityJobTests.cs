@@ -10,7 +10,7 @@ namespace Tests.Facilities
 	// atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result, and a sword
 	// forged in the weapon atelier; an expedition under way in the first slot (10.4) finished for its crystals
 	// (spy/force_clear) and collected (spy/clear, the result), or, with fewer crystals than it costs, refused (the popup
-	// offering crystals) and stopped (spy/stop).
+	// offering crystals) and stopped (spy/stop); the expedition door locked while its quest is not cleared.
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -159,6 +159,19 @@ namespace Tests.Facilities
 			var last = screens.Substring(screens.LastIndexOf("ExpeditionTopView(Clone)\n"));
 			Assert.Contains("txtAvailableCount \"<color=#FF3C64>3</color>/3\"", last);
 			Assert.DoesNotContain("CommonPopup", last.Substring(0, last.IndexOf("SceneContext")));
+		}
+
+		// 10.1 locked: a user who has not cleared quest 10100012 is refused the expedition door, the quest to clear named.
+		[Fact]
+		public void TheExpeditionDoorIsLockedUntilItsQuestIsCleared()
+		{
+			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
+			var user = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(split));
+			var quests = user["tUserQuestList"].AsArray();
+			quests.Remove(quests.First(q => (int)q["questId"] == 10100012));
+			System.IO.File.WriteAllText(split, user.ToJsonString());
+
+			Assert.Contains("txtMessage2 \"Clear Main story - Chapter 1 - 4 to unlock.\"", session.Play(ToExpedition.Replace("btnExpedition", "btnLockExpedition")));
 		}
 	}
 }

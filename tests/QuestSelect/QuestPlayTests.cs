@@ -19,18 +19,16 @@ namespace Tests.QuestSelect
 
 		static string Page(string screens, string view) => screens.Substring(screens.LastIndexOf(view));
 
-		// Jobs 4.1, 4.2, 4.7 and 4.8: Quest menu → Event is refused while quest 10100018 is not cleared; Main → chapter 1 → its
-		// battle quest (the next one waits for it), whose info lists the mission reward, the drop and the enemy; then the team
-		// page, a helper friend and a battle item, and departing sends them to quest/start and the Quest scene loads them
-		// without an error.
+		// Jobs 4.1, 4.2, 4.7 and 4.8, for a user who has cleared no quest: Quest menu → Event is refused while quest 10100018 is
+		// not cleared; Main → chapter 1 → its battle quest (the next one waits for it), whose info lists the mission reward, the
+		// drop and the enemy; then the team page, a helper friend and a battle item, and departing sends them to quest/start and
+		// the Quest scene loads them without an error.
 		[Fact]
 		public void AMainQuestIsInspectedAndDepartsWithTheTeamFriendAndItemChosen()
 		{
 			var split = Path.Combine(session.Data, "api", "load", "split.json");
 			var user = JsonNode.Parse(File.ReadAllText(split));
-			var quests = user["tUserQuestList"].AsArray();
-			foreach (var quest in quests.Where(q => (int)q["questId"] == 1 || (int)q["questId"] == 10100018).ToArray())
-				quests.Remove(quest);
+			user["tUserQuestList"].AsArray().Clear();
 			File.WriteAllText(split, user.ToJsonString());
 			var screens = session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnQuest\nwait 3\n" +
@@ -48,7 +46,7 @@ namespace Tests.QuestSelect
 				"click " + Area + "QuestItemSettingView(Clone)/btnDecide\nwait 1.5\nshow\n" +
 				"click " + Area + "DeckSelectForQuestView(Clone)/btnQuestStart\nwait 3\nshow");
 
-			Assert.Contains("txtMessage2 \"Clear Main story - Chapter 1 - 2 to unlock.\"", screens);
+			Assert.Contains("txtMessage2 \"Clear Main story - Chapter 1 - 5 to unlock.\"", screens);
 			Assert.Contains("txtChapterName \"Chapter 1\"", screens);
 			Assert.Contains("txtTitle \"Main story - Chapter 1 - 1\"", screens);
 			var info = Page(screens, "QuestInfoView(Clone)");
@@ -181,10 +179,10 @@ namespace Tests.QuestSelect
 			Assert.DoesNotContain("nothing to click", screens);
 			var route = Page(screens, "RoutePopup(Clone)");
 			Assert.Contains("txtSelectedItemName \"Iron Ore\"", route);
-			Assert.Contains("txtTitle2 \"Chapter 1 - 2\"", route);
+			Assert.Contains("txtTitle2 \"Chapter 1 - 5\"", route);
 			var info = Page(screens, "QuestInfoView(Clone)");
 			Assert.Contains("txtName \"Iron Ore\"", info);
-			Assert.Contains("txtTitle \"Main story - Chapter 1 - 2\"", screens.Substring(screens.LastIndexOf("CommonHeaderPresenter")));
+			Assert.Contains("txtTitle \"Main story - Chapter 1 - 5\"", screens.Substring(screens.LastIndexOf("CommonHeaderPresenter")));
 		}
 	}
 }
