@@ -49,8 +49,8 @@ namespace Tests.Profile
 			Assert.Contains("userName \"Alice\"", screens.Substring(screens.LastIndexOf("MyProfileUI")));
 		}
 
-		// 12.2/12.3: choosing the friend unit, the first home unit, no second home unit and the home background sends them and goes
-		// back to the profile.
+		// 12.2/12.3: choosing the friend unit, the first home unit (unit 2, whose card the profile then shows), no second home unit
+		// and the home background sends them and goes back to the profile.
 		[Fact]
 		public void TheHomeAndFriendUnitsAndTheBackgroundChosenAreSent()
 		{
@@ -60,6 +60,8 @@ namespace Tests.Profile
 				"click " + Profile + "btnHomeUnitTwo\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/removeIconParent/UnitRemoveIcon(Clone)/btn\nwait 1.2\n" +
 				"click " + Profile + "btnChangeBG\nwait 1.2\nshow\nclick " + Pages + "MyProfileBGSelectUI(Clone)/ViewContentParent/BGContent(Clone)/btn\nwait 1.2\nshow");
 			Assert.DoesNotContain("nothing to", screens);
+			Assert.DoesNotContain("ErrorPopup", screens);
+			Assert.Contains(session.Server.Requests, r => r.Path.EndsWith("textureunitcard/2"));
 
 			Assert.Equal(1, Sent("user/change_friend_unit", Spy.User.RequestChangeFriendUnit.Parser).UnitId);
 			Assert.Equal(2, Sent("user/change_home_unit_main", Spy.User.RequestChangeHomeUnitMain.Parser).UnitId);
