@@ -10,7 +10,8 @@ namespace Tests.Facilities
 	// atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result, and a sword
 	// forged in the weapon atelier; an expedition under way in the first slot (10.4) finished for its crystals
 	// (spy/force_clear) and collected (spy/clear, the result), or, with fewer crystals than it costs, refused (the popup
-	// offering crystals) and stopped (spy/stop); the expedition door locked while its quest is not cleared.
+	// offering crystals) and stopped (spy/stop); the expedition door locked while its quest is not cleared; a pass holder's
+	// term on the expedition page.
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -172,6 +173,17 @@ namespace Tests.Facilities
 			System.IO.File.WriteAllText(split, user.ToJsonString());
 
 			Assert.Contains("txtMessage2 \"Clear Main story - Chapter 1 - 4 to unlock.\"", session.Play(ToExpedition.Replace("btnExpedition", "btnLockExpedition")));
+		}
+
+		// 6.5 on the expedition page: a pass holder sees the pass's term, the days and the time left.
+		[Fact]
+		public void APassHolderSeesTheDaysAndTimeLeftOfThePass()
+		{
+			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"tUserSpyPlayingList\"",
+				"\"tUserSubscriptionList\": [ { \"subscriptionId\": 1, \"expirationAt\": \"2030-01-01 00:00:00\" } ], \"tUserSpyPlayingList\""));
+
+			Assert.Matches("txtValue \"Subscription period: \\d+ days \\d\\d:\\d\\d:\\d\\d\"", session.Play(ToExpedition));
 		}
 	}
 }
