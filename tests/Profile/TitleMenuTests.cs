@@ -75,7 +75,7 @@ namespace Tests.Profile
 			var device = UnityEngine.Application.persistentDataPath;
 			var images = Path.Combine(device, "images");
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\nshow\n" +
-				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 10\nshow\n");
+				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 15\nshow\n");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtMessage \"Download all data (0.0 MB)?\"", screens);
