@@ -10,7 +10,8 @@ namespace Tests.Facilities
 	// atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result, and a sword
 	// forged in the weapon atelier; an expedition under way in the first slot (10.4) finished for its crystals
 	// (spy/force_clear) and collected (spy/clear, the result), or, with fewer crystals than it costs, refused (the popup
-	// offering crystals) and stopped (spy/stop).
+	// offering crystals) and stopped (spy/stop); the expedition door locked while its quest is not cleared; a pass holder's
+	// term on the expedition page.
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -112,10 +113,6 @@ namespace Tests.Facilities
 		[Fact]
 		public void AnExpeditionUnderWayIsFinishedForCrystalsAndCollected()
 		{
-			Tests.Boot.ServerData.Api(session.Data, "spy/force_clear", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":1000,\"isForceClear\":1}]," +
-				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"tUserCrystal\":{\"amount\":40,\"amountFree\":40}}");
-			Tests.Boot.ServerData.Api(session.Data, "spy/clear", "{\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}]," +
-				"\"spyRewardList\":[{\"resourceType\":4,\"amount\":150}],\"updateResourceResult\":{\"tUser\":{\"userId\":1,\"gold\":1150,\"tutorialStatus\":5}}}");
 			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\n" +
 				"click " + Overlay + "ConfirmConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
 				"click " + Overlay + "ResultConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
@@ -146,8 +143,6 @@ namespace Tests.Facilities
 				var file = System.IO.Path.Combine(session.Data, user);
 				System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"amount\": 100,\n    \"amountFree\": 100", "\"amount\": 50,\n    \"amountFree\": 50"));
 			}
-			Tests.Boot.ServerData.Api(session.Data, "spy/stop", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1}]," +
-				"\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":3,\"maxCount\":3}}");
 			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\nclick " + Overlay + "CommonPopup(Clone)/btnNegative\nwait 0.5\n" +
 				"click " + Slot + "btnStop\nwait 1\nshow\n" +
 				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnPositive\nwait 1\nshow\n" +
@@ -165,6 +160,30 @@ namespace Tests.Facilities
 			var last = screens.Substring(screens.LastIndexOf("ExpeditionTopView(Clone)\n"));
 			Assert.Contains("txtAvailableCount \"<color=#FF3C64>3</color>/3\"", last);
 			Assert.DoesNotContain("CommonPopup", last.Substring(0, last.IndexOf("SceneContext")));
+		}
+
+		// 10.1 locked: a user who has not cleared quest 10100012 is refused the expedition door, the quest to clear named.
+		[Fact]
+		public void TheExpeditionDoorIsLockedUntilItsQuestIsCleared()
+		{
+			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
+			var user = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(split));
+			var quests = user["tUserQuestList"].AsArray();
+			quests.Remove(quests.First(q => (int)q["questId"] == 10100012));
+			System.IO.File.WriteAllText(split, user.ToJsonString());
+
+			Assert.Contains("txtMessage2 \"Clear Main story - Chapter 1 - 4 to unlock.\"", session.Play(ToExpedition.Replace("btnExpedition", "btnLockExpedition")));
+		}
+
+		// 6.5 on the expedition page: a pass holder sees the pass's term, the days and the time left.
+		[Fact]
+		public void APassHolderSeesTheDaysAndTimeLeftOfThePass()
+		{
+			var split = System.IO.Path.Combine(session.Data, "api/load/split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"tUserSpyPlayingList\"",
+				"\"tUserSubscriptionList\": [ { \"subscriptionId\": 1, \"expirationAt\": \"2030-01-01 00:00:00\" } ], \"tUserSpyPlayingList\""));
+
+			Assert.Matches("txtValue \"Subscription period: \\d+ days \\d\\d:\\d\\d:\\d\\d\"", session.Play(ToExpedition));
 		}
 	}
 }

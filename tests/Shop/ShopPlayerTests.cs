@@ -108,7 +108,6 @@ namespace Tests.Shop
 		public void ABirthdayIsAskedBeforeTheFirstPurchaseAndRegistered()
 		{
 			Tests.Boot.ServerData.Api(session.Data, "billing/top", "{ \"registeredBirthday\": 0 }");
-			Tests.Boot.ServerData.Api(session.Data, "billing/regist_birthday", "{}");
 			const string Age = Overlay + "ItemPurchaseAgeView(Clone)/";
 			var screens = session.Play(ToCrystalShop + $"show\ntype {Age}verification/inputField 209901\nwait 0.3\nshow\n" +
 				$"type {Age}verification/inputField 199505\nwait 0.3\nclick {Age}verification/btnRegister\nwait 0.5\nshow\n" +
