@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.EventSystems: UIBehaviour, EventSystem, the event data, the handler interfaces and ExecuteEvents.
-// Pointer events come from the text screen's helpers (UI/TextScreen.cs), which send them through these as an input module would.
+// Pointer events come from the text screen's helpers (UI/TextScreen.cs), which send them through these as an input module would;
+// an exception of a handler is logged (Debug.LogException) and the event goes on, as in Unity.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -76,7 +77,12 @@ namespace UnityEngine.EventSystems
 		{
 			if (target == null || !target.activeInHierarchy) return false;
 			bool any = false;
-			foreach (var h in new List<T>(Handlers<T>(target))) { functor(h, eventData); any = true; }
+			foreach (var h in new List<T>(Handlers<T>(target)))
+			{
+				try { functor(h, eventData); }
+				catch (System.Exception e) { Debug.LogException(e); }
+				any = true;
+			}
 			return any;
 		}
 
