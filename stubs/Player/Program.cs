@@ -131,7 +131,7 @@ namespace Player
 			output.Write(TextScreen.Show());
 
 			string line;
-			while ((line = input.ReadLine()) != null)
+			while ((line = input.ReadLine()) != null && line.Trim() != "quit")
 			{
 				var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 				if (words.Length == 0 || words[0].StartsWith("#"))
@@ -154,13 +154,12 @@ namespace Player
 					case "wait" when words.Length > 1:
 						Frames(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), log);
 						break;
-					case "quit":
-						return 0;
 					default:
 						output.WriteLine("commands: show, click PATH, type PATH TEXT, wait SECONDS, quit");
 						break;
 				}
 			}
+			PlayerPrefs.Save(); // as the Unity player saves them when it quits
 			return 0;
 		}
 

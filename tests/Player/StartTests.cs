@@ -31,5 +31,19 @@ namespace Tests.Player
 			Assert.Contains("btnQuest [button]", home);
 			Assert.DoesNotContain("ErrorPopup", screens);
 		}
+
+		// The Unity player saves PlayerPrefs as it quits: the next run on the same data folder is the same device.
+		[Fact]
+		public void TheNextRunOnTheSameDataFolderIsTheSameDevice()
+		{
+			session.Play("wait 2");
+			var device = Application.persistentDataPath;
+			session.Dispose();
+			using var again = new PlayerSession();
+			Application.persistentDataPath = device;
+			again.Play("wait 2");
+
+			Assert.Equal(session.Server.Requests[0].Uid, again.Server.Requests[0].Uid);
+		}
 	}
 }
