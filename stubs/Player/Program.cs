@@ -89,8 +89,30 @@ namespace Player
 			{ "Jallalio.Quest.SkillCutIn.animator", "Jallalio.Quest.SkillCutInBehaviour" },
 		};
 
-		// The GameObject fields the absent prefabs set to their own object.
-		static readonly string[] PrefabSelfFields = { "Jallalio.Quest.OverlayEffectBase.root" };
+		// The ScrollGrid lists' prefab values: each scrolls vertically and shows so many columns and rows of its entries (of the
+		// placeholders' 100 by 100 size) in its viewport.
+		static readonly (string grid, int columns, int rows)[] Grids =
+		{
+			("Jallalio.Home.UnitSettings.UnitListView.scrollGrid", 6, 2), ("Jallalio.Home.WeaponListView.scrollGrid", 6, 2),
+			("Jallalio.Home.ItemListView.scrollGrid", 6, 2), ("Jallalio.Home.Shop.ShopPageView.itemListScrollGrid", 4, 2),
+			("Jallalio.Home.FriendListView.scrollGrid", 1, 4), ("Jallalio.Home.FriendSelectView.scrollGrid", 1, 4),
+			("Jallalio.Home.Achievement.UI.AchievementPageView.scrollGrid", 1, 4), ("Jallalio.Adv.AdvMessageLogWindow.scrollGrid", 1, 4),
+		};
+
+		// The GameObject fields the absent prefabs set to their own object (a [Serializable] class's: its group), beside those
+		// named root.
+		static readonly string[] PrefabSelfFields = { "Jallalio.Home.Atelier.AtelierConfirmView+Material.parent" };
+
+		// The groups a view shows and hides by state: "Class.field" of a GameObject -> the fields whose objects the absent prefabs
+		// put under it.
+		static readonly System.Collections.Generic.Dictionary<string, string> PrefabChildren = new System.Collections.Generic.Dictionary<string, string>
+		{
+			{ "Jallalio.Home.Expedition.UI.SpyContent.goOpen", "btnSelect" },
+			{ "Jallalio.Home.Expedition.UI.SpyContent.goHold", "content txtTimer goDuring goComplete" },
+			{ "Jallalio.Home.Expedition.UI.SpyContent.goDuring", "btnStop btnForceClear" },
+			{ "Jallalio.Home.Expedition.UI.SpyContent.goComplete", "btnClear" },
+			{ "Jallalio.Home.Expedition.UI.SpyContent.goLock", "txtLock" },
+		};
 
 		public static int Main(string[] args)
 		{
@@ -124,6 +146,9 @@ namespace Player
 			Resources.PrefabObjects = PrefabObjects;
 			Resources.PrefabStateBehaviours = PrefabStateBehaviours.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
 			Resources.PrefabSelfFields = PrefabSelfFields.ToHashSet();
+			Resources.PrefabChildren = PrefabChildren;
+			Resources.PrefabValues = Grids.ToDictionary(g => g.grid, g => "Scroll.horizontal=False Scroll.viewport.sizeDelta=" +
+				$"{g.columns * 100},{g.rows * 100} horizontalSpace.itemCount={g.columns} verticalSpace.itemCount={g.rows}");
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
 			SceneManager.LoadScene(firstScene);

@@ -50,12 +50,7 @@ namespace UnityEngine
 			{
 				var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(words[0])).First(t => t != null);
 				var component = go.AddComponent(type);
-				foreach (var pair in words.Skip(1).Select(w => w.Split('=')))
-				{
-					var field = Serialization.Fields(type).First(f => f.Name == pair[0]);
-					field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, pair[1])
-						: Convert.ChangeType(pair[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-				}
+				foreach (var assignment in words.Skip(1)) Serialization.Assign(component, assignment);
 			}
 		}
 	}

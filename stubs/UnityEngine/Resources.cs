@@ -15,8 +15,13 @@ namespace UnityEngine
 
 		// A hook the Player sets: "Namespace.Class.field" -> the subclass that the absent prefabs hold in that serialized field.
 		public static Dictionary<string, Type> PrefabFieldTypes { get; set; } = new Dictionary<string, Type>();
-		// A hook the Player sets: "Namespace.Class.field" -> how many entries the absent prefabs hold in that serialized array.
+		// A hook the Player sets: "Namespace.Class.field" -> how many entries the absent prefabs hold in that serialized array
+		// (Class: the one that declares it, or a subclass whose prefabs hold another number).
 		public static Dictionary<string, int> PrefabArrayLengths { get; set; } = new Dictionary<string, int>();
+
+		// Another: "Namespace.Class.field" -> the values the absent prefab gave the component in that field, space-separated
+		// "member.member=value" (its serialized fields or properties, and theirs).
+		public static Dictionary<string, string> PrefabValues { get; set; } = new Dictionary<string, string>();
 
 		// Another: "Namespace.Class.field" of a button -> the Graphic type its absent prefab gave the button as target graphic.
 		public static Dictionary<string, Type> PrefabTargetGraphics { get; set; } = new Dictionary<string, Type>();
@@ -34,6 +39,10 @@ namespace UnityEngine
 
 		// Another: "Namespace.Class.field" of a GameObject that the absent prefab set to the owner's own object.
 		public static HashSet<string> PrefabSelfFields { get; set; } = new HashSet<string>();
+
+		// Another: "Namespace.Class.field" of a GameObject -> the fields of the same class (space-separated) whose objects the
+		// absent prefab put under it (a state's group of a view).
+		public static Dictionary<string, string> PrefabChildren { get; set; } = new Dictionary<string, string>();
 
 		static string[] DefaultGameFolders()
 		{

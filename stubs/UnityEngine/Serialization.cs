@@ -61,6 +61,30 @@ namespace UnityEngine
 			return copy;
 		}
 
+		// Sets what "member.member=value" names (serialized fields or properties; the last one's value as text, a Vector2's "x,y").
+		internal static void Assign(object target, string assignment)
+		{
+			var pair = assignment.Split('=', 2);
+			var names = pair[0].Split('.');
+			for (var i = 0; ; i++)
+			{
+				var field = Fields(target.GetType()).FirstOrDefault(f => f.Name == names[i]);
+				var property = field == null ? target.GetType().GetProperty(names[i], Engine.InstanceFlags) : null;
+				if (i == names.Length - 1)
+				{
+					var type = field?.FieldType ?? property.PropertyType;
+					var culture = System.Globalization.CultureInfo.InvariantCulture;
+					var xy = pair[1].Split(',');
+					var value = type.IsEnum ? Enum.Parse(type, pair[1]) : type == typeof(Vector2)
+						? new Vector2(float.Parse(xy[0], culture), float.Parse(xy[1], culture)) : Convert.ChangeType(pair[1], type, culture);
+					if (field != null) field.SetValue(target, value);
+					else property.SetValue(target, value);
+					return;
+				}
+				target = field != null ? field.GetValue(target) : property.GetValue(target);
+			}
+		}
+
 		internal static void CopyFields(object from, object to, Func<Object, Object> remap, int depth)
 		{
 			foreach (var f in Fields(from.GetType())) f.SetValue(to, Copy(f.GetValue(from), remap, depth));
@@ -169,12 +193,16 @@ namespace UnityEngine
 
 		// As Unity loads a scene or prefab, a serialized field is never null: unset objects get blank placeholders (children of
 		// the owner, or of an object named after the field of a [Serializable] class; of the subclass Resources.PrefabFieldTypes
-		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says, else arrays of objects or
-		// of the class's own nested [Serializable] classes (its per-index tables) hold three of them as the prefab's arrays held
-		// some, other arrays and lists are empty, strings empty, sprite atlases blank, buttons get the target graphic
-		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names (a GameObject's on a button it holds), Animators the state behaviours
-		// Resources.PrefabStateBehaviours names, fields Resources.PrefabSelfFields names hold the owner's own object, and [Serializable] classes are made with their own fields filled the same way;
-		// the GameObject arrays Resources.PrefabObjects names hold the object of another field.
+		// names for the field, if any), arrays hold as many entries as Resources.PrefabArrayLengths says (for the owner's class,
+		// else for the declaring one), else arrays of objects or of the class's own nested [Serializable] classes (its per-index
+		// tables) hold three of them as the prefab's arrays held some, other arrays and lists are empty, strings empty, sprite
+		// atlases blank, an object gets the values Resources.PrefabValues names, buttons get the target graphic
+		// Resources.PrefabTargetGraphics names and the persistent calls Resources.PrefabCalls names (a GameObject's on a button it
+		// holds), Animators the state behaviours Resources.PrefabStateBehaviours names, a GameObject field named root (what a view
+		// shows and hides) and those Resources.PrefabSelfFields names hold the owner's own object (a [Serializable] class's: its
+		// group), and [Serializable] classes are made with their own fields filled the same way; the GameObject arrays
+		// Resources.PrefabObjects names hold the object of another field, and the objects of the fields Resources.PrefabChildren
+		// names are put under another field's object.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -183,14 +211,16 @@ namespace UnityEngine
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(SerializeField), false) || f.GetValue(target) != null) continue;
 				if (!Resources.PrefabFieldTypes.TryGetValue(target.GetType().FullName + "." + f.Name, out var held))
 					held = type.IsArray ? type.GetElementType() : type;
-				if (type == typeof(GameObject) && Resources.PrefabSelfFields.Contains(f.DeclaringType.FullName + "." + f.Name))
-					f.SetValue(target, owner.gameObject);
+				if (type == typeof(GameObject) && (f.Name == "root" || Resources.PrefabSelfFields.Contains(f.DeclaringType.FullName + "." + f.Name)))
+					f.SetValue(target, parent.gameObject);
 				else if (IsObject(type))
 				{
 					var value = Make(f.Name, held, owner, parent);
 					f.SetValue(target, value);
 					if (value is Animator animator && Resources.PrefabStateBehaviours.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var behaviour))
 						animator.behaviours.Add((StateMachineBehaviour)Activator.CreateInstance(behaviour, true));
+					if (Resources.PrefabValues.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var values))
+						foreach (var assignment in values.Split(' ')) Serialization.Assign(value, assignment);
 					if (value is UI.Selectable button && Resources.PrefabTargetGraphics.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var graphic))
 						button.targetGraphic = (UI.Graphic)button.gameObject.AddComponent(graphic);
 					Wire(f, value, owner);
@@ -203,7 +233,8 @@ namespace UnityEngine
 				{
 					var element = type.GetElementType();
 					var serializable = level < 3 && IsSerializableClass(element) && element.DeclaringType == f.DeclaringType;
-					if (!Resources.PrefabArrayLengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var length))
+					if (!Resources.PrefabArrayLengths.TryGetValue(target.GetType().FullName + "." + f.Name, out var length) &&
+						!Resources.PrefabArrayLengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out length))
 						length = IsObject(element) || serializable ? ObjectArrayLength : 0;
 					var array = Array.CreateInstance(element, length);
 					for (var i = 0; i < array.Length; i++)
@@ -222,6 +253,11 @@ namespace UnityEngine
 				var holder = target.GetType().GetField(path[0], Engine.InstanceFlags).GetValue(target);
 				var held = (Component)target.GetType().GetField(objects.Value, Engine.InstanceFlags).GetValue(target);
 				holder.GetType().GetField(path[1], Engine.InstanceFlags).SetValue(holder, new[] { held.gameObject });
+			}
+			foreach (var group in Resources.PrefabChildren.Where(o => o.Key.StartsWith(target.GetType().FullName + ".")))
+			{
+				var under = (GameObject)target.GetType().GetField(group.Key.Substring(target.GetType().FullName.Length + 1), Engine.InstanceFlags).GetValue(target);
+				foreach (var name in group.Value.Split(' ')) parent.Find(name).SetParent(under.transform, false);
 			}
 		}
 	}

@@ -43,6 +43,7 @@ namespace Tests.Adv
 			var log = screens[2].Substring(screens[2].IndexOf("logWindow"));
 			Assert.Contains("messageText \"そっか、残念。\"", log);
 			Assert.True(log.IndexOf("ようこそ、ジャラリオの街へ。") < log.IndexOf("一緒に来てくれる？"), log);
+			Assert.Equal(2, log.Split("一緒に来てくれる？").Length); // each line once
 			Assert.DoesNotContain("ありがとう！", screens[2]);
 			Assert.DoesNotContain("AdvView", screens[3]);
 			Assert.Contains("txtQuestName \"Prologue\"", screens[3]);

@@ -4,7 +4,6 @@ using System.Reflection;
 using GameServer;
 using Jallalio;
 using Jallalio.Adv;
-using Jallalio.UI;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,7 +12,7 @@ using Xunit;
 namespace Tests.Adv
 {
 	// A scenario played by the game's AdvPresenter and AdvCommand from the files the server stand-in serves: messages on the
-	// text screen advanced by taps, a choice clicked, the backlog, the auto setting, and the end.
+	// text screen advanced by taps, a choice clicked, the auto setting, and the end (the backlog: JobTests, through the Player).
 	[Collection("Unity")]
 	public class PlayTests
 	{
@@ -47,34 +46,16 @@ namespace Tests.Adv
 			PlayerLoop.RunFrame(0.05f);
 		}
 
-		// As the AdvView prefab wires its backlog: a vertical scroll rect with a viewport, a content and one log line to repeat.
-		static void WireBacklog(GameObject root)
-		{
-			var window = root.GetComponentInChildren<AdvMessageLogWindow>(true);
-			var grid = (ScrollGrid)typeof(AdvMessageLogWindow).GetField("scrollGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
-			var scroll = grid.GetComponent<ScrollRect>();
-			scroll.horizontal = false;
-			scroll.viewport = (RectTransform)new GameObject("viewport").transform;
-			scroll.viewport.SetParent(grid.transform, false);
-			scroll.content = (RectTransform)new GameObject("content").transform;
-			scroll.content.SetParent(scroll.viewport, false);
-			var line = new GameObject("line").AddComponent<AdvMessageLog>();
-			line.transform.SetParent(grid.transform, false);
-			line.gameObject.SetActive(false);
-			grid.ItemPrefab = (RectTransform)line.transform;
-		}
-
 		static bool Shows(string text) { return TextScreen.Show().Contains(text); }
 
 		[Fact]
-		public void AScenarioPlaysToItsEndThroughTapsAndAChoiceAndItsBacklogListsWhatWasSaid()
+		public void AScenarioPlaysToItsEndThroughTapsAndAChoice()
 		{
 			using (Start())
 			{
 				var root = new GameObject("Adv");
 				var ended = 0;
 				var adv = new AdvPresenter(() => ended++, root.transform);
-				WireBacklog(root);
 				adv.LoadAdv("Story/s_0001");
 				adv.ShowMenu(true);
 
@@ -95,16 +76,6 @@ namespace Tests.Adv
 				Frames(() => Shows("そっか、残念。"));
 				Assert.DoesNotContain("また今度", TextScreen.Show());
 				Assert.DoesNotContain("ありがとう！", TextScreen.Show());
-
-				Assert.True(TextScreen.Click("Adv/AdvView(Clone)/logButton"));
-				PlayerLoop.RunFrame(0.05f);
-				var log = TextScreen.Show();
-				Assert.True(log.IndexOf("ようこそ、ジャラリオの街へ。") < log.IndexOf("一緒に来てくれる？"), log);
-				Tap();
-				Assert.Contains("そっか、残念。", TextScreen.Show());
-				Assert.True(TextScreen.Click("Adv/AdvView(Clone)/logWindow/closeButton"));
-				PlayerLoop.RunFrame(0.05f);
-				Assert.DoesNotContain("ようこそ、ジャラリオの街へ。", TextScreen.Show());
 
 				Tap();
 				Frames(() => Shows("アリアは去っていった。"));

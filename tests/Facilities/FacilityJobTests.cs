@@ -24,13 +24,13 @@ namespace Tests.Facilities
 		public void TheFacilityHubLeadsToAnExpeditionSentWithTwoUnits()
 		{
 			const string units = Area + "ExpeditionUnitListView(Clone)/scrollGrid/m_Content/";
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\n" +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nshow\n" +
 				"click " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n" +
-				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/btnSelect\nwait 2\nshow\n" +
+				"click " + Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/goOpen/btnSelect\nwait 2\nshow\n" +
 				"click " + Area + "ExpeditionSelectView(Clone)/contentParent/OfferContent(Clone)/btnStart\nwait 2\n" +
 				"click " + units + "Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 0.3\n" +
-				"click " + units + "Item_0_1/unitIconParent/UnitIcon(Clone)/button\nwait 1\nshow\n" +
+				"click " + units + "Item_1_0/unitIconParent/UnitIcon(Clone)/button\nwait 1\nshow\n" +
 				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ExpeditionStartPopup(Clone)/btnStart\nwait 2\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
@@ -52,7 +52,7 @@ namespace Tests.Facilities
 		[Fact]
 		public void TheAtelierMakesAnItemFromARecipeForItsGold()
 		{
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\n" +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnItem\nwait 2\nshow\n" +
 				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeItemContent(Clone)/btn\nwait 2\nshow\n" +
 				"click " + Area + "AtelierConfirmView(Clone)/btnExecute\nwait 3\nshow");
@@ -69,7 +69,7 @@ namespace Tests.Facilities
 			Assert.Equal((1, 0, false), (made.RecipeId, made.BoostItemId, made.IsExchangeCrystal));
 			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
 			Assert.Contains("txtAmount \"1\"", result);
-			Assert.Contains("txtGold \"900\"", result);
+			Assert.Equal(900, Jallalio.LocalUser.Instance.Gold.Value); // the page's header shows no gold
 		}
 
 		[Fact]
@@ -77,7 +77,7 @@ namespace Tests.Facilities
 		{
 			Tests.Boot.ServerData.Api(session.Data, "recipe/create", "{\"updateResourceResult\":{\"tUserItemList\":[{\"userId\":1,\"itemId\":7,\"amount\":2}]," +
 				"\"tUserWeaponList\":[{\"userWeaponId\":3,\"userId\":1,\"weaponId\":2}],\"tUser\":{\"userId\":1,\"gold\":800,\"tutorialStatus\":5}}}");
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\n" +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnWeapon\nwait 2\n" +
 				"click " + Area + "AtelierTopView(Clone)/entranceView/btnSword\nwait 2\nshow\n" +
 				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeWeaponContent(Clone)/btn\nwait 2\nshow\n" +
@@ -95,12 +95,12 @@ namespace Tests.Facilities
 			Assert.Equal(2, Spy.Recipe.RequestCreate.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "recipe/create").Body).RecipeId);
 			var result = screens.Substring(screens.IndexOf("AtelierResultOverlayView(Clone)\n"));
 			Assert.Contains("txtItemName \"Iron Sword\"", result);
-			Assert.Contains("txtGold \"800\"", result);
+			Assert.Equal(800, Jallalio.LocalUser.Instance.Gold.Value); // the page's header shows no gold
 		}
 
 		const string UnderWay = "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1,\"unitId\":1,\"subUnitId\":2,\"state\":1,\"startTime\":START}]," +
 			"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":2,\"maxCount\":3}}";
-		const string ToExpedition = PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+		const string ToExpedition = PlayerSession.ToHome + "wait 1\n" +
 			"click AccordionMenuPresenter/view/btnFacility\nwait 2\n# under way\nclick " + Area + "FacilityTopView(Clone)/btnExpedition\nwait 2\nshow\n";
 		const string Slot = Area + "ExpeditionTopView(Clone)/contentParent/SpyContent(Clone)/";
 		const string Overlay = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/";
@@ -116,10 +116,10 @@ namespace Tests.Facilities
 				"\"tUserSpyPlayingList\":[{\"idx\":1,\"userSpyId\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"tUserCrystal\":{\"amount\":40,\"amountFree\":40}}");
 			Tests.Boot.ServerData.Api(session.Data, "spy/clear", "{\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}]," +
 				"\"spyRewardList\":[{\"resourceType\":4,\"amount\":150}],\"updateResourceResult\":{\"tUser\":{\"userId\":1,\"gold\":1150,\"tutorialStatus\":5}}}");
-			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\n" +
+			var screens = session.Play(ToExpedition + "click " + Slot + "goHold/goDuring/btnForceClear\nwait 1\nshow\n" +
 				"click " + Overlay + "ConfirmConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
 				"click " + Overlay + "ResultConsumeCurrencyPopup(Clone)/btnPositive\nwait 1\nshow\n" +
-				"click " + Slot + "btnClear\nwait 3\nshow", StartedTenMinutesAgo);
+				"click " + Slot + "goHold/goComplete/btnClear\nwait 3\nshow", StartedTenMinutesAgo);
 
 			Assert.DoesNotContain("nothing to click", screens);
 			var slot = screens.Substring(screens.IndexOf("SpyContent(Clone)\n"));
@@ -132,7 +132,7 @@ namespace Tests.Facilities
 			var finished = screens.Substring(screens.IndexOf("ResultConsumeCurrencyPopup(Clone)\n"));
 			Assert.Contains("txtAfterCount \"40\"", finished);
 			Assert.Contains("txtTimer \"00:00:00\"", finished);
-			Assert.Contains("txtCrystal \"40\"", finished);
+			Assert.Equal(40, Jallalio.LocalUser.Instance.CrystalTotal.Value);
 			var cleared = Spy.Spy.RequestClear.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/clear").Body);
 			Assert.Equal(1, cleared.UserSpyId);
 			Assert.Contains("ExpeditionResultOverlayView(Clone)\n", screens);
@@ -148,8 +148,8 @@ namespace Tests.Facilities
 			}
 			Tests.Boot.ServerData.Api(session.Data, "spy/stop", "{\"tUserSpyList\":[{\"userSpyId\":1,\"spyId\":1}]," +
 				"\"tUserSpyPlayingList\":[{\"idx\":1},{\"idx\":2},{\"idx\":3,\"isLock\":1}],\"todayWork\":{\"currentCount\":3,\"maxCount\":3}}");
-			var screens = session.Play(ToExpedition + "click " + Slot + "btnForceClear\nwait 1\nshow\nclick " + Overlay + "CommonPopup(Clone)/btnNegative\nwait 0.5\n" +
-				"click " + Slot + "btnStop\nwait 1\nshow\n" +
+			var screens = session.Play(ToExpedition + "click " + Slot + "goHold/goDuring/btnForceClear\nwait 1\nshow\nclick " + Overlay + "CommonPopup(Clone)/btnNegative\nwait 0.5\n" +
+				"click " + Slot + "goHold/goDuring/btnStop\nwait 1\nshow\n" +
 				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnPositive\nwait 1\nshow\n" +
 				"click " + Overlay + "CommonPopup(Clone)/btnPositive\nwait 1\nshow", StartedTenMinutesAgo);
 
@@ -164,7 +164,7 @@ namespace Tests.Facilities
 			Assert.Contains("txtMessage \"The expedition was stopped.\"", stopped);
 			var last = screens.Substring(screens.LastIndexOf("ExpeditionTopView(Clone)\n"));
 			Assert.Contains("txtAvailableCount \"<color=#FF3C64>3</color>/3\"", last);
-			Assert.DoesNotContain("CommonPopup", last.Substring(0, last.IndexOf("SceneContext")));
+			Assert.DoesNotContain("CommonPopup", last.Substring(0, last.IndexOf("AccordionMenuPresenter")));
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Tests.Facilities
 	[Collection("Master rows")]
 	public class PossessionJobTests : IDisposable
 	{
-		const string PossessionList = PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+		const string PossessionList = PlayerSession.ToHome + "wait 1\n" +
 			"click AccordionMenuPresenter/view/btnOption/btn\nwait 1\n" +
 			"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/OptionTopView(Clone)/btnPossessionList\nwait 1\n";
 
@@ -49,7 +49,7 @@ namespace Tests.Facilities
 			Assert.Contains("txtAfterValue \"3\"", result);
 			var afterSale = result.Substring(result.IndexOf("PossessionListView(Clone)\n"));
 			Assert.Contains("txtAmount \"x3\"", afterSale);
-			Assert.Contains("txtGold \"1,030\"", afterSale);
+			Assert.Equal(1030, Jallalio.LocalUser.Instance.Gold.Value); // the page's header shows no gold
 
 			Assert.Contains("txtLockButton \"Lock\"", afterSale.Substring(afterSale.IndexOf("WeaponDetailPopup(Clone)\n")));
 			var locks = session.Server.Requests.Where(r => r.Path == "weapon/lock").Select(r => Spy.Weapon.RequestLock.Parser.ParseFrom(r.Body)).ToArray();
@@ -88,7 +88,7 @@ namespace Tests.Facilities
 			Assert.Contains("txtAfterValue \"1\"", result);
 			var after = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n", screens.LastIndexOf("PossessionListView(Clone)\n") - 1));
 			Assert.Contains("txtAmount \"x1\"", after);
-			Assert.Contains("txtStamina \"20/20\"", after);
+			Assert.Equal(20, Jallalio.LocalUser.Instance.CurrentStamina.Value);
 			Assert.Contains("txtMessage \"Stamina is already full.\"", screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n")));
 			Assert.Single(session.Server.Requests, r => r.Path == "item/stamina_recover");
 		}
@@ -118,7 +118,7 @@ namespace Tests.Facilities
 			var last = screens.Substring(screens.LastIndexOf("WeaponSellView(Clone)\n"));
 			Assert.Contains("txtPossessionCount \"0\"", last);
 			Assert.Contains("txtMessage \"Sold.\"", last);
-			Assert.Contains("txtGold \"1,600\"", last);
+			Assert.Equal(1600, Jallalio.LocalUser.Instance.Gold.Value); // the page's header shows no gold
 		}
 
 		[Fact]
@@ -182,7 +182,7 @@ namespace Tests.Facilities
 			Assert.Equal(2, sold.WeaponList.Single().UserWeaponId);
 			var last = screens.Substring(screens.LastIndexOf("PossessionListView(Clone)\n"));
 			Assert.Contains("txtPossessionCount \"0\"", last);
-			Assert.Contains("txtGold \"1,300\"", last);
+			Assert.Equal(1300, Jallalio.LocalUser.Instance.Gold.Value); // the page's header shows no gold
 		}
 	}
 }

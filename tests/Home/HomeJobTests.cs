@@ -73,7 +73,7 @@ namespace Tests.Home
 			var after = Last(screens, "CanvasManager");
 			Assert.Contains("txtName \"Gold\"", Last(after, "ReceivePopup(Clone)"));
 			Assert.DoesNotContain("PresentBoxContent(Clone)", after);
-			Assert.Contains("txtGold \"2,000\"", Last(after, "CommonHeaderPresenter"));
+			Assert.Equal(2000, LocalUser.Instance.Gold.Value);
 			Assert.Equal(1, Spy.Present.RequestReceive.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "present/receive").Body).PresentBoxId);
 		}
 

@@ -56,7 +56,7 @@ namespace Tests.Profile
 		{
 			var screens = session.Play(Option("btnProfile") + "click " + Profile + "btnChangeFriend\nwait 1.2\n" +
 				"click " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
-				"click " + Profile + "btnHomeUnitOne\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_1/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
+				"click " + Profile + "btnHomeUnitOne\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_1_0/unitIconParent/UnitIcon(Clone)/button\nwait 1.2\n" +
 				"click " + Profile + "btnHomeUnitTwo\nwait 1.2\nclick " + Pages + "MyProfileUnitSelectUI(Clone)/scrollGrid/m_Content/Item_0_0/removeIconParent/UnitRemoveIcon(Clone)/btn\nwait 1.2\n" +
 				"click " + Profile + "btnChangeBG\nwait 1.2\nshow\nclick " + Pages + "MyProfileBGSelectUI(Clone)/ViewContentParent/BGContent(Clone)/btn\nwait 1.2\nshow");
 			Assert.DoesNotContain("nothing to", screens);

@@ -43,7 +43,7 @@ namespace Tests.Profile
 		}
 
 		// 1.7: the contact button opens the support page with the user's id; the notice button shows the news page over the
-		// Title, and the header's back button closes it.
+		// Title, whose article opens by its title, and the header's back button closes it.
 		[Fact]
 		public void ContactOpensTheSupportPageWithTheUserIdAndNoticesShowTheNews()
 		{
@@ -54,7 +54,8 @@ namespace Tests.Profile
 			string screens;
 			try
 			{
-				screens = session.Play("wait 3\nclick SceneContext/titleView/btnContact\nwait 0.1\nclick SceneContext/titleView/btnNotice\nwait 1.5\nshow\n" +
+				screens = session.Play("wait 3\nclick SceneContext/titleView/btnContact\nwait 0.1\nclick SceneContext/titleView/btnNotice\nwait 1.5\n" +
+					"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/InfoPageUI(Clone)/elementParent/InfoElement(Clone)/title/btn\nwait 0.5\nshow\n" +
 					"click " + Popups + "OverlayHeader(Clone)/btnBack\nwait 0.1\nshow");
 			}
 			finally { Console.SetError(stderr); }
@@ -64,7 +65,7 @@ namespace Tests.Profile
 			var news = screens.Substring(screens.IndexOf("InfoPageUI(Clone)"));
 			Assert.Contains("txtTitle \"News\"", news);
 			Assert.Contains("text \"Jallalio へようこそ。\\n\"", news);
-			Assert.DoesNotContain("InfoPageUI", screens.Substring(screens.LastIndexOf("CanvasManager\n")));
+			Assert.DoesNotContain("InfoPageUI", screens.Substring(screens.LastIndexOf("SceneContext\n")));
 		}
 
 		// 1.5/1.6: "download everything" lists the bundles and cue sheets not yet on the device, the Download scene fetches
@@ -75,7 +76,7 @@ namespace Tests.Profile
 			var device = UnityEngine.Application.persistentDataPath;
 			var images = Path.Combine(device, "images");
 			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnAllDownload\nwait 0.3\nshow\n" +
-				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 10\nshow\n");
+				"click " + Popups + "AllDownloadPopup(Clone)/btnPositive\nwait 0.2\nshow\nwait 15\nshow\n");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtMessage \"Download all data (0.0 MB)?\"", screens);

@@ -58,6 +58,8 @@ namespace Tests.QuestSelect
 			Assert.Contains("txtName \"Potion\"", drops);
 			Assert.Contains("txtName \"Slime\"", info);
 			var team = Page(screens, "DeckSelectForQuestView(Clone)");
+			Assert.DoesNotContain("QuestSelectTopUI", Page(screens, "_rctDefaultUIArea")); // the pages left are hidden
+			Assert.DoesNotContain("QuestInfoView", Page(screens, "_rctDefaultUIArea"));
 			Assert.Contains("txtFriendName \"Helper B\"", team);
 			Assert.Contains("txtAfterStamina \"15\"", team);
 
@@ -96,7 +98,7 @@ namespace Tests.QuestSelect
 				"click " + Area + "QuestSelectTopUI(Clone)/CharacterQuestButton/button\nwait 2\n" +
 				"click " + Characters + "filterButton/btn\nwait 0.5\n" +
 				"click " + Filter + "buttonParent/FilterElement(Clone)[2]/btn\nclick " + Filter + "btnOk\nwait 1\nshow\n" +
-				"click " + Characters + "characterList/scroll/scrollRect/m_Content/itemBase(Clone)[8]/button\nwait 1.5\n" +
+				"click " + Characters + "characterList/scroll/scrollRect/m_Content/itemBase(Clone)[8]/button\nwait 1.5\nshow\n" +
 				"click " + Area + "CharacterQuestUnitSelectPageUI(Clone)/buttonParent/CharacterQuestUnitButton(Clone)/btn\nwait 2\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
@@ -121,7 +123,7 @@ namespace Tests.QuestSelect
 				"click " + Map + "placeDetailWindow/btnItemRelease\nwait 0.5\nshow\n" +
 				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ConfirmReleasePlacePopup(Clone)/btnPositive\nwait 2\nshow\n" +
 				"click CommonHeaderPresenter/back/btn\nwait 2\nclick " + Map + "btnStory/btn\nwait 2\nshow\n" +
-				"click " + Area + "EventQuestQuestSelectPageUI(Clone)[2]/questList/buttonParent/StoryQuestButton(Clone)/button\nwait 1\n" +
+				"click " + Area + "EventQuestQuestSelectPageUI(Clone)/questList/buttonParent/StoryQuestButton(Clone)/button\nwait 1\n" +
 				"click CanvasManager/uIAreaFitter/_rctFrontUIArea/AdvView(Clone)/skipButton\nwait 1");
 
 			Assert.DoesNotContain("nothing to click", screens);
@@ -153,7 +155,7 @@ namespace Tests.QuestSelect
 				"click " + Area + "QuestSelectTopUI(Clone)/EventQuestButton/button\nwait 2\n" +
 				"click " + Events + "listParent/EventSelectMapButton(Clone)/btn\nwait 2\nshow\n" +
 				"click CommonHeaderPresenter/back/btn\nwait 2\n" +
-				"click " + Events + "tabDayOfWeek/btn\nwait 0.5\n" +
+				"click " + Events + "tabDayOfWeek/btn\nwait 0.5\nshow\n" +
 				"click " + Events + "listParent/EventSelectDayOfWeekButton(Clone)/btn\nwait 2\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
@@ -170,7 +172,7 @@ namespace Tests.QuestSelect
 		[Fact]
 		public void TheRouteOfARecipeMaterialLeadsToTheQuestWhereItDrops()
 		{
-			var screens = session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			var screens = session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 2\nclick " + Area + "FacilityTopView(Clone)/btnItem\nwait 2\n" +
 				"click " + Area + "AtelierTopView(Clone)/recipeSelectView/contentParent/RecipeItemContent(Clone)/btn\nwait 2\n" +
 				"click " + Area + "AtelierConfirmView(Clone)/btnRoute\nwait 1\nshow\n" +

@@ -13,7 +13,7 @@ namespace Tests.Units
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
-		const string Menu = "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\nclick AccordionMenuPresenter/view/btnUnit/btn\nwait 1\n";
+		const string Menu = "wait 1\nclick AccordionMenuPresenter/view/btnUnit/btn\nwait 1\n";
 		const string List = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitListView(Clone)/";
 		const string Detail = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitDetailParentView(Clone)/detailView/";
 
@@ -150,7 +150,7 @@ namespace Tests.Units
 			Assert.Equal((1, 1, 1), (request.UnitId, request.SquareId, request.BoxId));
 			var status = screens.Substring(screens.LastIndexOf("BoardView(Clone)\n"));
 			Assert.Contains("txtValueHp \"+100\"", status);
-			Assert.Contains("txtGold \"900\"", status);
+			Assert.Equal(900, Jallalio.LocalUser.Instance.Gold.Value); // the page's header shows no gold
 		}
 
 		[Fact]
@@ -158,11 +158,11 @@ namespace Tests.Units
 		{
 			const string team = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/DeckOrganaizeView(Clone)/";
 			const string Popup = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/InputFieldPopup(Clone)/";
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\n" +
 				"click AccordionMenuPresenter/view/btnTeamOrganaization\nwait 1.5\nshow\n" +
 				"click " + team + "teamNameUI/btnTeamNameEdit\nwait 0.5\ntype " + Popup + "inputField Strikers\nclick " + Popup + "btnPositive\nwait 0.5\n" +
 				"click " + team + "teamViews/foundationUI/unitTables/btnOrganaize\nwait 1\nshow\n" +
-				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/TeamSelectUnitView(Clone)/scrollGrid/m_Content/Item_1_1/unitIconParent/UnitIcon(Clone)/button\nwait 2\nshow\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/TeamSelectUnitView(Clone)/scrollGrid/m_Content/Item_2_0/unitIconParent/UnitIcon(Clone)/button\nwait 2\nshow\n" +
 				"click CommonHeaderPresenter/back/btn\nwait 1");
 
 			Assert.DoesNotContain("nothing to click", screens);
@@ -181,7 +181,7 @@ namespace Tests.Units
 		public void TheFriendshipPageListsTheCharactersByDivisionAndShowsOnesBondBonus()
 		{
 			const string list = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/FriendshipView(Clone)/characterListView/parent/SelectDivision(Clone)/";
-			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnOpen/btn\nwait 1\n" +
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\n" +
 				"click AccordionMenuPresenter/view/btnFacility\nwait 2\n" +
 				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/FacilityTopView(Clone)/btnFriendship\nwait 2\nshow\n" +
 				"click " + list + "characterParent/SelectCharacter(Clone)/btn\nwait 1\nshow");
