@@ -56,6 +56,8 @@ namespace Player
 			{ "Jallalio.UI.ConfirmLvupPopup.iconParents", 10 },
 			{ "Jallalio.Home.Board.BoardInformation.positions", 10 },
 			{ "Jallalio.Home.QuestSelect.EventQuest.UI.EventQuestMapBG.splits", 4 },
+			{ "Jallalio.Home.LoginBonus.LoginBonusView.rewardUI", 7 }, // a week's days
+			{ "Jallalio.Home.LoginBonus.EventLoginBonusView.rewardUI", 0 }, // made for the bonus's days
 		};
 
 		// The buttons whose target graphic the code casts to a Graphic type, with the type their absent prefabs gave it.
@@ -71,6 +73,7 @@ namespace Player
 			{ "Jallalio.ItemPurchase.ItemPurchaseItemUI.subscriptionUI.onClick", "OnSubscriptionInfoButton" },
 			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.inputField.onValueChanged", "OnInputFieldChanged" },
 			{ "Jallalio.ItemPurchase.ItemPurchaseAgeVerification.btnRegister.onClick", "OnRegisterButton" },
+			{ "Jallalio.Home.LoginBonus.EventLoginBonusView.screenButton.onClick", "OnScreenClick" },
 		};
 
 		// The GameObject arrays of a field's component that the absent prefabs filled with the object of another field of the class.

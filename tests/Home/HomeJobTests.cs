@@ -115,12 +115,18 @@ namespace Tests.Home
 		}
 	
 
-		[Fact]
-		public void TheLoginBonusWalksToTheDaysRewardAndTheCharacterSpeaksBeforeTheTop()
+		// the user's login bonus of the day: its second day
+		void LoginBonus(int id)
 		{
 			var index = Path.Combine(session.Data, "api/mypage/index.json");
 			File.WriteAllText(index, File.ReadAllText(index).Replace("\"presentCount\": 1,",
-				"\"presentCount\": 1, \"tUserLoginBonusList\": [ { \"loginBonusId\": 1, \"sheetId\": 1, \"day\": 1 } ],"));
+				"\"presentCount\": 1, \"tUserLoginBonusList\": [ { \"loginBonusId\": " + id + ", \"sheetId\": 1, \"day\": 1 } ],"));
+		}
+
+		[Fact]
+		public void TheLoginBonusWalksToTheDaysRewardAndTheCharacterSpeaksBeforeTheTop()
+		{
+			LoginBonus(1);
 			Tests.Boot.ServerData.Table(session.Data, "LoginBonusCharacter", "login_bonus_id=1|unit_id=1|script_file=lb_001|weight=1");
 			var bundles = Path.Combine(session.Data, "assetbundles");
 			Directory.CreateDirectory(Path.Combine(bundles, "adv/loginbonus"));
@@ -138,6 +144,19 @@ namespace Tests.Home
 			Assert.NotNull(UnityEngine.UI.TextScreen.Find("SceneContext/topView/unitArea/btnUnitOne"));
 		}
 	
+
+		[Fact]
+		public void TheEventLoginBonusShowsEachOfItsDaysAndEndsAfterTheRewardByTaps()
+		{
+			LoginBonus(2);
+			const string Bonus = "CanvasManager/defaultCanvas/event_1(Clone)/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nshow\nclick " + Bonus + "screenButton\nwait 0.5\nshow\nclick " + Bonus + "screenButton\nwait 1\n");
+
+			Assert.Contains("rewardUIPrefab(Clone)[4]\n          dayText \"4Day\"", screens);
+			Assert.Contains("txtMsg \"You got Gold x200 gold.\"", Last(screens, "event_1(Clone)"));
+			Assert.Null(UnityEngine.UI.TextScreen.Find(Bonus));
+			Assert.NotNull(UnityEngine.UI.TextScreen.Find("SceneContext/topView/unitArea/btnUnitOne"));
+		}
 
 		[Fact]
 		public void AnUnclearedAchievementsGoButtonLeadsToThePageItsConditionNames()
