@@ -78,7 +78,7 @@ namespace Tests.Profile
 				Notice(2, "Current", "2037-12-31 23:59:59") + " ], \"mInformationTabList\": [ { \"tabId\": 1, \"name\": \"News\", \"order\": 1 } ] }");
 			var news = session.Play("wait 3\nclick SceneContext/titleView/btnNotice\nwait 1.5\nshow");
 
-			Assert.Contains("\"Current\\n\"", news);
+			Assert.Contains("text \"Current\"", news);
 			Assert.DoesNotContain("Ended", news);
 		}
 
