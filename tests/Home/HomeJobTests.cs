@@ -140,15 +140,8 @@ namespace Tests.Home
 		public void TheLoginBonusWalksToTheDaysRewardAndTheCharacterSpeaksBeforeTheTop()
 		{
 			LoginBonus(1);
-			Tests.Boot.ServerData.Table(session.Data, "LoginBonusCharacter", "login_bonus_id=1|unit_id=1|script_file=lb_001|weight=1");
-			var bundles = Path.Combine(session.Data, "assetbundles");
-			Directory.CreateDirectory(Path.Combine(bundles, "adv/loginbonus"));
-			File.Copy(Path.Combine(bundles, "adv/story/s_0001"), Path.Combine(bundles, "adv/loginbonus/lb_001"));
-			File.AppendAllText(Path.Combine(bundles, "catalog.txt"), File.ReadAllLines(Path.Combine(bundles, "catalog.txt"))
-				.Single(l => l.StartsWith("adv/story/s_0001\t")).Replace("adv/story/s_0001", "adv/loginbonus/lb_001") + "\n");
 			var adv = Page + "LoginBonusUI(Clone)/advRoot/AdvView(Clone)/";
-			var screens = session.Play(PlayerSession.ToHome + "wait 3\nshow\nwait 2\nshow\n" + string.Concat(Enumerable.Repeat("click " + adv + "tapArea\nwait 0.7\n", 3)) +
-				"click " + adv + "selectMsg/Choice/button\nwait 0.7\n" + string.Concat(Enumerable.Repeat("click " + adv + "tapArea\nwait 0.7\n", 2)) + "wait 1\nshow\n");
+			var screens = session.Play(PlayerSession.ToHome + "wait 3\nshow\nwait 2\nshow\n" + string.Concat(Enumerable.Repeat("click " + adv + "tapArea\nwait 0.7\n", 2)) + "wait 1\nshow\n");
 
 			Assert.Contains("dayText \"2Day\"", screens.Substring(0, screens.IndexOf("SceneContext", screens.IndexOf("LoginBonusUI(Clone)"))));
 			Assert.Contains("txtMsg \"You got Gold x100", screens);

@@ -70,21 +70,26 @@ namespace Tests.QuestSelect
 			Assert.DoesNotContain("ErrorPopup", screens);
 		}
 
-		// Job 4.3: the sub-story list snaps its centre story; tapping it opens its chapters, and the chapter its quests.
+		// Job 4.3: the sub-story list snaps its centre story; tapping it opens its chapters, and the chapter its quests; its
+		// battle quest departs and the Quest scene meets the enemy of its wave.
 		[Fact]
-		public void TheCentreSubStoryOpensItsChapterAndItsQuests()
+		public void TheCentreSubStoryOpensItsChapterAndItsQuestsAndDepartsOnOne()
 		{
 			const string Stories = Area + "SubQuestStorySelectPageUI(Clone)/list/scroll/scrollRect/m_Content/";
 			var screens = session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/SubQuestButton/button\nwait 2\n" +
 				"click " + Stories + "itemBase(Clone)[8]/btn\nwait 1.5\nshow\n" +
-				"click " + Area + "SubQuestChapterSelectPageUI(Clone)/buttonParent/SubQuestChapterButton(Clone)/button\nwait 1.5\nshow");
+				"click " + Area + "SubQuestChapterSelectPageUI(Clone)/buttonParent/SubQuestChapterButton(Clone)/button\nwait 1.5\nshow\n" +
+				"click " + Area + "SubQuestQuestSelectPageUI(Clone)/questList/buttonParent/BattleQuestButton(Clone)/button\nwait 1.5\n" +
+				"click " + Area + "QuestInfoView(Clone)/btnNext\nwait 1.5\nclick " + Area + "DeckSelectForQuestView(Clone)/btnQuestStart\nwait 8");
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.Contains("txtDescription \"A lost cat in town.\"", Page(screens, "SubQuestChapterSelectPageUI(Clone)"));
 			var quests = Page(screens, "SubQuestQuestSelectPageUI(Clone)");
 			Assert.Contains("txtAmount \"3\"", quests);
+			Assert.Equal(5, Spy.Quest.RequestStart.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "quest/start").Body).QuestId);
+			Assert.Single(Jallalio.Quest.ActorManager.Instance.EnemyActors.Buddys);
 		}
 
 		// Job 4.4: the character list filtered by division, the centre character's units, and the unit's quests.
