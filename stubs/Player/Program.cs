@@ -115,6 +115,12 @@ namespace Player
 			{ "Jallalio.Home.Expedition.UI.SpyContent.goDuring", "btnStop btnForceClear" },
 			{ "Jallalio.Home.Expedition.UI.SpyContent.goComplete", "btnClear" },
 			{ "Jallalio.Home.Expedition.UI.SpyContent.goLock", "txtLock" },
+			{ "Jallalio.Home.QuestSelect.UI.StoryQuestButton.goScenarioLock", "btnScenarioLock" },
+			{ "Jallalio.Home.QuestSelect.UI.StoryQuestButton.goScenarioLockout", "btnScenarioLockout" },
+			{ "Jallalio.Home.Option.Settings.SettingsView.goSystem", "systemParent" },
+			{ "Jallalio.Home.Option.Settings.SettingsView.goSound", "soundParent" },
+			{ "Jallalio.Home.Option.Settings.SettingsView.goMission", "missionParent" },
+			{ "Jallalio.Home.Option.Settings.SettingsView.goNotification", "notificationParent" },
 		};
 
 		public static int Main(string[] args)

@@ -125,7 +125,7 @@ namespace Tests.Adv
 				"click AccordionMenuPresenter/view/btnFacility\nwait 1\n" +
 				"click " + Page + "FacilityTopView(Clone)/btnScenarioArchive\nwait 2\n" +
 				"click " + Page + "ScenarioArchive(Clone)/eventView/parent/EventContent(Clone)/button\nwait 1.5\n" +
-				"click " + Night + "btnScenarioLockout\nwait 0.5\nshow\n" +
+				"click " + Night + "goScenarioLockout/btnScenarioLockout\nwait 0.5\nshow\n" +
 				"click CanvasManager/uIAreaFitter/_rctOverlayUIArea/ArchiveReleasePopup(Clone)/btnDecide\nwait 1\n" +
 				"click " + Night + "button\nwait 1\nshow\n" +
 				$"click {Adv}skipButton\nwait 0.5\nshow"));

@@ -28,8 +28,8 @@ namespace Tests.Profile
 			var screens = session.Play("wait 1\n" + PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\n" +
 				"click " + Menu + "btnCredit\nwait 0.3\nshow\nclick " + Popups + "CreditPopup(Clone)/btnTitleClose\nwait 0.3\n" +
 				"click " + Menu + "btnTermsOfService\nwait 0.3\nshow\nclick " + Popups + "TermsOfServicePopup(Clone)/btnClose\nwait 0.3\n" +
-				"click " + Menu + "btnSettings\nwait 1.2\nshow\nclick " + Pages + "SettingsView(Clone)/missionParent/SettingItemContentSwitchUI(Clone)/switches[3]/btn\nwait 0.1\n" +
-				"click " + Pages + "SettingsView(Clone)/tabSound/btn\nwait 0.1\nclick " + Pages + "SettingsView(Clone)/soundParent/SettingItemContentSliderUI(Clone)/btnMinusSlider\nwait 0.1\n" + Back +
+				"click " + Menu + "btnSettings\nwait 1.2\nclick " + Pages + "SettingsView(Clone)/tabMission/btn\nwait 0.1\nshow\nclick " + Pages + "SettingsView(Clone)/goMission/missionParent/SettingItemContentSwitchUI(Clone)/switches[3]/btn\nwait 0.1\n" +
+				"click " + Pages + "SettingsView(Clone)/tabSound/btn\nwait 0.1\nclick " + Pages + "SettingsView(Clone)/goSound/soundParent/SettingItemContentSliderUI(Clone)/btnMinusSlider\nwait 0.1\n" + Back +
 				"click " + Menu + "btnTransfer\nwait 1.2\nclick " + Pages + "AccountTransferSettingUI(Clone)/btnChangePassword\nwait 0.3\n" +
 				"type " + Popups + "InputFieldPopup(Clone)/inputField ab\nclick " + Popups + "InputFieldPopup(Clone)/btnPositive\nwait 0.3\nshow\n" +
 				"click " + Popups + "CommonPopup(Clone)/btnPositive\nwait 0.3\n" +
@@ -57,6 +57,19 @@ namespace Tests.Profile
 			Assert.Contains("txtTitle \"Friends\"", help);
 			Assert.Contains("text \"Take a friend's unit along on a quest.\\n\"", help);
 			Assert.Equal(Jallalio.LevelManager.SceneType.Title, Jallalio.LevelManager.Instance.CurrentScene);
+		}
+
+		// 12.7: the open tab's group alone shows its settings.
+		[Fact]
+		public void ASettingsTabShowsOnlyItsOwnSettings()
+		{
+			var screens = session.Play("wait 1\n" + PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnOption/btn\nwait 1\n" +
+				"click " + Menu + "btnSettings\nwait 1.2\nclick " + Pages + "SettingsView(Clone)/tabSound/btn\nwait 0.1\nshow");
+
+			var page = screens.Substring(screens.LastIndexOf("SettingsView(Clone)"));
+			Assert.Contains("txtName \"BGM volume\"", page);
+			Assert.DoesNotContain("Screen orientation", page);
+			Assert.DoesNotContain("Skill animation", page);
 		}
 	}
 }
