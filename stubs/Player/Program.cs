@@ -123,6 +123,13 @@ namespace Player
 			{ "Jallalio.Home.Option.Settings.SettingsView.goNotification", "notificationParent" },
 		};
 
+		// The fields whose absent prefabs hold another prefab, an asset that the code only instantiates (not in the scene).
+		static readonly string[] PrefabAssets =
+		{
+			"Jallalio.Home.Shop.ShopPageView.shopPrefab", "Jallalio.ItemPurchase.ItemPurchaseItemList.itemUIPrefab",
+			"Jallalio.UI.FriendPopup.userUIPrefab", "Jallalio.Home.LoginBonus.EventLoginBonusView.rewardUIPrefab",
+		};
+
 		public static int Main(string[] args)
 		{
 			string Setting(string name, string variable)
@@ -156,6 +163,7 @@ namespace Player
 			Resources.PrefabStateBehaviours = PrefabStateBehaviours.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
 			Resources.PrefabSelfFields = PrefabSelfFields.ToHashSet();
 			Resources.PrefabChildren = PrefabChildren;
+			Resources.PrefabAssets = PrefabAssets.ToHashSet();
 			Resources.PrefabValues = Grids.ToDictionary(g => g.grid, g => "Scroll.horizontal=False Scroll.viewport.sizeDelta=" +
 				$"{g.columns * 100},{g.rows * 100} horizontalSpace.itemCount={g.columns} verticalSpace.itemCount={g.rows}");
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();

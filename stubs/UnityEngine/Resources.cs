@@ -44,6 +44,10 @@ namespace UnityEngine
 		// absent prefab put under it (a state's group of a view).
 		public static Dictionary<string, string> PrefabChildren { get; set; } = new Dictionary<string, string>();
 
+		// Another: "Namespace.Class.field" that the absent prefab set to another prefab, an asset the code only instantiates
+		// (not in the scene: never shown, awoken or destroyed with the owner).
+		public static HashSet<string> PrefabAssets { get; set; } = new HashSet<string>();
+
 		static string[] DefaultGameFolders()
 		{
 			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)

@@ -162,9 +162,10 @@ namespace UnityEngine
 
 		static bool IsObject(Type type) => type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract;
 
+		// Without a parent: an asset of its own, outside the scene.
 		static object Make(string name, Type type, Component owner, Transform parent)
 		{
-			var go = new GameObject(name, Engine.IsAsset(owner.gameObject)) { placeholder = true };
+			var go = new GameObject(name, parent == null || Engine.IsAsset(owner.gameObject)) { placeholder = true };
 			go.transform.SetParent(parent, false);
 			return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
 		}
@@ -202,7 +203,7 @@ namespace UnityEngine
 		// shows and hides) and those Resources.PrefabSelfFields names hold the owner's own object (a [Serializable] class's: its
 		// group), and [Serializable] classes are made with their own fields filled the same way; the GameObject arrays
 		// Resources.PrefabObjects names hold the object of another field, and the objects of the fields Resources.PrefabChildren
-		// names are put under another field's object.
+		// names are put under another field's object; a field Resources.PrefabAssets names holds a prefab asset, outside the scene.
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -215,7 +216,7 @@ namespace UnityEngine
 					f.SetValue(target, parent.gameObject);
 				else if (IsObject(type))
 				{
-					var value = Make(f.Name, held, owner, parent);
+					var value = Make(f.Name, held, owner, Resources.PrefabAssets.Contains(f.DeclaringType.FullName + "." + f.Name) ? null : parent);
 					f.SetValue(target, value);
 					if (value is Animator animator && Resources.PrefabStateBehaviours.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out var behaviour))
 						animator.behaviours.Add((StateMachineBehaviour)Activator.CreateInstance(behaviour, true));

@@ -159,5 +159,28 @@ namespace Tests.Shop
 			Assert.Contains("2031/1/9 12:00", Last(screens, "itemUIPrefab(Clone)[2]"));
 			Assert.Contains("txtTitle \"30-day Pass\"", Last(screens, "ItemPurchaseDescriptionPopup(Clone)"));
 		}
+
+		// A prefab field that the code only instantiates holds an asset, off the page: only its copies show, and the crystal shop
+		// closes without the asset's OnDestroy (never awoken) being called.
+		[Fact]
+		public void APrefabFieldIsAnAssetOffThePageAndOnlyItsCopiesShow()
+		{
+			var log = new System.IO.StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(log);
+			session.Log = true;
+			string screens;
+			try
+			{
+				screens = session.Play(ToCrystalShop + "show\nclick " + Crystals + "btnTitleClose\nwait 1\nclick AccordionMenuPresenter/view/btnShop/btn\nwait 1.5\nshow");
+			}
+			finally { Console.SetError(stderr); }
+
+			Assert.Contains("itemUIPrefab(Clone)\n", screens);
+			Assert.Contains("shopPrefab(Clone)\n", screens);
+			Assert.DoesNotContain("itemUIPrefab\n", screens);
+			Assert.DoesNotContain("shopPrefab\n", screens);
+			Assert.DoesNotContain("ItemPurchaseItemUI.OnDestroy", log.ToString());
+		}
 	}
 }
