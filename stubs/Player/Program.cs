@@ -140,7 +140,8 @@ namespace Player
 			if (stand_in != null)
 				stand_in.UseForGame();
 			else
-				Jallalio.Environment.GameServerURLRoot = Jallalio.Environment.MasterServerURLRoot = Jallalio.Environment.ImageServerURLRoot = server;
+				Jallalio.Environment.GameServerURLRoot = Jallalio.Environment.MasterServerURLRoot = Jallalio.Environment.ImageServerURLRoot =
+					server.EndsWith("/") ? server : server + "/"; // the game's roots end in '/'
 
 			Resources.PrefabFieldTypes = PrefabFieldTypes.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
 			Resources.PrefabArrayLengths = PrefabArrays;
