@@ -78,7 +78,7 @@ namespace Tests.QuestSelect
 			var screens = session.Play(PlayerSession.ToHome +
 				"click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
 				"click " + Area + "QuestSelectTopUI(Clone)/SubQuestButton/button\nwait 2\n" +
-				"click " + Stories + "itemBase(Clone)[8]/btn\nwait 1.5\nshow\n" +
+				"click " + Stories + "itemBase(Clone)/btn\nwait 1.5\nshow\n" +
 				"click " + Area + "SubQuestChapterSelectPageUI(Clone)/buttonParent/SubQuestChapterButton(Clone)/button\nwait 1.5\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);
@@ -98,7 +98,7 @@ namespace Tests.QuestSelect
 				"click " + Area + "QuestSelectTopUI(Clone)/CharacterQuestButton/button\nwait 2\n" +
 				"click " + Characters + "filterButton/btn\nwait 0.5\n" +
 				"click " + Filter + "buttonParent/FilterElement(Clone)[2]/btn\nclick " + Filter + "btnOk\nwait 1\nshow\n" +
-				"click " + Characters + "characterList/scroll/scrollRect/m_Content/itemBase(Clone)[8]/button\nwait 1.5\nshow\n" +
+				"click " + Characters + "characterList/scroll/scrollRect/m_Content/itemBase(Clone)/button\nwait 1.5\nshow\n" +
 				"click " + Area + "CharacterQuestUnitSelectPageUI(Clone)/buttonParent/CharacterQuestUnitButton(Clone)/btn\nwait 2\nshow");
 
 			Assert.DoesNotContain("nothing to click", screens);

@@ -1,7 +1,8 @@
 // The stand-in's screen (no Unity counterpart): the active UI objects as text, indented by hierarchy, with their texts, buttons,
-// toggles, sliders and input fields; and clicking or typing into an object by its path, sent through the EventSystems handlers
-// as an input module sends a touch. A path is the objects' names from the root, joined by '/'; among active siblings of the
-// same name the second is written name[2], the third name[3], and so on.
+// toggles, sliders and input fields (a scrolled list's cells in their order on the screen); and clicking or typing into an
+// object by its path, sent through the EventSystems handlers as an input module sends a touch. A path is the objects' names
+// from the root, joined by '/'; among active siblings of the same name the second is written name[2], the third name[3], and
+// so on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -12,7 +13,13 @@ namespace UnityEngine.UI
 	public static class TextScreen
 	{
 		static IEnumerable<GameObject> Roots() { return Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy); }
-		static IEnumerable<GameObject> Children(GameObject go) { return go.transform.children.Select(t => t.gameObject).Where(g => g.activeSelf); }
+		static IEnumerable<GameObject> Children(GameObject go)
+		{
+			var children = go.transform.children.Select(t => t.gameObject).Where(g => g.activeSelf);
+			var scroll = go.GetComponentInParent<ScrollRect>();
+			if (scroll == null || scroll.content != go.transform) return children;
+			return children.OrderBy(g => -g.transform.position.y).ThenBy(g => g.transform.position.x); // top to bottom, left to right
+		}
 
 		static IEnumerable<(string label, GameObject go)> Labelled(IEnumerable<GameObject> siblings)
 		{
