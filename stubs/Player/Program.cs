@@ -1,6 +1,6 @@
 // The start of the game outside Unity: plays the Unity player's part for the game's code. It points the game at a server (by
 // default the server stand-in, started in-process), builds each scene from its root classes, runs the frame loop, shows the
-// text screen and reads typed commands: show, click PATH, type PATH TEXT, wait SECONDS, quit.
+// text screen and reads typed commands: show, click PATH, drag PATH PATH, type PATH TEXT, wait SECONDS, quit.
 using System;
 using System.IO;
 using System.Linq;
@@ -93,7 +93,7 @@ namespace Player
 		};
 
 		// The ScrollGrid lists' prefab values: each scrolls vertically and shows so many columns and rows of its entries (of the
-		// placeholders' 100 by 100 size) in its viewport.
+		// placeholders' 100 by 100 size) in its viewport (pivot at the top left, as Unity's Scroll View has it).
 		static readonly (string grid, int columns, int rows)[] Grids =
 		{
 			("Jallalio.Home.UnitSettings.UnitListView.scrollGrid", 6, 2), ("Jallalio.Home.WeaponListView.scrollGrid", 6, 2),
@@ -107,9 +107,11 @@ namespace Player
 		static readonly string[] PrefabSelfFields = { "Jallalio.Home.Atelier.AtelierConfirmView+Material.parent" };
 
 		// The groups a view shows and hides by state: "Class.field" of a GameObject -> the fields whose objects the absent prefabs
-		// put under it.
+		// put under it; and a team's unit under its drop area (a component's object), where its drag puts it back.
 		static readonly System.Collections.Generic.Dictionary<string, string> PrefabChildren = new System.Collections.Generic.Dictionary<string, string>
 		{
+			{ "Jallalio.Home.Deck.UI.UnitTable.goUIParent", "styleIconImage weaponTypeImage txtLv" },
+			{ "Jallalio.Home.Deck.UI.UnitTable.droppableArea", "spineParent" },
 			{ "Jallalio.Home.Expedition.UI.SpyContent.goOpen", "btnSelect" },
 			{ "Jallalio.Home.Expedition.UI.SpyContent.goHold", "content txtTimer goDuring goComplete" },
 			{ "Jallalio.Home.Expedition.UI.SpyContent.goDuring", "btnStop btnForceClear" },
@@ -151,7 +153,7 @@ namespace Player
 			Resources.PrefabStateBehaviours = PrefabStateBehaviours.ToDictionary(p => p.Key, p => typeof(Jallalio.Environment).Assembly.GetType(p.Value, true));
 			Resources.PrefabSelfFields = PrefabSelfFields.ToHashSet();
 			Resources.PrefabChildren = PrefabChildren;
-			Resources.PrefabValues = Grids.ToDictionary(g => g.grid, g => "Scroll.horizontal=False Scroll.viewport.sizeDelta=" +
+			Resources.PrefabValues = Grids.ToDictionary(g => g.grid, g => "Scroll.horizontal=False Scroll.viewport.pivot=0,1 Scroll.viewport.sizeDelta=" +
 				$"{g.columns * 100},{g.rows * 100} horizontalSpace.itemCount={g.columns} verticalSpace.itemCount={g.rows}");
 			SceneManager.BuildScenes = Scenes.Select(s => s.scene).ToArray();
 			SceneManager.SceneTable = Build;
@@ -175,6 +177,11 @@ namespace Player
 							output.WriteLine("nothing to click at " + string.Join(" ", words.Skip(1)));
 						Frames(FrameTime, log);
 						break;
+					case "drag" when words.Length > 2:
+						if (!TextScreen.Drag(words[1], words[2]))
+							output.WriteLine("nothing to drag at " + words[1]);
+						Frames(FrameTime, log);
+						break;
 					case "type" when words.Length > 2:
 						if (!TextScreen.Type(words[1], words[2]))
 							output.WriteLine("nothing to type into at " + words[1]);
@@ -184,7 +191,7 @@ namespace Player
 						Frames(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), log);
 						break;
 					default:
-						output.WriteLine("commands: show, click PATH, type PATH TEXT, wait SECONDS, quit");
+						output.WriteLine("commands: show, click PATH, drag PATH PATH, type PATH TEXT, wait SECONDS, quit");
 						break;
 				}
 			}

@@ -40,8 +40,8 @@ namespace UnityEngine
 		// Another: "Namespace.Class.field" of a GameObject that the absent prefab set to the owner's own object.
 		public static HashSet<string> PrefabSelfFields { get; set; } = new HashSet<string>();
 
-		// Another: "Namespace.Class.field" of a GameObject -> the fields of the same class (space-separated) whose objects the
-		// absent prefab put under it (a state's group of a view).
+		// Another: "Namespace.Class.field" of a GameObject or a component -> the fields of the same class (space-separated) whose
+		// objects the absent prefab put under its object (a state's group of a view).
 		public static Dictionary<string, string> PrefabChildren { get; set; } = new Dictionary<string, string>();
 
 		static string[] DefaultGameFolders()

@@ -202,7 +202,7 @@ namespace UnityEngine
 		// shows and hides) and those Resources.PrefabSelfFields names hold the owner's own object (a [Serializable] class's: its
 		// group), and [Serializable] classes are made with their own fields filled the same way; the GameObject arrays
 		// Resources.PrefabObjects names hold the object of another field, and the objects of the fields Resources.PrefabChildren
-		// names are put under another field's object.
+		// names are put under another field's object (a GameObject's or a component's).
 		static void Fill(object target, Component owner, Transform parent, int level)
 		{
 			foreach (var f in Serialization.Fields(target.GetType()))
@@ -256,8 +256,8 @@ namespace UnityEngine
 			}
 			foreach (var group in Resources.PrefabChildren.Where(o => o.Key.StartsWith(target.GetType().FullName + ".")))
 			{
-				var under = (GameObject)target.GetType().GetField(group.Key.Substring(target.GetType().FullName.Length + 1), Engine.InstanceFlags).GetValue(target);
-				foreach (var name in group.Value.Split(' ')) parent.Find(name).SetParent(under.transform, false);
+				var under = target.GetType().GetField(group.Key.Substring(target.GetType().FullName.Length + 1), Engine.InstanceFlags).GetValue(target);
+				foreach (var name in group.Value.Split(' ')) parent.Find(name).SetParent(under is Component c ? c.transform : ((GameObject)under).transform, false);
 			}
 		}
 	}

@@ -53,6 +53,26 @@ namespace Tests.Adv
 			Assert.DoesNotContain(session.Server.Requests, r => r.Path.StartsWith("quest/"));
 		}
 
+		// The backlog of a scenario longer than its window opens at its last lines; dragged down by three lines, it shows its
+		// first lines, top to bottom.
+		[Fact]
+		public void TheBacklogDraggedDownShowsTheScenariosFirstLines()
+		{
+			var lines = string.Concat(Enumerable.Range(1, 8).Select(i => $"<msg speaker=\"アリア\" text=\"line {i}\" stop=\"true\" />"));
+			File.WriteAllBytes(Path.Combine(session.Data, "assetbundles/adv/story/s_0001"),
+				Jallalio.Adv.AdvCommandIO.XmlToByte($"<adv file=\"spyceadvfile\"><info><VoiceCueSheet value=\"\" /></info><command>{lines}</command></adv>"));
+			const string Log = Adv + "logWindow/scrollGrid/m_Content/";
+			var screens = Screens(session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
+				"click " + Page + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 1.5\n" +
+				"click " + Page + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
+				"click " + Story + string.Concat(Enumerable.Repeat($"click {Adv}tapArea\nwait 0.2\n", 6)) + $"click {Adv}logButton\nshow\n" +
+				$"drag {Log}Item_0_3 {Log}Item_0_1\nshow"));
+
+			var shown = screens.Select(s => System.Text.RegularExpressions.Regex.Matches(s.Substring(s.IndexOf("logWindow")), "messageText \"(line \\d)\"").Select(m => m.Groups[1].Value)).ToArray();
+			Assert.Equal(new[] { "line 3", "line 4", "line 5", "line 6", "line 7" }, shown[0]);
+			Assert.Equal(new[] { "line 1", "line 2", "line 3", "line 4", "line 5" }, shown[1]);
+		}
+
 		[Fact]
 		public void AStoryQuestStartsItsScenarioAndClearsItWithTheStartTokenWhenSkippedAndLeavesTheList()
 		{

@@ -8,8 +8,9 @@ namespace Tests.Units
 	// The unit jobs played from the Player with the default data: the menu's unit list (7.1), a unit's detail with its
 	// status, skills and equipped weapon (7.2), another weapon equipped from it (7.6), a level up with exp items (7.3; gold
 	// short is made up with crystals), the evolution of a unit at its max level (7.4), a skill-board square released for
-	// gold while another waits for the unit's level (7.7), a team renamed and saved with another unit in it (7.8), and the
-	// facility's friendship page with its characters by division and a character's bond bonus (7.9).
+	// gold while another waits for the unit's level (7.7), a team renamed and saved with another unit in it, and two of its
+	// units swapped by a drag (7.8), and the facility's friendship page with its characters by division and a character's
+	// bond bonus (7.9).
 	[Collection("Master rows")]
 	public class UnitJobTests : IDisposable
 	{
@@ -175,6 +176,21 @@ namespace Tests.Units
 			Assert.Contains("txtTeamName \"Strikers\"", select.Substring(select.IndexOf("DeckOrganaizeView(Clone)\n")));
 			var saved = Spy.Deck.RequestSave.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "deck/save").Body).TUserDeck;
 			Assert.Equal((1, 2, 0), (saved.DeckNo, saved.UnitId1, saved.UnitId2));
+		}
+
+		[Fact]
+		public void TwoUnitsOfTheTeamSwapPlacesWhenOneIsDraggedOntoTheOtherAndAreSaved()
+		{
+			var split = System.IO.Path.Combine(session.Data, "api", "load", "split.json");
+			System.IO.File.WriteAllText(split, System.IO.File.ReadAllText(split).Replace("\"unitId1\": 1,", "\"unitId1\": 1, \"unitId2\": 2,"));
+			const string tables = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/DeckOrganaizeView(Clone)/teamViews/foundationUI/";
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick AccordionMenuPresenter/view/btnTeamOrganaization\nwait 1.5\n" +
+				"drag " + tables + "unitTables/droppableArea/spineParent " + tables + "unitTables[2]/droppableArea/spineParent\nwait 0.5\n" +
+				"click CommonHeaderPresenter/back/btn\nwait 1");
+
+			Assert.DoesNotContain("nothing to", screens);
+			var saved = Spy.Deck.RequestSave.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "deck/save").Body).TUserDeck;
+			Assert.Equal((1, 2, 1), (saved.DeckNo, saved.UnitId1, saved.UnitId2));
 		}
 
 		[Fact]

@@ -1,8 +1,8 @@
 // The stand-in's screen (no Unity counterpart): the active UI objects as text, indented by hierarchy, with their texts, buttons,
-// toggles, sliders and input fields (a scrolled list's cells in their order on the screen); and clicking or typing into an
-// object by its path, sent through the EventSystems handlers as an input module sends a touch. A path is the objects' names
-// from the root, joined by '/'; among active siblings of the same name the second is written name[2], the third name[3], and
-// so on.
+// toggles, sliders and input fields (a scrolled list's cells in their order on the screen); and clicking, dragging or typing
+// into an object by its path, sent through the EventSystems handlers as an input module sends a touch. A path is the objects'
+// names from the root, joined by '/'; among active siblings of the same name the second is written name[2], the third name[3],
+// and so on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -84,25 +84,68 @@ namespace UnityEngine.UI
 			return false;
 		}
 
+		static Vector2 Position(GameObject go) { return RectTransformUtility.WorldToScreenPoint(null, go.transform.position); }
+		static List<GameObject> Chain(GameObject go)
+		{
+			var chain = new List<GameObject>();
+			for (var t = go.transform; t != null; t = t.parent) chain.Add(t.gameObject);
+			return chain;
+		}
+
+		// The touch going down on the target: enter on it and its parents, down on the first that handles it (else the press is
+		// its click handler), and the drag handler's potential drag.
+		static PointerEventData Down(GameObject target, List<GameObject> chain)
+		{
+			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+			data.position = data.pressPosition = Position(target);
+			foreach (var g in chain) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler);
+			data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+			data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
+			if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+			return data;
+		}
+
 		public static bool Click(string path) { return Click(Find(path)); }
 		public static bool Click(GameObject target)
 		{
 			if (target == null || !target.activeInHierarchy || Blocked(target)) return false;
-			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-			data.position = data.pressPosition = RectTransformUtility.WorldToScreenPoint(null, target.transform.position);
-			var chain = new List<GameObject>();
-			for (var t = target.transform; t != null; t = t.parent) chain.Add(t.gameObject);
-			foreach (var g in chain) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler);
 			var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-			var press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? click;
-			data.pointerPress = press;
-			data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
-			if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+			var chain = Chain(target);
+			var data = Down(target, chain);
+			var press = data.pointerPress;
 			ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
 			if (press != null && press == click) ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
 			data.pointerPress = null;
 			foreach (var g in chain) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerExitHandler);
 			return press != null;
+		}
+
+		// A touch that goes down on one object, moves to the other's position and is released there, as the input module sends
+		// it: the drag handler of the first (or its parents) begins and drags by the distance between the two, the press is
+		// released, the drop goes to the second object or its parents (unless a CanvasGroup lets the touch through) and the drag
+		// ends.
+		public static bool Drag(string from, string to) { return Drag(Find(from), Find(to)); }
+		public static bool Drag(GameObject from, GameObject to)
+		{
+			if (from == null || to == null || !from.activeInHierarchy || !to.activeInHierarchy || Blocked(from)) return false;
+			var chain = Chain(from);
+			var data = Down(from, chain);
+			var drag = data.pointerDrag;
+			var over = Chain(to);
+			data.position = Position(to);
+			data.delta = data.position - data.pressPosition;
+			foreach (var g in chain.Except(over)) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerExitHandler);
+			foreach (var g in over.Except(chain)) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerEnterHandler);
+			ExecuteEvents.Execute(drag, data, ExecuteEvents.beginDragHandler);
+			if (data.pointerPress != drag) ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+			ExecuteEvents.Execute(drag, data, ExecuteEvents.dragHandler);
+			if (data.pointerPress == drag) ExecuteEvents.Execute(drag, data, ExecuteEvents.pointerUpHandler);
+			data.pointerPress = null;
+			if (drag != null && !Blocked(to)) ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.dropHandler);
+			ExecuteEvents.Execute(drag, data, ExecuteEvents.endDragHandler);
+			data.pointerDrag = null;
+			foreach (var g in over) ExecuteEvents.Execute(g, data, ExecuteEvents.pointerExitHandler);
+			return drag != null;
 		}
 
 		public static bool Type(string path, string text)
