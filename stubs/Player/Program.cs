@@ -123,6 +123,11 @@ namespace Player
 			{ "Jallalio.Home.Option.Settings.SettingsView.goSound", "soundParent" },
 			{ "Jallalio.Home.Option.Settings.SettingsView.goMission", "missionParent" },
 			{ "Jallalio.Home.Option.Settings.SettingsView.goNotification", "notificationParent" },
+			{ "Jallalio.UI.FriendUserUI.friendButtons", "removeButton" },
+			{ "Jallalio.UI.FriendUserUI.inviteButtons", "cancelButton" },
+			{ "Jallalio.UI.FriendUserUI.approvalButtons", "approvalButton ngButton" },
+			{ "Jallalio.UI.FriendUserUI.recommendButtons", "inviteButton" },
+			{ "Jallalio.UI.FriendUserUI.friendPointRoot", "txtFriendPoint" },
 		};
 
 		// The fields whose absent prefabs hold another prefab, an asset that the code only instantiates (not in the scene).

@@ -77,15 +77,17 @@ namespace Tests.Profile
 		public void FriendsAreListedRemovedSearchedInvitedAndTheirProfileShown()
 		{
 			ServerData.Api(session.Data, "friend/ok_invite", "{}", "MyFriendCountLimit");
-			var screens = session.Play(Option("btnFriend") + "show\nclick " + FirstFriend + "removeButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\n" +
-				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\nclick " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + FirstFriend + "approvalButton\nwait 0.3\n" +
+			var screens = session.Play(Option("btnFriend") + "show\nclick " + FirstFriend + "friendButtons/removeButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\n" +
+				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\nclick " + Friends + "approvalAndApplyingButton\nwait 0.5\nshow\nclick " + FirstFriend + "approvalButtons/approvalButton\nwait 0.3\n" +
 				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
 				"click " + Friends + "searchButton\nwait 0.3\ntype " + Friends + "userSearchInputField 100000003\nclick " + Friends + "executeUserSearchButton\nwait 0.5\n" +
-				"click " + FirstFriend + "inviteButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\n" +
+				"click " + FirstFriend + "recommendButtons/inviteButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\n" +
 				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\nclick " + FirstFriend + "userButton\nwait 1.2\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Contains("txtUserName \"Helper A\"", screens);
+			Assert.Equal(new[] { "userButton", "removeButton" }, Buttons(screens, "Helper A"));
+			Assert.Equal(new[] { "userButton", "approvalButton", "ngButton" }, Buttons(screens, "Helper C"));
 			Assert.Equal(2, Sent("friend/delete", Spy.Friend.RequestDelete.Parser).TargetUserId);
 			Assert.Contains("txtMessage \"Friend removed.\"", screens);
 			Assert.Equal(4, Sent("friend/ok_invite", Spy.Friend.RequestOkInvite.Parser).TargetUserId);
@@ -98,6 +100,15 @@ namespace Tests.Profile
 			Assert.Contains("txtComment \"Looking for friends!\"", profile);
 		}
 
+		// The buttons a user sees on the first list row of that name: only those of the row's state.
+		static string[] Buttons(string screens, string name)
+		{
+			var row = screens.LastIndexOf("Item_0_0", screens.IndexOf("txtUserName \"" + name + "\""));
+			var depth = row - screens.LastIndexOf('\n', row) - 1;
+			return screens.Substring(row).Split('\n').Skip(1).TakeWhile(l => l.Length - l.TrimStart().Length > depth)
+				.Where(l => l.EndsWith("[button]")).Select(l => l.Trim().Split(' ')[0]).ToArray();
+		}
+
 		// 12.4: a friend request received is declined, and one sent is cancelled from the sent requests, each through its
 		// confirmation to the server.
 		[Fact]
@@ -107,9 +118,9 @@ namespace Tests.Profile
 			const string Rest = ", \"lastLogin\": \"2026-12-10 07:00:00\", \"friendUnitId\": 1, \"friendUnitRarity\": 3 } ]";
 			ServerData.Api(session.Data, "friend/top", "{ \"tUserFriendInvitedList\": [ { \"userId\": 4, \"viewUserId\": 100000004, \"name\": \"Helper C\"" + Rest +
 				", \"tUserFriendInviteList\": [ { \"userId\": 5, \"viewUserId\": 100000005, \"name\": \"Helper D\"" + Rest + " }");
-			var screens = session.Play(Option("btnFriend") + "click " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + FirstFriend + "ngButton\nwait 0.3\n" +
+			var screens = session.Play(Option("btnFriend") + "click " + Friends + "approvalAndApplyingButton\nwait 0.5\nclick " + FirstFriend + "approvalButtons/ngButton\nwait 0.3\n" +
 				"click " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.3\n" +
-				"click " + Friends + "applyingListButton\nwait 0.5\nshow\nclick " + FirstFriend + "cancelButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow");
+				"click " + Friends + "applyingListButton\nwait 0.5\nshow\nclick " + FirstFriend + "inviteButtons/cancelButton\nwait 0.3\nclick " + Popups + "Popup(Clone)/btnPositive\nwait 0.5\nshow");
 			Assert.DoesNotContain("nothing to", screens);
 
 			Assert.Equal(4, Sent("friend/ng_invite", Spy.Friend.RequestNgInvite.Parser).TargetUserId);
