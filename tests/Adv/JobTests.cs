@@ -98,21 +98,12 @@ namespace Tests.Adv
 		public void ATapOnAScenarioThatFailedToLoadIsLoggedAndTheScenarioIsStillSkipped()
 		{
 			File.Delete(Path.Combine(session.Data, "assetbundles/adv/story/s_0001"));
-			var log = new StringWriter();
-			var stderr = Console.Error;
-			Console.SetError(log);
-			session.Log = true;
-			string[] screens;
-			try
-			{
-				screens = Screens(session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
-					"click " + Page + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 1.5\n" +
-					"click " + Page + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
-					"click " + Story + $"click {Adv}tapArea\nclick {Adv}skipButton\nwait 0.5\nshow"));
-			}
-			finally { Console.SetError(stderr); }
+			var screens = Screens(session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
+				"click " + Page + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 1.5\n" +
+				"click " + Page + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
+				"click " + Story + $"click {Adv}tapArea\nclick {Adv}skipButton\nwait 0.5\nshow", out var log));
 
-			Assert.Contains("Exception: System.NullReferenceException", log.ToString());
+			Assert.Contains("Exception: System.NullReferenceException", log);
 			Assert.DoesNotContain("AdvView", screens[0]);
 			Assert.Contains("MainQuestQuestSelectPageUI(Clone)", screens[0]);
 		}

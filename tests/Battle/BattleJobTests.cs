@@ -87,6 +87,24 @@ namespace Tests.Battle
 			Assert.Equal((1010 - 100, 1010), (hit, healed));
 		}
 
+		// The rule Alma's passive rests on (Guild Pride: Attack up while HP is full): on at full HP, it turns off once the
+		// Slime's hit takes her HP below full.
+		[Fact]
+		public void ThePassiveTurnsOffOnceHpFallsBelowFull()
+		{
+			bool full = false, hit = true;
+			var hp = 0;
+
+			session.Play(Resume + "# full\nwait 5.5\n# hit", at =>
+			{
+				if (at == "full") full = Alma.MainActor.PassiveSkill.IsActive.Value;
+				else (hit, hp) = (Alma.MainActor.PassiveSkill.IsActive.Value, Alma.CurrentHp.Value);
+			});
+
+			Assert.Equal(1010 - 100, hp);
+			Assert.Equal((true, false), (full, hit));
+		}
+
 		// Job 3.9: the pause button stops the battle on the pause view (the team's HP and SP, the quest's missions); its retire
 		// tab's button gives the quest up (quest/retire) and returns to Home.
 		[Fact]

@@ -36,6 +36,17 @@ namespace Tests.Player
 			return output.ToString();
 		}
 
+		// Plays as Play does, with the game's log on, and gives what it logged (the Player's standard error) in `log`.
+		public string Play(string commands, out string log)
+		{
+			var errors = new StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(errors);
+			Log = true;
+			try { return Play(commands); }
+			finally { Console.SetError(stderr); log = errors.ToString(); }
+		}
+
 		class Lines : StringReader
 		{
 			readonly Action<string> at;

@@ -47,20 +47,11 @@ namespace Tests.Profile
 		[Fact]
 		public void ContactOpensTheSupportPageWithTheUserIdAndNoticesShowTheNews()
 		{
-			var log = new StringWriter();
-			var stderr = Console.Error;
-			Console.SetError(log);
-			session.Log = true;
-			string screens;
-			try
-			{
-				screens = session.Play("wait 3\nclick SceneContext/titleView/btnContact\nwait 0.1\nclick SceneContext/titleView/btnNotice\nwait 1.5\n" +
-					"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/InfoPageUI(Clone)/elementParent/InfoElement(Clone)/title/btn\nwait 0.5\nshow\n" +
-					"click " + Popups + "OverlayHeader(Clone)/btnBack\nwait 0.1\nshow");
-			}
-			finally { Console.SetError(stderr); }
+			var screens = session.Play("wait 3\nclick SceneContext/titleView/btnContact\nwait 0.1\nclick SceneContext/titleView/btnNotice\nwait 1.5\n" +
+				"click CanvasManager/uIAreaFitter/_rctDefaultUIArea/InfoPageUI(Clone)/elementParent/InfoElement(Clone)/title/btn\nwait 0.5\nshow\n" +
+				"click " + Popups + "OverlayHeader(Clone)/btnBack\nwait 0.1\nshow", out var log);
 
-			Assert.Contains("OpenURL: https://www.game.example/faq/?uid=100000001", log.ToString());
+			Assert.Contains("OpenURL: https://www.game.example/faq/?uid=100000001", log);
 			Assert.DoesNotContain("nothing to", screens);
 			var news = screens.Substring(screens.IndexOf("InfoPageUI(Clone)"));
 			Assert.Contains("txtTitle \"News\"", news);

@@ -92,6 +92,28 @@ namespace Tests.QuestSelect
 			Assert.Single(Jallalio.Quest.ActorManager.Instance.EnemyActors.Buddys);
 		}
 
+		// Job 3.4's passive and friend skills, on the default master: departing on quest 1 with a helper, the unit's passive
+		// (Attack up while HP is full) turns on at the battle's start and its buff shows, and so does the helper's friend skill
+		// (the allies' heal); no skill's trigger is missing from the master.
+		[Fact]
+		public void TheUnitsPassiveAndTheHelpersFriendSkillTurnOnInBattle()
+		{
+			var screens = session.Play(PlayerSession.ToHome + "click AccordionMenuPresenter/view/btnQuest\nwait 2\n" +
+				"click " + Area + "QuestSelectTopUI(Clone)/MainQuestButton/button\nwait 2\n" +
+				"click " + Area + "MainQuestChapterSelectPageUI(Clone)/buttonParent/MainQuestChapterButton(Clone)/button\nwait 1.5\n" +
+				"click " + Area + "MainQuestQuestSelectPageUI(Clone)/questList/buttonParent/BattleQuestButton(Clone)/button\nwait 1.5\n" +
+				"click " + Area + "QuestInfoView(Clone)/btnNext\nwait 1.5\nclick " + Area + "DeckSelectForQuestView(Clone)/friendMemberContentUI/btnFriend\nwait 1.5\n" +
+				"click " + Area + "FriendSelectView(Clone)/scrollGrid/m_Content/Item_0_1/userButton\nwait 1.5\n" +
+				"click " + Area + "DeckSelectForQuestView(Clone)/btnQuestStart\nwait 5\nshow", out var log);
+
+			Assert.DoesNotContain("nothing to click", screens);
+			Assert.Contains("txtMessage \"AttackBuff\"", Page(screens, "battleEffectUIParent"));
+			Assert.DoesNotContain("skill_trigger_id", log);
+			var alma = (Jallalio.Quest.MyBuddy)Jallalio.Quest.ActorManager.Instance.MyActors.Buddys[0];
+			Assert.True(alma.MainActor.PassiveSkill.IsActive.Value);
+			Assert.True(alma.FriendSkill.IsActive.Value);
+		}
+
 		// Job 4.4: the character list filtered by division, the centre character's units, and the unit's quests.
 		[Fact]
 		public void ACharacterFilteredByDivisionOpensHerUnitsQuests()

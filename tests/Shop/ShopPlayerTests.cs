@@ -165,22 +165,13 @@ namespace Tests.Shop
 		[Fact]
 		public void APrefabFieldIsAnAssetOffThePageAndOnlyItsCopiesShow()
 		{
-			var log = new System.IO.StringWriter();
-			var stderr = Console.Error;
-			Console.SetError(log);
-			session.Log = true;
-			string screens;
-			try
-			{
-				screens = session.Play(ToCrystalShop + "show\nclick " + Crystals + "btnTitleClose\nwait 1\nclick AccordionMenuPresenter/view/btnShop/btn\nwait 1.5\nshow");
-			}
-			finally { Console.SetError(stderr); }
+			var screens = session.Play(ToCrystalShop + "show\nclick " + Crystals + "btnTitleClose\nwait 1\nclick AccordionMenuPresenter/view/btnShop/btn\nwait 1.5\nshow", out var log);
 
 			Assert.Contains("itemUIPrefab(Clone)\n", screens);
 			Assert.Contains("shopPrefab(Clone)\n", screens);
 			Assert.DoesNotContain("itemUIPrefab\n", screens);
 			Assert.DoesNotContain("shopPrefab\n", screens);
-			Assert.DoesNotContain("ItemPurchaseItemUI.OnDestroy", log.ToString());
+			Assert.DoesNotContain("ItemPurchaseItemUI.OnDestroy", log);
 		}
 	}
 }
