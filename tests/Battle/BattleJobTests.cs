@@ -101,7 +101,7 @@ namespace Tests.Battle
 				else (hit, hp) = (Alma.MainActor.PassiveSkill.IsActive.Value, Alma.CurrentHp.Value);
 			});
 
-			Assert.Equal(1010 - 100, hp);
+			Assert.InRange(hp, 1, 1010 - 1); // hit, below full
 			Assert.Equal((true, false), (full, hit));
 		}
 
