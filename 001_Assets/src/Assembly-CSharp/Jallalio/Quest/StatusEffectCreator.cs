@@ -599,12 +599,12 @@ namespace Jallalio.Quest
             if (effectType == (int)EffectType.StatusAilmentRecover)
             {
                 var actor = targets.Where(a => a.Buddy.StatusAilment[(int)StatusAilmentType.Poison].Value).Random();
-                if (actor != null && user.IsEnemy != actor.IsEnemy)
+                if (actor != null && user.IsEnemy == actor.IsEnemy)
                 {
                     target = actor;
                 }
             }
-            if (target == null && selected != null)
+            if (target == null && selected != null && targets.Contains(selected))
             {
                 foreach (var actor in targets)
                 {
