@@ -112,7 +112,7 @@ namespace Jallalio.Home.ScenarioArchive
             });
 
 
-            return idAndRead.Distinct();
+            return idAndRead.GroupBy(t => t.Item1).Select(group => new Tuple<int, bool>(group.Key, group.All(t => t.Item2)));
         }
 
         static IEnumerable<int> releaseEventIdOutTerm()
