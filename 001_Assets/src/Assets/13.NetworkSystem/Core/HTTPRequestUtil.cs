@@ -51,8 +51,15 @@ namespace Jallalio.Networking
             var received = new long[2];
             var task = Task.Run(() => Receive(request, received, cancel.Token));
             var start = Time.realtimeSinceStartup;
+            var lastReceived = 0L;
             while (!task.IsCompleted)
             {
+                var nowReceived = Interlocked.Read(ref received[0]);
+                if (nowReceived != lastReceived)
+                {
+                    lastReceived = nowReceived;
+                    start = Time.realtimeSinceStartup;
+                }
                 if (Time.realtimeSinceStartup - start >= timeoutSec)
                 {
                     cancel.Cancel();
