@@ -122,6 +122,7 @@ namespace UniRx
 
 		// sharing
 		public static IConnectableObservable<T> Publish<T>(this IObservable<T> source) { return new Connectable<T>(Rx.Publish(source)); }
+		public static IConnectableObservable<T> PublishLast<T>(this IObservable<T> source) { return new Connectable<T>(Rx.PublishLast(source)); }
 		public static IObservable<T> RefCount<T>(this IConnectableObservable<T> source) { return Rx.RefCount(((Connectable<T>)source).inner); }
 
 		// subscribing

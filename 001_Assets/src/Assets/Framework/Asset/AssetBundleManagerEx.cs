@@ -33,6 +33,7 @@ namespace Jallalio
 
         private static readonly Dictionary<string, Entry> catalog = new Dictionary<string, Entry>();
         private static readonly Dictionary<string, AssetBundle> loaded = new Dictionary<string, AssetBundle>();
+        private static readonly Dictionary<string, IObservable<AssetBundle>> loading = new Dictionary<string, IObservable<AssetBundle>>();
 
         public static string URLRoot { get { return Environment.MasterServerURLRoot + "assetbundles/"; } }
 
@@ -170,8 +171,10 @@ namespace Jallalio
             {
                 if (loaded.TryGetValue(assetBundleName, out var cached))
                     return Observable.Return(cached);
+                if (loading.TryGetValue(assetBundleName, out var pending))
+                    return pending;
                 var download = IsNeedDownload(assetBundleName) ? Download(assetBundleName, priority).AsSingleUnitObservable() : Observable.ReturnUnit();
-                return download.Select(_ =>
+                var load = download.Select(_ =>
                 {
                     var bundle = IsNeedDownload(assetBundleName) ? null : AssetBundle.LoadFromFile(LocalPathRoot + assetBundleName);
                     if (bundle == null)
@@ -181,7 +184,9 @@ namespace Jallalio
                     }
                     loaded[assetBundleName] = bundle;
                     return bundle;
-                });
+                }).Finally(() => loading.Remove(assetBundleName)).PublishLast().RefCount();
+                loading[assetBundleName] = load;
+                return load;
             });
         }
 
