@@ -77,6 +77,8 @@ namespace Jallalio.Model
             {
                 models.Add(t_user_event.EventId, new UserEvent(t_user_event));
             }
+
+            _onUpdate.OnNext(Unit.Default);
         }
 
         /// <summary>
