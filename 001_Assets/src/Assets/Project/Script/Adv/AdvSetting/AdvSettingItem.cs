@@ -28,7 +28,7 @@ namespace Jallalio.Adv {
             firstChoice = choiceDatas[0];
             foreach (SliderChoice choice in choices) {
                 choiceDatas[index] = new ChoiceData(SettingsEx.GetName(choice), index, () => Update(choice));
-                if (v == SettingsEx.GetNormalizedValue(choice)) {
+                if (index == 0 || v == SettingsEx.GetNormalizedValue(choice)) {
                     firstChoice = choiceDatas[index];
                 }
                 index++;

@@ -47,7 +47,7 @@ namespace Jallalio.Home.Option.Settings
                     Update(choice);
                 });
 
-                if (currentValue == choice.GetNormalizedValue())
+                if (i == 0 || currentValue == choice.GetNormalizedValue())
                 {
                     firstChoice = choiceDatas[i];
                 }
