@@ -116,6 +116,7 @@ namespace Jallalio {
 
         /// <summary>再構成</summary>
         public void ReBuild() {
+            material = new Material(material);
             material.mainTexture = skeleton.mainTexture;
 
             renderTexture = new RenderTexture(textureSize.x, textureSize.y, 0);
@@ -131,6 +132,9 @@ namespace Jallalio {
         void OnDestroy() {
             if (renderTexture != null) {
                 renderTexture.Release();
+            }
+            if (_material != null) {
+                Destroy(_material);
             }
         }
 
