@@ -116,15 +116,20 @@ namespace Tests.Adv
 			Tests.Boot.ServerData.Api(session.Data, "tutorial/adv_start", "{ \"scriptFile\": \"Story/s_0001\" }");
 			Tests.Boot.ServerData.Api(session.Data, "tutorial/adv_clear", "{ \"tUser\": { \"userId\": 1, \"tutorialStatus\": 5 } }");
 			const string Tutorial = "CanvasManager/uIAreaFitter/_rctDefaultUIArea/AdvView(Clone)/";
-			var screens = Screens(session.Play("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
+			const string Skip = "CanvasManager/uIAreaFitter/_rctOverlayUIArea/TutorialSkipButton(Clone)/btn";
+			var output = session.Play("wait 2\nclick SceneContext/titleView/btnTitleImage\nwait 1\nshow\n" +
 				$"click {Tutorial}tapArea\nclick {Tutorial}tapArea\nwait 0.2\nclick {Tutorial}tapArea\nwait 0.2\n" +
-				$"click {Tutorial}selectMsg/Choice/button\nwait 0.2\nshow\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nwait 0.5\nshow"));
+				$"click {Tutorial}selectMsg/Choice/button\nwait 0.2\nshow\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nclick {Tutorial}tapArea\nwait 0.5\n" +
+				$"click {Tutorial}tapArea\nclick {Skip}");
+			var screens = Screens(output);
 
 			Assert.Contains("messageText \"ようこそ、ジャラリオの街へ。\"", screens[0]);
 			Assert.Contains("TutorialSkipButton(Clone)", screens[0]);
 			Assert.DoesNotContain("autoButton", screens[0]);
 			Assert.Contains("messageText \"ありがとう！\"", screens[1]);
-			Assert.DoesNotContain("AdvView", screens[2]);
+			// The scenario and its skip button have both left the screen.
+			Assert.Contains($"nothing to click at {Tutorial}tapArea", output);
+			Assert.Contains($"nothing to click at {Skip}", output);
 			var paths = session.Server.Requests.Select(r => r.Path).ToList();
 			Assert.True(paths.IndexOf("tutorial/adv_start") >= 0 && paths.IndexOf("tutorial/adv_start") < paths.IndexOf("tutorial/adv_clear"), string.Join(" ", paths));
 		}

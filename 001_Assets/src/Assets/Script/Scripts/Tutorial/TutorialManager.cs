@@ -56,7 +56,7 @@ namespace Jallalio.Tutorial
         {
             if (tutorialSkipButton != null)
             {
-                Destroy(tutorialSkipButton);
+                Destroy(tutorialSkipButton.gameObject);
                 tutorialSkipButton = null;
             }
             if (skipConfirmPopup != null)
