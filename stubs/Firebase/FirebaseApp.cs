@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 namespace Firebase
 {
-	public enum DependencyStatus { Available, UnavailableMissing }
+	public enum DependencyStatus { Available, UnavailableMissing, UnavailableOther }
 
 	public sealed class FirebaseApp
 	{

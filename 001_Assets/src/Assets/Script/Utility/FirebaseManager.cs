@@ -46,7 +46,7 @@ namespace Jallalio
             {
                 FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
                 {
-                    observer.OnNext(task.Result);
+                    observer.OnNext(task.IsCompletedSuccessfully ? task.Result : DependencyStatus.UnavailableOther);
                     observer.OnCompleted();
                 });
                 return Disposable.Empty;
