@@ -35,6 +35,8 @@ namespace Jallalio.Home.Gacha.UI
 
         private Coroutine changeFeatureCoroutine;
 
+        private Vector2? defaultLogAndGachaDetailPosition;
+
         public static NormalGachaView Create()
         {
             var go = Instantiate(ResourceLoader.Load<GameObject>("Prefabs/UI/Gacha/NormalGacha"));
@@ -55,8 +57,13 @@ namespace Jallalio.Home.Gacha.UI
                 || CanvasManager.Instance.UIAspect == AspectType.AndroidWide)
             {
                 float dis = CanvasManager.Instance.DistanceCanvasAndUIArea;
+                if (defaultLogAndGachaDetailPosition == null)
+                {
+                    defaultLogAndGachaDetailPosition = rectLogAndGachaDetail.anchoredPosition;
+                }
+                var basePos = defaultLogAndGachaDetailPosition.Value;
                 rectLogAndGachaDetail.anchoredPosition = new Vector2(
-                    rectLogAndGachaDetail.anchoredPosition.x - dis, rectLogAndGachaDetail.anchoredPosition.y);
+                    basePos.x - dis, basePos.y);
             }
             
             this.GachaModel = GachaModel;

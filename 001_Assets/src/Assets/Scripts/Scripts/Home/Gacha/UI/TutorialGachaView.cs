@@ -20,6 +20,7 @@ namespace Jallalio.Home.Gacha
         [SerializeField] private TutorialGachaUnitImage unitImage = null;
         [SerializeField] public NormalGachaDetail gachaDetail = null;
         [SerializeField] public RectTransform rectLogAndGachaDetail = null;
+        private Vector2? defaultLogAndGachaDetailPosition;
 
         private GachaUnitDetail currentUnitDetail;
 
@@ -38,7 +39,11 @@ namespace Jallalio.Home.Gacha
             {
                 var canvasPosX = CanvasManager.Instance.DistanceCanvasAndUIArea;
 
-                rectLogAndGachaDetail.anchoredPosition = new Vector2(rectLogAndGachaDetail.anchoredPosition.x - canvasPosX, rectLogAndGachaDetail.anchoredPosition.y);
+                if (defaultLogAndGachaDetailPosition == null)
+                {
+                    defaultLogAndGachaDetailPosition = rectLogAndGachaDetail.anchoredPosition;
+                }
+                rectLogAndGachaDetail.anchoredPosition = new Vector2(defaultLogAndGachaDetailPosition.Value.x - canvasPosX, defaultLogAndGachaDetailPosition.Value.y);
                 var rectUnit = unitImage.GetComponent<RectTransform>();
                 rectUnit.anchoredPosition = new Vector2(canvasPosX, 0);
             }

@@ -16,6 +16,7 @@ namespace Jallalio.Home.Gacha.UI
         [SerializeField] ButtonEx btnFeatureDetail;
         [SerializeField] public StepupGachaDetail gachaDetail;
         [SerializeField] public RectTransform rectLogAndGachaDetail;
+        Vector2? defaultLogAndGachaDetailPosition;
 
         public static StepupGachaView Create()
         {
@@ -49,9 +50,13 @@ namespace Jallalio.Home.Gacha.UI
             {
                 // ログと詳細の位置を修正
                 float distance = CanvasManager.Instance.DistanceCanvasAndUIArea;
+                if (defaultLogAndGachaDetailPosition == null)
+                {
+                    defaultLogAndGachaDetailPosition = rectLogAndGachaDetail.anchoredPosition;
+                }
                 rectLogAndGachaDetail.anchoredPosition = new Vector2(
-                    rectLogAndGachaDetail.anchoredPosition.x - distance,
-                    rectLogAndGachaDetail.anchoredPosition.y
+                    defaultLogAndGachaDetailPosition.Value.x - distance,
+                    defaultLogAndGachaDetailPosition.Value.y
                 );
                 // キャラクターの位置を修正
                 RectTransform imgRectTransform = unitImage.GetComponent<RectTransform>();
