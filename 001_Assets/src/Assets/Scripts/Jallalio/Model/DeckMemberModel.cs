@@ -124,7 +124,7 @@ namespace Jallalio.Model
                 var fr_id = GetFriendlyId;
                 if (fr_id != null)
                 {
-                    LocalUser.Instance.FindFriendly(fr_id.Value);
+                    return LocalUser.Instance.FindFriendly(fr_id.Value);
                 }
                 return null;
             }
