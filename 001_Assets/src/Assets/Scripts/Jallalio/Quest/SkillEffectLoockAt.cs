@@ -70,9 +70,10 @@ namespace Jallalio.Quest
 
                var diffX = targetPos.x - myPos.x;
                var diffY = targetPos.y - myPos.y;
-               myPos.z = Mathf.Atan2( diffY, diffX ) * Mathf.Rad2Deg;
+               var rotation = this.transform.eulerAngles;
+               rotation.z = Mathf.Atan2( diffY, diffX ) * Mathf.Rad2Deg;
 
-               return myPos;
+               return rotation;
           }
 
 
