@@ -234,7 +234,7 @@ namespace Jallalio.Home.Info
         private IEnumerator FocusInfoCoroutine(int infoId)
         {
             var targetInfo = model.InfoList.FirstOrDefault(i => i.InformationId == infoId);
-            if (targetInfo == null)
+            if (targetInfo == null || !Filter(new[] { targetInfo }, targetInfo.TabId).Any())
             {
                 yield break;
             }
@@ -266,6 +266,7 @@ namespace Jallalio.Home.Info
         public void Dispose()
         {
             disposables.DisposeSafe();
+            openInfoDisposable.DisposeSafe();
         }
     }
 
