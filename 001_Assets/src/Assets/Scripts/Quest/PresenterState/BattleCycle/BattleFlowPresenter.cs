@@ -63,6 +63,7 @@ namespace Jallalio.Quest
 				playingChange = true;
 				actor.Change();
 			}
+			if (!playingChange) yield break;
 			yield return new WaitForSeconds(0.5f);
 			playingChange = false;
 		}
