@@ -514,6 +514,10 @@ namespace Jallalio
                         else if (questType == EventQuestType.Map)
                         {
                             var mEventMapQuest = Jallalio.Master.EventMapQuest.GetByQuestId(mQuest.quest_id);
+                            if (mEventMapQuest == null)
+                            {
+                                return Jallalio.Master.Event.Get(Jallalio.Master.EventAdv.GetByQuestId(mQuest.quest_id).event_id).title;
+                            }
                             var mEvent = Jallalio.Master.Event.Get(mEventMapQuest.event_id);
                             var mEventMapPlace = Jallalio.Master.EventMapPlace.Get(mEvent.event_id, mEventMapQuest.place_id);
                             var chapterQuestName = string.Format("{0} - {1} - {2}", mEvent.title, mEventMapPlace.name, mEventMapQuest.quest_num);
@@ -580,6 +584,10 @@ namespace Jallalio
                         else if (questType == EventQuestType.Map)
                         {
                             var mEventMapQuest = Jallalio.Master.EventMapQuest.GetByQuestId(mQuest.quest_id);
+                            if (mEventMapQuest == null)
+                            {
+                                return Tuple.Create(Jallalio.Master.Event.Get(Jallalio.Master.EventAdv.GetByQuestId(mQuest.quest_id).event_id).title, string.Empty);
+                            }
                             var mEvent = Jallalio.Master.Event.Get(mEventMapQuest.event_id);
                             var mEventMapPlace = Jallalio.Master.EventMapPlace.Get(mEvent.event_id, mEventMapQuest.place_id);
                             return Tuple.Create(mEvent.title, mEventMapPlace.name + " - " + mEventMapQuest.quest_num);
