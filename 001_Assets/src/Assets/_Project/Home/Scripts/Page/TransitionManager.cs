@@ -174,6 +174,8 @@ namespace Jallalio.Home
                     return WordManager.GetWord("achieve_msg_to_expedition");
                 case TransitionType.DayOfWeekTop:
                     return WordManager.GetWord("achieve_msg_to_day_of_week");
+                case TransitionType.Shop:
+                    return WordManager.GetWord("achieve_msg_to_shop");
                 case TransitionType.Info:
                     return WordManager.GetWord("achieve_msg_to_info");
                 case TransitionType.EventTop:
