@@ -59,7 +59,7 @@ namespace Jallalio
         {
             var existsRightDirectionDirectory = Array.Exists(
                 AssetBundleManagerEx.AllAssetBundles,
-                name => name.Contains($"menuspineunitright/{avatarName}"));
+                name => name.Contains($"menuspineunitright/{avatarName}/"));
             
             return existsRightDirectionDirectory;
         }
