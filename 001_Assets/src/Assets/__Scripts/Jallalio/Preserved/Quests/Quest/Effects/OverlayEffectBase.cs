@@ -26,6 +26,8 @@ namespace Jallalio.Quest
 
         private WaitForSeconds waitForSeconds;
 
+        protected int playId;
+
         /// <summary>
         /// エフェクト開始。onComplete/onCancelはフィールドに保持する
         /// </summary>
@@ -50,17 +52,24 @@ namespace Jallalio.Quest
 
         protected virtual IEnumerator PlayCore()
         {
+            var id = playId;
             if (waitForSeconds == null)
             {
                 waitForSeconds = new WaitForSeconds(TimeSec);
             }
             yield return waitForSeconds;
+            if (id != playId)
+            {
+                yield break;
+            }
+            onCancel = null;
             onComplete?.Invoke();
             SetActive(false);
         }
 
         public virtual void Cancel()
         {
+            playId++;
             onCancel?.Invoke();
             StopSE();
             SetActive(false);

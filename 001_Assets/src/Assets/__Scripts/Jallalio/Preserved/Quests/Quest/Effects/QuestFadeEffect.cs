@@ -29,9 +29,19 @@ namespace Jallalio.Quest
 
         protected override IEnumerator PlayCore()
         {
+            var id = playId;
             yield return new WaitForSeconds(outTime);
+            if (id != playId)
+            {
+                yield break;
+            }
             onFadeOut?.Invoke();
             yield return new WaitForSeconds(TimeSec - outTime);
+            if (id != playId)
+            {
+                yield break;
+            }
+            onCancel = null;
             onComplete?.Invoke();
             SetActive(false);
         }

@@ -31,9 +31,19 @@ namespace Jallalio.Quest
 
         protected override IEnumerator PlayCore()
         {
+            var id = playId;
             yield return new WaitForSeconds(startTime);
+            if (id != playId)
+            {
+                yield break;
+            }
             onStart?.Invoke();
             yield return new WaitForSeconds(TimeSec - startTime);
+            if (id != playId)
+            {
+                yield break;
+            }
+            onCancel = null;
             onComplete?.Invoke();
             SetActive(false);
         }

@@ -42,12 +42,18 @@ namespace Jallalio.Quest
 
         protected override IEnumerator PlayCore()
         {
+            var id = playId;
             IsPlaying = true;
             animator.SetInteger("CutInType", cutInType);
             while (IsPlaying)
             {
                 yield return null;
             }
+            if (id != playId)
+            {
+                yield break;
+            }
+            onCancel = null;
             onComplete?.Invoke();
             SetActive(false);
         }
