@@ -4,8 +4,8 @@ namespace Jallalio {
     public class ObjectPosRotCSV : MonoBehaviour {
         public void BuildObject(string csv) {
             //子オブジェクトは削除して再作成
-            foreach (Transform child in gameObject.transform) {
-                DestroyImmediate(child.gameObject, true);
+            for (int i = gameObject.transform.childCount - 1; i >= 0; i--) {
+                DestroyImmediate(gameObject.transform.GetChild(i).gameObject, true);
             }
 
             var lists = csv.Split('\n');
