@@ -30,7 +30,7 @@ namespace Jallalio.Quest {
             switch (ValueType) {
             case EffectValueType.Fixed:
                 reduceValue = Effect.Value;
-                return;
+                break;
             case EffectValueType.UserStatus:
                 reduceValue = StatusEffectUtility.GetStatus(user, Effect.Status);
                 break;
@@ -42,7 +42,9 @@ namespace Jallalio.Quest {
                 break;
             }
 
-            reduceValue = (int)(reduceValue * Effect.Value * 0.01f);
+            if (ValueType != EffectValueType.Fixed) {
+                reduceValue = (int)(reduceValue * Effect.Value * 0.01f);
+            }
             reduceValue = Mathf.Clamp(reduceValue, 1, (int)targetBuddy.CurrentHp.Value);
             displayValue = (int)targetBuddy.CurrentHp.Value - reduceValue;
         }
