@@ -84,7 +84,7 @@ namespace Jallalio
                                 target.Remove(firstPercentIndex, i - firstPercentIndex + 1);
                                 target.Insert(firstPercentIndex, word);
 
-                                i = firstPercentIndex;
+                                i = firstPercentIndex + (word ?? string.Empty).Length - 1;
                                 break;
                             }
                         }
