@@ -454,6 +454,7 @@ namespace Jallalio
                     catch (Exception e)
                     {
                         observer.OnError(e);
+                        return;
                     }
 
                     AppsflyerManager.Instance.TrackLoggin();
