@@ -234,6 +234,8 @@ namespace Jallalio.Home.ScenarioArchive
 
         private void ReloadPage()
         {
+            pageDisposables.DisposeSafe();
+            pageDisposables = new CompositeDisposable();
             var data = new Dictionary<string, object>();
             data.Add(DATA_KEY_EVENT_ID, model.EventId);
             data.Add(DATA_KEY_UNIT_ID, unitId);
