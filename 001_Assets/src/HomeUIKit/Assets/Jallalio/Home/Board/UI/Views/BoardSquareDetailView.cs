@@ -118,6 +118,10 @@ namespace Jallalio.Home.Board.UI {
 
                 squareImage.gameObject.SetActive(true);
                 resourceParent.gameObject.SetActive(false);
+
+                if (imgSquare != null) {
+                    imgSquare.color = Color.white;
+                }
             }
 
             txtName.text = type.GetName(dto.square_type_value);
