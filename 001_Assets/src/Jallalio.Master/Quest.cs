@@ -135,7 +135,7 @@ namespace Jallalio.Master
 
         public static IEnumerable<Quest> Gets(IEnumerable<int> quest_ids)
         {
-            return quest_ids.Select(Get).Where(quest => quest.quest_category != 99);
+            return quest_ids.Select(Get).Where(quest => quest != null && quest.quest_category != 99);
         }
 
         public static IEnumerable<Quest> GetAll()
