@@ -140,6 +140,7 @@ namespace Jallalio
             fadeImage.fillAmount = 1;
             fadeImage.DOFillAmount(0, time).onComplete = () =>
             {
+                gameObject.SetActive(false);
                 onFinished?.Invoke();
             };
         }
@@ -153,6 +154,7 @@ namespace Jallalio
             fadeImage.fillAmount = 1;
             fadeImage.DOFillAmount(0, time).onComplete = () =>
             {
+                gameObject.SetActive(false);
                 onFinished?.Invoke();
             };
         }
