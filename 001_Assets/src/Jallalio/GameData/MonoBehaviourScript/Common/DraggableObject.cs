@@ -167,6 +167,7 @@ namespace Jallalio.UI {
 
         private bool isDragged = false;
         private bool isScroll = false;
+        private bool isDragEnding = false;
 
         private UnityEngine.UI.ScrollRect ParentScrollRect {
             get {
@@ -212,9 +213,10 @@ namespace Jallalio.UI {
 
         private void DragEnd() {
 
-            if (!IsDragging) {
+            if (!IsDragging || isDragEnding) {
                 return;
             }
+            isDragEnding = true;
 
             if (cloneObject != null) {
                 Destroy(cloneObject);
@@ -226,6 +228,7 @@ namespace Jallalio.UI {
             Observable.TimerFrame( 1 ).Subscribe( _ => {
                 draggingObject  = null;
                 isDragged = false;
+                isDragEnding = false;
             } );
 
         }
@@ -290,7 +293,7 @@ namespace Jallalio.UI {
                 return;
             }
             // ドラッグしてない状態で動いたなら、追従する
-            if (!isDragged) {
+            if (!isDragged && !IsDragging) {
 
                 if(!IsDragTrigger) {
                     return;
