@@ -13,6 +13,7 @@ namespace Jallalio {
 
 	}
 
+	[ System.Serializable ]
 	public class AspectTypeGridParameter {
 
 		public AspectType aspectType;
