@@ -154,7 +154,7 @@ namespace Jallalio.Home.Gacha
             .AddTo(disposable);
 
             // アセット入れ替え
-            view.scroll.OnCenter.Scan(Tuple.Create(0, 0), (t, x) => Tuple.Create(t.Item2, x)).Subscribe(pair =>
+            view.scroll.OnCenter.Where(x => x >= 0 && x < gachaPresenters.Length).Scan(Tuple.Create(0, 0), (t, x) => Tuple.Create(t.Item2, x)).Subscribe(pair =>
             {
                 gachaPresenters[pair.Item1]?.OnInactive();
                 gachaPresenters[pair.Item2]?.OnActive();
