@@ -107,6 +107,7 @@ namespace Jallalio.Networking
                 this.disposable = Download (url, outPath).Subscribe (
                     _ => { },
                     e => {
+                        mUsedPaths.Remove(url);
                         this.isDone = true;
                         this.error = e;
                     },
@@ -121,6 +122,9 @@ namespace Jallalio.Networking
 
             protected override void Unload ()
             {
+                if (!this.isDone) {
+                    mUsedPaths.Remove(this.url);
+                }
                 this.disposable?.Dispose ();
             }
         }
