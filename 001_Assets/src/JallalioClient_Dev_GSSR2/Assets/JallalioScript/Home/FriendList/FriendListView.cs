@@ -151,7 +151,7 @@ namespace Jallalio.Home
         private void UpdateView( FriendListViewBase view)
         {
             if ( view.HasFilterButton )
-                this.friendListButton.transform.position = view.FriendSearchButtonPos;
+                this.friendListButton.transform.position = view.FilterButtonPos;
             this.friendListButton.gameObject.SetActive(view.HasFilterButton);
 
             if (view.HasReloadButton)
