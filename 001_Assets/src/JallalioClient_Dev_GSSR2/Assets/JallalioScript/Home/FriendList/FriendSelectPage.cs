@@ -139,7 +139,7 @@ namespace Jallalio.Home
                 this.UpdateSort();
 
                 Loading.Instance.Hide();
-            });
+            }).AddTo(this.disposable);
         }
 
 		void UpdateSort()
