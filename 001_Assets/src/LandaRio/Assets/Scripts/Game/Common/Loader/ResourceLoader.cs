@@ -151,6 +151,10 @@ namespace Jallalio
         {
             return Observable.Create<float>(o => {
                 var loadCount = 0;
+                if(path.Length == 0)
+                {
+                    o.OnCompleted();
+                }
                 for(var i = 0; i < path.Length; ++i)
                 {
                     LoadFromAssetBundleAsync<Object>(path[i], reference).Subscribe(_ => {
