@@ -65,7 +65,7 @@ namespace Jallalio.UI
             }
 
             int connectorIndex = 0;
-            foreach(var from in Squares)
+            foreach(var from in Squares.Take(dtos.Length))
             {
                 if (!from.DTO.ConnectTargetUniqueIds.Any())
                     continue;
