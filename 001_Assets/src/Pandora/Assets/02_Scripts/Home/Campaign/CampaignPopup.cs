@@ -65,11 +65,18 @@ namespace Jallalio.Home.Campaign
         public void SetView(IEnumerable<CampaignModel> models)
         {
             //CampaignModelからコンポーネント生成
+            var usedCount = 0;
             models.ForEachWithIncr((i, model) =>
             {
                 var content = GetOrCreate(i);
+                content.gameObject.SetActive(true);
                 content.SetView(model);
+                usedCount = i + 1;
             });
+            for (var j = usedCount; j < contents.Count; j++)
+            {
+                contents[j].gameObject.SetActive(false);
+            }
 
             //タップイベントの購読
             if (disposable != null) disposable.Dispose();
