@@ -51,7 +51,7 @@ namespace Jallalio.Quest
 
         protected override void OnEventDisable()
         {
-            UpdatePosition(EventEndTime);
+            UpdatePosition(EnableTime);
         }
 
         void UpdatePosition(float time)
