@@ -139,6 +139,7 @@ namespace Jallalio.Home.QuestSelect.CharacterQuest {
             pageDisposables = new CompositeDisposable();
             var data = new Dictionary<string, object>();
             data.Add(DATA_KEY_UNIT_ID, model.UnitId);
+            model.BackFromQuestScene = false;
             Open(data);
         }
 

@@ -175,6 +175,7 @@ public class MainQuestQuestSelectPage : QuestSelectPageBase
         var data = new Dictionary<string, object>() {
         	{DATA_KEY_CHAPTER_ID, model.ChapterId}
         };
+        model.BackFromQuestScene = false;
         Open(data);
     }
 

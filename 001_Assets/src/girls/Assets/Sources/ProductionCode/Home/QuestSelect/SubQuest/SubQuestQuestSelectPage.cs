@@ -158,6 +158,7 @@ namespace Jallalio.Home.QuestSelect.SubQuest
             argData.Add(DATA_KEY_SUB_QUEST_ID, model.SubQuestId);
             argData.Add(DATA_KEY_CHAPTER_ID, model.ChapterId);
             argData.Add(DATA_KEY_IS_NEW, model.IsNew);
+            model.BackFromQuestScene = false;
             Open(argData);
         }
 
