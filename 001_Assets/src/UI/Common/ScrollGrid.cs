@@ -408,10 +408,12 @@ namespace Jallalio.UI
 		public void MoveScroll(ScrollMoveValueType type, float value)
 		{
 			float size = 0f;
+			float sizeX = 0f;
 			switch (type)
 			{
 				case ScrollMoveValueType.Item:
 					size = (runtimeItemSpace.y + ItemSize.y) * value;
+					sizeX = (runtimeItemSpace.x + ItemSize.x) * value;
 					break;
 			}
 			Vector3 moveV = Vector3.zero;
@@ -419,7 +421,7 @@ namespace Jallalio.UI
 			if (IsVertival)
 				moveV.y = size;
 			if (IsHorizontal)
-				moveV.x = size;
+				moveV.x = sizeX;
 
 			MoveScroll(moveV);
 		}
@@ -494,10 +496,28 @@ namespace Jallalio.UI
 
 		public Vector2 GetWorldPosition(int index)
 		{
-			int x = index % runtimeItemCount.x;
-			int y = index / runtimeItemCount.x;
+			var cell = GetCell(index);
 
-			return GetWorldPosition(x, y);
+			return GetWorldPosition(cell.x, cell.y);
+		}
+
+		private Vector2Int GetCell(int index)
+		{
+			bool paged = GridDirection == ScrollGridDirection.Vertical ? IsVertival : IsHorizontal;
+			int page = paged ? index / PageViewItemCount : 0;
+			int r = paged ? index % PageViewItemCount : index;
+			int x, y;
+			if (GridDirection == ScrollGridDirection.Vertical)
+			{
+				x = r / verticalSpace.ItemCount;
+				y = page * verticalSpace.ItemCount + r % verticalSpace.ItemCount;
+			}
+			else
+			{
+				x = page * horizontalSpace.ItemCount + r % horizontalSpace.ItemCount;
+				y = r / horizontalSpace.ItemCount;
+			}
+			return new Vector2Int(x, y);
 		}
 
 		public Vector2 GetWorldPosition(int x, int y)
@@ -510,9 +530,8 @@ namespace Jallalio.UI
 
 		public Vector2 GetPosition(int index)
 		{
-			int x = index % runtimeItemCount.x;
-			int y = index / runtimeItemCount.x;
-			return GetPosition(x, y);
+			var cell = GetCell(index);
+			return GetPosition(cell.x, cell.y);
 		}
 
 		public Vector2 GetPosition(int x, int y)
