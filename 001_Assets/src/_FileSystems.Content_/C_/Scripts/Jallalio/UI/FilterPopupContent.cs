@@ -91,7 +91,6 @@ namespace Jallalio.UI {
 
 		public void SetAll() {
 			tempIDList.Clear ();
-			model.SelectedIDList.Clear ();
 			buttons.ForEach (btn => btn.Switch (false));
 			allButton.Switch (true);
 		}
