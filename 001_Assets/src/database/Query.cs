@@ -15,6 +15,7 @@ public class Query : IEnumerable<DataRow>, IDisposable {
             query = new SQLiteQuery(db, sql);
         }
         catch (Exception e) {
+            Monitor.Exit(db);
             throw new FailureQueryException(sql, e);
         }
 
