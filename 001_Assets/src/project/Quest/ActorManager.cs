@@ -164,7 +164,7 @@ namespace Jallalio.Quest
 			return Observable.Create<Unit>(observer =>
 			{
 				var observables = new List<IObservable<Unit>>();
-				foreach (var buddy in ActorManager.Instance.MyActors.Alives)
+				foreach (var buddy in Alives)
 				{
 					var observable = buddy.SetSpineAnimatorStateObservable(state);
 					observables.Add(observable);
