@@ -260,6 +260,7 @@ namespace Jallalio.Home.Expedition
             }
 
             confirmStopPopup.OnPositive
+                            .TakeUntil(confirmStopPopup.OnNegative)
                             .Take(1)
                             .Subscribe(_ =>
                             {
@@ -271,6 +272,7 @@ namespace Jallalio.Home.Expedition
                             }).AddTo(disposable);
 
             confirmStopPopup.OnNegative
+                            .TakeUntil(confirmStopPopup.OnPositive)
                             .Take(1)
                             .Subscribe(_ =>
                             {
