@@ -51,6 +51,7 @@ namespace Jallalio.Home.Help.UI
 
         public void Init(HelpContentDTO helpContent)
         {
+            DTO = helpContent;
             txtTitle.text = helpContent.Title;
 
             for (int i = 0; i < partsParent.childCount; i++)
