@@ -126,6 +126,7 @@ namespace Jallalio.Home.ScenarioArchive
             {
                 var friendlies = MasterTable.CharacterFriendly.GetByCharacter(character.character_id);
                 var friendlyAdvs = friendlies
+                    .Where(friendly => MasterTable.CharacterFriendlyAdv.Get(friendly.friendly_id) != null)
                     .SelectMany(friendly => MasterTable.CharacterFriendlyAdv.Get(friendly.friendly_id)
                     .Select(kvp => kvp.Value));
                 friendlyAdvs.ForEach(adv =>
