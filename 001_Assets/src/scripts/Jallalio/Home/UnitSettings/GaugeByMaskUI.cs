@@ -35,7 +35,7 @@ namespace Jallalio.Home.UnitSettings
 			{
 				if(max == 0.0f)
 				{
-					max = maskTransform.sizeDelta.x;
+					max = direction == Direction.Vertical ? maskTransform.sizeDelta.y : maskTransform.sizeDelta.x;
 				}
 
 				return max;
