@@ -32,9 +32,9 @@ namespace Jallalio.UI
                         vh.Clear();
 
                         vh.AddVert(new Vector2(-Adjustvector.x, -Adjustvector.y) + diffLeftBottom, color, new Vector2(0f, 0f));
-                        vh.AddVert(new Vector2(-Adjustvector.x, Adjustvector.w) + diffRightBottom, color, new Vector2(0f, 1f));
+                        vh.AddVert(new Vector2(-Adjustvector.x, Adjustvector.w) + diffLeftTop, color, new Vector2(0f, 1f));
                         vh.AddVert(new Vector2(Adjustvector.z, Adjustvector.w) + diffRightTop, color, new Vector2(1f, 1f));
-                        vh.AddVert(new Vector2(Adjustvector.z, -Adjustvector.y) + diffLeftTop, color, new Vector2(1f, 0f));
+                        vh.AddVert(new Vector2(Adjustvector.z, -Adjustvector.y) + diffRightBottom, color, new Vector2(1f, 0f));
 
                         vh.AddTriangle(0, 1, 2);
                         vh.AddTriangle(2, 3, 0);
