@@ -37,8 +37,9 @@ namespace Jallalio.Quest
 
               float dx = lookAt.x - pos.x;
               float dy = lookAt.y - pos.y;
-              pos.z = Mathf.Atan2(dy, dx) * Mathf.Rad2Deg;
-              return pos;
+              Vector3 rot = transform.eulerAngles;
+              rot.z = Mathf.Atan2(dy, dx) * Mathf.Rad2Deg;
+              return rot;
         }
 
         // Update is called once per frame
