@@ -70,17 +70,17 @@ namespace Jallalio.Quest.Result.DTO
             get
             {
                 int count = 0;
-                if (this.QuestMission1.IsSuccess && this.QuestMission1.IsAlreadySuccess)
+                if (this.QuestMission1.IsSuccess && !this.QuestMission1.IsAlreadySuccess)
                 {
                     count++;
                 }
 
-                if (this.QuestMission2.IsSuccess && this.QuestMission2.IsAlreadySuccess)
+                if (this.QuestMission2.IsSuccess && !this.QuestMission2.IsAlreadySuccess)
                 {
                     count++;
                 }
 
-                if (this.QuestMission3.IsSuccess && this.QuestMission3.IsAlreadySuccess)
+                if (this.QuestMission3.IsSuccess && !this.QuestMission3.IsAlreadySuccess)
                 {
                     count++;
                 }
