@@ -132,6 +132,10 @@ namespace Jallalio
                     user_weapon_status = new UserWeaponStatusModel(t_user_weapon_status);
                     UseWeaponStatus.Add(user_weapon_status.pk_id, user_weapon_status);
                 }
+                else
+                {
+                    user_weapon_status.Update(t_user_weapon_status);
+                }
             }
             else
             {
@@ -172,6 +176,10 @@ namespace Jallalio
                 {
                     user_weapon_skill = new UserWeaponSkillModel(t_user_weapon_skill);
                     UseWeaponSkill.Add(user_weapon_skill.pk_id, user_weapon_skill);
+                }
+                else
+                {
+                    user_weapon_skill.Update(t_user_weapon_skill);
                 }
             }
             else
