@@ -63,6 +63,7 @@ namespace Jallalio
                     {
                         case "close":
                             DisposeUniWebView();
+                            onClose.OnNext(Unit.Default);
                             break;
                     }
                 })
