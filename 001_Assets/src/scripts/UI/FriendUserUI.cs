@@ -124,7 +124,7 @@ namespace Jallalio.UI
 			{
 				Debug.LogError("friend_unit_idがm_unitに存在しない : " + userData.FriendUnitId);
 			}
-			txtUnitName.text = unitAsset.Name;
+			txtUnitName.text = unitAsset != null ? unitAsset.Name : string.Empty;
 
 			UnitSkill tmpUnitSkill = UnitSkill.Get(userData.FriendUnitId);
 			if (tmpUnitSkill != null)
