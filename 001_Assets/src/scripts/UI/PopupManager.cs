@@ -27,7 +27,7 @@ namespace Jallalio.UI
     public static void RemoveStack(int count)
     {
       for (int i=0; i<count; i++){
-        PopupStack.Pop();
+        StackPop();
       }
     }
 
