@@ -46,7 +46,7 @@ namespace Jallalio.UI
 
             int id = (int)unitID;
             var uint_master = Jallalio.Master.Unit.Get(id);
-            return uint_master.card_center_pos;
+            return uint_master != null ? uint_master.card_center_pos : 50;
         }
 
         protected override IReadOnlyReactiveProperty<int?> ID
