@@ -144,6 +144,7 @@ namespace Jallalio.Home
         public void Dispose()
         {
             if (disposable != null) disposable.Dispose();
+            if (timerDisposable != null) timerDisposable.Dispose();
             if (model != null) model.Dispose();
         }
     }
