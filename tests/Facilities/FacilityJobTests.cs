@@ -10,8 +10,8 @@ namespace Tests.Facilities
 	// atelier from owned materials (10.2): the recipe, the gold before and after, recipe/create and the result, and a sword
 	// forged in the weapon atelier; an expedition under way in the first slot (10.4) finished for its crystals
 	// (spy/force_clear) and collected (spy/clear, the result), or, with fewer crystals than it costs, refused (the popup
-	// offering crystals) and stopped (spy/stop); the expedition door locked while its quest is not cleared; a pass holder's
-	// term on the expedition page.
+	// offering crystals) and stopped (spy/stop, that one alone, though the stop of a second was cancelled before); the
+	// expedition door locked while its quest is not cleared; a pass holder's term on the expedition page.
 	[Collection("Master rows")]
 	public class FacilityJobTests : IDisposable
 	{
@@ -143,10 +143,16 @@ namespace Tests.Facilities
 				var file = System.IO.Path.Combine(session.Data, user);
 				System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"amount\": 100,\n    \"amountFree\": 100", "\"amount\": 50,\n    \"amountFree\": 50"));
 			}
+			// a second expedition under way in the second slot, whose stop is cancelled first
+			var second = UnderWay.Replace("START}],", "START},{\"userSpyId\":2,\"spyId\":1,\"unitId\":2,\"subUnitId\":1,\"state\":1,\"startTime\":START}],")
+				.Replace("{\"idx\":2}", "{\"idx\":2,\"userSpyId\":2}");
 			var screens = session.Play(ToExpedition + "click " + Slot + "goHold/goDuring/btnForceClear\nwait 1\nshow\nclick " + Overlay + "CommonPopup(Clone)/btnNegative\nwait 0.5\n" +
+				"click " + Slot.Replace("SpyContent(Clone)/", "SpyContent(Clone)[2]/") + "goHold/goDuring/btnStop\nwait 1\n" +
+				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnNegative\nwait 1\n" +
 				"click " + Slot + "goHold/goDuring/btnStop\nwait 1\nshow\n" +
 				"click " + Overlay + "ExpeditionConfirmStopPopup(Clone)/btnPositive\nwait 1\nshow\n" +
-				"click " + Overlay + "CommonPopup(Clone)/btnPositive\nwait 1\nshow", StartedTenMinutesAgo);
+				"click " + Overlay + "CommonPopup(Clone)/btnPositive\nwait 1\nshow", _ =>
+				Tests.Boot.ServerData.Api(session.Data, "spy/get_list", second.Replace("START", (Jallalio.TimeEx.NowUnixTime() - 600).ToString())));
 
 			Assert.DoesNotContain("nothing to click", screens);
 			Assert.Contains("txtAvailableCount \"<color=#FF3C64>2</color>/3\"", screens);
@@ -154,6 +160,7 @@ namespace Tests.Facilities
 			Assert.DoesNotContain("ConfirmConsumeCurrencyPopup", screens);
 			Assert.DoesNotContain(session.Server.Requests, r => r.Path == "spy/force_clear");
 			Assert.Contains("txtMsg1 \"Stop this expedition?\"", screens.Substring(screens.IndexOf("ExpeditionConfirmStopPopup(Clone)\n")));
+			// the first expedition's stop alone, not the second's, whose stop was cancelled
 			Assert.Equal(1, Spy.Spy.RequestStop.Parser.ParseFrom(session.Server.Requests.Single(r => r.Path == "spy/stop").Body).UserSpyId);
 			var stopped = screens.Substring(screens.IndexOf("CommonPopup(Clone)\n", screens.IndexOf("ExpeditionConfirmStopPopup")));
 			Assert.Contains("txtMessage \"The expedition was stopped.\"", stopped);
