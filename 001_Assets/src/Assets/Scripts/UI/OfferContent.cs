@@ -46,7 +46,7 @@ namespace Jallalio.Home.Expedition.UI
             {
                 case PlayingState.During:
                     goDuring.SetActive(true);
-                    txtDuring.text = ExpeditionUtility.COMPLETE;
+                    txtDuring.text = ExpeditionUtility.DURING;
                     break;
                 case PlayingState.WaitReceive:
                     goDuring.SetActive(true);

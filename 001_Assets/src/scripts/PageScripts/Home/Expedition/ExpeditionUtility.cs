@@ -10,7 +10,7 @@ namespace Jallalio.Home.Expedition
     {
         public static readonly string UPDATE_MESSAGE = WordManager.GetWord("expedition_update_message");
         public static readonly string END_SUBSCRIPTION = WordManager.GetWord("msg_confirm_end_subscription");
-        public static readonly string COMPLETE = WordManager.GetWord("expedition_during");
+        public static readonly string DURING = WordManager.GetWord("expedition_during");
 
         public static readonly string EXP_FORMAT = WordManager.GetWord("expedition_add_exp");
 
