@@ -59,6 +59,18 @@ namespace Tests.Home
 			Assert.Equal(new[] { "information/index", "information/read" }, Paths().SkipWhile(p => p != "information/index"));
 			Assert.Equal(1, Spy.Information.RequestRead.Parser.ParseFrom(session.Server.Requests.Last().Body).InformationId);
 		}
+
+		[Fact]
+		public void ABannerNamingAnExpiredNoticeOpensTheNoticesWithoutOpeningOrReadingIt()
+		{
+			var index = Path.Combine(session.Data, "api/information/index.json");
+			File.WriteAllText(index, File.ReadAllText(index).Replace("2037-12-31 23:59:59", "2026-12-11 00:00:00"));
+			var screens = session.Play(PlayerSession.ToHome + "wait 1\nclick " + Header + "banners/loopList/scroll/scrollRect/m_Content/itemBase(Clone)/btn\nwait 2\nshow\n", out var log);
+
+			Assert.DoesNotContain("ようこそ", Last(screens, "InfoPageUI"));
+			Assert.DoesNotContain("Exception", log);
+			Assert.Equal(new[] { "information/index" }, Paths().SkipWhile(p => p != "information/index"));
+		}
 	
 
 		[Fact]
