@@ -314,5 +314,29 @@ namespace Tests.Battle
 
 			Assert.Equal(new[] { 20, 10, 20 }, defense);
 		}
+
+		// Job 3.4's status effects: in this copy Summer (Blue) joins Alma (Red), the Slime's attack poisons Alma (Yellow, the
+		// style strong against Red) and Rising Blade cures one ally's poison: clicked by Summer, its auto-target prefers the
+		// poisoned ally, so the cure is Alma's, not Summer's own that the styles alone would pick.
+		[Fact]
+		public void AnAilmentCureSkillTargetsThePoisonedAllyOfTheTeam()
+		{
+			var split = Path.Combine(session.Data, "api/load/split.json");
+			File.WriteAllText(split, File.ReadAllText(split).Replace("\"unitId1\": 1,", "\"unitId1\": 1, \"unitId2\": 101,").Replace("\"tUserUnitList\": [",
+				"\"tUserUnitList\": [ { \"userId\": 1, \"unitId\": 101, \"rarity\": 3, \"lv\": 1, \"maxLv\": 20, \"exp\": 0, \"obtainedTime\": 1765324800 },"));
+			FreeSkills();
+			Tests.Boot.ServerData.Table(session.Data, "Enemy", "enemy_id=1|name=Slime|style=5|enemy_type=1|enemy_model_id=1|enemy_model_scale=100|" +
+				"enemy_cuesheet_id=1|enemy_se_cuesheet_id=1|boss_name_id=0");
+			Tests.Boot.ServerData.Table(session.Data, "SkillEffect", "skill_effect_id=1|skill_no=1|target=3|target_type=1|target_type_value=1|effect_type=7|effect_id=1",
+				"skill_effect_id=102|skill_no=1|target=2|target_type=1|target_type_value=1|effect_type=8|effect_id=1");
+			Tests.Boot.ServerData.Table(session.Data, "EffectStatusAilment", "effect_status_ailment_id=1|active_time=60|success_per=100|status_ailment_type=4");
+			Tests.Boot.ServerData.Table(session.Data, "EffectStatusAilmentRecover", "effect_status_ailment_recover_id=1|success_per=100|status_ailment_type=4");
+			var poisoned = new System.Collections.Generic.List<bool>();
+
+			session.Play(Resume + "wait 6\n# poisoned\nclick " + Status.Replace("(Clone)", "(Clone)[2]") + "btnActiveSkill/btnSkill\nwait 2\n# cured",
+				at => poisoned.Add(Alma.StatusAilment[Jallalio.StatusAilmentType.Poison].Value));
+
+			Assert.Equal(new[] { true, false }, poisoned);
+		}
 	}
 }
