@@ -126,6 +126,9 @@ namespace Tests.Units
 			var result = screens.Substring(screens.IndexOf("UnitEvolveResultView(Clone)\n"));
 			Assert.Contains("txtBeforeLevel \"20\"", result);
 			Assert.Contains("txtAfterLevel \"40\"", result);
+			string Rarity(string image) => UnityEngine.UI.TextScreen.Find("CanvasManager/uIAreaFitter/_rctDefaultUIArea/UnitEvolveResultView(Clone)/" + image)
+				.GetComponent<Jallalio.UI.RarityIconImage>().GetImage.sprite?.name;
+			Assert.Equal(("rarity_icon_3(Clone)", "rarity_icon_4(Clone)"), (Rarity("beforeRarityImage"), Rarity("afterRarityImage")));
 			Assert.Equal((4, 40), (Jallalio.LocalUser.Instance.FindUnit(1).CurrentRarity, Jallalio.LocalUser.Instance.FindUnit(1).MaxLevel));
 		}
 

@@ -17,9 +17,11 @@ public class UnitEvolveResultModel : UnitPageModelBase
 	{
 	}
 
-	public void Update(int beforeLevel, int afterLevel)
+	public void Update(int beforeLevel, int afterLevel, int beforeRarity, int afterRarity)
 	{
 		BeforeLevel = beforeLevel;
 		AfterLevel = afterLevel;
+		BeforeRarity = beforeRarity;
+		AfterRarity = afterRarity;
 	}
 }

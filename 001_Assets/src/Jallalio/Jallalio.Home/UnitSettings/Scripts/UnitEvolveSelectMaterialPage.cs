@@ -167,7 +167,7 @@ namespace Jallalio.Home.UnitSettings
 			int num = currentRarity - 1;
 			int num2 = dictionary2[currentRarity].max_level;
 			int num3 = dictionary2[num].max_level;
-			unitEvolveResultModel.Update(num3, num2);
+			unitEvolveResultModel.Update(num3, num2, num, currentRarity);
 			dictionary.Add("evolve_result", unitEvolveResultModel);
 			HomePresenter.Instance.ChangePage(PageType.UnitEvolveResult, dictionary);
 		}
