@@ -243,6 +243,32 @@ namespace Tests.Battle
 			Assert.DoesNotContain(2, clear.WaveList.Select(w => w.WaveId));
 		}
 	
+		// Quest 1 in two battle waves, the Slime of the second (enemy detail 2) too strong to fall: once the first falls, the wave
+		// progress in the header marks the way to the second wave achieved.
+		[Fact]
+		public void TheWaveProgressMarksTheWayToTheNextWaveAchieved()
+		{
+			const string Wave = "|action_id=0|floor_id=0|floor_detail_id=0|background_id=1|cue_sheet=|cue_name=";
+			Tests.Boot.ServerData.Table(session.Data, "QuestWave",
+				"quest_id=1|wave_id=1|next_wave_id=2|wave_type=2|value_id_1=1|value_id_2=0|value_id_3=0" + Wave,
+				"quest_id=1|wave_id=2|next_wave_id=0|wave_type=2|value_id_1=2|value_id_2=0|value_id_3=0" + Wave);
+			Tests.Boot.ServerData.Table(session.Data, "QuestBattle", "enemy_group_id=1|enemy_id=1|enemy_detail_id=1|lv=1|position_id=1|drop_rate=100",
+				"enemy_group_id=2|enemy_id=1|enemy_detail_id=2|lv=1|position_id=1|drop_rate=100");
+			const string Detail = "|sp=0|attack=50|defense=20|speed=30|critical_per=5|max_sp=0|max_attack=50|max_defense=20|max_speed=30";
+			Tests.Boot.ServerData.Table(session.Data, "EnemyDetail", "enemy_id=1|enemy_detail_id=1|hp=100|max_hp=100" + Detail,
+				"enemy_id=1|enemy_detail_id=2|hp=100000|max_hp=100000" + Detail);
+			var first = "";
+
+			session.Play(Resume + "# first\nwait 10", at => first = Line());
+
+			Assert.Equal("line_wave_unachieve(Clone)", first);
+			Assert.Equal("line_wave_achieve(Clone)", Line());
+			Assert.DoesNotContain("quest/clear", session.Server.Requests.Select(r => r.Path));
+		}
+
+		static string Line() => UnityEngine.UI.TextScreen.Find("SceneContext/view/headerUI/waveProgressUI/lineParent/QuestWaveProgressLineUI(Clone)")
+			.GetComponentInChildren<UnityEngine.UI.Image>().sprite?.name;
+
 		// Quest 1 opening with a sneaking wave (gimmick 1, a locked door its 20 s to open, the Smoke Bomb its item), then wave 2's
 		// battle; the gimmick detail's failure and time are the test's.
 		void SneakingWave(string detail)

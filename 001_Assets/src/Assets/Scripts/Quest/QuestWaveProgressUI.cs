@@ -54,11 +54,11 @@ namespace Jallalio.Quest.UI
 
                 if (currentIndex > i)
                 {
-                    lineUIArr[i].SetSprite(QuestWaveProgressLineUI.LineType.Unachieve);
+                    lineUIArr[i].SetSprite(QuestWaveProgressLineUI.LineType.Achieve);
                 }
                 else
                 {
-                    lineUIArr[i].SetSprite(QuestWaveProgressLineUI.LineType.Achieve);
+                    lineUIArr[i].SetSprite(QuestWaveProgressLineUI.LineType.Unachieve);
                 }
             }
 
