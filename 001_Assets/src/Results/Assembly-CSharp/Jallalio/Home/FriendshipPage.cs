@@ -91,12 +91,12 @@ namespace Jallalio.Home
 
             GameObject.Destroy(this.view.gameObject);
             GameObject.Destroy(this.filterPopup);
-            this.model = null;
             this.view = null;
             this.characterListPresenter.Dispose();
             this.characterListPresenter = null;
 
             this.Dispose();
+            this.model = null;
         }
 
         public void Dispose()
