@@ -25,13 +25,13 @@ namespace Jallalio.Home.ScenarioArchive.UI
                 var (id, readFlag) = pair;
                 var content = GetOrCreate(i) as EventContent;
                 content.gameObject.SetActive(true);
+                content.SetUnread(!readFlag);
                 if (id == content.ContentId)
                 {
                     return;
                 }
 
                 content.SetContentId(id);
-                content.SetUnread(!readFlag);
 
                 content.LoadLogo(id).Take(1).Subscribe(_ =>
                 {

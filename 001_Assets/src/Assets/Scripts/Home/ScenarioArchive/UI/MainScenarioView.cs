@@ -24,6 +24,7 @@ namespace Jallalio.Home.ScenarioArchive.UI
             {
                 var content = GetOrCreate(i) as MainContent;
                 content.gameObject.SetActive(true);
+                content.SetUnread(!model.ReadFlag);
                 if (model.ChapterId == content.ContentId)
                 {
                     return;
@@ -31,7 +32,6 @@ namespace Jallalio.Home.ScenarioArchive.UI
 
                 content.SetContentId(model.ChapterId);
                 content.SetChapterName(model.ChapterName);
-                content.SetUnread(!model.ReadFlag);
 
                 content.LoadImage(model.ChapterId).Take(1).Subscribe(_ =>
                 {

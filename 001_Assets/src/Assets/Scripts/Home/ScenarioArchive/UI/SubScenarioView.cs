@@ -19,13 +19,13 @@ namespace Jallalio.Home.ScenarioArchive.UI
             {
                 var content = GetOrCreate(i) as SubContent;
                 content.gameObject.SetActive(true);
+                content.SetUnread(!model.ReadFlag);
                 if (model.SubQuestId == content.ContentId)
                 {
                     return;
                 }
 
                 content.SetContentId(model.SubQuestId);
-                content.SetUnread(!model.ReadFlag);
                 content.LoadImage(model.SubQuestBannerFileName);
             });
         }
